@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+
+namespace Rendara.Core;
+
+public static class Log
+{
+    public const string Stamp = "yyyy-MM-dd HH:mm:ss";
+    /// <summary>Laluan penuh fail log; null = log dilumpuhkan.</summary>
+    public static string? Path;
+    private static readonly object Sync = new();
+
+    public static void Write(string text)
+    {
+        try
+        {
+            lock (Sync)
+            {
+                if (Path != null)
+                {
+                    File.AppendAllText(Path,
+                        "[" + DateTime.Now.ToString(Log.Stamp) + "] " + text + Environment.NewLine, Encoding.UTF8);
+                }
+            }
+        }
+        catch { }
+    }
+
+    /// <summary>Ringkasan exception yang boleh dibaca — jenis, mesej, HResult dan bingkai pertama StackTrace.</summary>
+    public static string Describe(Exception ex)
+    {
+        if (ex == null) return "(null)";
+        if (ex is AggregateException agg && agg.InnerExceptions.Count > 0)
+            ex = agg.Flatten().InnerExceptions[0];
+        while (ex.InnerException != null && string.IsNullOrWhiteSpace(ex.Message))
+            ex = ex.InnerException;
+
+        var sb = new StringBuilder();
+        sb.Append(ex.GetType().Name).Append(": ");
+        sb.Append(string.IsNullOrWhiteSpace(ex.Message)
+            ? "(tiada mesej)"
+            : ex.Message.Trim().Replace("\r\n", " ").Replace("\n", " "));
+        sb.Append(" [0x").Append(ex.HResult.ToString("X8")).Append(']');
+        var at = Ext(ex.StackTrace);
+        if (at != null) sb.Append(" @ ").Append(at);
+        return sb.ToString();
+    }
+
+    private static string? Ext(string? g)
+    {
+        if (string.IsNullOrEmpty(g)) return null;
+        foreach (var baris in g.Split('\n'))
+        {
+            var b = baris.Trim();
+            if (b.StartsWith("at ")) b = b[3..];
+            if (b.Length > 0 && !b.StartsWith("---") && !b.StartsWith("***")) return b;
+        }
+        return null;
+    }
+}

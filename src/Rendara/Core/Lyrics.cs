@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Rendara.Core;
+
+/// Perkataan dalam baris bermasa. At = saat muzik sebenar perkataan ini dinyanyikan.
+public sealed class LyricWord
+{
+    public string Text = "";
+    public TimeSpan At;
+}
+
+/// Satu baris. Bentuk biasa: Text = keseluruhan baris, Words dianggar dengan menebar masa ikut suku kata.
+/// Bentuk kata-demi-kata (tag enhanced LRC): Text = baris tanpa tag supaya carian
+/// dan fallback tanpa rendering kata tetap berfungsi.
+
+public sealed class LyricLine
+{
+    public TimeSpan At;
+    public string Text = "";
+    public List<LyricWord> Words = new();
+    public bool WordTimed;
+
+    /// Indeks perkataan yang sepatutnya menyala ketika t; -1 = belum ada yang menyala.
+    public int WordAt(TimeSpan t)
+    {
+        var idx = -1;
+        for (var k = 0; k < Words.Count && Words[k].At <= t; k++) idx = k;
+        return idx;
+    }
+}
+
+public sealed class LyricsResult
+{
+    public List<LyricLine> Lines = new();
+    public string Plain = "";
+    public bool Instrumental;
+    public bool Found => Instrumental || Lines.Count > 0 || Plain.Length > 0;
+    public bool Synced => Lines.Count > 0;
+
+    /// Indeks baris yang sepatutnya aktif pada saat t (-1 = belum mula menyanyi).
+    public int IndexAt(TimeSpan t)
+    {
+        var lo = 0;
+        var hi = Lines.Count - 1;
+        var ans = -1;
+        while (lo <= hi)
+        {
+            var mid = (lo + hi) / 2;
+            if (Lines[mid].At <= t) { ans = mid; lo = mid + 1; }
+            else hi = mid - 1;
+        }
+        return ans;
+    }
+}
+
+/// Lirik dari LRCLIB, dengan tembolok RAM dan cakera.
+public static class Lyrics
+{
+    private static readonly HttpClient Http = CreateHttp();
+    private static HttpClient CreateHttp()
+    {
+        var h = new HttpClient { BaseAddress = new Uri("https://lrclib.net/"), Timeout = TimeSpan.FromSeconds(8) };
+        h.DefaultRequestHeaders.UserAgent.ParseAdd("Rendara/1.0 (https://rendara.example)");
+        return h;
+    }
+
+    private static readonly ConcurrentDictionary<string, Task<LyricsResult>> cache = new();
+
+    public static Task<LyricsResult> Get(string title, string artist, string? album, TimeSpan duration)
+    {
+        var key = (artist + "|" + title).ToLowerInvariant();
+        return cache.GetOrAdd(key, _ => FetchAsync(title, artist, album, duration));
+    }
+
+    /// Fail tembolok cakera: nama ialah SHA1 kunci yang sama dengan kunci cache RAM.
+    private static string CachePath(string title, string artist)
+    {
+        var hash = SHA1.HashData(Encoding.UTF8.GetBytes((artist + "|" + title).ToLowerInvariant()));
+        return Path.Combine(Assets.DataDir ?? Path.GetTempPath(), "lyrics",
+            Convert.ToHexString(hash).Substring(0, 20) + ".json");
+    }
+
+    /// Sapuan ringan di latar belakang, sekali sahaja bagi setiap sesi.
+    private static int pruning;
+    private static void Prune(string dir)
+    {
+        if (Interlocked.Exchange(ref pruning, 1) == 1) return;
+        _ = Task.Run(() =>
+        {
+            try
+            {
+                if (!Directory.Exists(dir)) return;
+                var files = new DirectoryInfo(dir).GetFiles("*.json")
+                    .OrderByDescending(f => f.LastWriteTimeUtc).ToList();
+                for (var i = 0; i < files.Count; i++)
+                    // Kekalkan 500 paling baru + buang yang lebih 90 hari.
+                    if (i >= 500 || (DateTime.UtcNow - files[i].LastWriteTimeUtc).TotalDays > 90)
+                        files[i].Delete();
+            }
+            catch (Exception ex) { Log.Write("Lyrics.Prune " + Log.Describe(ex)); }
+        });
+    }
+
+    private static async Task<LyricsResult> FetchAsync(string title, string artist, string? album, TimeSpan duration)
+    {
+        var path = CachePath(title, artist);
+        Prune(Path.GetDirectoryName(path)!);
+        try
+        {
+            if (File.Exists(path))
+            {
+                // Tandakan sebagai masih digunakan agar pemangkasan membuang yang tidak pernah dibuka lagi.
+                try { File.SetLastWriteTimeUtc(path, DateTime.UtcNow); } catch { }
+                return Parse(JsonDocument.Parse(await File.ReadAllTextAsync(path)).RootElement);
+            }
+        }
+        catch { } // Fail tembolok rosak → anggap tiada dan muat turun semula.
+
+        try
+        {
+            var t = CleanTitle(title);
+            var ar = artist.Split(new[] { " feat. ", " ft. ", " & " }, StringSplitOptions.RemoveEmptyEntries)
+                              .FirstOrDefault()?.Trim() ?? artist;
+            if (string.IsNullOrWhiteSpace(t) || string.IsNullOrWhiteSpace(ar)) return new LyricsResult();
+
+            var secs = (int)Math.Round(duration.TotalSeconds);
+            JsonElement? hit = null;
+            var url = "api/get?track_name=" + Uri.EscapeDataString(t) + "&artist_name=" + Uri.EscapeDataString(ar)
+                + (string.IsNullOrEmpty(album) ? "" : "&album_name=" + Uri.EscapeDataString(album))
+                + (secs >= 1 && secs <= 3600 ? "&duration=" + secs : "");
+            using (var res = await Http.GetAsync(url))
+            {
+                if (res.IsSuccessStatusCode)
+                    hit = JsonDocument.Parse(await res.Content.ReadAsStringAsync()).RootElement.Clone();
+                else if (res.StatusCode != HttpStatusCode.NotFound && res.StatusCode != HttpStatusCode.BadRequest)
+                    throw new HttpRequestException("LRCLIB HTTP " + (int)res.StatusCode);
+            }
+
+            if (!hit.HasValue)
+            {
+                using var found = await Http.GetAsync("api/search?track_name=" + Uri.EscapeDataString(t)
+                    + "&artist_name=" + Uri.EscapeDataString(ar));
+                if (found.IsSuccessStatusCode)
+                {
+                    var arr = JsonDocument.Parse(await found.Content.ReadAsStringAsync()).RootElement.Clone();
+                    if (arr.ValueKind == JsonValueKind.Array)
+                    {
+                        var target = duration.TotalSeconds;
+                        // Utamakan calon yang ada lirik bermasa, kemudian tempoh paling hampir.
+                        hit = arr.EnumerateArray()
+                            .OrderBy(e => HasText(e, "syncedLyrics") ? 0 : 1)
+                            .ThenBy(e => DurationDelta(e, target))
+                            .Cast<JsonElement?>()
+                            .FirstOrDefault();
+                    }
+                }
+            }
+
+            var result = hit.HasValue ? Parse(hit.Value) : new LyricsResult();
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+                await File.WriteAllTextAsync(path, hit.HasValue ? hit.Value.GetRawText() : "{}");
+            }
+            catch { }
+
+            return result;
+        }
+        catch (Exception ex)
+        {
+            // Gagal (rangkaian dsb.): buang daripada cache RAM supaya panggilan seterusnya mencuba semula.
+            cache.TryRemove((artist + "|" + title).ToLowerInvariant(), out _);
+            Log.Write("Lyrics.Get " + Log.Describe(ex));
+            return new LyricsResult();
+        }
+    }
+
+    private static bool HasText(JsonElement o, string name) =>
+        o.TryGetProperty(name, out var v) && v.ValueKind == JsonValueKind.String &&
+        !string.IsNullOrWhiteSpace(v.GetString());
+
+    private static readonly Regex Lrc = new(@"\[(\d+):(\d{1,2}(?:[.:]\d{1,3})?)\]", RegexOptions.Compiled);
+
+    private static readonly Regex WordTag = new(@"<(\d+):(\d{1,2}(?:[.:]\d{1,3})?)>", RegexOptions.Compiled);
+
+    private static string CleanTitle(string t)
+    {
+        t = Regex.Replace(t, @"\s*[\(\[](?:feat\.?|ft\.?|with)\s[^\)\]]*[\)\]]", "", RegexOptions.IgnoreCase);
+        t = Regex.Replace(t, @"\s*-\s*(?:remaster(?:ed)?|live|radio edit|single version)\b.*$", "", RegexOptions.IgnoreCase);
+        return t.Trim();
+    }
+
+    public static LyricsResult Parse(JsonElement o)
+    {
+        var r = new LyricsResult();
+        if (o.ValueKind != JsonValueKind.Object) return r;
+        r.Instrumental = o.TryGetProperty("instrumental", out var inst) && inst.ValueKind == JsonValueKind.True;
+        if (HasText(o, "plainLyrics")) r.Plain = o.GetProperty("plainLyrics").GetString()!.Trim();
+        if (HasText(o, "syncedLyrics"))
+        {
+            foreach (var raw in o.GetProperty("syncedLyrics").GetString()!.Split('\n'))
+            {
+                var times = Lrc.Matches(raw);
+                if (times.Count == 0) continue;
+                var body = Lrc.Replace(raw, "").Trim();
+                // Pilihan: baris kata-demi-kata (<mm:ss.xx> pada setiap perkataan).
+                var wMatches = WordTag.Matches(body);
+                var cln = WordTag.Replace(body, " ");
+                cln = Regex.Replace(cln, @"\s{2,}", " ").Trim();
+                foreach (Match m in times)
+                {
+                    var line = new LyricLine { At = ParseTime(m), Text = cln };
+                    if (wMatches.Count > 0 && times.Count == 1) ApplyWordTags(line, body, wMatches);
+                    r.Lines.Add(line);
+                }
+            }
+            r.Lines.Sort((a, b) => a.At.CompareTo(b.At));
+            // Baris tanpa tag kata: tebar masa perkataan hingga baris seterusnya.
+            for (var s = 0; s < r.Lines.Count; s++)
+            {
+                if (r.Lines[s].Words.Count != 0) continue;
+                var gap = 0.0;
+                for (var u = s + 1; u < r.Lines.Count && gap <= 0; u++)
+                    gap = (r.Lines[u].At - r.Lines[s].At).TotalSeconds;
+                SpreadWords(r.Lines[s], gap);
+            }
+        }
+        return r;
+    }
+
+    private static TimeSpan ParseTime(Match m) =>
+        TimeSpan.FromMinutes(int.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)) +
+        TimeSpan.FromSeconds(double.Parse(m.Groups[2].Value.Replace(':', '.'), CultureInfo.InvariantCulture));
+
+    private static void ApplyWordTags(LyricLine line, string text, MatchCollection wMatches)
+    {
+        var lead = text.Substring(0, wMatches[0].Index).Trim();
+        // Teks sebelum tag pertama mengambil masa baris itu sendiri.
+        if (lead.Length > 0) line.Words.Add(new LyricWord { Text = lead + " ", At = line.At });
+        for (var k = 0; k < wMatches.Count; k++)
+        {
+            var end = wMatches[k].Index + wMatches[k].Length;
+            var next = k + 1 < wMatches.Count ? wMatches[k + 1].Index : text.Length;
+            var chunk = text.Substring(end, next - end).Trim();
+            if (chunk.Length > 0) line.Words.Add(new LyricWord { Text = chunk + " ", At = ParseTime(wMatches[k]) });
+        }
+        line.WordTimed = line.Words.Count > 0;
+    }
+
+    private static bool IsCjk(char c) =>
+        (c >= 0x3040 && c <= 0x30FF) || (c >= 0x4E00 && c <= 0x9FFF) || (c >= 0xAC00 && c <= 0xD7AF);
+
+    private static void SpreadWords(LyricLine line, double syllSec = 0)
+    {
+        if (string.IsNullOrWhiteSpace(line.Text)) return;
+        var units = new List<double>();
+        // Setiap aksara CJK/Hangul jadi "perkataan" sendiri dengan berat satu suku kata.
+        foreach (var tok in line.Text.Split((char[])null!, StringSplitOptions.RemoveEmptyEntries))
+            if (tok.Any(IsCjk))
+                for (var i = 0; i < tok.Length; i++)
+                {
+                    line.Words.Add(new LyricWord { Text = tok[i] + (i == tok.Length - 1 ? " " : "") });
+                    units.Add(1);
+                }
+            else { line.Words.Add(new LyricWord { Text = tok + " " }); units.Add(Syllables(tok)); }
+        var total = units.Sum();
+        if (line.Words.Count == 0 || total <= 0) return;
+        // Kira-kira 0.30 s bagi setiap suku kata; jika jarak ke baris seterusnya diketahui,
+        // hadkan kepada 92% jarak itu (paling lama 1.8× anggaran).
+        var win = total * 0.30;
+        var span = syllSec > 0 ? Math.Min(syllSec * 0.92, win * 1.80) : win;
+        var acc = 0.0;
+        for (var i = 0; i < line.Words.Count; i++)
+        {
+            line.Words[i].At = line.At + TimeSpan.FromSeconds(span * acc / total);
+            acc += units[i];
+        }
+    }
+
+    private static double Syllables(string tok)
+    {
+        int vow = 0, reg = 0;
+        bool prev = false;
+        foreach (var c in tok) if (char.IsLetterOrDigit(c))
+            {
+                reg++;
+                var v = "aeiouy".IndexOf(char.ToLowerInvariant(c)) >= 0;
+                if (v && !prev) vow++;
+                prev = v;
+            }
+        if (reg == 0) return 0.3;
+        if (vow == 0) vow = Math.Max(1, (reg + 1) / 2);
+        return vow + (",.;:!?".IndexOf(tok[tok.Length - 1]) >= 0 ? 0.6 : 0);
+    }
+
+    /// Beza tempoh calon carian dengan tempoh lagu; 0 bila tidak diketahui.
+    private static double DurationDelta(JsonElement e, double target)
+    {
+        if (!(target > 0) || !e.TryGetProperty("duration", out var d) || d.ValueKind != JsonValueKind.Number) return 0;
+        return Math.Abs(d.GetDouble() - target);
+    }
+}

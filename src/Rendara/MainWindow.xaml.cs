@@ -1,0 +1,1867 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Markup;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Imaging;
+using System.Windows.Shapes;
+using System.Windows.Shell;
+using System.Windows.Threading;
+using Rendara.Core;
+using Rendara.Licensing;
+using Rendara.Overlays;
+using Rendara.Pages;
+using Microsoft.Win32;
+using WF = System.Windows.Forms;
+
+namespace Rendara;
+
+public class MainWindow : Window, IComponentConnector
+{
+	private KPage? currentPage;
+
+	private WF.NotifyIcon trayIcon;
+
+	private bool exiting;
+
+	private bool statusCompact;
+
+	private const double SectionHeight = 22.0;
+
+	private int issueCount;
+
+	private Action toastAction;
+
+	internal Grid rootGrid;
+
+	internal ColumnDefinition sidebarColumn;
+
+	internal Image logoImage;
+
+	internal StackPanel brandPanel;
+
+	internal TextBlock appTitleText;
+
+	internal Border profileCard;
+
+	internal Border avatarBorder;
+
+	internal TextBlock avatarInitial;
+
+	internal StackPanel profileInfoPanel;
+
+	internal TextBlock profileNameText;
+
+	internal TextBlock licenseText;
+
+	internal Border statusCard;
+
+	internal Ellipse statusDot;
+
+	internal TextBlock statusText;
+
+	internal Grid cpuTrack;
+
+	internal Border cpuBar;
+
+	internal TextBlock cpuText;
+
+	internal Grid gpuTrack;
+
+	internal Border gpuBar;
+
+	internal TextBlock gpuText;
+
+	internal Grid ramTrack;
+
+	internal Border ramBar;
+
+	internal TextBlock ramText;
+
+	internal TextBlock fpsText;
+
+	internal Border navHighlight;
+
+	internal TranslateTransform navHighlightTransform;
+
+	internal Border navIndicator;
+
+	internal TranslateTransform navIndicatorTransform;
+
+	internal StackPanel navPanel;
+
+	internal TextBox searchBox;
+
+	internal Popup searchPopup;
+
+	internal StackPanel searchResults;
+
+	internal Border taskBadge;
+
+	internal Ellipse taskPulse;
+
+	internal TextBlock taskText;
+
+	internal Button minimizeButton;
+
+	internal Button maximizeButton;
+
+	internal Button closeButton;
+
+	internal Border restartBanner;
+
+	internal Button restartButton;
+
+	internal Grid pageHost;
+
+	internal Border logPanel;
+
+	internal RadioButton logAllRadio;
+
+	internal RadioButton logIssuesRadio;
+
+	internal TextBlock logSummaryText;
+
+	internal Button copyLogButton;
+
+	internal Button openLogFileButton;
+
+	internal Button clearLogButton;
+
+	internal Button closeLogButton;
+
+	internal ScrollViewer logScroller;
+
+	internal StackPanel logList;
+
+	internal Ellipse activityDot;
+
+	internal TextBlock activityText;
+
+	internal ProgressBar activityProgress;
+
+	internal Button logToggleButton;
+
+	internal Border toast;
+
+	internal TranslateTransform toastTransform;
+
+	internal TextBlock toastText;
+
+	internal Button toastActionButton;
+
+	private bool contentLoaded;
+
+	private readonly List<KPage> pages = new List<KPage>();
+
+	private readonly Dictionary<string, RadioButton> navButtons = new Dictionary<string, RadioButton>();
+
+	private readonly DispatcherTimer tickTimer = new DispatcherTimer
+	{
+		Interval = TimeSpan.FromMilliseconds(500.0)
+	};
+
+	private readonly DispatcherTimer toastTimer = new DispatcherTimer
+	{
+		Interval = TimeSpan.FromSeconds(4.5)
+	};
+
+	public readonly Dictionary<string, Tuple<string, Border>> SearchRows = new Dictionary<string, Tuple<string, Border>>();
+
+	private readonly List<Tuple<TextBlock, Border>> sectionHeaders = new List<Tuple<TextBlock, Border>>();
+
+	private readonly List<LogEntry> logEntries = new List<LogEntry>();
+
+	private static readonly string[][] quickLinks = new string[][]
+	{
+		new string[3] { aba.ahi.bi(), aba.ahi.BM(), aba.ahi.bJ() },
+		new string[3] { aba.ahi.bj(), aba.ahi.BM(), aba.ahi.bK() },
+		new string[3]
+		{
+			aba.ahi.bk(),
+			aba.ahi.Q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bL(),
+			aba.ahi.Q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bl(),
+			aba.ahi.Q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bM(),
+			aba.ahi.Q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bm(),
+			aba.ahi.bN(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bn(),
+			aba.ahi.Bc(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bO(),
+			aba.ahi.bo(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bP(),
+			aba.ahi.bo(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bp(),
+			aba.ahi.bo(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bQ(),
+			aba.ahi.bo(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bq(),
+			aba.ahi.Bd(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bR(),
+			aba.ahi.Bd(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.be(),
+			aba.ahi.br(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bS(),
+			aba.ahi.br(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bs(),
+			aba.ahi.bT(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bt(),
+			aba.ahi.BE(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bU(),
+			aba.ahi.bu(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bV(),
+			aba.ahi.BM(),
+			aba.ahi.bv()
+		},
+		new string[3]
+		{
+			aba.ahi.bW(),
+			aba.ahi.BM(),
+			aba.ahi.bw()
+		},
+		new string[3]
+		{
+			aba.ahi.bX(),
+			aba.ahi.BM(),
+			aba.ahi.bx()
+		},
+		new string[3]
+		{
+			aba.ahi.bY(),
+			aba.ahi.q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.by(),
+			aba.ahi.q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bZ(),
+			aba.ahi.q(),
+			null
+		},
+		new string[3]
+		{
+			aba.ahi.bz(),
+			aba.ahi.Bc(),
+			null
+		}
+	};
+
+	private static readonly Dictionary<string, string> sectionTitles = new Dictionary<string, string>
+	{
+		{
+			aba.ahi.Be(),
+			aba.ahi.CA()
+		},
+		{
+			aba.ahi.Bc(),
+			aba.ahi.Ca()
+		},
+		{
+			aba.ahi.bo(),
+			aba.ahi.CB()
+		},
+		{
+			aba.ahi.BM(),
+			aba.ahi.Cb()
+		}
+	};
+
+	private static readonly Regex logCleanup = new Regex(aba.ahi.CC(), RegexOptions.Compiled);
+
+	public MainWindow()
+	{
+		InitializeComponent();
+		base.Icon = AppLook.WindowIcon();
+		appTitleText.Text = aba.ahi.aj();
+		pages.Add(new Rendara.Pages.HomePage());
+		pages.Add(new Rendara.Pages.OptimizePage());
+		pages.Add(new Rendara.Pages.DebloatPage());
+		pages.Add(new Rendara.Pages.CleanupPage());
+		pages.Add(new Rendara.Pages.StartupPage());
+		pages.Add(new Rendara.Pages.GamingPage());
+		pages.Add(new Rendara.Pages.FpsPage());
+		pages.Add(new Rendara.Pages.StutterPage());
+		pages.Add(new Rendara.Pages.HardwarePage());
+		pages.Add(new Rendara.Pages.CpuPage());
+		pages.Add(new Rendara.Pages.NvidiaPage());
+		pages.Add(new Rendara.Pages.NvidiaOptimizerPage());
+		pages.Add(new Rendara.Pages.MemoryPage());
+		pages.Add(new Rendara.Pages.NetworkPage());
+		pages.Add(new Rendara.Pages.ExtraPage());
+		pages.Add(new Rendara.Pages.SettingsPage());
+		pages.Add(new Rendara.Pages.ProfilePage());
+		BuildNav();
+		base.SourceInitialized += ApplyDarkFrame;
+		base.Loaded += OnWindowLoaded;
+		base.StateChanged += OnWindowStateChanged;
+		minimizeButton.Click += OnMinimizeClick;
+		maximizeButton.Click += OnMaximizeClick;
+		closeButton.Click += OnCloseClick;
+		profileCard.MouseLeftButtonUp += OnProfileClick;
+		profileCard.MouseEnter += OnProfileEnter;
+		profileCard.MouseLeave += OnProfileLeave;
+		logToggleButton.Click += OnLogToggleClick;
+		logToggleButton.ToolTip = aba.ahi.aK();
+		taskBadge.Cursor = Cursors.Hand;
+		taskBadge.MouseLeftButtonUp += OnTaskBadgeClick;
+		taskBadge.ToolTip = aba.ahi.ak();
+		WindowChrome.SetIsHitTestVisibleInChrome(taskBadge, true);
+		WireLog();
+		restartButton.Click += OnRestartClick;
+		base.Closing += OnWindowClosing;
+		toastTimer.Tick += OnToastTimerTick;
+		toastActionButton.Click += OnToastActionClick;
+		tickTimer.Tick += OnTickTimer;
+		tickTimer.Start();
+		App.Eng.TaskStarted += OnTaskStarted;
+		App.Eng.TaskFinished += OnTaskFinished;
+		App.Eng.Act.LogLine += OnActLogLine;
+		App.Eng.Read.LogLine += OnReadLogLine;
+		App.Eng.Act.Progress += OnProgress;
+		App.Eng.Read.Ready.Task.ContinueWith<DispatcherOperation>(OnReadReady);
+		searchBox.TextChanged += OnSearchTextChanged;
+		searchBox.GotKeyboardFocus += OnSearchFocus;
+		searchBox.KeyDown += OnSearchKeyDown;
+		CreateTray();
+	}
+
+	private void ApplyCompactStatus(bool n)
+	{
+		statusCompact = n;
+		statusCard.Visibility = Visibility.Visible;
+		statusCard.Padding = (n ? new Thickness(8.0, 6.0, 8.0, 9.0) : new Thickness(14.0, 12.0, 14.0, 13.0));
+		if (!(statusCard.Child is StackPanel { Children: var children }))
+		{
+			return;
+		}
+		foreach (UIElement item in children)
+		{
+			if (item is Grid { ColumnDefinitions: not null, ColumnDefinitions: var columnDefinitions } grid && columnDefinitions.Count == 3)
+			{
+				grid.ColumnDefinitions[0].Width = new GridLength(n ? 0.0 : 36.0);
+				grid.ColumnDefinitions[2].Width = new GridLength(n ? 0.0 : 40.0);
+				{
+					foreach (UIElement item2 in grid.Children)
+					{
+						if (item2 is TextBlock)
+						{
+							item2.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+						}
+					}
+					continue;
+				}
+			}
+			if (item is Grid grid2)
+			{
+				grid2.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+			}
+		}
+		if (n)
+		{
+			fpsText.Visibility = Visibility.Collapsed;
+		}
+		profileInfoPanel.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+		profileCard.Padding = (n ? new Thickness(5.0, 9.0, 5.0, 9.0) : new Thickness(8.0, 9.0, 8.0, 9.0));
+	}
+
+	public void RefreshSideProfile()
+	{
+		string text = DiscordAuth.DisplayName();
+		profileNameText.Text = text;
+		DateTime? expiresAtLocal = Rendara.Licensing.License.ExpiresAtLocal;
+		licenseText.Text = ((!Rendara.Licensing.License.IsLifetime) ? ((!expiresAtLocal.HasValue) ? aba.ahi.aL() : (Rendara.Licensing.License.TimeLeftText ?? (aba.ahi.al() + expiresAtLocal.Value.ToString(aba.ahi.aM())))) : aba.ahi.am());
+		string text2 = ((text.Length > 0) ? text.Substring(0, 1).ToUpperInvariant() : aba.ahi.aN());
+		avatarInitial.Text = text2;
+		if (DiscordAuth.LoadCachedAvatar(App.Set.App.DiscordAvatarCache) is { } source)
+		{
+			avatarBorder.Background = new ImageBrush(source)
+			{
+				Stretch = Stretch.UniformToFill
+			};
+			avatarInitial.Visibility = Visibility.Collapsed;
+		}
+		else
+		{
+			avatarBorder.Background = null;
+			avatarInitial.Visibility = Visibility.Visible;
+		}
+	}
+
+	private static void SetMeter(Grid n, Border o, TextBlock p, double q)
+	{
+		if (double.IsNaN(q) || q < 0.0)
+		{
+			p.Text = aba.ahi.an();
+			o.Width = 0.0;
+			return;
+		}
+		q = Math.Min(100.0, q);
+		string text = Math.Round(q).ToString() + aba.ahi.aO();
+		if (p.Text != text)
+		{
+			p.Text = text;
+		}
+		double num = Math.Round(n.ActualWidth * q / 100.0);
+		if (Math.Abs(o.Width - num) >= 1.0 || double.IsNaN(o.Width))
+		{
+			o.Width = num;
+		}
+		string text2 = ((q >= 90.0) ? aba.ahi.ap() : ((q >= 75.0) ? aba.ahi.aP() : aba.ahi.ao()));
+		if (o.Tag as string != text2)
+		{
+			o.Tag = text2;
+			o.Background = ((text2 == aba.ahi.ap()) ? Ui.B(aba.ahi.aR()) : ((text2 == aba.ahi.aP()) ? Ui.B(aba.ahi.aq()) : Ui.Res<Brush>(aba.ahi.aQ())));
+		}
+	}
+
+	private void FitMaximized()
+	{
+		if (base.WindowState != WindowState.Maximized)
+		{
+			rootGrid.Margin = new Thickness(0.0);
+			return;
+		}
+		int[] array = Native.MaximizedOverhang(new WindowInteropHelper(this).Handle);
+		if (array == null)
+		{
+			rootGrid.Margin = new Thickness(8.0);
+			return;
+		}
+		DpiScale dpi = VisualTreeHelper.GetDpi(this);
+		rootGrid.Margin = new Thickness((double)array[0] / dpi.DpiScaleX, (double)array[1] / dpi.DpiScaleY, (double)array[2] / dpi.DpiScaleX, (double)array[3] / dpi.DpiScaleY);
+	}
+
+	private void BuildNav()
+	{
+		RadioButton radio = new RadioButton
+		{
+			Style = Ui.St(aba.ahi.ar()),
+			Tag = aba.ahi.aS(),
+			Content = aba.ahi.@as(),
+			GroupName = aba.ahi.aT()
+		};
+		radio.Click += delegate
+		{
+			radio.IsChecked = false;
+			App.Set.App.Collapsed = !App.Set.App.Collapsed;
+			App.Set.Save();
+			SetCollapsed(App.Set.App.Collapsed, true);
+		};
+		navPanel.Children.Add(radio);
+		navButtons[aba.ahi.aT()] = radio;
+		foreach (KPage p in pages)
+		{
+			if (sectionTitles.TryGetValue(p.Key, out var value))
+			{
+				TextBlock textBlock = new TextBlock
+				{
+					Text = value,
+					FontSize = 10.0,
+					FontWeight = FontWeights.SemiBold,
+					Foreground = Ui.B(aba.ahi.at()),
+					Margin = new Thickness(14.0, 0.0, 0.0, 0.0),
+					VerticalAlignment = VerticalAlignment.Bottom
+				};
+				Border border = new Border
+				{
+					Height = 1.0,
+					Background = Ui.B(aba.ahi.aU()),
+					Margin = new Thickness(14.0, 0.0, 14.0, 0.0),
+					VerticalAlignment = VerticalAlignment.Center,
+					Visibility = Visibility.Collapsed
+				};
+				Grid grid = new Grid
+				{
+					Height = SectionHeight,
+					Margin = new Thickness(0.0, 0.0, 0.0, 6.0)
+				};
+				grid.Children.Add(textBlock);
+				grid.Children.Add(border);
+				navPanel.Children.Add(grid);
+				sectionHeaders.Add(Tuple.Create(textBlock, border));
+			}
+			string key = p.Key;
+			RadioButton radioButton = new RadioButton
+			{
+				Style = Ui.St(aba.ahi.ar()),
+				Tag = p.Icon,
+				Content = NavLabel(p),
+				ToolTip = p.Title
+			};
+			RadioButton radio2 = radioButton;
+			radio2.Checked += delegate
+			{
+				Navigate(key);
+			};
+			navPanel.Children.Add(radio2);
+			navButtons[key] = radio2;
+		}
+	}
+
+	private static string NavLabel(KPage n)
+	{
+		if (!(n.Key == aba.ahi.Q()))
+		{
+			return n.Title;
+		}
+		return aba.ahi.au();
+	}
+
+	private void SetCollapsed(bool n, bool animate)
+	{
+		double num = (n ? 76 : 240);
+		if (animate && App.Animations)
+		{
+			GridLengthAnimation animation = new GridLengthAnimation
+			{
+				From = sidebarColumn.Width,
+				To = new GridLength(num),
+				Duration = TimeSpan.FromMilliseconds(220.0)
+			};
+			sidebarColumn.BeginAnimation(ColumnDefinition.WidthProperty, animation);
+		}
+		else
+		{
+			sidebarColumn.BeginAnimation(ColumnDefinition.WidthProperty, null);
+			sidebarColumn.Width = new GridLength(num);
+		}
+		brandPanel.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+		ApplyCompactStatus(n);
+		foreach (KeyValuePair<string, RadioButton> row in navButtons)
+		{
+			KPage kPage = pages.FirstOrDefault((KPage p) => p.Key == row.Key);
+			row.Value.Content = (n ? aba.ahi.a() : ((kPage != null) ? NavLabel(kPage) : aba.ahi.@as()));
+		}
+		foreach (Tuple<TextBlock, Border> item in sectionHeaders)
+		{
+			item.Item1.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+			item.Item2.Visibility = (n ? Visibility.Visible : Visibility.Collapsed);
+		}
+		navHighlight.Width = (n ? 52 : 216);
+	}
+
+	public void Navigate(string key, string highlight = null)
+	{
+		KPage kPage = pages.FirstOrDefault((KPage p) => p.Key == key);
+		if (kPage == null)
+		{
+			return;
+		}
+		if (navButtons[key].IsChecked != true)
+		{
+			navButtons[key].IsChecked = true;
+		}
+		MoveNavHighlight(key);
+		if (currentPage == kPage)
+		{
+			if (highlight != null)
+			{
+				Highlight(highlight);
+			}
+			return;
+		}
+		if (currentPage != null)
+		{
+			currentPage.OnHide();
+			if (currentPage.Scroller != null)
+			{
+				currentPage.Scroller.Visibility = Visibility.Collapsed;
+			}
+		}
+		currentPage = kPage;
+		if (!kPage.Built)
+		{
+			kPage.Root.Margin = new Thickness(32.0, 8.0, 32.0, 40.0);
+			kPage.Root.MaxWidth = 1640.0;
+			kPage.Scroller = new ScrollViewer
+			{
+				Content = kPage.Root,
+				VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
+				HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled
+			};
+			Ui.SmoothScroll(kPage.Scroller);
+			ScrollViewer scroller = kPage.Scroller;
+			StackPanel root = kPage.Root;
+			SizeChangedEventHandler handler = delegate
+			{
+				double num = scroller.ActualHeight - 8.0 - root.ActualHeight;
+				double num2 = ((num >= 0.0) ? Math.Min(40.0, Math.Floor(num)) : 40.0);
+				if (root.Margin.Bottom != num2)
+				{
+					root.Margin = new Thickness(32.0, 8.0, 32.0, num2);
+				}
+			};
+			scroller.SizeChanged += handler;
+			root.SizeChanged += handler;
+			pageHost.Children.Add(kPage.Scroller);
+			try
+			{
+				kPage.Build();
+			}
+			catch (Exception ex)
+			{
+				Log.Write(aba.ahi.aV() + key + aba.ahi.av() + ex);
+				kPage.Root.Children.Add(Ui.Text(aba.ahi.aW() + ex.Message, 13.0, aba.ahi.aR(), false, true));
+			}
+			kPage.Built = true;
+		}
+		kPage.Scroller.Visibility = Visibility.Visible;
+		Ui.FadeIn(kPage.Root, 8.0, 160, 0);
+		try
+		{
+			kPage.OnShow();
+		}
+		catch (Exception ex2)
+		{
+			Log.Write(aba.ahi.aw() + key + aba.ahi.av() + ex2);
+		}
+		if (highlight != null)
+		{
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				Highlight(highlight);
+			}, DispatcherPriority.Loaded);
+		}
+	}
+
+	private void MoveNavHighlight(string n)
+	{
+		double num = 0.0;
+		foreach (UIElement child in navPanel.Children)
+		{
+			if (child == navButtons[n])
+			{
+				break;
+			}
+			num += ((child is RadioButton) ? 42.0 : 28.0);
+		}
+		if (App.Animations)
+		{
+			CubicEase easingFunction = new CubicEase
+			{
+				EasingMode = EasingMode.EaseOut
+			};
+			navHighlightTransform.BeginAnimation(TranslateTransform.YProperty, new DoubleAnimation(num, TimeSpan.FromMilliseconds(260.0))
+			{
+				EasingFunction = easingFunction
+			});
+			navIndicatorTransform.BeginAnimation(TranslateTransform.YProperty, new DoubleAnimation(num + 10.0, TimeSpan.FromMilliseconds(320.0))
+			{
+				EasingFunction = easingFunction
+			});
+		}
+		else
+		{
+			navHighlightTransform.Y = num;
+			navIndicatorTransform.Y = num + 10.0;
+		}
+	}
+
+	private void Highlight(string n)
+	{
+		if (SearchRows.TryGetValue(n, out var tg))
+		{
+			KPage kPage = pages.FirstOrDefault((KPage p) => p.Key == tg.Item1);
+			kPage?.Reveal(n);
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				tg.Item2.BringIntoView();
+				Ui.Flash(tg.Item2);
+			}, DispatcherPriority.Loaded);
+		}
+	}
+
+	public void Register(string id, string page, Border row)
+	{
+		SearchRows[id] = Tuple.Create(page, row);
+	}
+
+	private void UpdateSearch()
+	{
+		string q = searchBox.Text.Trim();
+		searchResults.Children.Clear();
+		if (q.Length < 2)
+		{
+			searchPopup.IsOpen = false;
+			return;
+		}
+		int num = 0;
+		foreach (Tweak item in App.Tweaks.Where((Tweak t) => t.Name.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0 || t.Desc.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Take(8))
+		{
+			string page = PageForCat(item.Cat);
+			string tid = item.Id;
+			searchResults.Children.Add(SearchResult(item.Name, item.Cat + (item.Active ? aba.ahi.aX() : aba.ahi.a()), aba.ahi.ax(), delegate
+			{
+				Navigate(page, tid);
+			}));
+			num++;
+		}
+		foreach (string[] item2 in quickLinks.Where((string[] e) => e[0].IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Take(6))
+		{
+			string[] it = item2;
+			searchResults.Children.Add(SearchResult(it[0], aba.ahi.aY(), aba.ahi.ay(), delegate
+			{
+				if (it[2] != null)
+				{
+					Navigate(aba.ahi.BM());
+					ExtraPage.OpenSub(it[2]);
+				}
+				else
+				{
+					Navigate(it[1]);
+				}
+			}));
+			num++;
+		}
+		if (num == 0)
+		{
+			searchResults.Children.Add(Ui.M(Ui.Muted(aba.ahi.aZ() + q + aba.ahi.az(), 12.5), 10.0, 8.0, 10.0, 8.0));
+		}
+		searchPopup.IsOpen = true;
+	}
+
+	public static string PageForCat(string cat)
+	{
+		if (!(cat == aba.ahi.BA()) && !(cat == aba.ahi.Ba()))
+		{
+			if (cat == aba.ahi.BB())
+			{
+				return aba.ahi.BD();
+			}
+			if (cat == aba.ahi.Bb())
+			{
+				return aba.ahi.Bd();
+			}
+			if (cat == aba.ahi.BC())
+			{
+				return aba.ahi.BE();
+			}
+			return aba.ahi.Be();
+		}
+		return aba.ahi.Bc();
+	}
+
+	private Button SearchResult(string n, string o, string p, Action q)
+	{
+		Grid grid = Ui.Cols(aba.ahi.BF(), aba.ahi.Bf());
+		grid.Children.Add(Ui.M(Ui.Glyph(p, 13.0, aba.ahi.BG()), 4.0, 0.0, 12.0, 0.0));
+		StackPanel content = Ui.Stack(Ui.Text(n, 13.0, null, true, false), Ui.Muted(o, 11.5));
+		Grid.SetColumn(content, 1);
+		grid.Children.Add(content);
+		Button button = new Button
+		{
+			Content = grid,
+			Style = Ui.St(aba.ahi.Bg()),
+			BorderBrush = Brushes.Transparent,
+			HorizontalContentAlignment = HorizontalAlignment.Left,
+			Padding = new Thickness(10.0, 8.0, 10.0, 8.0),
+			Margin = new Thickness(0.0, 0.0, 0.0, 2.0)
+		};
+		button.Click += delegate
+		{
+			searchPopup.IsOpen = false;
+			searchBox.Text = aba.ahi.a();
+			q();
+		};
+		return button;
+	}
+
+	private void OnTick()
+	{
+		App.TickSnap = App.St.Latest;
+		try
+		{
+			currentPage?.Tick();
+		}
+		catch (Exception ex)
+		{
+			Log.Write(aba.ahi.BH() + currentPage.Key + aba.ahi.av() + ex.Message);
+		}
+		try
+		{
+			string text = System.IO.Path.Combine(Assets.DataDir, aba.ahi.Bh());
+			if (File.Exists(text))
+			{
+				string text2 = File.ReadAllText(text).Trim();
+				File.Delete(text);
+				double result = 0.0;
+				int num = text2.IndexOf('@');
+				if (num > 0)
+				{
+					double.TryParse(text2.Substring(num + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
+					text2 = text2.Substring(0, num);
+				}
+				string preset = null;
+				int num2 = text2.IndexOf('>');
+				if (num2 > 0)
+				{
+					preset = text2.Substring(num2 + 1).Trim();
+					text2 = text2.Substring(0, num2);
+				}
+				if (preset != null && preset.Length > 0 && preset.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0)
+				{
+					string outPath = System.IO.Path.Combine(Assets.DataDir, aba.ahi.BI(), preset + aba.ahi.Bi());
+					DispatcherTimer shot = new DispatcherTimer
+					{
+						Interval = TimeSpan.FromMilliseconds(2600.0)
+					};
+					shot.Tick += delegate
+					{
+						shot.Stop();
+						try
+						{
+							Directory.CreateDirectory(System.IO.Path.GetDirectoryName(outPath));
+							int num3 = (int)rootGrid.ActualWidth;
+							int num4 = (int)rootGrid.ActualHeight;
+							if (num3 > 0 && num4 > 0)
+							{
+								RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap(num3, num4, 96.0, 96.0, PixelFormats.Pbgra32);
+								DrawingVisual drawingVisual = new DrawingVisual();
+								using (DrawingContext drawingContext = drawingVisual.RenderOpen())
+								{
+									drawingContext.DrawRectangle(Brushes.Black, null, new Rect(0.0, 0.0, num3, num4));
+									drawingContext.DrawRectangle(new VisualBrush(rootGrid), null, new Rect(0.0, 0.0, num3, num4));
+								}
+								renderTargetBitmap.Render(drawingVisual);
+								PngBitmapEncoder pngBitmapEncoder = new PngBitmapEncoder();
+								pngBitmapEncoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
+								using FileStream fileStream = File.Create(outPath);
+								pngBitmapEncoder.Save(fileStream);
+							}
+						}
+						catch (Exception ex2)
+						{
+							Log.Write(aba.ahi.NI() + Log.Describe(ex2));
+						}
+					};
+					shot.Start();
+				}
+				string[] seg = text2.Split(':');
+				if (seg[0] == aba.ahi.BJ())
+				{
+					Navigate(aba.ahi.Bj());
+					Welcome.Show(seg.Length > 1 && seg[1].StartsWith(aba.ahi.BK()), seg.Length > 1 && seg[1].StartsWith(aba.ahi.Bk()), seg.Length > 1 && seg[1].StartsWith(aba.ahi.BL()));
+				}
+				else if (seg[0] == aba.ahi.Bl() && seg.Length > 1)
+				{
+					if (GamePreset.All.FirstOrDefault((GamePreset gp) => gp.Name.Equals(seg[1], StringComparison.OrdinalIgnoreCase)) is { } game)
+					{
+						Navigate(aba.ahi.Bj());
+						GameSetup.Show(game);
+					}
+				}
+				if (pages.Any((KPage p) => p.Key == seg[0]))
+				{
+					Navigate(seg[0]);
+					if (seg.Length > 1 && seg[0] == aba.ahi.BM())
+					{
+						ExtraPage.OpenSub(seg[1]);
+					}
+					double snap = result;
+					base.Dispatcher.BeginInvoke((Action)delegate
+					{
+						currentPage?.Scroller?.ScrollToVerticalOffset(snap);
+					}, DispatcherPriority.Background);
+				}
+			}
+		}
+		catch
+		{
+		}
+		FpsData latest = App.Fps.Latest;
+		if (App.Fps.Running && latest != null && !string.IsNullOrEmpty(latest.App))
+		{
+			statusDot.Fill = Ui.B(aba.ahi.Bm());
+			statusText.Text = latest.App;
+			fpsText.Text = latest.Fps + aba.ahi.BN() + latest.Low1;
+			fpsText.Visibility = (statusCompact ? Visibility.Collapsed : Visibility.Visible);
+		}
+		else
+		{
+			string text3 = App.Prof.Active.FirstOrDefault();
+			string active = App.Sess?.Active;
+			statusDot.Fill = Ui.B((text3 != null || active != null) ? aba.ahi.Bm() : aba.ahi.Bn());
+			statusText.Text = ((active != null) ? (active + aba.ahi.BP()) : ((text3 != null) ? (text3 + aba.ahi.Bo()) : aba.ahi.BO()));
+			fpsText.Visibility = Visibility.Collapsed;
+		}
+		StatsSnapshot tickSnap = App.TickSnap;
+		if (tickSnap != null)
+		{
+			SetMeter(cpuTrack, cpuBar, cpuText, tickSnap.Cpu);
+			SetMeter(gpuTrack, gpuBar, gpuText, tickSnap.Gpu);
+			SetMeter(ramTrack, ramBar, ramText, tickSnap.RamPct);
+			if (statusCompact)
+			{
+				statusCard.ToolTip = aba.ahi.Bp() + cpuText.Text + aba.ahi.BQ() + gpuText.Text + aba.ahi.Bq() + ramText.Text + aba.ahi.BR() + statusText.Text;
+			}
+			else if (statusCard.ToolTip != null)
+			{
+				statusCard.ToolTip = null;
+			}
+		}
+		OverlayManager.Tick();
+	}
+
+	private void SetTaskPulse(bool n)
+	{
+		if (n && App.Animations)
+		{
+			taskPulse.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(1.0, 0.25, TimeSpan.FromMilliseconds(650.0))
+			{
+				AutoReverse = true,
+				RepeatBehavior = RepeatBehavior.Forever
+			});
+		}
+		else
+		{
+			taskPulse.BeginAnimation(UIElement.OpacityProperty, null);
+		}
+	}
+
+	private static bool IsIssue(string n)
+	{
+		if (!(n == aba.ahi.Br()))
+		{
+			return n == aba.ahi.aP();
+		}
+		return true;
+	}
+
+	public void AddLog(string text, string level)
+	{
+		text = logCleanup.Replace(text ?? aba.ahi.a(), aba.ahi.a());
+		if (text.StartsWith(aba.ahi.BS(), StringComparison.Ordinal))
+		{
+			level = aba.ahi.Br();
+		}
+		LogEntry entry = new LogEntry
+		{
+			Time = DateTime.Now,
+			Text = text,
+			Level = level
+		};
+		entry.Row = BuildLogRow(entry);
+		logEntries.Add(entry);
+		if (IsIssue(level))
+		{
+			issueCount++;
+		}
+		entry.Row.Visibility = ((logIssuesRadio.IsChecked.GetValueOrDefault() && !IsIssue(level)) ? Visibility.Collapsed : Visibility.Visible);
+		logList.Children.Add(entry.Row);
+		if (logEntries.Count > 1000)
+		{
+			LogEntry oldest = logEntries[0];
+			logEntries.RemoveAt(0);
+			logList.Children.Remove(oldest.Row);
+			if (IsIssue(oldest.Level))
+			{
+				issueCount--;
+			}
+		}
+		UpdateLogSummary();
+		if (logScroller.VerticalOffset >= logScroller.ScrollableHeight - 24.0)
+		{
+			logScroller.ScrollToEnd();
+		}
+		if (level != aba.ahi.Bs())
+		{
+			activityText.Text = text.TrimStart('✓', '✗', '↺', ' ');
+		}
+		if (level == aba.ahi.Br() && logPanel.Visibility != Visibility.Visible)
+		{
+			logToggleButton.Content = aba.ahi.BT() + issueCount;
+		}
+	}
+
+	private FrameworkElement BuildLogRow(LogEntry n)
+	{
+		string p;
+		string q;
+		string level = n.Level;
+		if (level == aba.ahi.Bs())
+		{
+			p = aba.ahi.Bt();
+			q = aba.ahi.BG();
+		}
+		else if (level == aba.ahi.Br())
+		{
+			p = aba.ahi.BU();
+			q = aba.ahi.aR();
+		}
+		else if (level == aba.ahi.aP())
+		{
+			p = aba.ahi.Bu();
+			q = aba.ahi.aq();
+		}
+		else if (level == aba.ahi.ao())
+		{
+			p = aba.ahi.BV();
+			q = aba.ahi.Bm();
+		}
+		else
+		{
+			p = aba.ahi.Bv();
+			q = aba.ahi.BW();
+		}
+		string text = n.Text.TrimStart('✓', '✗', '↺', '▶', ' ');
+		TextBlock textBlock = Ui.Text(n.Time.ToString(aba.ahi.Bw()), 11.5, aba.ahi.BX(), false, false);
+		textBlock.FontFamily = Ui.Res<FontFamily>(aba.ahi.Bx());
+		textBlock.Width = 70.0;
+		textBlock.VerticalAlignment = VerticalAlignment.Top;
+		textBlock.Margin = new Thickness(0.0, 1.0, 0.0, 0.0);
+		TextBlock textBlock2 = Ui.Glyph(p, 11.5, q);
+		textBlock2.Width = 22.0;
+		textBlock2.VerticalAlignment = VerticalAlignment.Top;
+		textBlock2.Margin = new Thickness(0.0, 3.0, 0.0, 0.0);
+		TextBlock textBlock3 = Ui.Text(text, 12.5, (n.Level == aba.ahi.Bs()) ? aba.ahi.Bz() : ((n.Level == aba.ahi.BY()) ? aba.ahi.BZ() : aba.ahi.By()), n.Level == aba.ahi.Bs(), true);
+		Grid grid = Ui.Cols(aba.ahi.BF(), aba.ahi.BF(), aba.ahi.Bf());
+		grid.Children.Add(textBlock);
+		Grid.SetColumn(textBlock2, 1);
+		grid.Children.Add(textBlock2);
+		Grid.SetColumn(textBlock3, 2);
+		grid.Children.Add(textBlock3);
+		Border row = new Border
+		{
+			Child = grid,
+			Padding = new Thickness(8.0, 4.0, 8.0, 4.0),
+			CornerRadius = new CornerRadius(6.0),
+			Margin = new Thickness(0.0, (n.Level == aba.ahi.Bs()) ? 6 : 0, 0.0, 0.0),
+			Background = ((n.Level == aba.ahi.Br()) ? Ui.B(aba.ahi.bA()) : Brushes.Transparent)
+		};
+		row.MouseEnter += delegate
+		{
+			if (n.Level != aba.ahi.Br())
+			{
+				row.Background = Ui.B(aba.ahi.Ni());
+			}
+		};
+		row.MouseLeave += delegate
+		{
+			row.Background = ((n.Level == aba.ahi.Br()) ? Ui.B(aba.ahi.bA()) : Brushes.Transparent);
+		};
+		return row;
+	}
+
+	private void UpdateLogSummary()
+	{
+		logSummaryText.Text = logEntries.Count + aba.ahi.ba() + ((issueCount > 0) ? (aba.ahi.bB() + issueCount + aba.ahi.bb() + ((issueCount == 1) ? aba.ahi.a() : aba.ahi.bC())) : aba.ahi.a());
+	}
+
+	private void ApplyLogFilter()
+	{
+		bool flag = logIssuesRadio.IsChecked.GetValueOrDefault();
+		foreach (LogEntry entry in logEntries)
+		{
+			entry.Row.Visibility = ((flag && !IsIssue(entry.Level)) ? Visibility.Collapsed : Visibility.Visible);
+		}
+		logScroller.ScrollToEnd();
+	}
+
+	private void ToggleLog(bool? n = null)
+	{
+		bool flag = n ?? (logPanel.Visibility != Visibility.Visible);
+		logPanel.Visibility = (flag ? Visibility.Visible : Visibility.Collapsed);
+		if (flag)
+		{
+			logToggleButton.Content = aba.ahi.bc();
+			Ui.FadeIn(logPanel, 10.0, 180, 0);
+			logScroller.ScrollToEnd();
+		}
+	}
+
+	private void WireLog()
+	{
+		logAllRadio.Checked += OnLogAllChecked;
+		logIssuesRadio.Checked += OnLogIssuesChecked;
+		closeLogButton.Click += OnLogCloseClick;
+		clearLogButton.Click += OnLogClearClick;
+		copyLogButton.Click += OnLogCopyClick;
+		openLogFileButton.Click += OnLogOpenClick;
+		UpdateLogSummary();
+		base.PreviewKeyDown += OnWindowPreviewKeyDown;
+	}
+
+	public void Notify(string text)
+	{
+		AddLog(text, aba.ahi.aP());
+		ShowToast(text);
+		if (!base.IsActive && trayIcon != null && trayIcon.Visible)
+		{
+			trayIcon.ShowBalloonTip(5000, aba.ahi.E(), text, WF.ToolTipIcon.Warning);
+		}
+	}
+
+	public void ShowToast(string text, string actionLabel, Action action)
+	{
+		ShowToast(text);
+		toastAction = action;
+		toastActionButton.Content = actionLabel;
+		toastActionButton.Visibility = Visibility.Visible;
+		toastTimer.Stop();
+		toastTimer.Interval = TimeSpan.FromSeconds(7.0);
+		toastTimer.Start();
+	}
+
+	public void ShowToast(string text)
+	{
+		toastAction = null;
+		toastActionButton.Visibility = Visibility.Collapsed;
+		toastTimer.Interval = TimeSpan.FromSeconds(4.5);
+		toastText.Text = text;
+		toast.Visibility = Visibility.Visible;
+		if (App.Animations)
+		{
+			Ui.FadeIn(toast, 18.0, 260, 0);
+		}
+		toastTimer.Stop();
+		toastTimer.Start();
+		if (!base.IsVisible && trayIcon != null && trayIcon.Visible)
+		{
+			trayIcon.ShowBalloonTip(2500, aba.ahi.E(), text, WF.ToolTipIcon.Info);
+		}
+	}
+
+	private void HideToast()
+	{
+		toastTimer.Stop();
+		toast.Visibility = Visibility.Collapsed;
+	}
+
+	public bool Ask(string text, string title = "Rendara Tweaks")
+	{
+		return MessageBox.Show(this, text, title, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+	}
+
+	public void ShowRestartBanner()
+	{
+		SetRestartBanner(show: true);
+	}
+
+	public void SetRestartBanner(bool show)
+	{
+		base.Dispatcher.BeginInvoke((Action)delegate
+		{
+			if (show)
+			{
+				restartBanner.Visibility = Visibility.Visible;
+				Ui.FadeIn(restartBanner, -8.0, 240, 0);
+			}
+			else
+			{
+				restartBanner.Visibility = Visibility.Collapsed;
+			}
+		});
+	}
+
+	private void CreateTray()
+	{
+		trayIcon = new WF.NotifyIcon
+		{
+			Text = aba.ahi.E(),
+			Visible = true
+		};
+		try
+		{
+			trayIcon.Icon = new System.Drawing.Icon(System.IO.Path.Combine(Assets.EngineDir, aba.ahi.bD()));
+		}
+		catch
+		{
+			trayIcon.Icon = System.Drawing.SystemIcons.Application;
+		}
+		WF.ContextMenuStrip contextMenuStrip = new WF.ContextMenuStrip();
+		contextMenuStrip.Items.Add(aba.ahi.bd(), null, delegate
+		{
+			ShowFromTray();
+		});
+		contextMenuStrip.Items.Add(new WF.ToolStripSeparator());
+		contextMenuStrip.Items.Add(aba.ahi.bE(), null, delegate
+		{
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				ShowFromTray();
+				Actions.GameBoost();
+			});
+		});
+		contextMenuStrip.Items.Add(aba.ahi.be(), null, delegate
+		{
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				Actions.FreeRam();
+			});
+		});
+		WF.ToolStripMenuItem crosshair = new WF.ToolStripMenuItem(aba.ahi.bF());
+		crosshair.Click += delegate
+		{
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				App.Set.Crosshair.On = !App.Set.Crosshair.On;
+				App.Set.Save();
+				OverlayManager.SetCrosshair(App.Set.Crosshair.On);
+			});
+		};
+		WF.ToolStripMenuItem keys = new WF.ToolStripMenuItem(aba.ahi.bf());
+		keys.Click += delegate
+		{
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				App.Set.Keys.On = !App.Set.Keys.On;
+				App.Set.Save();
+				OverlayManager.SetKeys(App.Set.Keys.On);
+			});
+		};
+		contextMenuStrip.Items.Add(crosshair);
+		contextMenuStrip.Items.Add(keys);
+		contextMenuStrip.Opening += delegate
+		{
+			crosshair.Checked = App.Set.Crosshair.On;
+			keys.Checked = App.Set.Keys.On;
+		};
+		contextMenuStrip.Items.Add(new WF.ToolStripSeparator());
+		contextMenuStrip.Items.Add(aba.ahi.bG(), null, delegate
+		{
+			exiting = true;
+			App.ExitApp();
+		});
+		trayIcon.ContextMenuStrip = contextMenuStrip;
+		trayIcon.DoubleClick += delegate
+		{
+			ShowFromTray();
+		};
+	}
+
+	public void DisposeTray()
+	{
+		if (trayIcon != null)
+		{
+			trayIcon.Visible = false;
+			trayIcon.Dispose();
+			trayIcon = null;
+		}
+	}
+
+	public void StartHidden()
+	{
+		trayIcon.Visible = true;
+	}
+
+	private void ShowFromTray()
+	{
+		Show();
+		base.WindowState = WindowState.Normal;
+		Activate();
+	}
+
+	private void OnWindowClosing(object? n, CancelEventArgs o)
+	{
+		if (exiting)
+		{
+			return;
+		}
+		if (App.Set.App.Tray && (OverlayManager.AnyOpen || App.Prof.Active.Count > 0 || App.Set.Profiles.Any((GameProfile p) => p.Enabled) || App.Det.Active))
+		{
+			o.Cancel = true;
+			Hide();
+			trayIcon.Visible = true;
+			trayIcon.ShowBalloonTip(2500, aba.ahi.bg(), aba.ahi.bH(), WF.ToolTipIcon.Info);
+			return;
+		}
+		if (App.Eng.Busy && !Ask(aba.ahi.bh(), aba.ahi.E()))
+		{
+			o.Cancel = true;
+			return;
+		}
+		exiting = true;
+		App.ExitApp();
+	}
+
+	[DebuggerNonUserCode]
+	[GeneratedCode("PresentationBuildTasks", "8.0.34.0")]
+	public void InitializeComponent()
+	{
+		if (!contentLoaded)
+		{
+			contentLoaded = true;
+			Application.LoadComponent(this, new Uri(aba.ahi.bI(), UriKind.Relative));
+		}
+	}
+
+	[DebuggerNonUserCode]
+	[GeneratedCode("PresentationBuildTasks", "8.0.34.0")]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	void IComponentConnector.Connect(int n, object o)
+	{
+		switch (n)
+		{
+		case 1:
+			rootGrid = (Grid)o;
+			break;
+		case 2:
+			sidebarColumn = (ColumnDefinition)o;
+			break;
+		case 3:
+			logoImage = (Image)o;
+			break;
+		case 4:
+			brandPanel = (StackPanel)o;
+			break;
+		case 5:
+			appTitleText = (TextBlock)o;
+			break;
+		case 6:
+			profileCard = (Border)o;
+			break;
+		case 7:
+			avatarBorder = (Border)o;
+			break;
+		case 8:
+			avatarInitial = (TextBlock)o;
+			break;
+		case 9:
+			profileInfoPanel = (StackPanel)o;
+			break;
+		case 10:
+			profileNameText = (TextBlock)o;
+			break;
+		case 11:
+			licenseText = (TextBlock)o;
+			break;
+		case 12:
+			statusCard = (Border)o;
+			break;
+		case 13:
+			statusDot = (Ellipse)o;
+			break;
+		case 14:
+			statusText = (TextBlock)o;
+			break;
+		case 15:
+			cpuTrack = (Grid)o;
+			break;
+		case 16:
+			cpuBar = (Border)o;
+			break;
+		case 17:
+			cpuText = (TextBlock)o;
+			break;
+		case 18:
+			gpuTrack = (Grid)o;
+			break;
+		case 19:
+			gpuBar = (Border)o;
+			break;
+		case 20:
+			gpuText = (TextBlock)o;
+			break;
+		case 21:
+			ramTrack = (Grid)o;
+			break;
+		case 22:
+			ramBar = (Border)o;
+			break;
+		case 23:
+			ramText = (TextBlock)o;
+			break;
+		case 24:
+			fpsText = (TextBlock)o;
+			break;
+		case 25:
+			navHighlight = (Border)o;
+			break;
+		case 26:
+			navHighlightTransform = (TranslateTransform)o;
+			break;
+		case 27:
+			navIndicator = (Border)o;
+			break;
+		case 28:
+			navIndicatorTransform = (TranslateTransform)o;
+			break;
+		case 29:
+			navPanel = (StackPanel)o;
+			break;
+		case 30:
+			searchBox = (TextBox)o;
+			break;
+		case 31:
+			searchPopup = (Popup)o;
+			break;
+		case 32:
+			searchResults = (StackPanel)o;
+			break;
+		case 33:
+			taskBadge = (Border)o;
+			break;
+		case 34:
+			taskPulse = (Ellipse)o;
+			break;
+		case 35:
+			taskText = (TextBlock)o;
+			break;
+		case 36:
+			minimizeButton = (Button)o;
+			break;
+		case 37:
+			maximizeButton = (Button)o;
+			break;
+		case 38:
+			closeButton = (Button)o;
+			break;
+		case 39:
+			restartBanner = (Border)o;
+			break;
+		case 40:
+			restartButton = (Button)o;
+			break;
+		case 41:
+			pageHost = (Grid)o;
+			break;
+		case 42:
+			logPanel = (Border)o;
+			break;
+		case 43:
+			logAllRadio = (RadioButton)o;
+			break;
+		case 44:
+			logIssuesRadio = (RadioButton)o;
+			break;
+		case 45:
+			logSummaryText = (TextBlock)o;
+			break;
+		case 46:
+			copyLogButton = (Button)o;
+			break;
+		case 47:
+			openLogFileButton = (Button)o;
+			break;
+		case 48:
+			clearLogButton = (Button)o;
+			break;
+		case 49:
+			closeLogButton = (Button)o;
+			break;
+		case 50:
+			logScroller = (ScrollViewer)o;
+			break;
+		case 51:
+			logList = (StackPanel)o;
+			break;
+		case 52:
+			activityDot = (Ellipse)o;
+			break;
+		case 53:
+			activityText = (TextBlock)o;
+			break;
+		case 54:
+			activityProgress = (ProgressBar)o;
+			break;
+		case 55:
+			logToggleButton = (Button)o;
+			break;
+		case 56:
+			toast = (Border)o;
+			break;
+		case 57:
+			toastTransform = (TranslateTransform)o;
+			break;
+		case 58:
+			toastText = (TextBlock)o;
+			break;
+		case 59:
+			toastActionButton = (Button)o;
+			break;
+		default:
+			contentLoaded = true;
+			break;
+		}
+	}
+
+	private void ApplyDarkFrame(object n, EventArgs o)
+	{
+		try
+		{
+			Native.DarkRounded(new WindowInteropHelper(this).Handle);
+		}
+		catch
+		{
+		}
+	}
+
+	private void OnWindowLoaded(object n, RoutedEventArgs o)
+	{
+		AppLook.TintTree(this);
+		if (App.Animations)
+		{
+			rootGrid.Opacity = 0.0;
+			Grid grid = rootGrid;
+			DependencyProperty opacityProperty = UIElement.OpacityProperty;
+			EasingFunctionBase easingFunction = new CubicEase
+			{
+				EasingMode = EasingMode.EaseOut
+			};
+			grid.BeginAnimation(opacityProperty, new DoubleAnimation(1.0, TimeSpan.FromMilliseconds(320.0))
+			{
+				EasingFunction = easingFunction
+			});
+		}
+		Navigate(aba.ahi.Bj());
+		SetCollapsed(App.Set.App.Collapsed, false);
+		RefreshSideProfile();
+	}
+
+	private void OnWindowStateChanged(object? n, EventArgs o)
+	{
+		FitMaximized();
+		base.Dispatcher.BeginInvoke(new Action(FitMaximized), DispatcherPriority.Loaded);
+	}
+
+	private void OnMinimizeClick(object n, RoutedEventArgs o)
+	{
+		base.WindowState = WindowState.Minimized;
+	}
+
+	private void OnMaximizeClick(object n, RoutedEventArgs o)
+	{
+		base.WindowState = ((base.WindowState == WindowState.Maximized) ? WindowState.Normal : WindowState.Maximized);
+	}
+
+	private void OnCloseClick(object n, RoutedEventArgs o)
+	{
+		Close();
+	}
+
+	private void OnProfileClick(object n, MouseButtonEventArgs o)
+	{
+		Navigate(aba.ahi.Cc());
+	}
+
+	private void OnProfileEnter(object n, MouseEventArgs o)
+	{
+		profileCard.Background = Ui.B(aba.ahi.CD());
+	}
+
+	private void OnProfileLeave(object n, MouseEventArgs o)
+	{
+		profileCard.Background = Ui.B(aba.ahi.Cd());
+	}
+
+	private void OnLogToggleClick(object n, RoutedEventArgs o)
+	{
+		ToggleLog();
+	}
+
+	private void OnTaskBadgeClick(object n, MouseButtonEventArgs o)
+	{
+		if (OptimizeProgress.Current != null)
+		{
+			OptimizeProgress.Current.Restore();
+		}
+		else
+		{
+			ToggleLog(true);
+		}
+	}
+
+	private void OnRestartClick(object n, RoutedEventArgs o)
+	{
+		if (Ask(aba.ahi.CE(), aba.ahi.E()))
+		{
+			Process.Start(new ProcessStartInfo(aba.ahi.Ce(), aba.ahi.CF())
+			{
+				CreateNoWindow = true,
+				UseShellExecute = false
+			});
+		}
+	}
+
+	private void OnToastTimerTick(object? n, EventArgs o)
+	{
+		HideToast();
+	}
+
+	private void OnToastActionClick(object n, RoutedEventArgs o)
+	{
+		Action action = toastAction;
+		toastAction = null;
+		HideToast();
+		action?.Invoke();
+	}
+
+	private void OnTickTimer(object? n, EventArgs o)
+	{
+		OnTick();
+	}
+
+	private void OnTaskStarted(string n)
+	{
+		base.Dispatcher.BeginInvoke((Action)delegate
+		{
+			taskBadge.Visibility = Visibility.Visible;
+			taskText.Text = n + ((App.Eng.Queued > 1) ? (aba.ahi.Nf() + (App.Eng.Queued - 1) + aba.ahi.fk()) : aba.ahi.a());
+			activityProgress.Visibility = Visibility.Visible;
+			activityProgress.Value = 0.0;
+			activityDot.Fill = Ui.B(aba.ahi.BG());
+			AddLog(aba.ahi.NG() + n, aba.ahi.Bs());
+			SetTaskPulse(true);
+		});
+	}
+
+	private void OnTaskFinished(string n, bool cancelled)
+	{
+		base.Dispatcher.BeginInvoke((Action)delegate
+		{
+			if (App.Eng.Queued == 0)
+			{
+				taskBadge.Visibility = Visibility.Collapsed;
+				activityProgress.Visibility = Visibility.Hidden;
+				activityDot.Fill = Ui.B(aba.ahi.Bm());
+				activityText.Text = (cancelled ? aba.ahi.NH() : aba.ahi.Ng());
+				SetTaskPulse(false);
+			}
+		});
+	}
+
+	private void OnActLogLine(string n, string o)
+	{
+		base.Dispatcher.BeginInvoke((Action)delegate
+		{
+			AddLog(n, o);
+		});
+	}
+
+	private void OnReadLogLine(string n, string o)
+	{
+		if (o == aba.ahi.Br())
+		{
+			base.Dispatcher.BeginInvoke((Action)delegate
+			{
+				AddLog(n, o);
+			});
+		}
+	}
+
+	private void OnProgress(double n, string o)
+	{
+		base.Dispatcher.BeginInvoke((Action)delegate
+		{
+			activityProgress.Value = n;
+			if (!string.IsNullOrEmpty(o))
+			{
+				activityText.Text = o;
+			}
+		});
+	}
+
+	private DispatcherOperation OnReadReady(Task<bool> n)
+	{
+		return base.Dispatcher.BeginInvoke((Action)delegate
+		{
+			if (App.Eng.Queued == 0)
+			{
+				activityText.Text = (n.Result ? aba.ahi.NH() : aba.ahi.Nh());
+			}
+		});
+	}
+
+	private void OnSearchTextChanged(object n, TextChangedEventArgs o)
+	{
+		UpdateSearch();
+	}
+
+	private void OnSearchFocus(object n, KeyboardFocusChangedEventArgs o)
+	{
+		if (searchBox.Text.Length > 0)
+		{
+			UpdateSearch();
+		}
+	}
+
+	private void OnSearchKeyDown(object n, KeyEventArgs o)
+	{
+		if (o.Key == Key.Escape)
+		{
+			searchBox.Text = aba.ahi.a();
+			searchPopup.IsOpen = false;
+		}
+		else if (o.Key == Key.Return && searchResults.Children.Count > 0)
+		{
+			(searchResults.Children[0] as Button)?.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
+		}
+	}
+
+	private void OnLogAllChecked(object n, RoutedEventArgs o)
+	{
+		ApplyLogFilter();
+	}
+
+	private void OnLogIssuesChecked(object n, RoutedEventArgs o)
+	{
+		ApplyLogFilter();
+	}
+
+	private void OnLogCloseClick(object n, RoutedEventArgs o)
+	{
+		ToggleLog(false);
+	}
+
+	private void OnLogClearClick(object n, RoutedEventArgs o)
+	{
+		logEntries.Clear();
+		logList.Children.Clear();
+		issueCount = 0;
+		UpdateLogSummary();
+	}
+
+	private void OnLogCopyClick(object n, RoutedEventArgs o)
+	{
+		bool filter = logIssuesRadio.IsChecked.GetValueOrDefault();
+		string text = string.Join(Environment.NewLine, logEntries.Where((LogEntry e) => !filter || IsIssue(e.Level)).Select((LogEntry e) => aba.ahi.Lj() + e.Time.ToString(aba.ahi.LK()) + aba.ahi.Lk() + e.Text));
+		try
+		{
+			Clipboard.SetText((text.Length > 0) ? text : aba.ahi.D());
+			ShowToast(aba.ahi.Cf());
+		}
+		catch (Exception ex)
+		{
+			ShowToast(aba.ahi.CG() + ex.Message);
+		}
+	}
+
+	private void OnLogOpenClick(object n, RoutedEventArgs o)
+	{
+		try
+		{
+			Process.Start(new ProcessStartInfo(Log.Path)
+			{
+				UseShellExecute = true
+			});
+		}
+		catch (Exception ex)
+		{
+			ShowToast(aba.ahi.Cg() + ex.Message);
+		}
+	}
+
+	private void OnWindowPreviewKeyDown(object n, KeyEventArgs o)
+	{
+		bool flag = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+		if (flag && (o.Key == Key.K || o.Key == Key.F))
+		{
+			searchBox.Focus();
+			searchBox.SelectAll();
+			o.Handled = true;
+		}
+		else if (flag && o.Key == Key.L)
+		{
+			ToggleLog();
+			o.Handled = true;
+		}
+		else if (o.Key == Key.Escape && !searchBox.IsKeyboardFocused && logPanel.Visibility == Visibility.Visible)
+		{
+			ToggleLog(false);
+			o.Handled = true;
+		}
+	}
+
+	private sealed class LogEntry
+	{
+		public DateTime Time;
+
+		public string Text;
+
+		public string Level;
+
+		public FrameworkElement Row;
+	}
+}

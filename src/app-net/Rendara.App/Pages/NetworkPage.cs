@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Rendara.Controls;
+using Rendara.Core;
+
+namespace Rendara.Pages;
+
+public sealed class NetworkPage : KPage
+{
+    private StackPanel networkPanel;
+    private StackPanel dnsResults;
+    private StackPanel latencyResults;
+    private WrapPanel dnsPills;
+    private TextBlock dnsNote;
+    private TextBlock latencyNote;
+    private bool loaded;
+
+    public override string Key { get => aba.ahi.Bd(); }
+    public override string Title { get => aba.ahi.Bb(); }
+    public override string Subtitle { get => aba.ahi.tm(); }
+    public override string Icon { get => aba.ahi.FC(); }
+
+    public override void Build()
+    {
+        Header();
+        networkPanel = new StackPanel(); Root.Children.Add(networkPanel);
+
+        dnsNote = Ui.M(Ui.Muted(aba.ahi.tN(), 12.5), top: 3, bottom: 14);
+        dnsResults = new StackPanel();
+        dnsPills = Ui.Pills(aba.ahi.NT(), DnsChoices, null, SetDns, aba.ahi.tn(), aba.ahi.tO(), aba.ahi.to(), aba.ahi.tP(), aba.ahi.tp(), aba.ahi.tQ());
+        var dnsHead = Ui.Add(Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()), Ui.Stack(Ui.H2(aba.ahi.tq()), dnsNote), Ui.At(Ui.VC(Ui.Btn(aba.ahi.tR(), aba.ahi.cd(), RunDnsBenchmark)), 1, 0));
+        var dnsCard = Ui.Card(Ui.Stack(dnsHead, dnsPills, Ui.M(dnsResults, top: 10)), aba.ahi.Oz());
+
+        latencyNote = Ui.M(Ui.Muted(aba.ahi.tr(), 12.5), top: 3, bottom: 14);
+        latencyResults = new StackPanel();
+        var latencyHead = Ui.Add(Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()), Ui.Stack(Ui.H2(aba.ahi.tS()), latencyNote), Ui.At(Ui.VC(Ui.Btn(aba.ahi.ts(), aba.ahi.cd(), RunLatencyTest)), 1, 0));
+        var latencyCard = Ui.Card(Ui.Stack(latencyHead, latencyResults), aba.ahi.Oz());
+
+        Root.Children.Add(Ui.M(Ui.Columns(14, dnsCard, latencyCard), top: 14));
+
+        Root.Children.Add(Ui.M(Ui.Section(aba.ahi.tT()), 4, 28, 0, 10));
+        var actions = new StackPanel();
+        Ui.AddRow(actions, Ui.Row(aba.ahi.tt(), aba.ahi.tU(), aba.ahi.tu(), Ui.Btn(aba.ahi.tV(), aba.ahi.OZ(), () => App.Eng.Fire(aba.ahi.zW(), aba.ahi.zw(), onDone: _ => App.Toast(aba.ahi.zX())))));
+        Ui.AddRow(actions, Ui.Row(aba.ahi.FB(), aba.ahi.tv(), aba.ahi.tW(), Ui.Btn(aba.ahi.tV(), aba.ahi.OZ(), () => App.Eng.Fire(aba.ahi.tz(), aba.ahi.UA(), onDone: _ => { App.Toast(aba.ahi.Ua()); RefreshNetworks(); }))));
+        Ui.AddRow(actions, Ui.Row(aba.ahi.Bu(), aba.ahi.tw(), aba.ahi.tX(), Ui.Btn(aba.ahi.tx(), aba.ahi.OZ(), () => { if (App.Win.Ask(aba.ahi.zx(), aba.ahi.zY())) App.Eng.Fire(aba.ahi.zy(), aba.ahi.zZ(), onDone: _ => App.Win.ShowRestartBanner()); })));
+        Ui.AddRow(actions, Ui.Row(aba.ahi.Eg(), aba.ahi.tY(), aba.ahi.ty(), Ui.Btn(aba.ahi.aY(), aba.ahi.OZ(), () => Actions.OpenUrl(aba.ahi.zz()))));
+        Root.Children.Add(actions);
+
+        Root.Children.Add(Ui.M(Ui.Section(aba.ahi.tZ()), 4, 28, 0, 10));
+        var tw = new StackPanel();
+        TweakUi.Build(tw, aba.ahi.Bb(), Key);
+        Root.Children.Add(tw);
+    }
+
+    static readonly string[] DnsChoices = new[] { aba.ahi.BF(), aba.ahi.tO(), aba.ahi.to(), aba.ahi.tP(), aba.ahi.tp(), aba.ahi.tQ() };
+
+    public override void OnShow()
+    {
+        if (!loaded) { loaded = true; RefreshNetworks(); }
+    }
+
+    async void RefreshNetworks()
+    {
+        networkPanel.Children.Clear();
+        networkPanel.Children.Add(Ui.Card(Ui.Muted(aba.ahi.aAC(), 12.5), aba.ahi.Oz()));
+        try
+        {
+            JsonElement d = await App.Eng.QuerySlow(aba.ahi.aAc());
+            networkPanel.Children.Clear();
+            List<JsonElement> a = J.A(d, aba.ahi.aAD());
+            if (a.Count == 0) { networkPanel.Children.Add(Ui.Card(Ui.Text(aba.ahi.aAd(), 13, aba.ahi.aR(), wrap: true), aba.ahi.Oz())); return; }
+            var items = new List<UIElement>();
+            foreach (JsonElement n in a.Take(2))
+            {
+                bool wifi = J.B(n, aba.ahi.aAE());
+                var iconBox = new Border { Width = 46, Height = 46, CornerRadius = new CornerRadius(13), Background = Ui.Res<Brush>(aba.ahi.CK()), Child = Ui.Glyph(wifi ? aba.ahi.aAe() : aba.ahi.Fe(), 19, aba.ahi.BG()), Margin = new Thickness(0, 0, 16, 0) };
+                var titleBlock = Ui.Stack(Ui.Text(wifi && J.S(n, aba.ahi.aAF(), aba.ahi.a()) != aba.ahi.a() ? J.S(n, aba.ahi.aAF(), aba.ahi.a()) : J.S(n, aba.ahi.DG(), aba.ahi.a()), 15, bold: true), Ui.M(Ui.Muted(J.S(n, aba.ahi.mG(), aba.ahi.a()), 12), top: 2));
+                var wrap = Ui.Wrap(Fact(aba.ahi.rv(), J.S(n, aba.ahi.rv(), aba.ahi.a())), Fact(aba.ahi.aAf(), J.S(n, aba.ahi.aAG(), aba.ahi.a())), Fact(aba.ahi.aAg(), J.S(n, aba.ahi.aAH(), aba.ahi.a())), Fact(aba.ahi.tq(), J.S(n, aba.ahi.aAh(), aba.ahi.a())));
+                if (wifi) { double bq = J.D(n, aba.ahi.aAI(), -1); if (bq >= 0) wrap.Children.Insert(0, Fact(aba.ahi.aAI(), bq + aba.ahi.aO())); }
+                var head = Ui.Add(Ui.Cols(aba.ahi.BF(), aba.ahi.Bf()), iconBox, Ui.At(Ui.VC(titleBlock), 1, 0));
+                var col = Ui.Stack(head, Ui.M(wrap, top: 16));
+                if (wifi) col.Children.Add(Ui.M(Ui.Text(aba.ahi.aAi(), 12.5, aba.ahi.aq(), wrap: true), top: 12));
+                items.Add(Ui.Hero(col));
+            }
+            networkPanel.Children.Add(items.Count == 1 ? items[0] : Ui.Columns(14, items.ToArray()));
+        }
+        catch (Exception ex) { networkPanel.Children.Clear(); networkPanel.Children.Add(Ui.Card(Ui.Text(aba.ahi.aAJ() + ex.Message, 13, aba.ahi.aR(), wrap: true), aba.ahi.Oz())); }
+    }
+
+    async void SetDns(string k)
+    {
+        try { await App.Eng.Do(aba.ahi.aAj() + k, aba.ahi.aAK(), new Dictionary<string, object?> { [aba.ahi.aAk()] = k }); App.Toast(k == aba.ahi.BF() ? aba.ahi.aAl() : aba.ahi.aAL() + k + aba.ahi.Dv()); RefreshNetworks(); }
+        catch (Exception ex) { App.Toast(ex.Message); }
+    }
+
+    async void RunDnsBenchmark()
+    {
+        dnsResults.Children.Clear();
+        dnsResults.Children.Add(Ui.Muted(aba.ahi.aAM(), 12.5));
+        try
+        {
+            JsonElement d = await App.Eng.Do(aba.ahi.aAm(), aba.ahi.aAN());
+            dnsResults.Children.Clear();
+            List<JsonElement> a = J.A(d, aba.ahi.aAn()).OrderBy(x => J.D(x, aba.ahi.aAA(), 9999)).ToList();
+            double max = Math.Max(1, a.Where(x => J.D(x, aba.ahi.aAA(), 0) < 9999).Select(x => J.D(x, aba.ahi.aAA(), 0)).DefaultIfEmpty(1).Max());
+            string active = J.S(d, aba.ahi.aAO(), aba.ahi.a());
+            foreach (JsonElement n in a)
+            {
+                double v = J.D(n, aba.ahi.aAA(), 9999);
+                var bar = new Rendara.Controls.Bar(v >= 9999 ? 0 : v / max) { Brush = J.S(n, aba.ahi.DG(), aba.ahi.a()) == active ? Ui.Res<Brush>(aba.ahi.aQ()) : Ui.B(aba.ahi.aAo()), Margin = new Thickness(12, 0, 12, 0) };
+                var g = Ui.Cols(aba.ahi.aAP(), aba.ahi.Bf(), aba.ahi.rR()); g.Margin = new Thickness(0, 0, 0, 8);
+                Ui.Add(g, Ui.VC(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 12.5, J.S(n, aba.ahi.DG(), aba.ahi.a()) == active ? aba.ahi.BG() : null, bold: J.S(n, aba.ahi.DG(), aba.ahi.a()) == active)), Ui.At(Ui.VC(bar), 1, 0), Ui.At(Ui.VC(Ui.Text(v >= 9999 ? aba.ahi.aAp() : v + aba.ahi.pW(), 12.5, bold: true)), 2, 0));
+                dnsResults.Children.Add(g);
+            }
+            if (active != aba.ahi.a())
+            {
+                string rn = active;
+                dnsResults.Children.Add(Ui.M(Ui.HStack(Ui.VC(Ui.Text(aba.ahi.aAQ() + active, 13, aba.ahi.Bm(), bold: true)), Ui.M(Ui.Btn(aba.ahi.aAq() + active, aba.ahi.cd(), () => SetDns(rn)), left: 14)), top: 8));
+            }
+        }
+        catch (Exception ex) { dnsResults.Children.Clear(); dnsResults.Children.Add(Ui.Text(ex.Message, 12.5, aba.ahi.aR(), wrap: true)); }
+    }
+
+    async void RunLatencyTest()
+    {
+        latencyResults.Children.Clear();
+        latencyResults.Children.Add(Ui.Muted(aba.ahi.aAR(), 12.5));
+        try
+        {
+            JsonElement d = await App.Eng.Do(aba.ahi.aAr(), aba.ahi.aAS());
+            latencyResults.Children.Clear();
+            foreach (JsonElement n in J.A(d, aba.ahi.aAs()))
+            {
+                double v = J.D(n, aba.ahi.QR(), -1), ms = J.D(n, aba.ahi.aAb(), 0), lk = J.D(n, aba.ahi.aAB(), 0);
+                var bri = v < 0 || lk > 5 ? aba.ahi.aR() : v > 60 || ms > 10 ? aba.ahi.aq() : aba.ahi.Bm();
+                var r = Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()); r.Margin = new Thickness(0, 0, 0, 12);
+                Ui.Add(r, Ui.Stack(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 13.5, bold: true), Ui.Muted(J.S(n, aba.ahi.aAT(), aba.ahi.a()), 11.5)), Ui.At(Ui.HStack(Metric(v < 0 ? aba.ahi.an() : v + aba.ahi.pW(), aba.ahi.aAt(), bri), Metric(ms + aba.ahi.pW(), aba.ahi.aAU(), ms > 10 ? aba.ahi.aq() : null), Metric(lk + aba.ahi.aO(), aba.ahi.aAu(), lk > 0 ? aba.ahi.aR() : null)), 1, 0));
+                latencyResults.Children.Add(r);
+            }
+            List<JsonElement> a = J.A(d, aba.ahi.aAs());
+            JsonElement vb = a.FirstOrDefault(x => J.S(x, aba.ahi.DG(), aba.ahi.a()) == aba.ahi.aAa());
+            string y = aba.ahi.aAV();
+            if (vb.ValueKind == JsonValueKind.Object && J.D(vb, aba.ahi.QR(), 0) > 8) y = aba.ahi.aAv();
+            else if (a.Any(x => J.D(x, aba.ahi.aAB(), 0) > 2)) y = aba.ahi.aAW();
+            else if (a.Any(x => J.D(x, aba.ahi.aAb(), 0) > 10)) y = aba.ahi.aAw();
+            latencyResults.Children.Add(Ui.Text(y, 12.5, aba.ahi.BG(), wrap: true));
+        }
+        catch (Exception ex) { latencyResults.Children.Clear(); latencyResults.Children.Add(Ui.Text(ex.Message, 12.5, aba.ahi.aR(), wrap: true)); }
+    }
+
+    static UIElement Fact(string l, string v)
+    {
+        return Ui.M(Ui.Stack(Ui.Muted(l.ToUpperInvariant(), 10.5), Ui.M(Ui.Text(string.IsNullOrEmpty(v) ? aba.ahi.an() : v, 13, aba.ahi.Dm(), bold: true), top: 2)), right: 28, bottom: 6);
+    }
+
+    static UIElement Metric(string v, string l, string? c)
+    {
+        var s = Ui.Stack(Ui.Text(v, 15, c, bold: true), Ui.Muted(l, 10.5));
+        s.Margin = new Thickness(18, 0, 0, 0); s.MinWidth = 54;
+        foreach (var e in s.Children) ((FrameworkElement)e).HorizontalAlignment = HorizontalAlignment.Right;
+        return s;
+    }
+}
