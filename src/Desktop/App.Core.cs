@@ -231,7 +231,7 @@ public sealed class Scheduler
             try
             {
                 var ids = App.CleanItems.Where(x => x.B(self_strings.Instance().Str4272())).Select(x => x.S(self_strings.Instance().Str4273(), self_strings.Instance().Str4274())).ToList();
-                var res = await App.Eng.Do(self_queries.Instance().DoClean(), self_strings.Instance().Str4275(), new Dictionary<string, object?>() { { self_strings.Instance().Str4276(), ids } });
+                var res = await App.Eng.Do(self_strings.Instance().Str4275(), self_queries.Instance().DoClean(), new Dictionary<string, object?>() { { self_strings.Instance().Str4276(), ids } });
                 a.LastAutoClean = DateTime.Now; App.Set.Save();
                 Did?.Invoke(self_strings.Instance().Str4277() + Ui.Size(res.D(self_strings.Instance().Str4278())) + self_strings.Instance().Str4279());
             }
