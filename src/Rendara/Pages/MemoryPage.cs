@@ -113,7 +113,7 @@ public sealed class MemoryPage : KPage
     private async void SetAutoPurge(bool v)
     {
         _autoPurge.IsEnabled = false;
-        try { await App.Eng.Do(v ? S.Memory.ActEnablePurge : S.Memory.ActDisablePurge, v ? O.MemPurgeStarted : O.MemPurgeStopped, v ? new Dictionary<string, object> { ["ThresholdKB"] = _threshold } : null); }
+        try { await App.Eng.Do(v ? O.MemPurgeStarted : O.MemPurgeStopped, v ? S.Memory.ActEnablePurge : S.Memory.ActDisablePurge, v ? new Dictionary<string, object> { ["ThresholdKB"] = _threshold } : null); }
         catch (System.Exception x) { App.Toast(x.Message); }
         LoadAuto();
     }
