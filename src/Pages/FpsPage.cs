@@ -86,7 +86,7 @@ public sealed class FpsPage : KPage
             Ui.Add(Ui.Cols(Lc.ColStar, Lc.ColAuto), Ui.H2(Lc.BenchHistory),
                 Ui.At(Ui.Btn(Lc.BenchClear, Lc.BtnGhost, () =>
                 {
-                    if (App.Win.Ask(Lc.BenchClearTitle, Lc.BenchClearAsk)) { App.Set.Benchmarks.Clear(); App.Set.Save(); BuildHistory(); }
+                    if (App.Win.Ask(Lc.BenchClearAsk, Lc.BenchClearTitle)) { App.Set.Benchmarks.Clear(); App.Set.Save(); BuildHistory(); }
                 }), 1, 0)),
             Ui.M(_historyBody, top: 12))), top: 14));
 
