@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Rendara.Core;
 using Rendara.Controls;
+using static Rendara.Pages.HardwareText;
 
 namespace Rendara.Pages;
 

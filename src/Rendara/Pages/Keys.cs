@@ -7,9 +7,9 @@ public static class Keys
     public const string HomeKey = "home";
     public const string TweaksPage = "optimize";
     public const string SystemPage = "cleanup";
-    public const string MemoryPage = "memory";
+    public const string MemoryPage = Rendara.Lang.Sx.Ux.Memory;
     public const string GpuPage = "gaming";
-    public const string BenchPage = "fps";
+    public const string BenchPage = Rendara.Loc.Strings.PgFpsK;
     public const string HardwarePage = "hardware";
 
     // tweak ids of the engine catalog
@@ -47,7 +47,7 @@ public static class Keys
     public const string TrackNext = "next";
 
     // registry
-    public const string CurrentVersionKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion";
+    public const string CurrentVersionKey = WindowsTweaks.CurrentVersionKey;
     public const string BuildSubkey = "DisplayVersion";
 
     // App.xaml resources: brushes, fonts, styles; Ui.Btn kinds; Ui.Card variants
@@ -114,7 +114,7 @@ public static class Keys
     public const string Mhz = " MHz";
     public const string GbUnit = " GB";
     public const string MbUnit = " MB";
-    public const string AfterLabel = "After";
+    public const string AfterLabel = Rendara.Loc.Strings.LabelAfter;
     public const string ZeroTime = "0:00";
     public const string TimeSep = ":";
     public const string GbF = "0.0";

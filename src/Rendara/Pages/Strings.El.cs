@@ -7,7 +7,7 @@ public static partial class Strings
 
     private static readonly Dictionary<string, string> _el = new()
     {
-        ["CDxZ"] = "gaming",
+        ["CDxZ"] = Pages.Keys.GpuPage,
         ["Cdxu"] = "Gaming",
         ["Cdx6"] = "Game profiles, library, GPU status and session history",
         ["FZRZ6"] = "\uE7FC",
@@ -65,10 +65,10 @@ public static partial class Strings
         ["BRwLFQMRPTEXABEAGw=="] = "Gaming tweaks",
         ["BRtJHBwfAABGHB8JGBkVAA=="] = "GPU tweaks",
         ["Aw0aAQQDE0weGA=="] = "GPU",
-        ["DyARBx8dGQ=="] = "gpu",
-        ["BBUdFA4VBw=="] = "unknown",
+        ["DyARBx8dGQ=="] = Pages.Keys.GpuKey,
+        ["BBUdFA4VBw=="] = Pages.Keys.Auto,
         ["Dy0ABEA="] = "name",
-        ["DiYCE0se"] = "driverDate",
+        ["DiYCE0se"] = Pages.Keys.ReleaseKey,
         ["GQ0AAVAqN1UBEDEAB44="] = "Driver ",
         ["GRcYATALGg=="] = "driver",
         ["GUsMGAMAFQ=="] = " · released ",
