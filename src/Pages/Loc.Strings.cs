@@ -18,16 +18,16 @@ public static class Strings
 
     // resources, button kinds, colours (Ui.B) and grid widths
     public const string FontMono = "Mono";
-    public const string ResAccent = "AccentBrush";
-    public const string ResCardAlt = "CardAlt";
+    public const string ResAccent = "Accent";
+    public const string ResCardAlt = "HeroBg";
     public const string ResText = "Text";
     public const string BtnAccent = "AccentButton";
     public const string BtnNormal = "SoftButton";
     public const string BtnGhost = "GhostButton";
     public const string CBad = "#F87171";
-    public const string CGood = "#4ADE80";
+    public const string CGood = "#34D399";
     public const string CWarn = "#FBBF24";
-    public const string CAccent = "AccentBrush";
+    public const string CAccent = "Accent";
     public const string CMuted = "#908BA4";
     public const string CBorder = "#332D42";
     public const string CDim = "#6E6887";

@@ -52,13 +52,13 @@ public static class Keys
 
     // App.xaml resources: brushes, fonts, styles; Ui.Btn kinds; Ui.Card variants
     public const string AccentBrush = "AccentBrush";
-    public const string AccentRes = "AccentBrush";
-    public const string AccentMintRes = "AccentMint";
-    public const string ProgressRes = "AccentBrush";
+    public const string AccentRes = "Accent";
+    public const string AccentMintRes = "Accent";
+    public const string ProgressRes = "Accent";
     public const string CardBgRes = "CardBg";
     public const string NumFont = "Mono";
     public const string MonoFont = "Mono";
-    public const string TileBtn = "TileButton";
+    public const string TileBtn = "IconButton";
     public const string SoftBtn = "SoftButton";
     public const string AccentBtn = "AccentButton";
     public const string GhostBtn = "GhostButton";
@@ -67,7 +67,7 @@ public static class Keys
     public const string RingCard = "ring";
 
     // colours (Ui.B)
-    public const string OkBrush = "#4ADE80";
+    public const string OkBrush = "#34D399";
     public const string DangerRes = "#F87171";
     public const string AmberRes = "#FBBF24";
     public const string MutedRes = "#908BA4";

@@ -10,6 +10,6 @@ public static class C
     public const string Surface = "#1F1A28";
     public const string L0 = "#161318";
     public const string L1 = "#332D42";
-    public const string Ok = "#4ADE80";
+    public const string Ok = "#34D399";
     public const string Stop = "#F87171";
 }
