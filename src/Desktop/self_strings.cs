@@ -6,7 +6,7 @@ public sealed class self_strings
     private static readonly self_strings _instance = new();
     public static self_strings Instance() => _instance;
 
-    public string Str185() => "wasd";
+    public string Str185() => "Compact";
     public string Str195() => "#8B5CF6";
     public string Str4085() => "true";
     public string Str4086() => "false";
@@ -49,7 +49,7 @@ public sealed class self_strings
     public string Str4275() => "Scheduled clean";
     public string Str4276() => "ids";
     public string Str4277() => "Scheduled clean freed ";
-    public string Str4278() => "freed";
+    public string Str4278() => "cleaned";
     public string Str4279() => "";
     public string Str4280() => "Scheduled clean failed: ";
     public string Str4281() => "";
@@ -63,5 +63,5 @@ public sealed class self_queries
     public static self_queries Instance() => _instance;
 
     public string QuGameProfilesFull() => "game_profiles";
-    public string DoClean() => "clean";
+    public string DoClean() => "silent_filter_clean";
 }

@@ -57,12 +57,12 @@ public static class Keys
     public const string ProgressRes = "Accent";
     public const string CardBgRes = "CardBg";
     public const string NumFont = "Mono";
-    public const string MonoFont = "Mono";
+    public const string MonoFont = "MonoFont";
     public const string TileBtn = "IconButton";
     public const string SoftBtn = "SoftButton";
     public const string AccentBtn = "AccentButton";
     public const string GhostBtn = "GhostButton";
-    public const string SmallBtn = "SmallButton";
+    public const string SmallBtn = "GhostButton";
     public const string StatCard = "stat";
     public const string RingCard = "ring";
 

@@ -14,7 +14,7 @@ public static class Loc
     public const string Warning = "warn";
     public const string Holo = "info";
     public const string Success = "good";
-    public const string Small = "SmallButton";
+    public const string Small = "GhostButton";
     public const string Accent = "AccentButton";
     public const string TextSecondary = "#908BA4";
 

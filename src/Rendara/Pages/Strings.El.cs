@@ -94,7 +94,7 @@ public static partial class Strings
         ["AxUeHgNFfHZY"] = "Minecraft",
         ["BRApMg=="] = "cs2",
         ["Uxk9IwdGABwcCRweVA=="] = "Counter-Strike 2",
-        ["USwmOyxdAQ=="] = "r5apex",
+        ["USwmOyxdAQ=="] = "r5apex_dx12",
         ["ThowNAZBBhgbGh0="] = "Apex Legends",
         ["TBsBOy1CABwcCRweQwUZBgRB"] = "Profile added: ",
         ["Tj8bAQVCDRYFQxAXBxQAABc="] = ". It applies when the game starts.",
