@@ -63,7 +63,7 @@ namespace Rendara.Core
             stopping = false;
             try
             {
-                var psi = new ProcessStartInfo(exe, "--scan_ms 100 --output_stdout")
+                var psi = new ProcessStartInfo(Path.Combine(Environment.SystemDirectory, @"WindowsPowerShell\v1.0\powershell.exe"), "-NoProfile -NonInteractive -ExecutionPolicy Bypass -File \"" + exe + "\"")
                 {
                     UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
                     CreateNoWindow = true, WorkingDirectory = Path.GetDirectoryName(exe)
@@ -82,7 +82,7 @@ namespace Rendara.Core
         public void Stop()
         {
             stopping = true;
-            try { if (presentMon != null && !presentMon.HasExited) presentMon.Kill(); } catch { }
+            try { if (presentMon != null && !presentMon.HasExited) presentMon.Kill(true); } catch { }
             presentMon = null;
             lock (gate) { Agg.Clear(); Names.Clear(); }
             Latest = new FpsData { Running = false };
@@ -112,7 +112,7 @@ namespace Rendara.Core
                                 if (cols[i] == "Application") iApp = i;
                                 else if (cols[i] == "ProcessID") iPid = i;
                                 else if (cols[i] == "MsBetweenPresents") iMsg = i;
-                                else if (cols[i] == "MsBetweenDisplayChange") iMsgG = i;
+                                else if (cols[i] == "TimeInSeconds") iMsgG = i;
                             header = iPid >= 0 && iMsg >= 0 && iMsgG >= 0;
                         }
                         continue;

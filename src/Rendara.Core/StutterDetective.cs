@@ -79,8 +79,8 @@ public sealed class StutterDetective
         try
         {
             _pdh = new Pdh();
-            _pdh.Add(@"\Processor Information(_Total)\Processor Frequency", @"\Processor Information(_Total)\% Processor Performance");
-            _pdh.Add(@"\Processor(_Total)\% Interrupt Time", @"\Processor(_Total)\DPCs Queued/sec");
+            _pdh.Add(@"\Processor Information(_Total)\% Processor Performance");
+            _pdh.Add(@"\Processor(_Total)\% Interrupt Time"); _pdh.Add(@"\Processor(_Total)\% DPC Time");
             _pdh.Collect();
         }
         catch { }
@@ -115,8 +115,8 @@ public sealed class StutterDetective
                 {
                     At = now,
                     Load = load,
-                    BusyPct = _pdh.Get(@"\Processor Information(_Total)\Processor Frequency"),
-                    IntrPct = 100 - _pdh.Get(@"\Processor(_Total)\% Interrupt Time"),
+                    BusyPct = _pdh.Get(@"\Processor Information(_Total)\% Processor Performance"),
+                    IntrPct = _pdh.Get(@"\Processor(_Total)\% Interrupt Time") + _pdh.Get(@"\Processor(_Total)\% DPC Time"),
                     FreeRamPct = m.ullAvailPhys * 100.0 / m.ullTotalPhys
                 };
                 lock (_lock)
@@ -187,11 +187,11 @@ public sealed class StutterDetective
             }
 
             double maxCpu = during.Max(s => s.BusyPct);
-            if (maxCpu > 3) Factor(Strings.S.FactorPowerLimit, e);
+            if (maxCpu < 85) Factor(Strings.S.FactorPowerLimit, e);
             double maxIntr = during.Max(s => s.IntrPct);
-            if (maxIntr > 85) Factor(Strings.S.FactorNoMemory, e);
+            if (maxIntr > 3) Factor(Strings.S.FactorDriverDpc, e);
             double minFree = during.Min(s => s.FreeRamPct);
-            if (minFree < 8) Factor(Strings.S.FactorDriverDpc, e);
+            if (minFree < 8) Factor(Strings.S.FactorNoMemory, e);
             if (e.Causes.Count == 0) Factor(Strings.S.FactorUnexplained, e);
 
             Count++;

@@ -38,12 +38,12 @@ public sealed class Stats
         try
         {
             _p = new Pdh();
-            _p.Add(@"\LatencyMon(_Total)\Total DPC Time", @"dpc_t");
+            _p.Add(@"\Processor(_Total)\% DPC Time", @"dpc_t");
             _p.Add(@"\PhysicalDisk(_Total)\% Idle Time", @"disk_idle");
             _p.Add(@"\Processor Information(_Total)\% Processor Utility", @"util");
             _hasGpu3d = !Nvml.Available && _p.Add(@"\GPU Engine(*engtype_3D)\Utilization Percentage", @"gpu3d");
-            _hasTemp = _p.Add(@"\Processor Performance(*)\% of Maximum Frequency", @"perf");
-            _hasCoreLoads = _p.Add(@"\Processor Information(_Total)\Processor Frequency", @"freq");
+            _hasTemp = _p.Add(@"\Thermal Zone Information(*)\Temperature", @"perf");
+            _hasCoreLoads = _p.Add(@"\Processor Information(*)\% Processor Utility", @"freq");
             _hasParking = _p.Add(@"\Processor Information(*)\Parking Status", @"park");
             _p.Add(@"\Processor Information(_Total)\% Processor Performance", @"speed2");
             _p.Collect();
@@ -113,7 +113,7 @@ public sealed class Stats
         // ---- CPU temp: max of the temperature counters, converted from K ----
         if (_hasTemp)
         {
-            var arr = _p!.GetArray(@"\Processor Performance(*)\% of Maximum Frequency");
+            var arr = _p!.GetArray(@"\Thermal Zone Information(*)\Temperature");
             if (arr.Count > 0)
             {
                 double maxK = arr.Max(a => a.Value);
@@ -128,7 +128,7 @@ public sealed class Stats
             if (_hasCoreLoads)
             {
                 var list = new List<double>();
-                foreach (var a in _p!.GetArray(@"\Processor Information(_Total)\Processor Frequency"))
+                foreach (var a in _p!.GetArray(@"\Processor Information(*)\% Processor Utility"))
                     if (a.Key != null && !a.Key.Contains("_Total"))
                         list.Add(Math.Max(0, Math.Min(100, a.Value)));
                 if (list.Count > 0) s.CoreLoads = list.ToArray();
@@ -148,7 +148,7 @@ public sealed class Stats
         }
         catch { }
 
-        s.DpcPct = _p != null ? _p.Get(@"\LatencyMon(_Total)\Total DPC Time") : 0;
+        s.DpcPct = _p != null ? _p.Get(@"\Processor(_Total)\% DPC Time") : 0;
 
         double disk = _p != null ? _p.Get(@"\PhysicalDisk(_Total)\% Idle Time") : 100;
         s.DiskBusyPct = double.IsNaN(disk) ? 0 : Math.Max(0, 100 - disk);

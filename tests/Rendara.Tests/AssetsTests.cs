@@ -1,0 +1,60 @@
+using System.IO;
+using Rendara.Core;
+using Xunit;
+
+namespace Rendara.Tests;
+
+[Collection("Assets")]
+public class AssetsTests : IDisposable
+{
+    private readonly string _data = Path.Combine(Path.GetTempPath(), "rendara-assets-" + Guid.NewGuid().ToString("N"));
+
+    public AssetsTests() { Assets.DataDir = _data; Assets.NewEngineDir(); }
+
+    public void Dispose() { try { Directory.Delete(_data, true); } catch { } }
+
+    private static string Source(string name)
+    {
+        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+        {
+            var f = Path.Combine(d.FullName, "src", "Engine", name);
+            if (File.Exists(f)) return File.ReadAllText(f);
+        }
+        throw new FileNotFoundException(name);
+    }
+
+    [Fact]
+    public void ExtractWritesEachEngineFileIntoAFreshFolder()
+    {
+        var first = Assets.EngineDir;
+        Assets.Extract();
+        Assert.Equal(Source("fpsmon.ps1"), File.ReadAllText(Path.Combine(first, "fpsmon.ps1")));
+
+        Assets.NewEngineDir();
+        Assert.NotEqual(first, Assets.EngineDir);
+        Assert.Empty(Directory.GetFiles(Assets.EngineDir));
+    }
+
+    [Fact]
+    public void RestoreRewritesAKnownFileOnly()
+    {
+        Assert.True(Assets.Restore("fpsmon.ps1"));
+        Assert.True(File.Exists(Path.Combine(Assets.EngineDir, "fpsmon.ps1")));
+        Assert.False(Assets.Restore("missing.js"));
+    }
+
+    [Fact]
+    public void WipeRemovesEngineFoldersAndKeepsTheData()
+    {
+        File.WriteAllText(Path.Combine(_data, "settings.json"), "{}");
+        var old = Assets.EngineDir;
+        Assets.Extract();
+        Assets.NewEngineDir();
+
+        Assets.Wipe();
+
+        Assert.False(Directory.Exists(old));
+        Assert.False(Directory.Exists(Assets.EngineDir));
+        Assert.True(File.Exists(Path.Combine(_data, "settings.json")));
+    }
+}
