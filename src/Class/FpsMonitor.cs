@@ -156,6 +156,7 @@ namespace Rendara.Core
                     if (spike) Stutter?.Invoke(pid, msg, DateTime.Now);
                     if ((DateTime.Now - lastTrim).TotalMilliseconds > 500) { Trim(); lastTrim = DateTime.Now; }
                 }
+                if (!stopping) { stopping = true; Latest = new FpsData { Error = "PresentMon stopped or was not found" }; }
             }
             catch (Exception e) { if (!stopping) Latest = new FpsData { Error = e.Message }; }
         }
