@@ -4,19 +4,19 @@ using System.Diagnostics;
 
 namespace Rendara.Core;
 
-/// <summary>Closes heavy background apps before a game: sync, chat and helper apps; the
+/// <summary>Closes heavy background apps before a game: sync, meeting and helper apps; the
 /// aggressive mode also closes browsers, chat and music apps.</summary>
 public static class Bloat
 {
     static readonly string[] Normal =
     {
         "OneDrive", "Teams", "ms-teams", "Skype", "PhoneExperienceHost", "YourPhone", "Widgets", "WidgetService",
-        "Dropbox", "GoogleDriveFS", "CCXProcess", "Adobe Desktop Service", "AdobeCollabSync", "Copilot"
+        "Dropbox", "GoogleDriveFS", "CCXProcess", "Adobe Desktop Service", "AdobeCollabSync"
     };
 
     static readonly string[] Aggressive =
     {
-        "chrome", "msedge", "firefox", "opera", "brave", "Discord", "Spotify", "Slack", "WhatsApp", "Telegram"
+        "chrome", "msedge", "firefox", "opera", "brave", "Discord", "Spotify", "Slack", "Telegram"
     };
 
     /// <summary>Ends the listed processes; returns the names of those it closed.</summary>
