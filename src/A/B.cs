@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
@@ -16,7 +17,7 @@ internal static class SupportCodeClient
         return PostAsync<SupportCodeResult>(baseUrl, aba.ahi.fH(), body, token, ct);
     }
 
-    private static async Task<T?> PostAsync<T>(string baseUrl, string path, object body, string? token, CancellationToken ct)
+    internal static async Task<T?> PostAsync<T>(string baseUrl, string path, object body, string? token, CancellationToken ct)
     {
         Uri uri = new(baseUrl.TrimEnd('/') + aba.ahi.xK());
         bool isLocal = uri.Host == aba.ahi.xk() || uri.Host == aba.ahi.xL() || uri.Host == aba.ahi.xl();

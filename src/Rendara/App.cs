@@ -232,7 +232,7 @@ public partial class App : Application
         catch (Exception ex) { Log.Write("Appearance load failed: " + Log.Describe(ex)); }
         if (Update.CheckAndApply()) return; // updating, process restarts
 
-        SW.Init();
+        SignatureRecheck.Start();
 
         if (!Gate()) { Shutdown(); return; }
 
@@ -290,13 +290,13 @@ public partial class App : Application
         bool linkCue = DiscordAuth.IsConfigured && !DiscordAuth.Linked;
         if (st == License.Startup.Active)
         {
-            if (linkCue && !new LicenseWindow(null, linkCue: true, showSilentRemoteMessage: false).ShowDialog().GetValueOrDefault())
+            if (linkCue && !new LicenseWindow(null, discordStep: true, keyStep: false).ShowDialog().GetValueOrDefault())
                 return false;
             License.StartWatch(OnRevoked);
             return true;
         }
 
-        var win = new LicenseWindow(st == License.Startup.Invalid ? failed : null, linkCue: linkCue, showSilentRemoteMessage: true);
+        var win = new LicenseWindow(st == License.Startup.Invalid ? failed : null, discordStep: linkCue, keyStep: true);
         bool? ok = win.ShowDialog();
         if (ok == true)
         {

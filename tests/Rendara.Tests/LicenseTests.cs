@@ -1,0 +1,122 @@
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Rendara.Core;
+using Rendara.Licensing;
+using Xunit;
+
+namespace Rendara.Tests;
+
+/// <summary>Starts stubs/licence-server.js (the stand-in that refuses everything) for the licence tests.</summary>
+public sealed class LicenceServerStandIn : IDisposable
+{
+    private readonly Process _node;
+    public string Url { get; }
+
+    public LicenceServerStandIn()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "stubs", "licence-server.js"))) dir = Path.GetDirectoryName(dir)!;
+        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Path.Combine(dir, "stubs", "licence-server.js"), "0" }, RedirectStandardOutput = true })!;
+        string line = _node.StandardOutput.ReadLine()!;
+        Url = line[line.IndexOf("http://", StringComparison.Ordinal)..];
+    }
+
+    public void Dispose()
+    {
+        _node.Kill();
+        _node.Dispose();
+    }
+}
+
+[Collection("Assets")]
+public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposable
+{
+    private const string Refused = "This license server is a stand-in: it refuses every request.";
+
+    public LicenseTests(LicenceServerStandIn server)
+    {
+        Assets.DataDir = Directory.CreateTempSubdirectory("rendara-lic").FullName;
+        Environment.SetEnvironmentVariable("RENDARA_LICENSE_URL", server.Url);
+    }
+
+    public void Dispose() => Directory.Delete(Assets.DataDir!, true);
+
+    private static void SaveLicence() => File.WriteAllText(Path.Combine(Assets.DataDir, "license.json"),
+        "{\"token\":\"tok-1\",\"status\":\"active\",\"key\":\"RENDARA-AAAA-BBBB-CCCC\",\"lease_until\":\"" +
+        DateTimeOffset.UtcNow.AddDays(7).ToString("o") + "\"}");
+
+    [Fact]
+    public async Task StartWithoutSavedLicenceNeedsKey()
+    {
+        Assert.Equal((License.Startup.NeedKey, (string?)null), await License.CheckAsync());
+        Assert.False(License.HasValidOfflineLease());
+    }
+
+    [Fact]
+    public async Task ActivationIsRefusedWithTheServersMessage()
+    {
+        Assert.Equal((false, Refused), await License.ActivateAsync("RENDARA-AAAA-BBBB-CCCC "));
+        Assert.False(License.HasKey);
+    }
+
+    [Fact]
+    public async Task SavedLicenceTheServerRefusesIsInvalidAndLosesItsLease()
+    {
+        SaveLicence();
+        Assert.True(License.HasValidOfflineLease());
+
+        Assert.Equal((License.Startup.Invalid, (string?)Refused), await License.CheckAsync());
+        Assert.False(License.HasValidOfflineLease());
+        Assert.False(License.HasKey);
+    }
+
+    [Fact]
+    public async Task SavedLicenceOfflineKeepsItsLease()
+    {
+        SaveLicence();
+        Environment.SetEnvironmentVariable("RENDARA_LICENSE_URL", "http://127.0.0.1:" + ClosedPort() + "/");
+
+        Assert.Equal((License.Startup.Active, (string?)null), await License.CheckAsync());
+        Assert.True(License.HasValidOfflineLease());
+    }
+
+    [Fact]
+    public async Task UnreachableServerGivesTheNetworkError()
+    {
+        Environment.SetEnvironmentVariable("RENDARA_LICENSE_URL", "http://127.0.0.1:" + ClosedPort() + "/");
+
+        var (ok, message) = await License.ActivateAsync("RENDARA-AAAA-BBBB-CCCC");
+        Assert.False(ok);
+        Assert.Equal("Could not reach the license server. Check your internet connection.", message);
+    }
+
+    [Fact]
+    public async Task SilentServerGivesTheTimeoutError()
+    {
+        using var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        Environment.SetEnvironmentVariable("RENDARA_LICENSE_URL", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+
+        var (ok, message) = await License.ActivateAsync("RENDARA-AAAA-BBBB-CCCC");
+        Assert.False(ok);
+        Assert.Equal(new LicAuth.LicAuthTimeoutException(TimeSpan.FromSeconds(10)).Message, message);
+    }
+
+    [Fact]
+    public async Task SupportCodeIsRefused()
+    {
+        SaveLicence();
+        Assert.Equal((false, (string?)null, Refused), await License.SupportCodeAsync());
+    }
+
+    private static int ClosedPort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+}
