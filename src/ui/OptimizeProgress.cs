@@ -60,7 +60,7 @@ public sealed class OptimizeProgress
         overlay.Children.Add(new Viewbox { Child = content, Stretch = System.Windows.Media.Stretch.Uniform, StretchDirection = StretchDirection.DownOnly, Margin = new Thickness(20) });
     }
 
-    private static Grid Host() => App.Win.ana.Parent as Grid;
+    private static Grid Host() => App.Win.pageHost.Parent as Grid;
     public void Minimize() { if (Hidden || finished) return; Hidden = true; overlay.Visibility = Visibility.Collapsed; }
     public void Restore() { if (!Hidden) return; Hidden = false; overlay.Visibility = Visibility.Visible; Ui.FadeIn(overlay, 0, 180); }
 

@@ -25,7 +25,7 @@ public static class GameSetup
 
     public static void Show(GamePreset g)
     {
-        if (scrim != null || App.Win.ContentHost.Parent is not Grid host) return;
+        if (scrim != null || App.Win.pageHost.Parent is not Grid host) return;
 
         var layer = new Grid { Background = Ui.B(T.Scrim()), Opacity = 0 };
         scrim = layer;

@@ -182,7 +182,7 @@ public sealed class NowPlayingView {
   }
 
   void Show() {
-    (App.Win.ana.Parent as Grid)?.Children.Add(root);
+    (App.Win.pageHost.Parent as Grid)?.Children.Add(root);
     App.Win.PreviewKeyDown += OnKeyDown;
     root.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(1, TimeSpan.FromMilliseconds(220)));
 
@@ -544,5 +544,5 @@ public sealed class NowPlayingView {
   void OnLyricsResized(object sender, SizeChangedEventArgs e) { lyricsPanel.Width = Math.Max(0, lyricsViewport.ActualWidth - 12); recenter = true; }
 
   void OnLyricsWheel(object sender, MouseWheelEventArgs e) { lastManualScroll = DateTime.UtcNow; recenter = true; ScrollTo(ClampScroll(scrollTarget + e.Delta * .9), 180); e.Handled = true; }
-  void OnFadedOut(object sender, EventArgs e) => (App.Win.ana.Parent as Grid)?.Children.Remove(root);
+  void OnFadedOut(object sender, EventArgs e) => (App.Win.pageHost.Parent as Grid)?.Children.Remove(root);
 }

@@ -23,7 +23,7 @@ public static class Welcome
     /// <summary>pickGame opens straight on the game list. everyGame starts that list with every game shown. askWindows: ask for the Windows version first.</summary>
     public static void Show(bool pickGame = false, bool everyGame = false, bool askWindows = false)
     {
-        if (busy || App.Win is null || App.Win.PageHost.Parent is not Grid host) return;
+        if (busy || App.Win is null || App.Win.pageHost.Parent is not Grid host) return;
         busy = true;
 
         var overlay = new Grid { Background = Ui.B(C.Overlay), Opacity = 0 };
