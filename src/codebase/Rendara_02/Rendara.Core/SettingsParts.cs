@@ -22,7 +22,7 @@ public sealed class AppSettings
     public bool Welcomed { get; set; }
     public string BgImage { get; set; } = "";               // "" = no background image
     public int BgStrength { get; set; } = 30;               // 5..100 %
-    public int CardOpacity { get; set; } = 90;              // 30..100 %
+    public int CardOpacity { get; set; } = 100;             // 30..100 %
     public bool AutoClean { get; set; }
     public int AutoCleanDays { get; set; } = 7;             // 1, 7 or 30
     public DateTime LastAutoClean { get; set; }
