@@ -38,7 +38,7 @@ public sealed class CrosshairSettings
 {
     public bool On { get; set; }
     public string Pack { get; set; } = "Classic+";          // one of CrosshairOverlay.Styles
-    public string Color { get; set; } = "#00FF00";
+    public string Color { get; set; } = "#00FF5A";        // a Ui.Swatches colour
     public int Size { get; set; } = 10;                     // 2..40
     public int Gap { get; set; } = 4;                       // 0..20
     public int Thick { get; set; } = 2;                     // 1..8
