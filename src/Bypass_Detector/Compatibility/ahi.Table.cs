@@ -23,7 +23,7 @@ namespace aba
             "Cancel" + // f
             "#100E13" + // G
             "Your license could not be checked online." + // g
-            "ms" + // H
+            "Hz" + // H
             "Turn a switch on to apply a tweak; turn it off to put that part of Windows back." + // h
             "Loading…" + // I
             "Something failed." + // i
@@ -32,14 +32,14 @@ namespace aba
             "Show details" + // K
             "Hidden" + // k
             "Continue" + // L
-            "Not available" + // l
+            "Not supported" + // l
             "Changes that need a restart take effect when you restart it." + // M
             "Copy text" + // m
             "Restart needed." + // N
-            "Remove" + // n
-            "Done" + // O
+            "Rename" + // n
+            "Stop" + // O
             "Apply" + // o
-            "Reset" + // P
+            "Pause" + // P
             "Advanced" + // p
             "fps" + // Q
             "settings" + // q
@@ -79,7 +79,7 @@ namespace aba
             "Fill" + // ah
             "#836BB3" + // aI
             "Hint" + // ai
-            "On" + // aJ
+            "Up" + // aJ
             "v1.0" + // aj
             "Show or hide the activity log (Ctrl+L)" + // aK
             "Click to see progress" + // ak
@@ -98,7 +98,7 @@ namespace aba
             Extra.aR + // aR
             "Nav" + // ar
             "\uE700" + // aS
-            "expanded" + // @as
+            "Collapse" + // @as
             "collapse" + // aT
             "#6E6887" + // at
             "#2A2440" + // aU
@@ -239,7 +239,7 @@ namespace aba
             "Bold" + // Cj
             "TileBg" + // CK
             "#332D42" + // Ck
-            "Accent" + // CL
+            "Border" + // CL
             "Check" + // Cl
             "Card" + // CM
             "#8B4FF2" + // Cm
@@ -256,7 +256,7 @@ namespace aba
             "#2E2414" + // CS
             "#C084FC" + // Cs
             "#231C38" + // CT
-            "#C4B5FD" + // Ct
+            "#D8B4FE" + // Ct
             "#241F33" + // CU
             "#B4B0C4" + // Cu
             "#1B1723" + // CV
@@ -264,7 +264,7 @@ namespace aba
             "Tone" + // CW
             "|" + // Cw
             "\uE8FB" + // CX
-            "\uE711" + // Cx
+            "\uE8BB" + // Cx
             "SymbolFont" + // CY
             "\uE9CE" + // Cy
             "#0F1A2A" + // CZ
@@ -439,6 +439,7 @@ namespace aba
         public static string yd() => "game icon ";
 
         // RendaraCs/Core/GamePresets.cs
+        // 1 Fortnite
         public static string Jf() => "Fortnite";
         public static string JI() => "FortniteClient-Win64-Shipping";
         public static string Ji() => "Easy Anti-Cheat + BattlEye";
@@ -447,6 +448,7 @@ namespace aba
         public static string JH() => "Turn on NVIDIA Reflex Low Latency (On + Boost)";
         public static string Jh() => "Let shader pre-compilation finish before you queue";
         public static string JJ() => "Fortnite runs Easy Anti-Cheat and BattlEye; keep the Epic launcher open";
+        // 2 Valorant
         public static string Ic() => "Valorant";
         public static string JL() => "VALORANT";
         public static string Jl() => "VALORANT-Win64-Shipping";
@@ -455,12 +457,14 @@ namespace aba
         public static string JK() => "Material, Texture and Detail Quality: Low";
         public static string Jk() => "Turn on Raw Input Buffer";
         public static string Jm() => "Vanguard starts with Windows: restart after installing. VAN errors can ask for TPM 2.0, Secure Boot, IOMMU or Memory Integrity";
+        // 3 FiveM
         public static string JN() => "FiveM";
         public static string JP() => "Cfx.re adhesive";
         public static string Jn() => "Clear the FiveM cache folder after big updates";
         public static string JO() => "Install the game on an SSD";
         public static string Jo() => "Lower Extended Distance Scaling in the GTA V settings";
         public static string Jp() => "FiveM starts its own game process, so process priority is left alone";
+        // 4 Roblox
         public static string JQ() => "Roblox";
         public static string Jr() => "Roblox Player";
         public static string JS() => "RobloxPlayerBeta";
@@ -468,6 +472,7 @@ namespace aba
         public static string Jq() => "Raise Maximum Frame Rate in the Roblox settings";
         public static string JR() => "Set Graphics Quality to manual, around 5";
         public static string JT() => "Roblox caps FPS at 60 until you raise Maximum Frame Rate";
+        // 5 Counter-Strike 2
         public static string Jt() => "Counter-Strike 2";
         public static string JW() => "cs2";
         public static string Jw() => "Valve Anti-Cheat (VAC)";
@@ -476,6 +481,7 @@ namespace aba
         public static string JV() => "Multisampling: 2x or 4x MSAA for steady frame times";
         public static string Jv() => "Wait for Vertical Sync: Disabled";
         public static string JX() => "VAC: Rendara changes only Windows settings, never the game files";
+        // 6 Apex Legends
         public static string Jx() => "Apex Legends";
         public static string JY() => "+fps_max 0 -novid";
         public static string ja() => "r5apex_dx12";
@@ -484,11 +490,13 @@ namespace aba
         public static string JZ() => "Texture Streaming Budget: fit it to your VRAM";
         public static string Jz() => "Adaptive Resolution FPS Target: 0 (off)";
         public static string jA() => "Adaptive Supersampling: Off";
+        // 7 League of Legends
         public static string ID() => "League of Legends";
         public static string jb() => "Wait for Vertical Sync: Off";
         public static string jC() => "Frame Rate Cap: Uncapped or 240";
         public static string jc() => "Turn off the Riot Client overlay in game";
         public static string jD() => "League also needs Riot Vanguard (since 2024)";
+        // 8 Call of Duty: Warzone
         public static string Id() => "Call of Duty: Warzone";
         public static string jF() => "Call of Duty";
         public static string jf() => "Warzone";
@@ -498,12 +506,14 @@ namespace aba
         public static string jE() => "VRAM Scale Target: 80-90 %";
         public static string je() => "Upscaling: DLSS or FSR Quality";
         public static string jH() => "Ricochet needs TPM 2.0 and Secure Boot for current titles";
+        // 9 PUBG
         public static string jh() => "PUBG BATTLEGROUNDS";
         public static string jj() => "TslGame";
         public static string jK() => "BattlEye";
         public static string jI() => "Screen Scale: 100";
         public static string ji() => "Anti-Aliasing Ultra, everything else Very Low";
         public static string jJ() => "Use DirectX 11 Enhanced";
+        // 10 Escape from Tarkov
         public static string jk() => "Escape from Tarkov";
         public static string jm() => "Tarkov";
         public static string jN() => "EscapeFromTarkov";
@@ -511,11 +521,13 @@ namespace aba
         public static string jl() => "Automatic RAM Cleaner: On with 16 GB of RAM";
         public static string jM() => "Mip Streaming: On";
         public static string jn() => "Tarkov is CPU-bound; its priority is set to Above normal";
+        // 11 Dead by Daylight
         public static string jO() => "Dead by Daylight";
         public static string jQ() => "DeadByDaylight-Win64-Shipping";
         public static string jo() => "Anti-Aliasing: Off or Low";
         public static string jP() => "FPS limit 120 (unlock it in the settings)";
         public static string jp() => "Close the overlays you don't use";
+        // 12 Minecraft (Java Edition)
         public static string jq() => "Minecraft";
         public static string jT() => "Minecraft Launcher";
         public static string jt() => "%ProgramFiles(x86)%\\Minecraft Launcher\\MinecraftLauncher.exe";
@@ -527,20 +539,24 @@ namespace aba
         public static string jS() => "Render Distance: 12 chunks";
         public static string js() => "VSync: Off, Max Framerate: Unlimited";
         public static string jv() => "Java Edition runs as javaw.exe, which other Java apps share, so priority is left alone";
+        // 13 Overwatch 2
         public static string jW() => "Overwatch 2";
         public static string jY() => "Overwatch";
         public static string jy() => "Blizzard anti-cheat";
         public static string jw() => "Reduce Buffering: On";
         public static string jX() => "NVIDIA Reflex: Enabled + Boost";
         public static string jx() => "Render Scale: 100 %";
+        // 14 ELDEN RING
         public static string jZ() => "ELDEN RING";
         public static string Kb() => "eldenring";
         public static string jz() => "Ray Tracing Quality: Off";
         public static string KA() => "Grass Quality: Low";
         public static string Ka() => "Motion Blur: Off";
         public static string KB() => "Shadow Quality: Medium";
+        // 15 Rust
         public static string KC() => "Rust";
         public static string Kc() => "RustClient";
+        // 16 Marvel Rivals
         public static string KD() => "Marvel Rivals";
         public static string KF() => "MarvelRivals";
         public static string Kf() => "Marvel-Win64-Shipping";
@@ -548,12 +564,14 @@ namespace aba
         public static string Kd() => "Turn off Lumen Global Illumination";
         public static string KE() => "Super Resolution: DLSS or FSR Quality";
         public static string Ke() => "Frame Generation: Off in competitive";
+        // 17 Rainbow Six Siege
         public static string Kg() => "Rainbow Six Siege";
         public static string Ki() => "Rainbow Six";
         public static string KJ() => "RainbowSix";
         public static string KH() => "Render Scaling: 100";
         public static string Kh() => "Frame Rate Limit: Off";
         public static string KI() => "Shadow Quality: Low";
+        // 18 Destiny 2
         public static string Kj() => "Destiny 2";
         public static string KM() => "Destiny2";
         public static string Km() => "destiny2";
@@ -561,15 +579,18 @@ namespace aba
         public static string Kk() => "Depth of Field: Off";
         public static string KL() => "Chromatic Aberration: Off";
         public static string Kl() => "Keep the shader cache on an SSD";
+        // 19 THE FINALS
         public static string KN() => "The Finals";
         public static string KP() => "THE FINALS";
         public static string Kp() => "Discovery";
         public static string Kn() => "Global Illumination: Static (RTXGI off)";
         public static string KO() => "Use DLSS/FSR Quality, not Performance";
         public static string Ko() => "Let the shaders compile in the menu first";
+        // 20 ARC Raiders
         public static string KQ() => "ARC Raiders";
         public static string Kq() => "Arc Raiders";
         public static string KR() => "PioneerGame";
+        // 21 Battlefield 6
         public static string Kr() => "Battlefield 6";
         public static string KU() => "bf6";
         public static string Ku() => "EA Javelin";
@@ -578,12 +599,14 @@ namespace aba
         public static string KT() => "Performance overlay: Off";
         public static string Kt() => "Sun Shadows: Medium";
         public static string KV() => "EA Javelin needs Secure Boot turned on in UEFI";
+        // 22 Delta Force
         public static string Kv() => "Delta Force";
         public static string KX() => "DeltaForceClient-Win64-Shipping";
         public static string Kx() => "ACE (Anti-Cheat Expert)";
         public static string KW() => "Limit FPS to your monitor's refresh rate";
         public static string Kw() => "Turn off motion blur";
         public static string KY() => "ACE loads a kernel driver; overlays and injectors may be blocked";
+        // 23 Team Fortress 2
         public static string Ky() => "Team Fortress 2";
         public static string KZ() => "-novid -nojoy -high";
         public static string kb() => "tf_win64";
@@ -591,16 +614,19 @@ namespace aba
         public static string kA() => "Motion Blur: Disabled";
         public static string ka() => "Cap FPS with fps_max in the console";
         public static string kB() => "Use the 64-bit client";
+        // 24 Deadlock
         public static string kC() => "Deadlock";
         public static string kE() => "deadlock";
         public static string kc() => "Anti-Aliasing: FXAA";
         public static string kD() => "Shadows: Medium";
         public static string kd() => "Max FPS: uncapped";
+        // 25 Dota 2
         public static string ke() => "Dota 2";
         public static string kF() => "-dx11 -novid -high";
         public static string kg() => "dota2";
         public static string kf() => "Rendering API: DirectX 11 or Vulkan";
         public static string kG() => "Max FPS: 240";
+        // 26 EA SPORTS FC 26
         public static string kH() => "EA SPORTS FC 26";
         public static string ki() => "EA SPORTS FC";
         public static string kJ() => "FC 26";
@@ -608,27 +634,32 @@ namespace aba
         public static string kh() => "Strand-based hair: Off";
         public static string kI() => "Frame rate: 120 or Unlimited";
         public static string kK() => "EA Javelin anti-cheat: overlays and injectors are blocked";
+        // 27 DayZ
         public static string kk() => "DayZ";
         public static string km() => "DayZ_x64";
         public static string kL() => "Object Detail: Low";
         public static string kl() => "Terrain Detail: Low";
         public static string kM() => "Add -cpuCount to the Steam launch options";
+        // 28 Fall Guys
         public static string kN() => "Fall Guys";
         public static string kP() => "FallGuys_client_game";
         public static string kn() => "V-Sync: Off";
         public static string kO() => "Resolution Scaling: 100 %";
         public static string ko() => "Close browsers running in the background";
+        // 29 Grand Theft Auto V
         public static string kp() => "Grand Theft Auto V";
         public static string kr() => "GTA5";
         public static string kS() => "BattlEye (GTA Online)";
         public static string kQ() => "Grass Quality: Normal";
         public static string kq() => "MSAA: Off";
         public static string kR() => "Frame Scaling Mode: Off";
+        // 30 Halo Infinite
         public static string ks() => "Halo Infinite";
         public static string ku() => "HaloInfinite";
         public static string kT() => "Minimum Frame Rate target: Off";
         public static string kt() => "Async Compute: On";
         public static string kU() => "Simulation Quality: Low";
+        // 31 Hunt: Showdown 1896
         public static string kV() => "Hunt: Showdown 1896";
         public static string kX() => "Hunt Showdown";
         public static string kx() => "HuntGame";
@@ -636,5 +667,17 @@ namespace aba
         public static string kW() => "Anti-Aliasing: SMAA";
         public static string kw() => "Texture Streaming: On";
         public static string kY() => "Delete the shader cache after engine updates";
+
+        // Rendara/MainWindow.xaml.cs
+        public static string NI() => "Screenshot failed: ";
+        public static string Ni() => "#1D1826";
+        public static string Nf() => " (+";
+        public static string NG() => "▶ ";
+        public static string NH() => "Ready";
+        public static string Ng() => "Last task failed — see the log";
+        public static string Nh() => "Engine did not start — see the log";
+        public static string Lj() => "[";
+        public static string LK() => "yyyy-MM-dd HH:mm:ss";
+        public static string Lk() => "] ";
     }
 }
