@@ -679,5 +679,40 @@ namespace aba
         public static string Lj() => "[";
         public static string LK() => "yyyy-MM-dd HH:mm:ss";
         public static string Lk() => "] ";
+
+        // A/pagesgenerics.cs
+        public static string Oa() => "hardware_info";
+        public static string OB() => "system";
+        public static string Ob() => "hardware load: ";
+        public static string OC() => "system_health";
+        public static string Oc() => "health";
+        public static string OD() => "health load: ";
+        // v1-WPF/Controls/SparkGraph.cs
+        public static string Gw() => "Segoe UI";
+        public static string My() => "Collecting data…";
+        public static string MZ() => "avg ";
+        public static string mA() => "now";
+        public static string Mz() => "s ago";
+        // Overlays/OverlayWindow.cs: the body font (ProfilePage reads the same resource as "Ui")
+        public static string fG() => Extra.fG;
+        // Overlays/PerfOverlay.cs
+        public static string XF() => "#E4E1EC";
+        public static string pr() => "FPS";
+        public static string xe() => "1% ";
+        public static string xF() => "   0.1% ";
+        public static string xE() => "1% --   0.1% --";
+        public static string pv() => "0.0";
+        public static string pW() => " ms";
+        public static string xf() => "-- ms";
+        public static string xG() => "No game detected";
+        public static string xg() => "  ";
+        public static string xH() => "°";
+        public static string xh() => "GPU ";
+        public static string qv() => " MHz";
+        public static string xI() => "RAM ";
+        public static string qW() => " / ";
+        public static string xi() => "VRAM ";
+        public static string xJ() => "r";
+        public static string xj() => "b";
     }
 }
