@@ -714,5 +714,29 @@ namespace aba
         public static string xi() => "VRAM ";
         public static string xJ() => "r";
         public static string xj() => "b";
+
+        // ui/OptimizeProgress.cs
+        public static string dQ() => "#E6100E16";
+        public static string dq() => "#26FFFFFF";
+        public static string dR() => "M 66,3 A 63,63 0 0 1 129,66";
+        public static string dr() => "#F4F2FA";
+        public static string dS() => "Optimizing your PC…";
+        public static string ds() => "#B8B4C8";
+        public static string dT() => "Done";
+        public static string DZ() => "PrimaryButton";
+        public static string dt() => "Hide";
+        public static string dU() => "Keeps running; click the activity badge to bring it back";
+        public static string du() => "running";
+        public static string NV() => "skip";
+        public static string nh() => "fail";
+        public static string dV() => "Step ";
+        public static string dv() => " of ";
+        public static string dW() => "Optimize finished: ";
+        public static string dw() => " Some steps failed, see the log.";
+        public static string Dv() => ".";
+        public static string dX() => "#3DDC97";
+        public static string dx() => " tweaks were already on or skipped.";
+        public static string dY() => " steps did not finish:";
+        public static string dy() => "✗ ";
     }
 }
