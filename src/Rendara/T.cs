@@ -31,6 +31,21 @@ public static class T
     public const string ck = "0.00";
     public const string cl = "0";
     public const string Dm = "#F2F0F8";
+    public const string dJ = "IconButton";
+    public const string Eb = "Pending";
+    public const string Ed = "\uEC4A";
+    public const string Ee = "\uE7F8";
+    public const string EF = "\uE950";
+    public const string EH = "\uE790";
+    public const string EJ = "Turned off";
+    public const string Ej = "dim";
+    public const string Ep = "\uE7F4";
+    public const string Eq = "\uE7B8";
+    public const string EW = "\uE823";
+    public const string ed = "mouse_accel_off";
+    public const string eE = "\uE962";
+    public const string eF = "\uE765";
+    public const string Fh = "\uE8A5";
     public const string fG = "Ui";
 
     // Palette ("#RRGGBB" / "#AARRGGBB", for Ui.B)
