@@ -31,6 +31,7 @@ public static class T
     public const string ck = "0.00";
     public const string cl = "0";
     public const string Dm = "#F2F0F8";
+    public const string dA = "SoftButton";
     public const string dJ = "IconButton";
     public const string Eb = "Pending";
     public const string Ed = "\uEC4A";
