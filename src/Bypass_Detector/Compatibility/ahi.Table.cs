@@ -948,5 +948,100 @@ namespace aba
         public static string VR() => "Fully optimized";
         public static string Vs() => "Recommended tweaks weigh most. Excluded tweaks do not count.";
         public static string VT() => " applied";
+
+        // ui/Pages/Actions.cs
+        public static string Nz() => "Another change is still running. Try again when it finishes.";
+        public static string NL() => "• ";
+        public static string nA() => "Optimize will turn on ";
+        public static string na() => " recommended tweaks";
+        public static string nB() => ":\n";
+        public static string nb() => "\n…and more";
+        public static string nC() => "\n\nIt also makes a restore point, cleans junk files, closes heavy background apps and frees RAM.";
+        public static string nc() => "\n\nSkipped because you excluded them: ";
+        public static string nD() => "\n\nContinue?";
+        public static string Fv() => "Optimize now?";
+        // OptimizeProgress step keys and labels
+        public static string nd() => "restore";
+        public static string nE() => "tweaks";
+        public static string ne() => "Turning on the ";
+        public static string Nn() => "tw:";
+        public static string nF() => "skip:";
+        public static string nf() => "Excluded by you";
+        public static string nG() => "clean";
+        public static string ng() => "Cleaning junk files";
+        public static string Nr() => "close";
+        public static string NS() => "Closing heavy background apps";
+        public static string LE() => "ram";
+        public static string Ns() => "Freeing RAM";
+        public static string nH() => "restore_point";
+        public static string NN() => "Applying: ";
+        public static string nI() => " recommended tweaks on";
+        public static string ni() => "Needs a restart";
+        public static string nJ() => " could not be applied";
+        public static string nj() => "Already on";
+        // junk clean: the engine script (Engine.Do counts "cleaned" bytes for silent_filter_* scripts)
+        public static string nK() => "Cleaning junk files…";
+        public static string nk() => "silent_filter_clean";
+        public static string mu() => "ids";
+        public static string mH() => "safe";
+        public static string mF() => "id";
+        public static string NP() => "Freed ";
+        public static string nL() => "cleaned";
+        public static string NU() => "Closed ";
+        public static string NW() => "Closed: ";
+        public static string Nw() => "Nothing heavy was running";
+        public static string NO() => "Freed RAM: ";
+        public static string NX() => " MB of RAM";
+        public static string nl() => " Restart to finish.";
+        public static string nn() => "Already optimized";
+        public static string nM() => "Done with ";
+        public static string nm() => " problems.";
+        public static string nN() => " Restart to finish it.";
+        public static string nO() => "Optimize stopped: ";
+        public static string no() => "Optimize failed: ";
+        // Game Boost
+        public static string NQ() => "Game Boost started";
+        public static string Nq() => "leaks";
+        public static string NR() => "Closing apps that leak handles";
+        public static string NT() => "dns";
+        public static string Nt() => "Flushing the DNS cache";
+        public static string Nu() => " (handle leak)";
+        public static string Nv() => "No leaking apps";
+        public static string Nl() => "ipconfig.exe";
+        public static string NM() => "/flushdns";
+        public static string Nx() => "Game Boost done";
+        public static string NY() => ", closed ";
+        public static string Ny() => " apps";
+        public static string NZ() => "Game Boost failed";
+        public static string No() => " MB (manual)";
+        public static string Np() => " MB of RAM freed";
+        // launching a game
+        public static string nP() => " is not installed at ";
+        public static string np() => ".";
+        public static string nQ() => "Starting ";
+        public static string nq() => "…";
+        public static string lM() => "explorer.exe";
+        public static string nR() => "Started ";
+        public static string nr() => " after freeing ";
+        public static string nS() => " MB first";
+        public static string ns() => "Could not start ";
+        public static string Nm() => "Restore point created";
+        // revert all
+        public static string nT() => "Revert every tweak Rendara has turned on back to the Windows default?";
+        public static string nt() => "Reverting all tweaks";
+        public static string nU() => "revert_all";
+        public static string nu() => "reverted";
+        public static string nV() => "failed";
+        public static string mh() => "restart";
+        public static string nv() => "Nothing to revert";
+        public static string nw() => " tweaks could not be checked.";
+        public static string nW() => ".";
+        public static string nX() => "Reverted ";
+        public static string nx() => " tweaks";
+        public static string ny() => ". Restart to finish.";
+        public static string nY() => ".";
+        public static string nZ() => " could not be reverted.";
+        public static string nz() => "revert_all_pending";
+        public static string OA() => "Revert failed: ";
     }
 }
