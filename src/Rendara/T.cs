@@ -48,6 +48,8 @@ public static class T
     public const string eF = "\uE765";
     public const string Fh = "\uE8A5";
     public const string fG = "Ui";
+    public const string lt = "storage";
+    public const string Of = "Measuring what can be cleaned…";
 
     // Palette ("#RRGGBB" / "#AARRGGBB", for Ui.B)
     public const string TextA = Dm;

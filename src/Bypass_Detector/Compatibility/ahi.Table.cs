@@ -1043,5 +1043,27 @@ namespace aba
         public static string nZ() => " could not be reverted.";
         public static string nz() => "revert_all_pending";
         public static string OA() => "Revert failed: ";
+
+        // _build/A/Pages/CleanupPage.cs
+        public static string Od() => "Cleanup";
+        public static string OE() => "Temp files, caches and logs you can safely delete";
+        public static string Oe() => "\uE894";
+        public static string Of() => Extra.Of;
+        public static string OG() => "Clean selected";
+        public static string Og() => "Reclaimable space";
+        public static string OH() => "See disk usage";
+        public static string lt() => Extra.lt;
+        public static string Oh() => "Rescan";
+        public static string yS() => "clean_sizes";
+        public static string ys() => "sizes";
+        public static string yT() => "Could not measure sizes: ";
+        public static string mG() => "desc";
+        public static string yt() => "Optional";
+        public static string OI() => " items selected";
+        public static string Oi() => " more in ";
+        public static string OJ() => " (not selected)";
+        public static string yq() => "Cleaning ";
+        public static string yR() => " items";
+        public static string yr() => "Freed ";
     }
 }
