@@ -48,6 +48,7 @@ public static class T
     public const string eF = "\uE765";
     public const string Fh = "\uE8A5";
     public const string fG = "Ui";
+    public const string Lc = "graphics";
     public const string lt = "storage";
     public const string Of = "Measuring what can be cleaned…";
 

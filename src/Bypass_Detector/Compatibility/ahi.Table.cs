@@ -1065,5 +1065,52 @@ namespace aba
         public static string yq() => "Cleaning ";
         public static string yR() => " items";
         public static string yr() => "Freed ";
+
+        // _build/A/Pages/CpuPage.cs
+        public static string Oj() => "Load, clocks, temperature and core parking";
+        public static string Fn() => "HKEY_LOCAL_MACHINE\\HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0";
+        public static string FO() => "ProcessorNameString";
+        public static string OK() => "~MHz";
+        public static string Ok() => "Intel";
+        public static string OL() => "AMD";
+        public static string Ol() => "Unknown processor";
+        public static string OM() => " logical processors";
+        public static string Om() => "Live";
+        public static string ON() => "Load";
+        public static string On() => "\uE9CA";
+        public static string OO() => "Temperature";
+        public static string Oo() => "Clock speed";
+        public static string OP() => "Active cores";
+        public static string Op() => "Windows parks idle cores to save power; parked cores wake up more slowly.";
+        public static string OQ() => "Per-core load";
+        public static string Oq() => "cores";
+        public static string OR() => "Processor tweaks";
+        public static string Or() => "Temperature needs a supported sensor; clock speed is estimated from Windows performance counters.";
+        public static string OS() => "—";
+        public static string Os() => "#1D1D24";
+        public static string Ot() => "No sensor";
+        public static string OT() => "°C";
+        public static string OU() => " GHz";
+        public static string OV() => " GHz (base)";
+        public static string Ou() => "n/a";
+        public static string Ov() => "Core ";
+        // Rendara/Pages/NvidiaPage.cs (the GPU page)
+        public static string Lc() => Extra.Lc;
+        public static string uv() => "Load, temperature, clocks and video memory";
+        public static string uW() => "Detecting graphics card…";
+        public static string qL() => "Driver updates";
+        public static string uw() => "GPU load";
+        public static string qi() => "Core clock";
+        public static string uX() => "Video memory";
+        public static string ux() => "Fan";
+        public static string uY() => "Power draw";
+        public static string uy() => "Graphics tweaks";
+        public static string mM() => "adapter";
+        public static string uZ() => "driver";
+        public static string qS() => "api";
+        public static string qI() => "Unknown graphics card";
+        public static string qs() => "Driver ";
+        public static string uz() => "API: ";
+        public static string qw() => " W";
     }
 }
