@@ -115,7 +115,7 @@ public sealed class NvidiaOptimizerPage : KPage
             var r = await App.Eng.Do(aba.ahi.aAy(), aba.ahi.aAZ(), new() { [aba.ahi.q()] = picked });
             string msg = J.B(r, aba.ahi.mX())
                 ? aba.ahi.aaA() + (int)J.D(r, aba.ahi.aaa(), 0) + aba.ahi.aaB()
-                : aba.ahi.aAz() + (int)J.D(r, aba.ahi.bG(), 0) + aba.ahi.fj();
+                : aba.ahi.aAz() + (int)J.D(r, aba.ahi.nV(), 0) + aba.ahi.fj();
             App.Toast(msg);
         }
         catch (Exception ex) { App.Toast(aba.ahi.aab() + ex.Message); }
