@@ -51,6 +51,7 @@ public static class T
     public const string Lc = "graphics";
     public const string lt = "storage";
     public const string Of = "Measuring what can be cleaned…";
+    public const string Oz = "section";
 
     // Palette ("#RRGGBB" / "#AARRGGBB", for Ui.B)
     public const string TextA = Dm;
