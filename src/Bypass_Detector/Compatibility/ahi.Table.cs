@@ -1314,5 +1314,33 @@ namespace aba
         public static string aAv() => "Your router or Wi-Fi adds delay: try a cable or restart the router.";
         public static string aAW() => "Packet loss detected: check the cable or Wi-Fi, then your ISP.";
         public static string aAw() => "High jitter: close downloads and streams while playing.";
+
+        // Rendara/Pages/NowPlaying.cs
+        public static string db() => "#0B0A10";
+        public static string dC() => "#1B1822";
+        public static string dc() => "#2A2533";
+        public static string dD() => "#C4B5FD";
+        public static string dd() => "#C9C4D9";
+        public static string dE() => "#33FFFFFF";
+        public static string de() => "0:00";
+        public static string dF() => "#8A85A0";
+        public static string df() => "\uE892";
+        public static string dG() => "#0B0A11";
+        public static string dg() => "\uE893";
+        public static string dH() => "#A09BB4";
+        public static string dI() => "#22FFFFFF";
+        public static string di() => "Close (Esc)";
+        public static string dK() => ":";
+        public static string dk() => "00";
+        public static string dL() => "Nothing playing";
+        public static string dl() => "Start music in any app";
+        public static string dM() => "NOW PLAYING";
+        public static string dm() => "Playing on ";
+        public static string dN() => "\uE769";
+        public static string dn() => "Looking for lyrics…";
+        public static string dO() => "Instrumental";
+        public static string dP() => "♪";
+        public static string @do() => "No lyrics found for this song";
+        public static string dp() => "#D9FFFFFF";
     }
 }
