@@ -52,6 +52,7 @@ public static class T
     public const string lt = "storage";
     public const string Of = "Measuring what can be cleaned…";
     public const string Oz = "section";
+    public const string pI = "30";
 
     // Palette ("#RRGGBB" / "#AARRGGBB", for Ui.B)
     public const string TextA = Dm;
