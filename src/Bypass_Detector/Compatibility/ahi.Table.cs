@@ -1458,5 +1458,9 @@ namespace aba
         public static string aas() => "Support code: ";
         public static string aaT() => " (valid for a few minutes)";
         public static string vz() => "Deactivate this PC? Rendara will close.";
+
+        // Rendara/Pages/ExtraPage.cs
+        // the entries (sub keys are case labels; bJ, bK, bv, bw, bx are declared)
+        public static string OZ() => Extra.OZ;
     }
 }
