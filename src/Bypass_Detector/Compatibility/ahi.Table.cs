@@ -741,7 +741,7 @@ namespace aba
 
         // Pages/TweakUi.cs
         // catalog tweak ids (engine `catalog` reply, tweaks[].id) and the glyph each row shows
-        public static string Eo() => "ultimate_power";
+        public static string Eo() => "power_ultimate";
         public static string Ed() => Extra.Ed;
         public static string EP() => "fso_off";
         public static string Ep() => Extra.Ep;
@@ -787,7 +787,7 @@ namespace aba
         public static string eI() => "\uE7C4";
         public static string ei() => "audio_enhancements_off";
         public static string eJ() => "\uE8D6";
-        public static string ej() => "standby_list_cleaner";
+        public static string ej() => "standby_trim";
         public static string eK() => "\uEEA0";
         public static string ek() => "power_throttling_off";
         public static string eL() => "\uE83F";
