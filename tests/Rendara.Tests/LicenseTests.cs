@@ -43,7 +43,7 @@ public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposa
 
     public void Dispose() => Directory.Delete(Assets.DataDir!, true);
 
-    private static void SaveLicence() => File.WriteAllText(Path.Combine(Assets.DataDir, "license.json"),
+    private static void SaveLicence() => File.WriteAllText(Path.Combine(Assets.DataDir!, "license.json"),
         "{\"token\":\"tok-1\",\"status\":\"active\",\"key\":\"RENDARA-AAAA-BBBB-CCCC\",\"lease_until\":\"" +
         DateTimeOffset.UtcNow.AddDays(7).ToString("o") + "\"}");
 
