@@ -112,7 +112,7 @@ public sealed class NvidiaOptimizerPage : KPage
         if (!App.Win.Ask($"{aba.ahi.aAx()}{picked.Count}{aba.ahi.aAY()}", aba.ahi.UE())) return;
         try
         {
-            var r = await App.Eng.Do(aba.ahi.aAy(), aba.ahi.aAZ(), new() { [aba.ahi.q()] = picked });
+            var r = await App.Eng.Do(aba.ahi.aAy(), aba.ahi.aAZ(), new Dictionary<string, object> { [aba.ahi.q()] = picked });
             string msg = J.B(r, aba.ahi.mX())
                 ? aba.ahi.aaA() + (int)J.D(r, aba.ahi.aaa(), 0) + aba.ahi.aaB()
                 : aba.ahi.aAz() + (int)J.D(r, aba.ahi.bG(), 0) + aba.ahi.fj();

@@ -45,9 +45,9 @@ public sealed class NetworkPage : KPage
 
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.tT()), 4, 28, 0, 10));
         var actions = new StackPanel();
-        Ui.AddRow(actions, Ui.Row(aba.ahi.tt(), aba.ahi.tU(), aba.ahi.tu(), Ui.Btn(aba.ahi.tV(), aba.ahi.OZ(), () => App.Eng.Fire(aba.ahi.zW(), aba.ahi.zw(), onDone: _ => App.Toast(aba.ahi.zX())))));
-        Ui.AddRow(actions, Ui.Row(aba.ahi.FB(), aba.ahi.tv(), aba.ahi.tW(), Ui.Btn(aba.ahi.tV(), aba.ahi.OZ(), () => App.Eng.Fire(aba.ahi.tz(), aba.ahi.UA(), onDone: _ => { App.Toast(aba.ahi.Ua()); RefreshNetworks(); }))));
-        Ui.AddRow(actions, Ui.Row(aba.ahi.Bu(), aba.ahi.tw(), aba.ahi.tX(), Ui.Btn(aba.ahi.tx(), aba.ahi.OZ(), () => { if (App.Win.Ask(aba.ahi.zx(), aba.ahi.zY())) App.Eng.Fire(aba.ahi.zy(), aba.ahi.zZ(), onDone: _ => App.Win.ShowRestartBanner()); })));
+        Ui.AddRow(actions, Ui.Row(aba.ahi.tt(), aba.ahi.tU(), aba.ahi.tu(), Ui.Btn(aba.ahi.tV(), aba.ahi.OZ(), () => App.Eng.Fire(aba.ahi.zW(), aba.ahi.zw(), done: _ => App.Toast(aba.ahi.zX())))));
+        Ui.AddRow(actions, Ui.Row(aba.ahi.FB(), aba.ahi.tv(), aba.ahi.tW(), Ui.Btn(aba.ahi.tV(), aba.ahi.OZ(), () => App.Eng.Fire(aba.ahi.tz(), aba.ahi.UA(), done: _ => { App.Toast(aba.ahi.Ua()); RefreshNetworks(); }))));
+        Ui.AddRow(actions, Ui.Row(aba.ahi.Bu(), aba.ahi.tw(), aba.ahi.tX(), Ui.Btn(aba.ahi.tx(), aba.ahi.OZ(), () => { if (App.Win.Ask(aba.ahi.zx(), aba.ahi.zY())) App.Eng.Fire(aba.ahi.zy(), aba.ahi.zZ(), done: _ => App.Win.ShowRestartBanner()); })));
         Ui.AddRow(actions, Ui.Row(aba.ahi.Eg(), aba.ahi.tY(), aba.ahi.ty(), Ui.Btn(aba.ahi.aY(), aba.ahi.OZ(), () => Actions.OpenUrl(aba.ahi.zz()))));
         Root.Children.Add(actions);
 
