@@ -54,7 +54,7 @@ public sealed class StartupPage : KPage
                 var tg = Ui.Toggle(on, v => Toggle(it, v));
                 string sub = it.S("command");
                 if (sub.Length > 110) sub = sub[..110] + Language.N_help_x12;
-                Ui.Sep(panel);
+                Widgets.Cards.AddDivider(panel);
                 panel.Children.Add(Ui.Row(Icons.Startup, name, it.S("source") + Language.N_9b0AFz + sub, tg,
                     risky && on ? Ui.Badge(Language.N_startup_heavy, Language.N_startup_heavy_kind) : null));
             }

@@ -135,7 +135,7 @@ public sealed class StutterPage : KPage
         {
             var fr = Ui.Cols(Sz.Star, Sz.Auto);
             fr.Margin = new Thickness(0, 0, 0, 4);
-            Ui.Add(fr, Ui.Text(fp.Key, 13, bold: true, noWrap: true), Ui.At(Ui.Text(fp.Value + Language.N_settings_active, 12.5, color: "Red", bold: true), 1, 0));
+            Ui.Add(fr, Ui.Text(fp.Key, 13, bold: true, wrap: false), Ui.At(Ui.Text(fp.Value + Language.N_settings_active, 12.5, color: "Red", bold: true), 1, 0));
             _factorsPanel.Children.Add(fr);
             _factorsPanel.Children.Add(Ui.M(Ui.Muted(Factor(fp.Key), 12), 0, 0, 0, 14));
         }
@@ -150,7 +150,7 @@ public sealed class StutterPage : KPage
             Ui.Add(row,
                 Ui.Text(e.When.ToString(Language.N_tpkl5u), 12.5, "Muted"),
                 Ui.At(Ui.Text(e.Ms.ToString(@"0\.0") + Language.N_settings_help_3, 12.5, e.Ms > 50 ? "Red" : "Yellow", bold: true), 1, 0),
-                Ui.At(Ui.Text(string.Join(Language.N_kMoC, e.Causes), 12.5, noWrap: false), 2, 0));
+                Ui.At(Ui.Text(string.Join(Language.N_kMoC, e.Causes), 12.5, wrap: true), 2, 0));
             _eventsPanel.Children.Add(Ui.M(row, 0, 0, 0, 7));
         }
     }

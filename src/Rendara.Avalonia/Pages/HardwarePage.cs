@@ -57,17 +57,17 @@ public sealed class HardwarePage : KPage
 
         liveLine = Ui.Muted("", 12.5);
         var sys = Ui.Card(Ui.Stack(
-            Blocks.Head(_("h_component"), J.S(sysp, "name", ""),
+            Widgets.Cards.Header(_("h_component"), J.S(sysp, "name", ""),
                 J.D(sysp, "cores", 0) + _("h_cores") + J.D(sysp, "threads", 0) + _("h_threads") + (J.D(sysp, "maxClock", 0) / 1000).ToString(_("h_fmt_ghz")) + _("h_ghz"), null),
             liveLine), Pal.Blue);
         int age = (int)J.D(mb, "biosAgeYears", 0);
         string ageMood = age > 24 ? Pal.Red : Pal.TextLo;
         var card = Ui.Card(Ui.Stack(
-            Blocks.Head(_("h_c_board"), (J.S(mb, "mfr", "") + _("h_space") + J.S(mb, "product", "")).Trim(), _("h_col_model"), null),
+            Widgets.Cards.Header(_("h_c_board"), (J.S(mb, "mfr", "") + _("h_space") + J.S(mb, "product", "")).Trim(), _("h_col_model"), null),
             Ui.Wrap(
-                Blocks.Fact(_("t_bios"), J.S(mb, "version", ""), null),
-                Blocks.Fact(_("h_col_release_date"), J.S(mb, "date", ""), ageMood),
-                Blocks.Fact(_("h_bios_age"), age > 0 ? (age < 12 ? age + _("h_less_than_y") : age / 12 + _("h_live_y") + age % 12 + _("h_live_mo")) : _("h_live_dash"), ageMood)),
+                Widgets.Cards.Field(_("t_bios"), J.S(mb, "version", ""), null),
+                Widgets.Cards.Field(_("h_col_release_date"), J.S(mb, "date", ""), ageMood),
+                Widgets.Cards.Field(_("h_bios_age"), age > 0 ? (age < 12 ? age + _("h_less_than_y") : age / 12 + _("h_live_y") + age % 12 + _("h_live_mo")) : _("h_live_dash"), ageMood)),
             age > 24 ? Ui.Text(_("h_chip_age_tail"), 12.5, Pal.Red, false, true) : null!,
             Ui.M(Ui.HStack(Ui.Btn(_("h_btn_firmware"), Pal.CardOff, () => Actions.BiosPage(J.S(mb, "mfr", ""), J.S(mb, "product", "")))), 0, 10, 0, 0)), Pal.Blue);
         live.Children.Add(Ui.Columns(14, sys, card));
@@ -102,7 +102,7 @@ public sealed class HardwarePage : KPage
             disks.Children.Add(row);
         }
         live.Children.Add(Ui.M(Ui.Card(Ui.Stack(
-            Blocks.Head(_("h_c_storage"), J.D(health, "temp", 0) + _("hw_celsius") + J.S(health, "mem", ""),
+            Widgets.Cards.Header(_("h_c_storage"), J.D(health, "temp", 0) + _("hw_celsius") + J.S(health, "mem", ""),
                 _("h_used_prefix") + J.D(health, "percentUsed", 0) + _("h_unit_gb_short")
                     + (J.D(health, _("h_col_free"), 0) > 0 ? _("h_free_prefix") + J.D(health, _("h_col_free"), 0) + _("h_unit_gb_short") : ""), null),
             hb, disks), Pal.Blue), 0, 14, 0, 0));
@@ -121,7 +121,7 @@ public sealed class HardwarePage : KPage
                     Render();
                 })
                 : Ui.Badge(_("h_badge_max_hz"), Pal.Muted);
-            Blocks.Gap(monPanel);
+            Widgets.Cards.AddDivider(monPanel);
             monPanel.Children.Add(Ui.Row(_("h_row_display"),
                 _("h_display_num") + m.Item1 + (m.Item3 ? _("h_primary_marker") : ""),
                 (st is not null ? st[0] + "×" + st[1] : "") + _("h_remote_arrow") + m.Item4 + _("h_to_hz") + m.Item5 + _("hw_hz")
@@ -129,7 +129,7 @@ public sealed class HardwarePage : KPage
                 act));
         }
         live.Children.Add(Ui.M<TextBlock>(Ui.Section(_("t_disp")), 4, 26, 0, 10));
-        live.Children.Add(Blocks.Panel(monPanel));
+        live.Children.Add(Widgets.Cards.Card(monPanel));
 
         // Cells
         var cells = new StackPanel();
@@ -144,7 +144,7 @@ public sealed class HardwarePage : KPage
                 + (maxP >= 0 ? _("h_fmt_space_paren") + maxP + _("hw_percent") : "")
                     + (avg > 0 ? _("h_fmt_space_paren") + avg + _("h_live_deg") : "")
                 + (mbit > 0 ? _("h_fmt_space_paren") + mbit.ToString(_("h_fmt_mbit")) + _("hw_mbit") : "");
-            Blocks.Gap(cells);
+            Widgets.Cards.AddDivider(cells);
             cells.Children.Add(Ui.Row(_("h_c_rf"), J.S(c, "name", ""), info, null!, tag));
         }
         foreach (var acc in J.A(hw, "aps"))
@@ -152,12 +152,12 @@ public sealed class HardwarePage : KPage
             double sec = J.D(acc, "ch", 0), maxP = J.D(acc, "pass", 0);
             double imp = sec > 0 ? (sec - maxP) / sec : 0;
             var bar = new Rendara.Controls.Bar(imp) { Brush = imp > 0.9 ? Ui.B(Pal.Green) : Ui.Res<Brush>("KBlue"), Width = 200 };
-            Blocks.Gap(cells);
+            Widgets.Cards.AddDivider(cells);
             cells.Children.Add(Ui.Row(_("h_c_nearby_area"), J.S(acc, "label", "") + _("h_bt_spaces") + J.S(acc, "band", ""),
                 maxP + _("h_pass_after_map") + sec + _("hw_unit_gb"), bar));
         }
         live.Children.Add(Ui.M<TextBlock>(Ui.Section(_("t_cells")), 4, 26, 0, 10));
-        live.Children.Add(Blocks.Panel(cells));
+        live.Children.Add(Widgets.Cards.Card(cells));
 
         live.Children.Add(Ui.M(Ui.HStack(Ui.Btn(_("h_btn_refresh_stats"), Pal.CardOff, () =>
             {

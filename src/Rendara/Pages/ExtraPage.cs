@@ -447,7 +447,7 @@ public sealed class ExtraPage : KPage
         Ui.AddRow(list, Ui.Row(T.PJ, T.Pj, T.PK,
             Ui.SliderRow(30, 100, look.CardOpacity, 5, v => v.ToString(T.cl) + T.aO,
                 v => { look.CardOpacity = (int)v; Apply(); })));
-        _detail.Children.Add(global::A.a.A(list));
+        _detail.Children.Add(Widgets.Cards.Card(list));
 
         _detail.Children.Add(Ui.M(Ui.Section(T.Pa), 4, 26, 0, 10));
         var accents = new WrapPanel();
@@ -529,7 +529,7 @@ public sealed class ExtraPage : KPage
               })
             : Ui.Badge(T.PQ, T.Ej);
         Ui.AddRow(list, Ui.Row(T.Ee, T.Pq, vibrance ? T.Pr : T.PR, vib));
-        _detail.Children.Add(global::A.a.A(list));
+        _detail.Children.Add(Widgets.Cards.Card(list));
 
         _detail.Children.Add(Ui.M(Ui.HStack(
             Ui.Btn(T.PS, T.dA, () =>

@@ -43,14 +43,14 @@ public sealed class GamingPage : KPage
         Header();
         _driverBrand = Ui.Text(Strings.El("AwMZAR8UBwo="), 19, null, true);
         _driverBrand.FontFamily = Ui.Res<System.Windows.Media.FontFamily>(Strings.El("bAoFCgQTAlINAR0BEhAHBxsDFAQfAA0VAwNHBBsTF1cDBxYEVA=="));
-        _driverVer = Ui.M(Ui.Muted(Strings.El(""), 12.5), Top: 3);
-        _driverAge = Ui.M(Ui.Text(Strings.El(""), 12.5, Ui.B2, wrap: true), Top: 10);
+        _driverVer = Ui.M(Ui.Muted(Strings.El(""), 12.5), top: 3);
+        _driverAge = Ui.M(Ui.Text(Strings.El(""), 12.5, Ui.B2, wrap: true), top: 10);
         var tuneGrid = new UniformGrid { Columns = 4, Margin = new Thickness(0, 18, 0, 0) };
         foreach (var k in new[]{Strings.El("Og=="),Strings.El("PAo="),Strings.El("ARk="),Strings.El("BBI="),Strings.El("FA0="),Strings.El("EAA="),Strings.El("GhQ="),Strings.El("GhU=")})
         {
             var v = Ui.Text(Strings.El("AwMZAR8UBwo="), 17, Ui.T0, bold: true);
             _gpu[k] = v;
-            tuneGrid.Children.Add(Ui.M(Ui.Stack(Ui.Muted(k.ToUpperInvariant(),10.5), Ui.M(v,Top:3)), Bot:12));
+            tuneGrid.Children.Add(Ui.M(Ui.Stack(Ui.Muted(k.ToUpperInvariant(),10.5), Ui.M(v,top:3)), bottom:12));
         }
 
         Root.Children.Add(Ui.Hero(Ui.Stack(
@@ -59,7 +59,7 @@ public sealed class GamingPage : KPage
                    Background=Ui.Res<Brush>(Strings.El("TgkyPx8UBwoa08nVrtHU")),
                    Child= Ui.Glyph(Strings.El("AA8WHl9Be2Utfg=="),22,Ui.Cy), Margin=new Thickness(0,0,18,0)},
                 Ui.At(Ui.VC(Ui.Stack(_driverBrand,_driverVer)),1,0),
-                Ui.At(Ui.VC(Ui.Btn(Strings.El("XgwQGwJfFlUCBxM="),primary:true,click:()=>Actions.GpuDriverPage())),2,0)),
+                Ui.At(Ui.VC(Ui.Btn(Strings.El("XgwQGwJfFlUCBxM="),"AccentButton",()=>Actions.GpuDriverPage())),2,0)),
             _driverAge,
             tuneGrid)));
 
@@ -69,29 +69,29 @@ public sealed class GamingPage : KPage
             Style=Ui.St(Strings.El("VA0AGw9XBz4ECAM=")), Tag=Strings.El("XRUKHR88BhkGCw5BABIDBRENBxNJZ0ILWA8DBENzNilYRw=="), Width=230, Margin=new Thickness(0,0,8,0), VerticalAlignment=VerticalAlignment.Center};
         _suggest = new WrapPanel{ Margin=new Thickness(0,0,0,12) };
         var addRow = Ui.HStack(_exe,
-            Ui.Btn(Strings.El("XRUKHR88BhkGC0M="), true, AddProfile));
+            Ui.Btn(Strings.El("XRUKHR88BhkGC0M="), "AccentButton", AddProfile));
         var customCard = Ui.Card(Ui.Stack(
             Ui.Add(Ui.Cols(Strings.El("FBUyAxsSAgoLAx4="),Strings.El("CBU=")),
-                Ui.Stack(Ui.H2(Strings.El("FzgzGDM8PBgDEBcYPRAHDA==")), Ui.M(Ui.Muted(Strings.El("FzgzGDM0AQgAFVUVBw8ABw0YAxQS"), 12.5),Top:3,Right:30,Bot:14)),
+                Ui.Stack(Ui.H2(Strings.El("FzgzGDM8PBgDEBcYPRAHDA==")), Ui.M(Ui.Muted(Strings.El("FzgzGDM0AQgAFVUVBw8ABw0YAxQS"), 12.5),top:3,right:30,bottom:14)),
                 Ui.At(Ui.VC(addRow),1,0)),
             _suggest, _profiles));
-        Root.Children.Add(Ui.M(customCard,Top:14));
+        Root.Children.Add(Ui.M(customCard,top:14));
 
         _library = new StackPanel();
         Root.Children.Add(Ui.M(Ui.Card(Ui.Stack(
             Ui.Add(Ui.Cols(Strings.El("FBUyAxsSAgoLAx4="),Strings.El("CBU=")),
-                Ui.Stack(Ui.H2(Strings.El("AQwAERQSGBcAHQ==")), Ui.M(Ui.Muted(Strings.El("FzgzGDM8PBgDEEMKFxARBxs5AA=="), 12.5),Top:3,Right:30,Bot:14)),
+                Ui.Stack(Ui.H2(Strings.El("AQwAERQSGBcAHQ==")), Ui.M(Ui.Muted(Strings.El("FzgzGDM8PBgDEEMKFxARBxs5AA=="), 12.5),top:3,right:30,bottom:14)),
                 Ui.At(Ui.VC(Ui.HStack(
-                    Ui.M(Ui.Btn(Strings.El("AQwAERQSGBcAHTU="),false,ScanLibrary),Right:8),
-                    Ui.Btn(Strings.El("AxgRGBgfHB0YBg=="),false,AddLibraryFolders))),1,0)),
-            _library)),Top:14));
+                    Ui.M(Ui.Btn(Strings.El("AQwAERQSGBcAHTU="),"SoftButton",ScanLibrary),right:8),
+                    Ui.Btn(Strings.El("AxgRGBgfHB0YBg=="),"SoftButton",AddLibraryFolders))),1,0)),
+            _library)),top:14));
 
         // session history -- what was played, how it ran, thermals
         _sessions = new StackPanel();
         Root.Children.Add(Ui.M(Ui.Card(Ui.Stack(
             Ui.H2(Strings.El("CR4QFBszPQQTEg==")),
-            Ui.M(Ui.Muted(Strings.El("CR4QFBtdABMEHAE5DhgFGQ=="), 12.5),Top:3,Right:30,Bot:14),
-            _sessions)),Top:14));
+            Ui.M(Ui.Muted(Strings.El("CR4QFBtdABMEHAE5DhgFGQ=="), 12.5),top:3,right:30,bottom:14),
+            _sessions)),top:14));
         RenderSessions();
         App.Sess.Ended += s => RenderSessions();
 
@@ -183,7 +183,7 @@ public sealed class GamingPage : KPage
         foreach (var exe in installed.Take(14))
         {
             var e = exe; // capture for closure
-            _suggest.Children.Add(Ui.M(Ui.Btn(e,false,()=>{_exe.Text=e;AddProfile();}),0,0,6,6));
+            _suggest.Children.Add(Ui.M(Ui.Btn(e,"SoftButton",()=>{_exe.Text=e;AddProfile();}),0,0,6,6));
         }
     }
 
@@ -209,7 +209,7 @@ public sealed class GamingPage : KPage
     {
         _profiles.Children.Clear();
         if (App.Set.Profiles.Count==0){
-            _profiles.Children.Add(Ui.M(Ui.EmptyState(Strings.El("FZRZ6"), Strings.El("GBsbHkMdEgsRGRcVQ0QEABwCUhMRERsRSVkfGA0dPB0FABNXEwsREAg4"), Strings.El("DB0AGCQWHhxDBwQHEANeQyoXEREdXA==")),Top:4));
+            _profiles.Children.Add(Ui.M(Ui.EmptyState(Strings.El("FZRZ6"), Strings.El("GBsbHkMdEgsRGRcVQ0QEABwCUhMRERsRSVkfGA0dPB0FABNXEwsREAg4"), Strings.El("DB0AGCQWHhxDBwQHEANeQyoXEREdXA==")),top:4));
             return;
         }
         var list=new StackPanel();
@@ -219,10 +219,10 @@ public sealed class GamingPage : KPage
             StackPanel tune = new StackPanel{Visibility=Visibility.Collapsed,Margin=new Thickness(71,0,18,16)};
             AddTune(tune, p);
             var on = Ui.Toggle(p.Enabled, x=>{p.Enabled=x;App.Set.Save();});
-            var act = Ui.HStack(Ui.M(Ui.Btn(Strings.El("RQtaCg=="),false,()=>{tune.Visibility=tune.Visibility==Visibility.Visible?Visibility.Collapsed:Visibility.Visible;
-                    if (tune.Visibility==Visibility.Visible) Ui.FadeIn(tune,-6,200);}),Right:8),
-                Ui.M(Ui.Btn(Strings.El("WxccLw=="),true,()=>{if (App.Win.Ask(Strings.El("Jy0hJAxUSyw2YkM4Kx0hC0suKhxPJEA1JgAbAUsjKicpSBkRBw8NAhksEl5FUlU="), Strings.El("NCY8Ox0ECToyKQ=="))){
-                    App.Set.Profiles.Remove(p);App.Set.Save();RenderProfiles();}}), Right:12), on);
+            var act = Ui.HStack(Ui.M(Ui.Btn(Strings.El("RQtaCg=="),"SoftButton",()=>{tune.Visibility=tune.Visibility==Visibility.Visible?Visibility.Collapsed:Visibility.Visible;
+                    if (tune.Visibility==Visibility.Visible) Ui.FadeIn(tune,-6,200);}),right:8),
+                Ui.M(Ui.Btn(Strings.El("WxccLw=="),"AccentButton",()=>{if (App.Win.Ask(Strings.El("Jy0hJAxUSyw2YkM4Kx0hC0suKhxPJEA1JgAbAUsjKicpSBkRBw8NAhksEl5FUlU="), Strings.El("NCY8Ox0ECToyKQ=="))){
+                    App.Set.Profiles.Remove(p);App.Set.Save();RenderProfiles();}}), right:12), on);
             var tags = string.Join(Strings.El("fA=="),new[]{
                 CpuTopology.Supported && (p.CoreMask & CpuTopology.AllMask)!=0 && (p.CoreMask & CpuTopology.AllMask)!=CpuTopology.AllMask && !AntiCheat.IsProtected(p.Exe)
                     ? CpuTopology.Bits(p.CoreMask)+Strings.El("QAUEADAY")+CpuTopology.Count+Strings.El("QAQBHBYHFwMFDV8CEV5Z") : null,
@@ -328,7 +328,7 @@ public sealed class GamingPage : KPage
             var pre = new WrapPanel();
             void Chip(string label, long set)
             {
-                var b = Ui.Btn(label, false, () => mask(set));
+                var b = Ui.Btn(label, "SoftButton", () => mask(set));
                 b.Margin = new Thickness(0, 0, 8, 8);
                 b.Opacity = cur == (set & full) ? 1.0 : 0.6;
                 pre.Children.Add(b);
@@ -376,12 +376,12 @@ public sealed class GamingPage : KPage
             var name = J.S(row, Strings.El("GQ8AAVBdFw=="), Strings.El(""));
             var on = J.B(row, Strings.El("UCoEAAIdWw=="));
             var toggle = Ui.Toggle(on, x => Save(id, name, x));
-            var open = Ui.Btn(Strings.El("QFE="), true, () => Open(id, name));
-            var play = Ui.Btn(Strings.El("UFlb"), primary: true, click: () => Actions.PlayGame(name, id));
+            var open = Ui.Btn(Strings.El("QFE="), "AccentButton", () => Open(id, name));
+            var play = Ui.Btn(Strings.El("UFlb"), "AccentButton", () => Actions.PlayGame(name, id));
             play.ToolTip = Strings.El("CDcqRhdBABoLAUAHEhMAB15NEw9TEgsMFBcLCw==") + name;
             open.ToolTip = Strings.El("SB0GFFRZFgAAFBcRCRxZKw==");
-            var act = Ui.HStack(Ui.M(play, Right: 10),
-                Ui.M(open, Right: 12),
+            var act = Ui.HStack(Ui.M(play, right: 10),
+                Ui.M(open, right: 12),
                 toggle);
             var row2 = Ui.Row(Strings.El("FZRZ6"), name,
                 J.S(row, Strings.El("EQ46DjMbGw=="), Strings.El("")) + Strings.El("fA==") + id, act, J.B(row, Strings.El("UCoEAAIdWw=="))? Ui.Badge(Strings.El("UCoEAAIdWw=="), Ui.Ok):null);
@@ -395,8 +395,8 @@ public sealed class GamingPage : KPage
             BorderThickness = new Thickness(1), CornerRadius = new CornerRadius(14), Child = list, ClipToBounds = true
         });
         _library.Children.Add(Ui.M(Ui.HStack(
-            Ui.M(Ui.Btn(Strings.El("AQwAERhNEzg6PQozFg=="), true, ()=>Load()), Right:8),
-            Ui.VC(Ui.Muted(rows.Count(r=>J.B(r,Strings.El("UCoEAAIdWw==")))+Strings.El("QAUEADAY")+rows.Count+Strings.El("Q0MbHRserLTVRRAE="),12))),Top:12));
+            Ui.M(Ui.Btn(Strings.El("AQwAERhNEzg6PQozFg=="), "AccentButton", ()=>Load()), right:8),
+            Ui.VC(Ui.Muted(rows.Count(r=>J.B(r,Strings.El("UCoEAAIdWw==")))+Strings.El("QAUEADAY")+rows.Count+Strings.El("Q0MbHRserLTVRRAE="),12))),top:12));
     }
 
     async void Save(string id, string name, bool enabled)

@@ -27,7 +27,7 @@ public sealed class MemoryPage : KPage
     private int _threshold = 100000;
 
     private static TextBlock mono() => new() { Text = "—", FontSize = 20, FontWeight = FontWeights.SemiBold, Foreground = Ui.B(T.TextA) };
-    private static UIElement stat(string label, TextBlock v) => Ui.Stack(Ui.Muted(label.ToUpperInvariant(), 10.5), Ui.M(v, t: 4));
+    private static UIElement stat(string label, TextBlock v) => Ui.Stack(Ui.Muted(label.ToUpperInvariant(), 10.5), Ui.M(v, top: 4));
 
     public override void Build()
     {
@@ -42,12 +42,12 @@ public sealed class MemoryPage : KPage
         stats.Children.Add(stat(O.MemFree, _freeText));
         stats.Children.Add(stat(O.MemHandles, _handlesText));
 
-        _leakText = Ui.M(Ui.Muted(O.MemLeakIdle, 12.5), t: 10);
+        _leakText = Ui.M(Ui.Muted(O.MemLeakIdle, 12.5), top: 10);
         var actions = Ui.Wrap(
-            Ui.M(Ui.Btn(O.BtnStandby, O.BtnStandbySub, () => Actions.FreeRam()), r: 8),
+            Ui.M(Ui.Btn(O.BtnStandby, O.BtnStandbySub, () => Actions.FreeRam()), right: 8),
             Ui.Btn(O.BtnGameBoost, O.BtnGameBoostSub, () => Actions.GameBoost()));
 
-        var mainCol = Ui.VC(Ui.M(Ui.Stack(stats, _leakText, Ui.M(actions, t: 14)), l: 26));
+        var mainCol = Ui.VC(Ui.M(Ui.Stack(stats, _leakText, Ui.M(actions, top: 14)), left: 26));
 
         Root.Children.Add(Ui.Hero(Ui.Add(Ui.Cols("Auto", "1*"), _ring, Ui.At(mainCol, 1))));
 
@@ -55,18 +55,18 @@ public sealed class MemoryPage : KPage
         _autoPurge = Ui.Toggle(false, v => SetAutoPurge(v));
         _autoPurge.IsEnabled = false;
         _hwList = new StackPanel();
-        var threshPills = Ui.Pills("Threshold", new[] { "50 MB", "100 MB", "150 MB" }, "100 MB",
-            OnThreshold, new[] { "50000", "100000", "150000" });
+        var threshPills = Ui.Pills("Threshold", new[] { "50000", "100000", "150000" }, "100000",
+            OnThreshold, new[] { "50 MB", "100 MB", "150 MB" });
 
         var autoRow = UiKit.SettingRow(O.MemAutoPurge, O.MemAutoPurgeSub, O.MemAutoPurgeHint, _autoPurge);
         Root.Children.Add(Ui.M(Ui.Card(Ui.Stack(autoRow,
-            Ui.HStack(Ui.M(Ui.VC(Ui.Muted("Trim when ≥", 12.5)), r: 12), threshPills),
-            Ui.M(_hwList, t: 12)), O.InfoAuto), t: 14));
+            Ui.HStack(Ui.M(Ui.VC(Ui.Muted("Trim when ≥", 12.5)), right: 12), threshPills),
+            Ui.M(_hwList, top: 12)), O.InfoAuto), top: 14));
 
         // Processes
         _procList = new StackPanel();
         var tabs = Ui.Tabs(new[] { Ux.ByMemory, Ux.ByHandles, Ux.ByCpu }, Ux.ByMemory, s => { _sort = s; RefreshProcList(true); });
-        Root.Children.Add(Ui.M(Ui.Add(Ui.Cols("1*", "Auto"), Ui.VC(Ui.Section(O.MemTopProcs)), Ui.At(tabs, 1)), l: 4, t: 28, b: 10));
+        Root.Children.Add(Ui.M(Ui.Add(Ui.Cols("1*", "Auto"), Ui.VC(Ui.Section(O.MemTopProcs)), Ui.At(tabs, 1)), left: 4, top: 28, bottom: 10));
         Root.Children.Add(_procList);
     }
 
@@ -100,7 +100,7 @@ public sealed class MemoryPage : KPage
             var hw = J.A(r, JK.Hardware);
             if (hw.Count > 0)
             {
-                _hwList.Children.Add(Ui.M(Ui.Muted(O.MemHwFeatures, 11.5), b: 4));
+                _hwList.Children.Add(Ui.M(Ui.Muted(O.MemHwFeatures, 11.5), bottom: 4));
                 foreach (var h in hw) _hwList.Children.Add(Ui.Text(h.ValueKind == System.Text.Json.JsonValueKind.String ? h.GetString()! : h.ToString(), 12, T.TextB, false, true));
             }
         }
@@ -146,9 +146,9 @@ public sealed class MemoryPage : KPage
         {
             var pid = p;
             var row = Ui.HStack(
-                Ui.M(Ui.VC(Ui.Text(Ui.Size(p.WorkingSet), 12.5, _sort == Ux.ByMemory ? T.Teal : null)), r: 18),
-                Ui.M(Ui.VC(Ui.Text($"{p.Handles:N0} {O.MemHandles.ToLowerInvariant()}", 12.5, p.Handles > 50000 ? T.Red : _sort == Ux.ByHandles ? T.Teal : T.TextB)), r: 18),
-                Ui.M(Ui.VC(Ui.Text($"{Cpu(p):F1}%", 12.5, _sort == Ux.ByCpu ? T.Teal : T.TextB)), r: 18),
+                Ui.M(Ui.VC(Ui.Text(Ui.Size(p.WorkingSet), 12.5, _sort == Ux.ByMemory ? T.Teal : null)), right: 18),
+                Ui.M(Ui.VC(Ui.Text($"{p.Handles:N0} {O.MemHandles.ToLowerInvariant()}", 12.5, p.Handles > 50000 ? T.Red : _sort == Ux.ByHandles ? T.Teal : T.TextB)), right: 18),
+                Ui.M(Ui.VC(Ui.Text($"{Cpu(p):F1}%", 12.5, _sort == Ux.ByCpu ? T.Teal : T.TextB)), right: 18),
                 Ui.Btn(O.BtnCloseProc, O.BtnCloseProcT, () => KillProc(pid)));
             foreach (var u in row.Children)
                 if (u is TextBlock tb) { tb.MinWidth = 64; tb.TextAlignment = TextAlignment.Right; }

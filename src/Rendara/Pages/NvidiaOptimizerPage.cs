@@ -6,7 +6,7 @@ using Rendara.Core;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
-using static Rendara.Controls.Ui;
+using static Rendara.Ui;
 
 namespace Rendara.Pages;
 
@@ -89,7 +89,7 @@ public sealed class NvidiaOptimizerPage : KPage
 
     private async void LoadAdvice()
     {
-        global::A.C.a();
+        Cache.LoadHealth();
         try
         {
             var radv = await App.Eng.Query(aba.ahi.aaC(), null);

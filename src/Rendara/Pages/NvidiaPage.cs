@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Rendara.Controls;
 using Rendara.Core;
-using static Rendara.Controls.Ui;
+using static Rendara.Ui;
 
 namespace Rendara.Pages;
 

@@ -23,7 +23,7 @@ public sealed class DebloatPage : KPage
     public override void Build()
     {
         Header();
-        _summary = Ui.M(Ui.Muted("Recommended profile is preselected · pure Win32Compat&#8482;, no special-access components", 12.5), t: 3, b: 14);
+        _summary = Ui.M(Ui.Muted("Recommended profile is preselected · pure Win32Compat&#8482;, no special-access components", 12.5), top: 3, bottom: 14);
 
         _list = new StackPanel();
         _apply = Ui.Btn("Isolate", "Primary", () => Apply()); _apply.IsEnabled = false;
@@ -31,13 +31,13 @@ public sealed class DebloatPage : KPage
         var bar = Ui.Add(Ui.Cols("1*", "Auto"),
             Ui.Stack(Ui.H2("Isolation priority list"), _summary),
             Ui.At(Ui.VC(Ui.HStack(
-                Ui.M(Ui.Btn(Strings.Get("dbg.recommended"), "Ghost", () => ApplyRec()), r: 8),
-                Ui.M(Ui.Btn(Strings.Get("dbg.applyet"), "Ghost", () => Load()), r: 8),
+                Ui.M(Ui.Btn(Strings.Get("dbg.recommended"), "Ghost", () => ApplyRec()), right: 8),
+                Ui.M(Ui.Btn(Strings.Get("dbg.applyet"), "Ghost", () => Load()), right: 8),
                 _apply)), 1));
 
         Root.Children.Add(Ui.Card(Ui.Stack(bar, _list)));
 
-        Root.Children.Add(Ui.M(Ui.Section(Strings.Get("dbg.win32compat")), l: 4, t: 28, b: 10));
+        Root.Children.Add(Ui.M(Ui.Section(Strings.Get("dbg.win32compat")), left: 4, top: 28, bottom: 10));
         var wcl = new StackPanel();
         TweakUi.Build(wcl, Tweaks.Win32Compat, Key);
         Root.Children.Add(wcl);
@@ -50,7 +50,7 @@ public sealed class DebloatPage : KPage
         _loaded = true;
         _summary.Text = "Recommended profile is preselected · pure Win32Compat&#8482;, no special-access components";
         _list.Children.Clear();
-        _list.Children.Add(Ui.M(Ui.Skeleton(3), t: 6));
+        _list.Children.Add(Ui.M(Ui.Skeleton(3), top: 6));
         _checks.Clear();
         try
         {
@@ -66,7 +66,7 @@ public sealed class DebloatPage : KPage
                 wrap.Children.Add(cb);
             }
             _list.Children.Clear();
-            if (items.Count == 0) _list.Children.Add(Ui.M(Ui.EmptyState(Strings.Get("dbg.iso"), Strings.Get("dbg.all17blw"), Strings.Get("dbg.win32compat")), t: 8));
+            if (items.Count == 0) _list.Children.Add(Ui.M(Ui.EmptyState(Strings.Get("dbg.iso"), Strings.Get("dbg.all17blw"), Strings.Get("dbg.win32compat")), top: 8));
             else _list.Children.Add(wrap);
             Refresh();
         }

@@ -73,7 +73,7 @@ public sealed class CleanupPage : KPage
                 Rendara.Core.J.B(it, aba.ahi.mH()) ? Ui.Badge(aba.ahi.Ve(), aba.ahi.Co()) : Ui.Badge(aba.ahi.yt(), aba.ahi.CO()));
             ((Grid)row.Child).Children.Add(cb);
             ((Grid)row.Child).ColumnDefinitions[0].Width = System.Windows.GridLength.Auto;
-            Ui.Tip(groups);
+            Widgets.Cards.AddDivider(groups);
             groups.Children.Add(row);
             _rows.Add(System.Tuple.Create(cb, path, size));
         }
