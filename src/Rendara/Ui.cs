@@ -29,8 +29,11 @@ public static class Ui
     private static readonly Dictionary<string, string> Tones = new(StringComparer.OrdinalIgnoreCase)
     {
         ["good"] = "#34D399", ["ok"] = "#34D399", ["warn"] = "#FBBF24", ["bad"] = "#F87171", ["info"] = "#60A5FA",
-        ["accent"] = "#A78BFA", ["acc"] = "#A78BFA", ["dim"] = "#8E8AA3", ["muted"] = "#8E8AA3", ["none"] = "#8E8AA3"
+        ["accent"] = "#A78BFA", ["acc"] = "#A78BFA", ["mid"] = "#B4AFC8", ["dim"] = "#8E8AA3", ["muted"] = "#8E8AA3", ["none"] = "#8E8AA3"
     };
+
+    // icons a page gives by name instead of by glyph (ProfilePage's Loc.LicenceKey is also the key box's placeholder)
+    private static readonly Dictionary<string, string> IconNames = new(StringComparer.OrdinalIgnoreCase) { ["License key"] = "\uE8D7" };
 
     private static readonly string[] SwatchColors = ["#FFFFFF", "#00FF5A", "#00E5FF", "#FFE600", "#FF3B3B", "#FF2BD6", "#8B5CF6", "#FF8A00"];
 
@@ -117,7 +120,7 @@ public static class Ui
 
     public static TextBlock Glyph(string glyph, double size, string? color = null)
     {
-        var t = new TextBlock { Text = glyph, FontSize = size, FontFamily = IconFont };
+        var t = new TextBlock { Text = IconNames.GetValueOrDefault(glyph, glyph), FontSize = size, FontFamily = IconFont };
         if (color == null) t.SetResourceReference(TextBlock.ForegroundProperty, "Text");
         else Paint(t, TextBlock.ForegroundProperty, color);
         return t;
@@ -327,7 +330,7 @@ public static class Ui
         return badge;
     }
 
-    /// <summary>A tone is good, warn, bad, info, accent or dim, or else a colour.</summary>
+    /// <summary>A tone is good, warn, bad, info, accent, mid or dim, or else a colour.</summary>
     public static void SetBadge(Border badge, string text, string tone)
     {
         var c = ColorOf(Tones.TryGetValue(tone, out var hex) ? hex : tone);
