@@ -234,8 +234,13 @@ public static class Ui
             list.Children.Add(M(Add(Cols("Auto", "*"), M(new Border { Width = 36, Height = 36, CornerRadius = new CornerRadius(10), Background = B("#24202E") }, 0, 0, 14, 0), At(VC(bars), 1)),
                 0, i == 0 ? 0 : 18, 0, 0));
         }
-        if (AppLook.Animate)
-            list.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(0.45, 1, TimeSpan.FromMilliseconds(900)) { AutoReverse = true, RepeatBehavior = RepeatBehavior.Forever });
+        // the pulse runs only while the placeholder is on screen
+        list.Loaded += (_, _) =>
+        {
+            if (AppLook.Animate)
+                list.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(0.45, 1, TimeSpan.FromMilliseconds(900)) { AutoReverse = true, RepeatBehavior = RepeatBehavior.Forever });
+        };
+        list.Unloaded += (_, _) => list.BeginAnimation(UIElement.OpacityProperty, null);
         return Card(list);
     }
 
