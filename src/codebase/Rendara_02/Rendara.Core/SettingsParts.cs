@@ -22,7 +22,7 @@ public sealed class AppSettings
     public bool Welcomed { get; set; }
     public string BgImage { get; set; } = "";               // "" = no background image
     public int BgStrength { get; set; } = 30;               // 5..100 %
-    public int CardOpacity { get; set; } = 90;              // 30..100 %
+    public int CardOpacity { get; set; } = 100;             // 30..100 %
     public bool AutoClean { get; set; }
     public int AutoCleanDays { get; set; } = 7;             // 1, 7 or 30
     public DateTime LastAutoClean { get; set; }
@@ -38,7 +38,7 @@ public sealed class CrosshairSettings
 {
     public bool On { get; set; }
     public string Pack { get; set; } = "Classic+";          // one of CrosshairOverlay.Styles
-    public string Color { get; set; } = "#00FF00";
+    public string Color { get; set; } = "#00FF5A";        // a Ui.Swatches colour
     public int Size { get; set; } = 10;                     // 2..40
     public int Gap { get; set; } = 4;                       // 0..20
     public int Thick { get; set; } = 2;                     // 1..8
