@@ -6,7 +6,7 @@ using Rendara.Core;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
-using static Rendara.Controls.Ui;
+using static Rendara.Ui;
 
 namespace Rendara.Pages;
 
@@ -89,7 +89,7 @@ public sealed class NvidiaOptimizerPage : KPage
 
     private async void LoadAdvice()
     {
-        global::A.C.a();
+        Cache.LoadHealth();
         try
         {
             var radv = await App.Eng.Query(aba.ahi.aaC(), null);
@@ -112,7 +112,7 @@ public sealed class NvidiaOptimizerPage : KPage
         if (!App.Win.Ask($"{aba.ahi.aAx()}{picked.Count}{aba.ahi.aAY()}", aba.ahi.UE())) return;
         try
         {
-            var r = await App.Eng.Do(aba.ahi.aAy(), aba.ahi.aAZ(), new() { [aba.ahi.q()] = picked });
+            var r = await App.Eng.Do(aba.ahi.aAy(), aba.ahi.aAZ(), new Dictionary<string, object> { [aba.ahi.q()] = picked });
             string msg = J.B(r, aba.ahi.mX())
                 ? aba.ahi.aaA() + (int)J.D(r, aba.ahi.aaa(), 0) + aba.ahi.aaB()
                 : aba.ahi.aAz() + (int)J.D(r, aba.ahi.nV(), 0) + aba.ahi.fj();
