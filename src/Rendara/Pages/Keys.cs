@@ -66,6 +66,10 @@ public static class Keys
     public const string StatCard = "stat";
     public const string RingCard = "ring";
 
+    // grid widths (Ui.Cols)
+    public const string AutoW = "Auto";
+    public const string StarW = "*";
+
     // colours (Ui.B)
     public const string OkBrush = "#34D399";
     public const string DangerRes = "#F87171";
