@@ -1,0 +1,58 @@
+// Game lists: game_profiles (the games that start a game session, from catalog.json) and known_games (where those
+// games are installed, found in the Steam libraries and the Epic Games launcher's manifests).
+'use strict';
+const fs = require('fs');
+const fsp = fs.promises;
+const path = require('path');
+const { reg, expand } = require('./lib/win');
+
+const games = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).games;
+
+async function steamGameFolders() {
+  const steam = await reg.get('HKCU\\Software\\Valve\\Steam', 'SteamPath');
+  if (!steam || typeof steam.data !== 'string') return [];
+  const libs = [steam.data];
+  try {
+    const vdf = await fsp.readFile(path.join(steam.data, 'steamapps', 'libraryfolders.vdf'), 'utf8');
+    for (const m of vdf.matchAll(/"path"\s+"([^"]+)"/g)) libs.push(m[1].replace(/\\\\/g, '\\'));
+  } catch { /* Steam keeps only its own folder */ }
+  const out = [];
+  for (const lib of new Set(libs.map((l) => path.resolve(l)))) {
+    const common = path.join(lib, 'steamapps', 'common');
+    for (const n of await fsp.readdir(common).catch(() => [])) out.push(path.join(common, n));
+  }
+  return out;
+}
+
+async function epicGameFolders() {
+  const dir = expand('%ProgramData%/Epic/EpicGamesLauncher/Data/Manifests');
+  const out = [];
+  for (const n of dir ? await fsp.readdir(dir).catch(() => []) : []) {
+    if (!n.toLowerCase().endsWith('.item')) continue;
+    try { out.push(JSON.parse(await fsp.readFile(path.join(dir, n), 'utf8')).InstallLocation); } catch { /* not a manifest */ }
+  }
+  return out.filter(Boolean);
+}
+
+// the game executables (by the catalog's process names) at most four folders below a game's install folder
+async function findExes(root, names, depth, found) {
+  const entries = await fsp.readdir(root, { withFileTypes: true }).catch(() => []);
+  for (const e of entries) {
+    const p = path.join(root, e.name);
+    if (e.isDirectory() && depth < 4) await findExes(p, names, depth + 1, found);
+    else if (e.isFile() && e.name.toLowerCase().endsWith('.exe') && names.has(e.name.slice(0, -4).toLowerCase())) found.push(p);
+  }
+}
+
+module.exports = {
+  async game_profiles() {
+    return { profiles: games.map(({ name, exe }) => ({ name, exe })) };
+  },
+
+  async known_games() {
+    const names = new Set(games.map((g) => g.exe.toLowerCase()));
+    const found = [];
+    for (const root of [...(await steamGameFolders()), ...(await epicGameFolders())]) await findExes(root, names, 0, found);
+    return { found: found.map((p) => ({ path: p })) };
+  },
+};

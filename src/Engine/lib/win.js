@@ -1,0 +1,112 @@
+// Shared helpers for the engine's command modules: Windows work goes through Windows' own programs.
+// (This folder holds no commands: slow-engine.js only loads the *.js files beside it.)
+//   run(file, args, {timeout, input})  -> {code, out, err}; throws only when the program can't start or times out
+//   must(file, args, opts)             -> stdout; throws the program's own message when it exits non-zero
+//   ps(script, opts) / psJson(script)  -> powershell's stdout / its ConvertTo-Json output parsed
+//   reg.read(key)                      -> {key, values: {name: {type, data}}, subkeys: [full paths]} or null
+//   reg.get(key, name)                 -> {type, data} or null;  reg.set(key, name, type, data);  reg.remove(key, name?)
+//   reg.expand(key)                    -> the keys a pattern with one "*" segment stands for (e.g. ...\Interfaces\*)
+//   expand(text)                       -> %VAR% replaced from the environment; null when a variable is not set
+//   mapLimit(items, n, fn)             -> Promise.all(items.map(fn)) with at most n running at once
+// REG_DWORD/REG_QWORD data are numbers, REG_MULTI_SZ an array of strings, the other types strings.
+'use strict';
+const { spawn } = require('child_process');
+
+function run(file, args = [], { timeout = 120000, input } = {}) {
+  return new Promise((resolve, reject) => {
+    let child;
+    try { child = spawn(file, args, { windowsHide: true }); }
+    catch (e) { return reject(new Error(`${file} could not be started: ${e.message}`)); }
+    const out = [], err = [];
+    const timer = setTimeout(() => { child.kill(); reject(new Error(`${file} did not finish within ${Math.round(timeout / 1000)} s.`)); }, timeout);
+    child.stdout.on('data', (d) => out.push(d));
+    child.stderr.on('data', (d) => err.push(d));
+    child.on('error', (e) => {
+      clearTimeout(timer);
+      reject(new Error(e.code === 'ENOENT' ? `${file} was not found on this PC.` : `${file} could not be started: ${e.message}`));
+    });
+    child.on('close', (code) => {
+      clearTimeout(timer);
+      resolve({ code, out: Buffer.concat(out).toString('utf8'), err: Buffer.concat(err).toString('utf8') });
+    });
+    if (input != null) child.stdin.end(input); else child.stdin.end();
+  });
+}
+
+async function must(file, args, opts) {
+  const r = await run(file, args, opts);
+  if (r.code !== 0) throw new Error((r.err.trim() || r.out.trim() || `${file} failed with exit code ${r.code}.`).split(/\r?\n/)[0]);
+  return r.out;
+}
+
+const ps = (script, opts) =>
+  must('powershell', ['-NoProfile', '-NonInteractive', '-ExecutionPolicy', 'Bypass', '-Command', script], opts);
+
+async function psJson(script, opts) {
+  const out = (await ps(script, opts)).trim();
+  return out ? JSON.parse(out) : null;
+}
+
+const NUMERIC = new Set(['REG_DWORD', 'REG_QWORD']);
+
+function toData(type, text) {
+  if (NUMERIC.has(type)) return Number(BigInt(text));
+  if (type === 'REG_MULTI_SZ') return text === '' ? [] : text.split('\\0');
+  return text;
+}
+
+const reg = {
+  async read(key) {
+    const r = await run('reg', ['query', key, '/reg:64']);
+    if (r.code !== 0) return null;
+    const lines = r.out.split(/\r?\n/);
+    const at = lines.findIndex((l) => l.trim() !== '');
+    const res = { key: (lines[at] || key).trim(), values: {}, subkeys: [] };
+    for (const line of lines.slice(at + 1)) {
+      const m = /^ {4}(.*?) {4}(REG_[A-Z_]+)(?: {4}(.*))?$/.exec(line);
+      if (m) res.values[m[1] === '(Default)' ? '' : m[1]] = { type: m[2], data: toData(m[2], m[3] ?? '') };
+      else if (line.trim()) res.subkeys.push(line.trim());
+    }
+    return res;
+  },
+  async get(key, name) {
+    const k = await reg.read(key);
+    if (!k) return null;
+    const n = Object.keys(k.values).find((v) => v.toLowerCase() === name.toLowerCase());
+    return n === undefined ? null : k.values[n];
+  },
+  async set(key, name, type, data) {
+    const d = type === 'REG_MULTI_SZ' ? [].concat(data).join('\\0') : String(data);
+    await must('reg', ['add', key, ...(name === '' ? ['/ve'] : ['/v', name]), '/t', type, '/d', d, '/f', '/reg:64']);
+  },
+  async remove(key, name) {
+    const what = name === undefined ? [] : name === '' ? ['/ve'] : ['/v', name];
+    await must('reg', ['delete', key, ...what, '/f', '/reg:64']);
+  },
+  async expand(pattern) {
+    const i = pattern.indexOf('\\*');
+    if (i < 0) return [pattern];
+    const parent = await reg.read(pattern.slice(0, i));
+    return parent ? parent.subkeys.map((s) => s + pattern.slice(i + 2)) : [];
+  },
+};
+
+function expand(text) {
+  let missing = false;
+  const out = String(text).replace(/%([^%]+)%/g, (_, name) => {
+    const k = Object.keys(process.env).find((e) => e.toLowerCase() === name.toLowerCase());
+    if (k === undefined || process.env[k] === '') missing = true;
+    return k === undefined ? '' : process.env[k];
+  });
+  return missing ? null : out;
+}
+
+async function mapLimit(items, n, fn) {
+  const res = new Array(items.length);
+  let next = 0;
+  const worker = async () => { while (next < items.length) { const i = next++; res[i] = await fn(items[i], i); } };
+  await Promise.all(Array.from({ length: Math.min(n, items.length) }, worker));
+  return res;
+}
+
+module.exports = { run, must, ps, psJson, reg, expand, mapLimit };
