@@ -68,7 +68,12 @@ async function probe(list) {
   const keysOf = new Map(await mapLimit(patterns, 16, async (p) => [p, await reg.expand(p)]));
   const concrete = [...new Set([...keysOf.values()].flat())];
   const read = new Map(await mapLimit(concrete, 16, async (k) => [k, await reg.read(k)]));
-  const checks = new Map(await mapLimit(list.filter((t) => t.run && t.run.check), 4, async (t) => [t.id, await check(t.run)]));
+  const outputs = new Map();   // one run of each check command (two tweaks read netsh's one report)
+  const output = (cmd) => { const k = JSON.stringify(cmd); if (!outputs.has(k)) outputs.set(k, runCheck(cmd)); return outputs.get(k); };
+  const checks = new Map(await mapLimit(list.filter((t) => t.run && t.run.check), 4, async (t) => {
+    const out = await output(t.run.check);
+    return [t.id, out === null ? null : out !== false && (!t.run.match || new RegExp(t.run.match, 'im').test(out))];
+  }));
   const state = new Map();
   for (const t of list) {
     const parts = [];
@@ -93,13 +98,14 @@ async function probe(list) {
   return state;
 }
 
-async function check({ check: cmd, match }) {
+// a check command's output; false when it fails, null when it can't run here (the program isn't there or hung)
+async function runCheck(cmd) {
   const args = cmd.slice(1).map(expand);
   if (args.includes(null)) return null;
   try {
     const r = await run(cmd[0], args, { timeout: 30000 });
-    return r.code === 0 && (!match || new RegExp(match, 'im').test(r.out));
-  } catch { return null; }   // the program isn't there or hung: the setting can't be read
+    return r.code === 0 ? r.out : false;
+  } catch { return null; }
 }
 
 // ---- changing them ----------------------------------------------------------------------------------------------------

@@ -39,8 +39,8 @@ async function must(file, args, opts) {
   return r.out;
 }
 
-const ps = (script, opts) =>
-  must('powershell', ['-NoProfile', '-NonInteractive', '-ExecutionPolicy', 'Bypass', '-Command', script], opts);
+const ps = (script, opts) => must('powershell', ['-NoProfile', '-NonInteractive', '-ExecutionPolicy', 'Bypass', '-Command',
+  '[Console]::OutputEncoding = [Text.Encoding]::UTF8; ' + script], opts);
 
 async function psJson(script, opts) {
   const out = (await ps(script, opts)).trim();
