@@ -4,7 +4,7 @@
 const fs = require('fs');
 const os = require('os');
 const path = require('path');
-const { run, reg, expand, mapLimit } = require('./lib/win');
+const { run, must, reg, expand, mapLimit } = require('./lib/win');
 
 const data = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8'));
 const byId = new Map(data.tweaks.map((t) => [t.id, t]));
@@ -116,10 +116,7 @@ async function runAll(cmds = []) {
     const [file, ...rest] = optional ? cmd.slice(1) : cmd;
     const args = rest.map(expand);
     if (args.includes(null)) throw new Error(`A setting ${file} needs is missing from the environment.`);
-    let r;
-    try { r = await run(file, args); }
-    catch (e) { if (optional) continue; throw e; }
-    if (r.code !== 0 && !optional) throw new Error((r.err.trim() || r.out.trim() || `${file} failed with exit code ${r.code}.`).split(/\r?\n/)[0]);
+    try { await must(file, args); } catch (e) { if (!optional) throw e; }
   }
 }
 
