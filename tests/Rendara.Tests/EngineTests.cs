@@ -1,0 +1,216 @@
+using System.Collections.Concurrent;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Rendara.Core;
+using Rendara.Pages;
+using Xunit;
+
+namespace Rendara.Tests;
+
+/// <summary>
+/// The engine's commands through the program's own path (Engine.Start, Query, QuerySlow, and Act.Run for what Do runs),
+/// with stubs/ first on PATH: stubs/reg keeps the registry in a JSON file, so the registry work runs for real.
+/// </summary>
+[Collection("Assets")]
+public class EngineTests : IDisposable
+{
+    const string GameConfig = @"HKEY_CURRENT_USER\System\GameConfigStore";
+    const string GameDvrPolicy = @"HKEY_LOCAL_MACHINE\SOFTWARE\Policies\Microsoft\Windows\GameDVR";
+
+    readonly string _dir = Directory.CreateTempSubdirectory("rendara-engine-").FullName;
+    readonly string _registry, _temp;
+    readonly Engine _eng = new();
+
+    public EngineTests()
+    {
+        _registry = Path.Combine(_dir, "registry.json");
+        _temp = Directory.CreateDirectory(Path.Combine(_dir, "temp")).FullName;
+        var stubs = Path.Combine(Repo(), "stubs");
+        var path = Environment.GetEnvironmentVariable("PATH") ?? "";
+        if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
+        Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
+        Environment.SetEnvironmentVariable("TEMP", _temp);
+        Assets.DataDir = _dir;
+        Assets.NewEngineDir();
+        Assets.Extract();
+        _eng.Start();
+    }
+
+    public void Dispose()
+    {
+        _eng.Shutdown();
+        try { Directory.Delete(_dir, true); } catch { }
+    }
+
+    static string Repo()
+    {
+        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            if (File.Exists(Path.Combine(d.FullName, "stubs", "reg"))) return d.FullName;
+        throw new DirectoryNotFoundException("stubs/reg");
+    }
+
+    // aba.ahi is internal: its ids by name
+    static string A(string id) => (string)typeof(T).Assembly.GetType("aba.ahi")!.GetMethod(id)!.Invoke(null, null)!;
+
+    static Dictionary<string, object> Turn(string value, params string[] ids) => new() { ["ids"] = ids.ToList(), ["value"] = value };
+
+    static List<JsonElement> Results(JsonElement r) => r.GetProperty("results").EnumerateArray().ToList();
+
+    async Task<JsonElement> State() => (await _eng.Query("state")).GetProperty("tweaks");
+
+    static bool On(JsonElement state, string id) => state.GetProperty(id).ValueKind == JsonValueKind.True;
+
+    JsonNode? Value(string key, string name) => JsonNode.Parse(File.ReadAllText(_registry))?[key]?[name];
+
+    void Registry(Dictionary<string, Dictionary<string, object>> keys)
+        => File.WriteAllText(_registry, JsonSerializer.Serialize(keys.ToDictionary(k => k.Key,
+            k => k.Value.ToDictionary(v => v.Key, v => new { type = v.Value is int ? "REG_DWORD" : "REG_SZ", data = v.Value }))));
+
+    [Fact]
+    public async Task CatalogHoldsEveryTweakTheCodeNamesAndTheCleanItems()
+    {
+        var cat = await _eng.Query("catalog");
+        var tweaks = cat.GetProperty("tweaks").EnumerateArray().ToDictionary(t => t.GetProperty("id").GetString()!);
+        // the ids TweakUi gives an icon (Optimize's presets pick from them), Home's checks, ExtraPage's mouse switch
+        var named = "EP EQ ER ES Et Eu Ev Ew Ex Ey EZ eA eB eb ec ee ef eg eH eh ei ek el eM eN eO eP ep eq eR er es et eU eV eW ew ex ey ez Fa Fb Fc Fd FE FF Ff FG FH FI FJ Fj Fk Fl FM"
+            .Split(' ').Select(A).Concat([Keys.UltimateId, Keys.DvrId, Keys.MemoryListsId, T.ed]);
+        Assert.All(named, id => Assert.True(tweaks.ContainsKey(id), id));
+        // every category a page lists (TweakUi.Build) has tweaks
+        foreach (var c in new[] { A("EC"), A("ED"), A("Ec"), A("BA"), A("Ba"), A("BB"), A("Bb"), A("BC") })
+            Assert.Contains(tweaks.Values, t => t.GetProperty("cat").GetString() == c);
+        Assert.All(tweaks.Values, t => Assert.False(string.IsNullOrEmpty(t.GetProperty("name").GetString())));
+
+        var clean = cat.GetProperty("clean").EnumerateArray().ToList();
+        Assert.Contains(clean, c => c.GetProperty(A("mF")).GetString() == "temp" && c.GetProperty(A("mH")).GetBoolean()
+            && c.GetProperty(A("DG")).GetString() != "" && c.GetProperty(A("mG")).GetString() != "");
+    }
+
+    [Fact]
+    public async Task CatalogReadsTheMachineAndHidesWhatItCantUseWithTheReason()
+    {
+        Registry(new()
+        {
+            [@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion"] = new() { ["CurrentBuildNumber"] = "19045" },
+            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Enum\ACPI\PNP0C0A\1"] = new() { ["DeviceDesc"] = "Battery" },
+            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000"] = new()
+            {
+                ["DriverDesc"] = "NVIDIA GeForce RTX 4070 Laptop GPU", ["DriverVersion"] = "32.0.15.6094",
+                ["DriverDate"] = "11-5-2024", ["MatchingDeviceId"] = @"PCI\VEN_10DE&DEV_2820",
+            },
+        });
+        var cat = await _eng.Query("catalog");
+        Assert.Equal("NVIDIA", cat.GetProperty("vendor").GetString());
+        Assert.True(cat.GetProperty("laptop").GetBoolean());
+        Assert.False(cat.GetProperty("win11").GetBoolean());
+        var gpu = cat.GetProperty(A("Df"));
+        Assert.Equal("NVIDIA GeForce RTX 4070 Laptop GPU", gpu.GetProperty(A("DG")).GetString());
+        Assert.Equal("560.94", gpu.GetProperty(A("uZ")).GetString());
+        Assert.Equal(new DateTime(2024, 11, 5), DateTime.Parse(gpu.GetProperty(Keys.ReleaseKey).GetString()!));
+
+        var tweaks = cat.GetProperty("tweaks").EnumerateArray().ToDictionary(t => t.GetProperty("id").GetString()!);
+        var widgets = tweaks[A("eP")];
+        Assert.False(widgets.GetProperty("show").GetBoolean());
+        Assert.NotEqual("", widgets.GetProperty("why").GetString());
+        Assert.False(tweaks[Keys.UltimateId].GetProperty("rec").GetBoolean());   // not recommended on a laptop
+        Assert.True(tweaks[A("eU")].GetProperty("show").GetBoolean());      // Timeline exists on Windows 10
+    }
+
+    [Fact]
+    public async Task TurningTweaksOnChangesStateAndTurningThemOffPutsWindowsBack()
+    {
+        var status = new ConcurrentQueue<string?>();
+        _eng.Act.Progress += (_, s) => status.Enqueue(s);
+        var dvrName = (await _eng.Query("catalog")).GetProperty("tweaks").EnumerateArray()
+            .First(t => t.GetProperty("id").GetString() == Keys.DvrId).GetProperty("name").GetString();
+        Assert.False(On(await State(), Keys.DvrId));
+
+        var on = Results(await _eng.Act.Run("tweaks", Turn("on", Keys.DvrId, A("ee"))));
+        Assert.All(on, r => { Assert.True(r.GetProperty("ok").GetBoolean()); Assert.Equal("active", r.GetProperty("verify").GetString()); });
+        Assert.Contains(A("NN") + dvrName, status);   // Actions.OptimizeNow finds the tweak by the name after the prefix
+        Assert.Equal(0, (int)Value(GameConfig, "GameDVR_Enabled")!["data"]!);
+        Assert.Equal("REG_DWORD", (string)Value(GameConfig, "GameDVR_Enabled")!["type"]!);
+        Assert.Equal(0, (int)Value(GameDvrPolicy, "AllowGameDVR")!["data"]!);
+        var state = await State();
+        Assert.True(On(state, Keys.DvrId) && On(state, A("ee")));
+
+        var again = Results(await _eng.Act.Run("tweaks", Turn("on", Keys.DvrId))).Single();
+        Assert.Equal("active", again.GetProperty("verify").GetString());
+        Assert.NotEqual("", again.GetProperty("note").GetString());
+
+        var off = Results(await _eng.Act.Run("tweaks", Turn("off", Keys.DvrId))).Single();
+        Assert.True(off.GetProperty("ok").GetBoolean());
+        Assert.Equal("reverted", off.GetProperty("verify").GetString());
+        Assert.Equal(1, (int)Value(GameConfig, "GameDVR_Enabled")!["data"]!);
+        Assert.Null(Value(GameDvrPolicy, "AllowGameDVR"));
+        state = await State();
+        Assert.False(On(state, Keys.DvrId));
+        Assert.True(On(state, A("ee")));
+    }
+
+    [Fact]
+    public async Task ATweakThatFailsReportsItsErrorAndTheOthersStillApply()
+    {
+        // the Ultimate plan goes through powercfg, which this machine doesn't have
+        var rows = Results(await _eng.Act.Run("tweaks", Turn("on", Keys.UltimateId, Keys.DvrId)));
+        var failed = rows.Single(r => r.GetProperty("id").GetString() == Keys.UltimateId);
+        Assert.False(failed.GetProperty("ok").GetBoolean());
+        Assert.Contains("powercfg", failed.GetProperty("error").GetString());
+        Assert.NotEqual("active", failed.GetProperty("verify").GetString());
+        Assert.True(rows.Single(r => r.GetProperty("id").GetString() == Keys.DvrId).GetProperty("ok").GetBoolean());
+    }
+
+    [Fact]
+    public async Task RevertAllTurnsOffEveryTweakThatIsOnAndAsksForARestartWhenOneNeedsIt()
+    {
+        await _eng.Act.Run("tweaks", Turn("on", Keys.DvrId, A("eH")));   // HAGS needs a restart
+        var r = await _eng.Act.Run(A("nU"), null);
+        Assert.Equal(2, r.GetProperty(A("nu")).GetInt32());
+        Assert.Equal(0, r.GetProperty(A("nV")).GetInt32());
+        Assert.True(r.GetProperty(A("mh")).GetBoolean());
+        Assert.Equal(1, (int)Value(@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\GraphicsDrivers", "HwSchMode")!["data"]!);
+        Assert.Equal(1, (int)Value(GameConfig, "GameDVR_Enabled")!["data"]!);
+    }
+
+    [Fact]
+    public async Task TweaksApplyFinishesATweakWindowsPutPartlyBack()
+    {
+        Registry(new() { [GameConfig] = new() { ["GameDVR_Enabled"] = 0 } });
+        Assert.False(On(await State(), Keys.DvrId));   // half in place reads as off
+        var rows = Results(await _eng.Act.Run("tweaks.apply", null));
+        Assert.Equal(Keys.DvrId, rows.Single().GetProperty("id").GetString());
+        Assert.True(On(await State(), Keys.DvrId));
+    }
+
+    [Fact]
+    public async Task CleaningRemovesTheFilesInTempAndReportsTheirBytes()
+    {
+        File.WriteAllBytes(Path.Combine(_temp, "setup.tmp"), new byte[1000]);
+        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(_temp, "old", "logs")).FullName, "x.log"), new byte[2345]);
+
+        var sizes = (await _eng.QuerySlow(A("yS"))).GetProperty(A("ys"));
+        Assert.Equal(3345, sizes.GetProperty("temp").GetInt64());
+
+        Assert.StartsWith("silent_filter_", A("nk"));   // so Engine.Do adds the bytes to the total on Home
+        var r = await _eng.Act.Run(A("nk"), new Dictionary<string, object> { [A("mu")] = new List<string> { "temp" } });
+        Assert.Equal(3345, r.GetProperty(A("nL")).GetInt64());
+        Assert.Equal(3345, r.GetProperty("cleaned").GetInt64());
+        Assert.True(Directory.Exists(_temp));
+        Assert.Empty(Directory.GetFileSystemEntries(_temp));
+    }
+
+    [Fact]
+    public async Task GameListsNameTheSessionGamesAndFindTheirInstalledExes()
+    {
+        var profiles = (await _eng.Query(self_queries.Instance().QuGameProfilesFull())).GetProperty("profiles").EnumerateArray().ToList();
+        Assert.Contains(profiles, p => p.GetProperty("name").GetString() == "Counter-Strike 2" && p.GetProperty("exe").GetString() == "cs2");
+
+        var steam = Path.Combine(_dir, "Steam");
+        var exe = Path.Combine(Directory.CreateDirectory(Path.Combine(steam, "steamapps", "common", "Counter-Strike Global Offensive",
+            "game", "bin", "win64")).FullName, "cs2.exe");
+        File.WriteAllText(exe, "");
+        Registry(new() { [@"HKEY_CURRENT_USER\Software\Valve\Steam"] = new() { ["SteamPath"] = steam } });
+        var found = (await _eng.Query(A("Qu"))).GetProperty(A("QV")).EnumerateArray();
+        Assert.Equal(exe, Assert.Single(found).GetProperty(A("Qv")).GetString());
+    }
+}
