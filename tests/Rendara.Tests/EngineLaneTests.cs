@@ -18,20 +18,6 @@ public class EngineLaneTests
     }
 
     [Fact]
-    public async Task EngineSignalsReadyAndUnknownScriptThrowsItsMessage()
-    {
-        var lane = new EngineLane("read");
-        lane.Start(EngineScript(), null);
-        try
-        {
-            Assert.True(await lane.Ready.Task.WaitAsync(TimeSpan.FromSeconds(20)));
-            var ex = await Assert.ThrowsAnyAsync<Exception>(() => lane.Run("no_such_script", null));
-            Assert.Equal("The engine has no command \"no_such_script\".", ex.Message);
-        }
-        finally { lane.Stop(); }
-    }
-
-    [Fact]
     public async Task CommandModulesAnswerByIdReportEventsAndStopFailsWaitingCalls()
     {
         var dir = Directory.CreateTempSubdirectory("rendara-engine-").FullName;

@@ -68,6 +68,14 @@ public class EngineTests : IDisposable
             k => k.Value.ToDictionary(v => v.Key, v => new { type = v.Value is int ? "REG_DWORD" : "REG_SZ", data = v.Value }))));
 
     [Fact]
+    public async Task ExtractedEngineSignalsReadyAndAnUnknownScriptThrowsItsMessage()
+    {
+        Assert.True(await _eng.Read.Ready.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+        var ex = await Assert.ThrowsAnyAsync<Exception>(() => _eng.Query("no_such_script"));
+        Assert.Equal("The engine has no command \"no_such_script\".", ex.Message);
+    }
+
+    [Fact]
     public async Task CatalogHoldsEveryTweakTheCodeNamesAndTheCleanItems()
     {
         var cat = await _eng.Query("catalog");
