@@ -72,7 +72,9 @@ public static class Lyrics
     private static readonly HttpClient Http = CreateHttp();
     private static HttpClient CreateHttp()
     {
-        var h = new HttpClient { BaseAddress = new Uri("https://lrclib.net/"), Timeout = TimeSpan.FromSeconds(8) };
+        // RENDARA_LYRICS_URL points Lyrics at another LRCLIB (e.g. the stand-in in stubs/); relative paths need the trailing "/"
+        var url = Environment.GetEnvironmentVariable("RENDARA_LYRICS_URL") is { Length: > 0 } u ? u.TrimEnd('/') + "/" : "https://lrclib.net/";
+        var h = new HttpClient { BaseAddress = new Uri(url), Timeout = TimeSpan.FromSeconds(8) };
         h.DefaultRequestHeaders.UserAgent.ParseAdd("Rendara/1.0 (https://rendara.example)");
         return h;
     }
