@@ -49,7 +49,7 @@ public sealed class KeyOverlay : OverlayWindow
 		Tiles.Clear(); Cross = null;
 		double unit = S.KeySize, gap = 5.0;
 		StackPanel kb;
-		if (S.Layout == "full" || S.Layout == "full_arrows" || S.Layout == "full_compact")
+		if (S.Layout == "full" || S.Layout == "full_arrows" || S.Layout == "full_compact" || S.Layout == T.ow)
 		{
 			// the full keyboard, with the clusters its width asks for
 			var kbd = KeyboardFull(S.Layout, unit, gap);
@@ -103,7 +103,7 @@ public sealed class KeyOverlay : OverlayWindow
 	{
 		var row = new StackPanel { Orientation = Orientation.Horizontal };
 		var col = new StackPanel();
-		if (mode != "full_compact") col.Children.Add(Block(FnRow, unit, gap, gap));
+		if (mode != "full_compact" && mode != T.ow) col.Children.Add(Block(FnRow, unit, gap, gap));
 		col.Children.Add(Block(MainRows, unit, gap, 0));
 		row.Children.Add(col);
 		if (mode == "full_arrows")

@@ -32,7 +32,7 @@ public static class OverlayManager
 		}
 
 		Tick_++;
-		if (Tick_ % 6 == 0) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
+		if (Tick_ % 6 == 0 && (AnyOpen || Safe)) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
 		if (!Safe && Tick_ % 4 == 0)
 			foreach (var w in new OverlayWindow?[] { Perf, Cross, Keys }) w?.Top();
 	}
@@ -50,7 +50,7 @@ public static class OverlayManager
 			try { Keys?.Hide(); } catch { }
 			CrosshairHiddenFor = null;
 			App.SuspendFps(true);
-			App.Toast("overlay_safe_mode");
+			App.Toast("Overlays hidden while " + SafeGame + " runs (anti-cheat)");
 		}
 		else
 		{
@@ -122,7 +122,7 @@ public static class OverlayManager
 		if (hideFor is not null)
 		{
 			Cross.Hide();
-			App.Toast(!string.IsNullOrEmpty(anti) ? "cross_block_anti" + hideFor + "cross_block_anti2" + anti + "cross_block_anti3" : "cross_block_anti" + hideFor + "cross_block_anti4");
+			App.Toast(!string.IsNullOrEmpty(anti) ? "Crosshair hidden in " + hideFor + " (" + anti + " anti-cheat)" : "Crosshair hidden in " + hideFor + " (your list)");
 		}
 		else Cross.Show();
 	}

@@ -639,6 +639,7 @@ public class MainWindow : Window, IComponentConnector
 		{
 			return;
 		}
+		NowPlayingView.CloseIfOpen();
 		if (navButtons[key].IsChecked != true)
 		{
 			navButtons[key].IsChecked = true;

@@ -292,7 +292,7 @@ public sealed class Media
 				guess.PositionAt = DateTimeOffset.UtcNow;
 				Publish(guess);
 
-				await session.TryChangePlaybackPositionAsync(to.Ticks);
+				await session.TryChangePlaybackPositionAsync((to + (session.GetTimelineProperties()?.StartTime ?? TimeSpan.Zero)).Ticks);
 				Poke();
 			}
 			catch (Exception ex)

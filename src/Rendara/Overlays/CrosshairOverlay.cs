@@ -13,7 +13,7 @@ public sealed class CrosshairOverlay : OverlayWindow
 {
     private readonly Canvas _cv = new() { Width = 160, Height = 160 };
     public static readonly string[] Styles       = ["Classic+", "Classic", "Dot", "Circle", "Tactical", "Sniper", "Bracket"];
-    public static readonly string[] StyleNames   = ["Classic+ (outlined)", "Classic X", "Dot", "Circle", "Tactical (ring+cross)", "Sniper", "Bracket"];
+    public static readonly string[] StyleNames   = ["Classic+ (outlined)", "T-shape", "Diagonal X", "Circle", "Tactical (ring+cross)", "Sniper", "Bracket"];
 
     public CrosshairOverlay() { Content = _cv; Apply(); }
 

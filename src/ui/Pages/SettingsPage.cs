@@ -240,6 +240,7 @@ public sealed class SettingsPage : KPage
     private async void CopySupportCode()
     {
         var (ok, code, error) = await License.SupportCodeAsync();
+        if (ok) try { Clipboard.SetText(code); } catch (System.Runtime.InteropServices.ExternalException) { }
         App.Toast(ok ? aba.ahi.aas() + code + aba.ahi.aaT() : error);
     }
 
