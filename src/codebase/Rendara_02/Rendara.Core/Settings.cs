@@ -23,7 +23,7 @@ public sealed class Settings
     public List<TweakProfile> TweakProfiles { get; set; } = new();
     public List<SessionRecord> Sessions { get; set; } = new();
     public List<HistoryEntry> History { get; set; } = new();
-    public string Accent { get; set; } = "#7c4eff";
+    public string Accent { get; set; } = "Violet";
     public List<GameProfile> Profiles { get; set; } = new();
     public List<BenchRecord> Benchmarks { get; set; } = new();
     public BenchRecord? ProofBefore { get; set; }
