@@ -221,4 +221,40 @@ public class EngineTests : IDisposable
         var found = (await _eng.Query(A("Qu"))).GetProperty(A("QV")).EnumerateArray();
         Assert.Equal(exe, Assert.Single(found).GetProperty(A("Qv")).GetString());
     }
+
+    [Fact]
+    public async Task HardwareInfoGivesTheBoardModelAndTheBiosAgeInMonthsHomeAndTheHardwarePageRead()
+    {
+        var released = DateTime.Today.AddMonths(-30);
+        Registry(new()
+        {
+            [@"HKEY_LOCAL_MACHINE\HARDWARE\DESCRIPTION\System\BIOS"] = new()
+            {
+                ["BIOSReleaseDate"] = released.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                ["BIOSVersion"] = "2803", ["BaseBoardManufacturer"] = "ASUSTeK COMPUTER INC.", ["BaseBoardProduct"] = "ROG STRIX B550-F GAMING (WI-FI)",
+            },
+            [@"HKEY_LOCAL_MACHINE\HARDWARE\DESCRIPTION\System\CentralProcessor\0"] = new() { ["ProcessorNameString"] = "AMD Ryzen 7 5800X   ", ["~MHz"] = 3800 },
+            [@"HKEY_LOCAL_MACHINE\HARDWARE\DESCRIPTION\System\CentralProcessor\1"] = new() { ["~MHz"] = 3800 },
+        });
+        var hw = (await _eng.QuerySlow(A("Oa"))).GetProperty(A("OB"));
+        var mb = hw.GetProperty(Keys.BiosKey);
+        Assert.Equal(30, mb.GetProperty(Keys.AgeMonthsKey).GetInt32());   // Home: older than 24 months is worth a look
+        Assert.Equal("ASUSTeK COMPUTER INC.", mb.GetProperty(Keys.BiosVendorKey).GetString());
+        Assert.Equal("ROG STRIX B550-F GAMING (WI-FI)", mb.GetProperty(Keys.BiosVersionKey).GetString());   // the model BiosPage searches
+        Assert.Equal("2803", mb.GetProperty("version").GetString());
+        var sys = hw.GetProperty("sys");
+        Assert.Equal("AMD Ryzen 7 5800X", sys.GetProperty("name").GetString());
+        Assert.Equal(2, sys.GetProperty("threads").GetInt32());
+        Assert.Equal(3800, sys.GetProperty("maxClock").GetInt32());
+    }
+
+    [Fact]
+    public async Task SystemHealthSaysTheUninstallCleanUpIsOnWhileItsValueIsThere()
+    {
+        var health = (await _eng.QuerySlow(A("OC"))).GetProperty(A("Oc"));
+        Assert.False(health.GetProperty(A("BF")).GetBoolean());
+        Assert.Equal(100, health.GetProperty(Keys.HealthKey).GetInt32());   // no battery
+        Registry(new() { [@"HKEY_LOCAL_MACHINE\SOFTWARE\Rendara"] = new() { ["UninstallHook"] = @"C:\Rendara\Rendara.exe" } });
+        Assert.True((await _eng.QuerySlow(A("OC"))).GetProperty(A("Oc")).GetProperty(A("BF")).GetBoolean());
+    }
 }
