@@ -93,18 +93,18 @@ public sealed class HardwarePage : KPage
             var row = Ui.Cols("2*", "*", "*", "90", "2*", "Auto");
             row.Margin = new Thickness(0, 0, 0, 5);
             Ui.Add(row,
-                Ui.Text(J.S(d, _("h_col_volume"), ""), 12.5, Pal.TextHi, false, false),
+                Ui.Text(J.S(d, "Volume", ""), 12.5, Pal.TextHi, false, false),
                 Ui.At<TextBlock>(Ui.Text(J.S(d, "mfr", ""), 12.5, null, false, false), 1, 0),
                 Ui.At<TextBlock>(Ui.Text(J.S(d, "wear", ""), 12.5, null, false, false), 2, 0),
-                Ui.At<TextBlock>(Ui.Text(J.D(d, "freeGB", 0) + _("hw_unit_gb"), 12.5, null, true, false), 3, 0),
-                Ui.At<TextBlock>(Ui.Text(J.D(d, "usedGB", 0) + _("h_unit_gb_short"), 12.5, null, false, false), 4, 0),
-                Ui.At<TextBlock>(Ui.Text(J.D(d, "percentUsed", 0) + _("h_unit_gb_short"), 12.5, hc, true, false), 5, 0));
+                Ui.At<TextBlock>(Ui.Text(J.D(d, "usedGB", 0) + _("hw_unit_gb"), 12.5, null, true, false), 3, 0),
+                Ui.At<TextBlock>(Ui.Text(J.D(d, "freeGB", 0) + _("h_unit_gb_short"), 12.5, null, false, false), 4, 0),
+                Ui.At<TextBlock>(Ui.Text(J.D(d, "hours", 0) + _("h_live_uptime"), 12.5, hc, true, false), 5, 0));
             disks.Children.Add(row);
         }
         live.Children.Add(Ui.M(Ui.Card(Ui.Stack(
             Widgets.Cards.Header(_("h_c_storage"), J.D(health, "temp", 0) + _("hw_celsius") + J.S(health, "mem", ""),
-                _("h_used_prefix") + J.D(health, "percentUsed", 0) + _("h_unit_gb_short")
-                    + (J.D(health, _("h_col_free"), 0) > 0 ? _("h_free_prefix") + J.D(health, _("h_col_free"), 0) + _("h_unit_gb_short") : ""), null),
+                _("h_used_prefix") + J.D(health, "percentUsed", 0) + _("hw_percent")
+                    + (J.D(health, "Free", 0) > 0 ? _("h_free_prefix") + J.D(health, "Free", 0) + _("h_unit_gb_short") : ""), null),
             hb, disks), Pal.Blue), 0, 14, 0, 0));
 
         // Displays
@@ -140,7 +140,7 @@ public sealed class HardwarePage : KPage
             Border tag = lv == _("h_val_no") && maxP < 80 ? Ui.Badge(_("h_val_no"), Pal.Muted)
                 : Ui.Badge(lv == "" ? _("h_val_yes_visible") : lv, lv == _("h_val_no") ? Pal.Orange : _("h_val_ok"));
             string info = J.S(c, "id", "") + _("h_fmt_space_paren") + J.S(c, "ssid", "") + _("h_fmt_space_paren")
-                    + J.D(c, "ch", 0) + _("hw_unit_gb")
+                    + _("h_channel") + J.D(c, "ch", 0)
                 + (maxP >= 0 ? _("h_fmt_space_paren") + maxP + _("hw_percent") : "")
                     + (avg > 0 ? _("h_fmt_space_paren") + avg + _("h_live_deg") : "")
                 + (mbit > 0 ? _("h_fmt_space_paren") + mbit.ToString(_("h_fmt_mbit")) + _("hw_mbit") : "");
@@ -154,7 +154,7 @@ public sealed class HardwarePage : KPage
             var bar = new Rendara.Controls.Bar(imp) { Brush = imp > 0.9 ? Ui.B(Pal.Green) : Ui.Res<Brush>("KBlue"), Width = 200 };
             Widgets.Cards.AddDivider(cells);
             cells.Children.Add(Ui.Row(_("h_c_nearby_area"), J.S(acc, "label", "") + _("h_bt_spaces") + J.S(acc, "band", ""),
-                maxP + _("h_pass_after_map") + sec + _("hw_unit_gb"), bar));
+                maxP + _("h_pass_after_map") + sec + _("h_channels"), bar));
         }
         live.Children.Add(Ui.M<TextBlock>(Ui.Section(_("t_cells")), 4, 26, 0, 10));
         live.Children.Add(Widgets.Cards.Card(cells));

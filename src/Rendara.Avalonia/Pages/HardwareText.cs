@@ -40,8 +40,7 @@ public static class HardwareText
         ["h_chip_age_tail"] = "This BIOS is over two years old. Updates often fix stability and memory issues.",
         ["h_btn_firmware"] = "Check for BIOS update",
 
-        // storage health (h_val_ok / h_val_warn are the engine's health.status values;
-        // h_col_volume and h_col_free are also field names of its reply)
+        // storage health (h_val_ok / h_val_warn are the engine's health.status values)
         ["h_val_ok"] = "ok",
         ["h_val_warn"] = "warn",
         ["h_c_storage"] = "\uEDA2",
@@ -85,6 +84,8 @@ public static class HardwareText
         ["hw_mbit"] = " Mbit/s",
         ["h_bt_spaces"] = " · ",
         ["h_pass_after_map"] = " / ",
+        ["h_channel"] = "channel ",
+        ["h_channels"] = " channels in use",
 
         // buttons; home_system is the Extra page's key, lbl_display its display sub-page
         ["h_btn_refresh_stats"] = "Refresh",

@@ -22,6 +22,7 @@ public sealed class MemoryPage : KPage
     private StackPanel _procList = null!;
     private StackPanel _hwList = null!;
     private CheckBox _autoPurge = null!;
+    private WrapPanel _threshPills = null!;
 
     private string _sort = Ux.ByMemory;
     private int _threshold = 100000;
@@ -55,7 +56,7 @@ public sealed class MemoryPage : KPage
         _autoPurge = Ui.Toggle(false, v => SetAutoPurge(v));
         _autoPurge.IsEnabled = false;
         _hwList = new StackPanel();
-        var threshPills = Ui.Pills("Threshold", new[] { "50000", "100000", "150000" }, "100000",
+        var threshPills = _threshPills = Ui.Pills("Threshold", new[] { "50000", "100000", "150000" }, "100000",
             OnThreshold, new[] { "50 MB", "100 MB", "150 MB" });
 
         var autoRow = UiKit.SettingRow(O.MemAutoPurge, O.MemAutoPurgeSub, O.MemAutoPurgeHint, _autoPurge);
@@ -94,6 +95,13 @@ public sealed class MemoryPage : KPage
         try
         {
             var r = await App.Eng.QuerySlow(S.Memory.QueryAutoPurge);
+            // the threshold the running purge uses, before the switch (a pill picked while it is on re-sends it)
+            int saved = (int)J.D(r, "ThresholdKB", 0);
+            if (saved > 0)
+            {
+                _threshold = saved;
+                foreach (var pill in _threshPills.Children.OfType<RadioButton>()) pill.IsChecked = (string)pill.Tag == saved.ToString();
+            }
             _autoPurge.IsChecked = J.B(r, JK.Enabled);
             _autoPurge.IsEnabled = true;
             _hwList.Children.Clear();

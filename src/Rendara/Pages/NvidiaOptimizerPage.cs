@@ -25,6 +25,7 @@ public sealed class NvidiaOptimizerPage : KPage
         public string Key = null!;
         public string Profile = null!;
         public bool On = true;
+        public CheckBox? Switch;
     }
 
     private readonly Tweak[] _items = new Tweak[]
@@ -75,7 +76,7 @@ public sealed class NvidiaOptimizerPage : KPage
                 Root.Children.Add(group);
             }
 
-            var sw = Toggle(tw.On, on => tw.On = on);
+            var sw = tw.Switch = Toggle(tw.On, on => tw.On = on);
             AddRow(group!, Row(aba.ahi.a(), tw.Label, tw.Description, sw));
         }
 
@@ -101,7 +102,7 @@ public sealed class NvidiaOptimizerPage : KPage
         catch (Exception ex) { _count.Text = ex.Message; }
     }
 
-    private void All() { foreach (var tw in _items) tw.On = true; App.Toast(aba.ahi.UF()); }
+    private void All() { foreach (var tw in _items) { tw.On = true; tw.Switch!.IsChecked = true; } App.Toast(aba.ahi.UF()); }
 
     private async void Apply()
     {
