@@ -13,7 +13,7 @@ namespace Rendara.Tests;
 /// with stubs/ first on PATH: stubs/reg keeps the registry in a JSON file, so the registry work runs for real.
 /// </summary>
 [Collection("Assets")]
-public class EngineTests : IDisposable
+public partial class EngineTests : IDisposable
 {
     const string GameConfig = @"HKEY_CURRENT_USER\System\GameConfigStore";
     const string GameDvrPolicy = @"HKEY_LOCAL_MACHINE\SOFTWARE\Policies\Microsoft\Windows\GameDVR";
