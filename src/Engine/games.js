@@ -5,6 +5,7 @@ const fs = require('fs');
 const fsp = fs.promises;
 const path = require('path');
 const { reg, expand } = require('./lib/win');
+const library = require('./lib/library');
 
 const games = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).games;
 
@@ -45,8 +46,10 @@ async function findExes(root, names, depth, found) {
 }
 
 module.exports = {
+  // the catalog's games and the library's enabled ones
   async game_profiles() {
-    return { profiles: games.map(({ name, exe }) => ({ name, exe })) };
+    const mine = library.read().filter((g) => g.enabled).map((g) => ({ name: g.name, exe: path.basename(g.id, path.extname(g.id)) }));
+    return { profiles: [...games.map(({ name, exe }) => ({ name, exe })), ...mine] };
   },
 
   async known_games() {

@@ -110,7 +110,7 @@ public sealed class StutterPage : KPage
         _dirty = false; _lastCount = d.Count;
 
         _sHangs.Text = d.Count.ToString();
-        _sWorst.Text = d.Worst > 0 ? d.Worst.ToString(@"0\.0") + Language.N_settings_help_3 : Language.N_Language_separator;
+        _sWorst.Text = d.Worst > 0 ? d.Worst.ToString("0.0") + Language.N_settings_help_3 : Language.N_Language_separator;
         _sGame.Text = string.IsNullOrEmpty(d.GameName) ? Language.N_Language_separator : d.GameName;
 
         // suspects
@@ -122,7 +122,7 @@ public sealed class StutterPage : KPage
         {
             var r = Ui.Cols(Sz.Star, Sz.Auto);
             Ui.Add(r, Ui.Text(s.Name, 13.5, bold: true),
-                Ui.At(Ui.Text(s.Count + Language.N_language_settings_6 + s.AvgJump.ToString(@"0\.0") + Language.N_RYler4, 12, color: "Red", bold: true), 1, 0));
+                Ui.At(Ui.Text(s.Count + Language.N_language_settings_6 + s.AvgJump.ToString("0.0") + Language.N_RYler4, 12, color: "Red", bold: true), 1, 0));
             var bar = new Bar((double)s.Count / System.Math.Max(1, max)) { Brush = Ui.Res<Brush>("Red"), Margin = new Thickness(0, 6, 0, 6) };
             _suspectsPanel.Children.Add(Ui.M(Ui.Stack(r, bar, Ui.Muted(StutterDetective.Advice(s.Name), 12)), 0, 0, 0, 16));
         }
@@ -149,7 +149,7 @@ public sealed class StutterPage : KPage
             var row = Ui.Cols(Sz.Px(96), Sz.Px(210), Sz.Star);
             Ui.Add(row,
                 Ui.Text(e.When.ToString(Language.N_tpkl5u), 12.5, "Muted"),
-                Ui.At(Ui.Text(e.Ms.ToString(@"0\.0") + Language.N_settings_help_3, 12.5, e.Ms > 50 ? "Red" : "Yellow", bold: true), 1, 0),
+                Ui.At(Ui.Text(e.Ms.ToString("0.0") + Language.N_settings_help_3, 12.5, e.Ms > 50 ? "Red" : "Yellow", bold: true), 1, 0),
                 Ui.At(Ui.Text(string.Join(Language.N_kMoC, e.Causes), 12.5, wrap: true), 2, 0));
             _eventsPanel.Children.Add(Ui.M(row, 0, 0, 0, 7));
         }

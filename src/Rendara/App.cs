@@ -260,7 +260,7 @@ public partial class App : Application
         Al.Raised += m => Dispatcher.BeginInvoke(new Action(() => Win?.Notify(m)));
         Sess.Ended += r => Win?.ShowToast(r.Game + ": " + Math.Round(r.Minutes) + " min, avg " +
                                           Math.Round(r.AvgFps) + " FPS",
-                                          "Settings", () => Win.Navigate("perfmon"));
+                                          "Settings", () => Win.Navigate(Rendara.Pages.Keys.GpuPage));
         Med = new Media(); Med.Start();
         Fps = new FpsMonitor();
         Det = new StutterDetective();

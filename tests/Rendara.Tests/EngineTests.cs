@@ -13,7 +13,7 @@ namespace Rendara.Tests;
 /// with stubs/ first on PATH: stubs/reg keeps the registry in a JSON file, so the registry work runs for real.
 /// </summary>
 [Collection("Assets")]
-public class EngineTests : IDisposable
+public partial class EngineTests : IDisposable
 {
     const string GameConfig = @"HKEY_CURRENT_USER\System\GameConfigStore";
     const string GameDvrPolicy = @"HKEY_LOCAL_MACHINE\SOFTWARE\Policies\Microsoft\Windows\GameDVR";
@@ -31,6 +31,8 @@ public class EngineTests : IDisposable
         if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
         Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
         Environment.SetEnvironmentVariable("TEMP", _temp);
+        Environment.SetEnvironmentVariable("APPDATA", Directory.CreateDirectory(Path.Combine(_dir, "AppData")).FullName);
+        Environment.SetEnvironmentVariable("ProgramData", Directory.CreateDirectory(Path.Combine(_dir, "ProgramData")).FullName);
         Assets.DataDir = _dir;
         Assets.NewEngineDir();
         Assets.Extract();

@@ -353,7 +353,7 @@ public sealed class GamingPage : KPage
                 wrap.Children.Add(cb);
             }
             host.Children.Add(wrap);
-            int n = CpuTopology.Bits(p.CoreMask);
+            int n = CpuTopology.Bits(cur);
             host.Children.Add(Ui.M(Ui.Muted(n == CpuTopology.Count ? Strings.El("CQQVHVlCKjFvLCw8JyobPgIkAD0hOSoo") : Strings.El("BRwXFVZdVw==") + n + Strings.El("QAUEADAY") + CpuTopology.Count + Strings.El("Q1kdEg=="), 11.5), 0, 2, 0, 0));
         };
         grid();
@@ -460,7 +460,7 @@ public sealed class GamingPage : KPage
             {
                 await App.Eng.Do(Strings.El("CxYIMwQRHFAJGw=="),
                     Strings.El("OhwMCxEfBxsbWVs="),
-                    new Dictionary<string, object> { [Strings.El("WBE=")] = dialog.FileName });
+                    new Dictionary<string, object> { [Strings.El("WBE=")] = dialog.FileName, [Strings.El("VBQME0lP")] = true });
                 Load();
             }
         }

@@ -11,7 +11,7 @@ public sealed class DebloatPage : KPage
 {
     public override string Key      => "debloat";
     public override string Title    => "Debloat";
-    public override string Subtitle => "Win32Compat&#8482; container";
+    public override string Subtitle => "Win32Compat™ container";
     public override string Icon     => "Box";
 
     private readonly List<Tuple<CheckBox, string>> _checks = new();
@@ -23,7 +23,7 @@ public sealed class DebloatPage : KPage
     public override void Build()
     {
         Header();
-        _summary = Ui.M(Ui.Muted("Recommended profile is preselected · pure Win32Compat&#8482;, no special-access components", 12.5), top: 3, bottom: 14);
+        _summary = Ui.M(Ui.Muted("Recommended profile is preselected · pure Win32Compat™, no special-access components", 12.5), top: 3, bottom: 14);
 
         _list = new StackPanel();
         _apply = Ui.Btn("Isolate", "Primary", () => Apply()); _apply.IsEnabled = false;
@@ -48,7 +48,7 @@ public sealed class DebloatPage : KPage
     async void Load()
     {
         _loaded = true;
-        _summary.Text = "Recommended profile is preselected · pure Win32Compat&#8482;, no special-access components";
+        _summary.Text = "Recommended profile is preselected · pure Win32Compat™, no special-access components";
         _list.Children.Clear();
         _list.Children.Add(Ui.M(Ui.Skeleton(3), top: 6));
         _checks.Clear();
@@ -66,7 +66,7 @@ public sealed class DebloatPage : KPage
                 wrap.Children.Add(cb);
             }
             _list.Children.Clear();
-            if (items.Count == 0) _list.Children.Add(Ui.M(Ui.EmptyState(Strings.Get("dbg.iso"), Strings.Get("dbg.all17blw"), Strings.Get("dbg.win32compat")), top: 8));
+            if (items.Count == 0) _list.Children.Add(Ui.M(Ui.EmptyState("\uE7B8", Strings.Get("dbg.all17blw"), Strings.Get("dbg.win32compat")), top: 8));
             else _list.Children.Add(wrap);
             Refresh();
         }
