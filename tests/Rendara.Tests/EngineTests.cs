@@ -31,6 +31,8 @@ public partial class EngineTests : IDisposable
         if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
         Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
         Environment.SetEnvironmentVariable("TEMP", _temp);
+        Environment.SetEnvironmentVariable("APPDATA", Directory.CreateDirectory(Path.Combine(_dir, "AppData")).FullName);
+        Environment.SetEnvironmentVariable("ProgramData", Directory.CreateDirectory(Path.Combine(_dir, "ProgramData")).FullName);
         Assets.DataDir = _dir;
         Assets.NewEngineDir();
         Assets.Extract();
