@@ -56,7 +56,7 @@ public sealed class OptimizeProgress
         content.Children.Add(titleText);
         content.Children.Add(detailText);
         content.Children.Add(barTrack);
-        content.Children.Add(counterText); content.Children.Add(new ScrollViewer { Content = failList, MaxHeight = 220, VerticalScrollBarVisibility = ScrollBarVisibility.Auto }); content.Children.Add(closeButton);
+        content.Children.Add(counterText); content.Children.Add(hideButton); content.Children.Add(new ScrollViewer { Content = failList, MaxHeight = 220, VerticalScrollBarVisibility = ScrollBarVisibility.Auto }); content.Children.Add(closeButton);
         overlay.Children.Add(new Viewbox { Child = content, Stretch = System.Windows.Media.Stretch.Uniform, StretchDirection = StretchDirection.DownOnly, Margin = new Thickness(20) });
     }
 
@@ -133,7 +133,7 @@ public sealed class OptimizeProgress
         spinner.Children.Add(glyph);
         Ui.FadeIn(spinner, 0, 250);
         titleText.Text = text;
-        int skipped = items.Count(static d => d.State == aba.ahi.ao() && d.IsChild);
+        int skipped = items.Count(static d => d.State == aba.ahi.NV() && d.IsChild);
         detailText.Text = failed.Count <= 0 ? finishDetail ?? (skipped > 0 ? skipped + aba.ahi.dx() : aba.ahi.a()) : failed.Count + aba.ahi.dY();
         detailText.Visibility = detailText.Text == aba.ahi.a() ? Visibility.Collapsed : Visibility.Visible;
         counterText.Text = aba.ahi.a();

@@ -992,11 +992,11 @@ namespace aba
         public static string Nw() => "Nothing heavy was running";
         public static string NO() => "Freed RAM: ";
         public static string NX() => " MB of RAM";
-        public static string nl() => " Restart to finish.";
+        public static string nl() => ". Restart to finish";
         public static string nn() => "Already optimized";
         public static string nM() => "Done with ";
-        public static string nm() => " problems.";
-        public static string nN() => " Restart to finish it.";
+        public static string nm() => " problems";
+        public static string nN() => ". Restart to finish";
         public static string nO() => "Optimize stopped: ";
         public static string no() => "Optimize failed: ";
         // Game Boost
@@ -1014,7 +1014,7 @@ namespace aba
         public static string Ny() => " apps";
         public static string NZ() => "Game Boost failed";
         public static string No() => " MB (manual)";
-        public static string Np() => " MB of RAM freed";
+        public static string Np() => " MB of RAM";
         // launching a game
         public static string nP() => " is not installed at ";
         public static string np() => ".";
@@ -1033,9 +1033,9 @@ namespace aba
         public static string nu() => "reverted";
         public static string nV() => "failed";
         public static string mh() => "restart";
-        public static string nv() => "Nothing to revert";
-        public static string nw() => " tweaks could not be checked.";
-        public static string nW() => ".";
+        public static string nv() => "Nothing was reverted. ";
+        public static string nw() => " tweaks could not be reverted.";
+        public static string nW() => "";
         public static string nX() => "Reverted ";
         public static string nx() => " tweaks";
         public static string ny() => ". Restart to finish.";

@@ -106,7 +106,7 @@ public sealed class HomePage : KPage
 		hwGraph=new SparkGraph{MinHeight=150,Margin=new Thickness(0,14,0,0)};
 		var chartDock=new DockPanel{LastChildFill=true};
 		DockPanel.SetDock(checkHead,Dock.Top);chartDock.Children.Add(checkHead);chartDock.Children.Add(hwGraph);
-		Ui.Card(chartDock,Lang.PerformanceCheckSub());
+		var chartCard=Ui.Card(chartDock,Lang.PerformanceCheckSub());
 
 		// now playing
 		songArt=new Border{Width=72,Height=72,CornerRadius=new CornerRadius(12),Background=Ui.B(Keys.PurpleBgH)};
@@ -145,8 +145,9 @@ public sealed class HomePage : KPage
 		quickGrid.Add(QuickCard(Keys.HistoryG,Lang.RestorePoints(),Lang.ActionRestorePoints(),()=>Actions.RestorePoint()));
 		quickGrid.Add(QuickCard(Keys.UndoG,Lang.RevertAllChanges(),Lang.ActionRevertAll(),()=>Actions.RevertAll()));
 		quickGrid.Panel.Margin=new Thickness(-5);
-		Ui.Card(Ui.Stack(Ui.M(Ui.H2(Lang.QuickBoosts()),0,0,0,14),quickGrid.Panel),Lang.PerformanceCheckSub());
+		var quickCard=Ui.Card(Ui.Stack(Ui.M(Ui.H2(Lang.QuickBoosts()),0,0,0,14),quickGrid.Panel),Lang.PerformanceCheckSub());
 		Root.Children.Add(Ui.M(Ui.Weighted(14,new[]{2.0,1},new UIElement[]{tasks,mediaCard}),0,14,0,0));
+		Root.Children.Add(Ui.M(Ui.Weighted(14,new[]{1.0,1},new UIElement[]{chartCard,quickCard}),0,14,0,0));
 		App.StatesChanged+=()=>{FillScore();RenderChecks();};Cache.Updated+=RenderChecks;if(!Cache.HardwareLoaded)Cache.LoadHardware();FillScore();
 	}
 
@@ -166,7 +167,7 @@ public sealed class HomePage : KPage
 		var games=GameIcons.Offered(gamesOnly);
 		gamesCard!.Visibility=games.Count==0?Visibility.Collapsed:Visibility.Visible;
 		gameFilter!.Visibility=GameIcons.Filtered?Visibility.Visible:Visibility.Collapsed;
-		gameFilter.Content=gamesOnly?Lang.ShowAllSetups():Lang.OurSetupOnly();
+		gameFilter.Content=gamesOnly?Lang.OurSetupOnly():Lang.ShowAllSetups();
 		foreach(var g in games)
 		{
 			bool set=App.Set.GameSetups.Contains(g.Name);
@@ -212,7 +213,6 @@ public sealed class HomePage : KPage
 		var after=App.Set.Benchmarks.FirstOrDefault(b=>b.Label==Keys.AfterLabel&&before!=null&&b.Date>before.Date);
 		tipLine.SetResourceReference(Border.BackgroundProperty,Keys.CardBgRes);
 		var measure=Ui.Btn(after!=null?Lang.RunAgain():Lang.MeasureNow(),Keys.SmallBtn,()=>App.Win.Navigate(Keys.BenchPage));
-		tipLine.Visibility=before!=null&&after!=null&&before.Avg>0?Visibility.Visible:Visibility.Collapsed;
 		if(before!=null&&after!=null&&before.Avg>0)
 		{
 			double pct=(after.Avg-before.Avg)/before.Avg*100;bool up=pct>=0;

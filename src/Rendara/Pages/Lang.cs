@@ -18,7 +18,7 @@ public static class Lang
     public static string ReadinessTitle() => "Game readiness";
     public static string RunSuggested() => "Optimize now";
     public static string GameBoostBtn() => "Game boost";
-    public static string OurSetupOnly() => "Only games we have a setup for";
+    public static string OurSetupOnly() => "Only games on this PC";
     public static string AvailableSetups() => "Game setups";
     public static string ClickToOpenInfo() => "Click a game to open its recommended setup.";
     public static string AvailableSetupsSub() => "games";

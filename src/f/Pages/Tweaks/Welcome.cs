@@ -76,8 +76,8 @@ public static class Welcome
         strip.TextAlignment = TextAlignment.Center;
         strip.HorizontalAlignment = HorizontalAlignment.Center;
         strip.Margin = new Thickness(0, 8, 0, 0);
-        var footnote = Ui.Text("Set once per first activation. Actions → Resync detects it again; "
-                               + "change it any time in Settings.", 15, C.Up);
+        var footnote = Ui.Text("Pick how to start. Every change can be undone "
+                               + "in Settings, one or all of them.", 15, C.Up);
         footnote.HorizontalAlignment = HorizontalAlignment.Center;
         footnote.Margin = new Thickness(0, 26, 0, 14);
 
@@ -184,8 +184,8 @@ public static class Welcome
 
             var lines = Ui.Stack(badge, titleText, Ui.M(copy, 0, 3, 0, 14));
             // Check marks up to the boundary, crosses after.
-            const string check = "";
-            const string cross = "";
+            const string check = "\uE73E";
+            const string cross = "\uE711";
             for (var i = 0; i < rows.Length; i++)
             {
                 var ticked = i >= tickFirst;
@@ -214,14 +214,14 @@ public static class Welcome
         var optimizeAll = OverlaySection(
             Glyphs.MagicWand,
             "Optimize everything",
-            "Closes and disables what's safe to close for gaming and applies every game tweak — including what's needed above the CPU limit, after one extra confirmation.",
+            "Turns on every tweak recommended for this PC in one go, after one confirmation.",
             [
                 installed > 0
-                    ? $"{installed} games are installed right now"
-                    : $"{AppConfig.AppName} learns your library as you play",
-                $"{AppConfig.PinnedPower} the game core first, and Hyper-V if enabled for it",
-                "sets the Windows timer resolution",
-                "Out for benchmarks and workstation work",
+                    ? $"{installed} recommended tweaks are still off"
+                    : "Every recommended tweak is already on",
+                "Makes a restore point first",
+                "Cleans junk files, closes heavy background apps and frees RAM",
+                "Advanced or excluded tweaks",
             ],
             3,
             "Optimize everything",
@@ -238,8 +238,8 @@ public static class Welcome
             [
                 "each game gets its recommended set",
                 "plus eight general improvements for the rest",
-                "…tried to close CsrCheat for",
-                "—it hosts every running trainer",
+                "fastest power plan and paused updates while it runs",
+                "changes to your other games",
             ],
             3,
             "Optimize games",
