@@ -143,7 +143,8 @@ public static class TweakUi
             var row = Row(IconFor(t), t.Name, desc, ctl, badges.ToArray());
             if (!t.Show) row.Opacity = 0.55;
             AddRow(panel, row);
-            App.Win.Register(t.Id, page, row);
+            // search opens the page PageForCat names (a GPU row is built on two pages): only that page's row is flashed
+            if (page == MainWindow.PageForCat(t.Cat)) App.Win.Register(t.Id, page, row);
             Rows.Add(new R(t, onoff, exb, sb, rb, panel, row));
         }
         Update();

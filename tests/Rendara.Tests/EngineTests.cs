@@ -80,9 +80,9 @@ public class EngineTests : IDisposable
     {
         var cat = await _eng.Query("catalog");
         var tweaks = cat.GetProperty("tweaks").EnumerateArray().ToDictionary(t => t.GetProperty("id").GetString()!);
-        // the ids TweakUi gives an icon (Optimize's presets pick from them), Home's checks, ExtraPage's mouse switch
+        // the ids TweakUi gives an icon, Optimize's presets (Competitive holds the other two), Home's checks, ExtraPage's mouse switch
         var named = "EP EQ ER ES Et Eu Ev Ew Ex Ey EZ eA eB eb ec ee ef eg eH eh ei ek el eM eN eO eP ep eq eR er es et eU eV eW ew ex ey ez Fa Fb Fc Fd FE FF Ff FG FH FI FJ Fj Fk Fl FM"
-            .Split(' ').Select(A).Concat([Keys.UltimateId, Keys.DvrId, Keys.MemoryListsId, T.ed]);
+            .Split(' ').Select(A).Concat(Presets.Competitive).Concat([Keys.UltimateId, Keys.DvrId, Keys.MemoryListsId, T.ed]);
         Assert.All(named, id => Assert.True(tweaks.ContainsKey(id), id));
         // every category a page lists (TweakUi.Build) has tweaks
         foreach (var c in new[] { A("EC"), A("ED"), A("Ec"), A("BA"), A("Ba"), A("BB"), A("Bb"), A("BC") })
