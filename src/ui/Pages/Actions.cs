@@ -102,7 +102,7 @@ namespace Rendara.Pages
 
                 // 5) Free RAM
                 prog.Set(aba.ahi.LE(), aba.ahi.du());
-                var freed = await FreeRamCounted();
+                var freed = await Task.Run(() => Native.FreeRam());
                 prog.Set(aba.ahi.LE(), aba.ahi.ao(), aba.ahi.NP() + freed + aba.ahi.cM());
                 App.Win.AddLog(aba.ahi.NO() + freed + aba.ahi.NX(), aba.ahi.ao());
 
@@ -146,7 +146,7 @@ namespace Rendara.Pages
                 foreach (var n in closed2) App.Win.AddLog(aba.ahi.NU() + n, aba.ahi.ao());
                 prog.Set(aba.ahi.Nr(), closed2.Count > 0 ? aba.ahi.ao() : aba.ahi.NV(), closed2.Count > 0 ? aba.ahi.NW() + string.Join(aba.ahi.DU(), closed2) : aba.ahi.Nw());
                 prog.Set(aba.ahi.LE(), aba.ahi.du());
-                var freed = await FreeRamCounted();
+                var freed = await Task.Run(() => Native.FreeRam());
                 App.Win.AddLog(aba.ahi.NO() + freed + aba.ahi.NX(), aba.ahi.ao());
                 prog.Set(aba.ahi.LE(), aba.ahi.ao(), aba.ahi.NP() + freed + aba.ahi.cM());
                 prog.Set(aba.ahi.NT(), aba.ahi.du());
@@ -161,18 +161,9 @@ namespace Rendara.Pages
 
         public static async void FreeRam()
         {
-            var freed = await FreeRamCounted();
+            var freed = await Task.Run(() => Native.FreeRam());
             App.Win.AddLog(aba.ahi.NO() + freed + aba.ahi.No(), aba.ahi.ao());
             App.Toast(aba.ahi.NP() + freed + aba.ahi.Np());
-        }
-
-        // Native.FreeRam, with what it freed added to the "RAM freed" total on Home
-        static async Task<long> FreeRamCounted()
-        {
-            var mb = await Task.Run(() => Native.FreeRam());
-            App.Set.TotalRamFreedMB += mb;
-            App.Set.Save();
-            return mb;
         }
 
         public static async void PlayGame(string name, string path)
@@ -180,7 +171,7 @@ namespace Rendara.Pages
             if (!File.Exists(path)) { App.Toast(name + aba.ahi.nP() + path + aba.ahi.np()); return; }
             App.Toast(aba.ahi.nQ() + name + aba.ahi.nq());
             long before = 0;
-            try { before = await FreeRamCounted(); }
+            try { before = await Task.Run(() => Native.FreeRam()); }
             catch { }
             try
             {
