@@ -15,8 +15,8 @@
 //   temps:  [ { label, value } ]                  ACPI thermal zones, °C (Home warns at 80)
 //   cells:  [ { name, id, ssid, ch, maxPass, mbit, linkVisible } ]   Wi-Fi adapters: description, interface name,
 //             network, channel, signal %, receive rate in Mbit/s; linkVisible "" when connected, "no" when not
-//   aps:    [ { label, band, ch, pass } ]         Wi-Fi bands around: "2.4 GHz", "7 networks", channels the band has,
-//             channels in use }}
+//   aps:    [ { label, band, ch, pass } ]         Wi-Fi bands around: label "2.4 GHz", band "7 networks", ch the channels
+//             the band has, pass the channels in use (the page bars the free share)                               }}
 // system_health, no args -> { health: { batteryHealth, clean, auto } }   (Cache.Health is reply.health)
 //   batteryHealth % of the design capacity (100 without a battery); clean false after an unexpected shutdown in the
 //   last 14 days; auto true while the uninstall clean-up is on: HKLM\SOFTWARE\Rendara value UninstallHook
@@ -77,12 +77,12 @@ async function board() {
   };
 }
 
-async function processor(cores) {
+async function processor() {
   const cpu = await reg.read(CPU);
   const first = cpu ? (await reg.read(`${CPU}\\0`))?.values ?? {} : {};
   return {
     name: str(first.ProcessorNameString).replace(/\s+/g, ' '),
-    cores,
+    cores: 0,
     threads: cpu ? cpu.subkeys.filter((k) => /\\\d+$/.test(k)).length : 0,
     maxClock: Number(first['~MHz']?.data) || 0,
   };
@@ -177,10 +177,9 @@ async function wifi(ctx) {
 
 module.exports = {
   async hardware_info(args, ctx) {
-    let more = {};
-    try { more = (await psJson(DETAILS)) ?? {}; }
-    catch (e) { ctx.log(`Hardware details could not be read: ${e.message}`, 'warn'); }
-    const [sys, mb, w] = await Promise.all([processor(Number(more.cores) || 0), board(), wifi(ctx)]);
+    const details = psJson(DETAILS).catch((e) => { ctx.log(`Hardware details could not be read: ${e.message}`, 'warn'); return null; });
+    const [more, sys, mb, w] = await Promise.all([details.then((d) => d ?? {}), processor(), board(), wifi(ctx)]);
+    sys.cores = Number(more.cores) || 0;
     const fans = list(more.fans), bad = fans.filter((f) => f.status && !/^ok$/i.test(f.status));
     return {
       system: {
