@@ -13,7 +13,7 @@ namespace Rendara.Tests;
 /// with stubs/ first on PATH: stubs/reg keeps the registry in a JSON file, so the registry work runs for real.
 /// </summary>
 [Collection("Assets")]
-public class EngineTests : IDisposable
+public partial class EngineTests : IDisposable
 {
     const string GameConfig = @"HKEY_CURRENT_USER\System\GameConfigStore";
     const string GameDvrPolicy = @"HKEY_LOCAL_MACHINE\SOFTWARE\Policies\Microsoft\Windows\GameDVR";
@@ -31,6 +31,8 @@ public class EngineTests : IDisposable
         if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
         Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
         Environment.SetEnvironmentVariable("TEMP", _temp);
+        Environment.SetEnvironmentVariable("APPDATA", Directory.CreateDirectory(Path.Combine(_dir, "AppData")).FullName);
+        Environment.SetEnvironmentVariable("ProgramData", Directory.CreateDirectory(Path.Combine(_dir, "ProgramData")).FullName);
         Assets.DataDir = _dir;
         Assets.NewEngineDir();
         Assets.Extract();
@@ -80,9 +82,9 @@ public class EngineTests : IDisposable
     {
         var cat = await _eng.Query("catalog");
         var tweaks = cat.GetProperty("tweaks").EnumerateArray().ToDictionary(t => t.GetProperty("id").GetString()!);
-        // the ids TweakUi gives an icon (Optimize's presets pick from them), Home's checks, ExtraPage's mouse switch
+        // the ids TweakUi gives an icon, Optimize's presets (Competitive holds the other two), Home's checks, ExtraPage's mouse switch
         var named = "EP EQ ER ES Et Eu Ev Ew Ex Ey EZ eA eB eb ec ee ef eg eH eh ei ek el eM eN eO eP ep eq eR er es et eU eV eW ew ex ey ez Fa Fb Fc Fd FE FF Ff FG FH FI FJ Fj Fk Fl FM"
-            .Split(' ').Select(A).Concat([Keys.UltimateId, Keys.DvrId, Keys.MemoryListsId, T.ed]);
+            .Split(' ').Select(A).Concat(Presets.Competitive).Concat([Keys.UltimateId, Keys.DvrId, Keys.MemoryListsId, T.ed]);
         Assert.All(named, id => Assert.True(tweaks.ContainsKey(id), id));
         // every category a page lists (TweakUi.Build) has tweaks
         foreach (var c in new[] { A("EC"), A("ED"), A("Ec"), A("BA"), A("Ba"), A("BB"), A("Bb"), A("BC") })
@@ -220,5 +222,41 @@ public class EngineTests : IDisposable
         Registry(new() { [@"HKEY_CURRENT_USER\Software\Valve\Steam"] = new() { ["SteamPath"] = steam } });
         var found = (await _eng.Query(A("Qu"))).GetProperty(A("QV")).EnumerateArray();
         Assert.Equal(exe, Assert.Single(found).GetProperty(A("Qv")).GetString());
+    }
+
+    [Fact]
+    public async Task HardwareInfoGivesTheBoardModelAndTheBiosAgeInMonthsHomeAndTheHardwarePageRead()
+    {
+        var released = DateTime.Today.AddMonths(-30);
+        Registry(new()
+        {
+            [@"HKEY_LOCAL_MACHINE\HARDWARE\DESCRIPTION\System\BIOS"] = new()
+            {
+                ["BIOSReleaseDate"] = released.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                ["BIOSVersion"] = "2803", ["BaseBoardManufacturer"] = "ASUSTeK COMPUTER INC.", ["BaseBoardProduct"] = "ROG STRIX B550-F GAMING (WI-FI)",
+            },
+            [@"HKEY_LOCAL_MACHINE\HARDWARE\DESCRIPTION\System\CentralProcessor\0"] = new() { ["ProcessorNameString"] = "AMD Ryzen 7 5800X   ", ["~MHz"] = 3800 },
+            [@"HKEY_LOCAL_MACHINE\HARDWARE\DESCRIPTION\System\CentralProcessor\1"] = new() { ["~MHz"] = 3800 },
+        });
+        var hw = (await _eng.QuerySlow(A("Oa"))).GetProperty(A("OB"));
+        var mb = hw.GetProperty(Keys.BiosKey);
+        Assert.Equal(30, mb.GetProperty(Keys.AgeMonthsKey).GetInt32());   // Home: older than 24 months is worth a look
+        Assert.Equal("ASUSTeK COMPUTER INC.", mb.GetProperty(Keys.BiosVendorKey).GetString());
+        Assert.Equal("ROG STRIX B550-F GAMING (WI-FI)", mb.GetProperty(Keys.BiosVersionKey).GetString());   // the model BiosPage searches
+        Assert.Equal("2803", mb.GetProperty("version").GetString());
+        var sys = hw.GetProperty("sys");
+        Assert.Equal("AMD Ryzen 7 5800X", sys.GetProperty("name").GetString());
+        Assert.Equal(2, sys.GetProperty("threads").GetInt32());
+        Assert.Equal(3800, sys.GetProperty("maxClock").GetInt32());
+    }
+
+    [Fact]
+    public async Task SystemHealthSaysTheUninstallCleanUpIsOnWhileItsValueIsThere()
+    {
+        var health = (await _eng.QuerySlow(A("OC"))).GetProperty(A("Oc"));
+        Assert.False(health.GetProperty(A("BF")).GetBoolean());
+        Assert.Equal(100, health.GetProperty(Keys.HealthKey).GetInt32());   // no battery
+        Registry(new() { [@"HKEY_LOCAL_MACHINE\SOFTWARE\Rendara"] = new() { ["UninstallHook"] = @"C:\Rendara\Rendara.exe" } });
+        Assert.True((await _eng.QuerySlow(A("OC"))).GetProperty(A("Oc")).GetProperty(A("BF")).GetBoolean());
     }
 }
