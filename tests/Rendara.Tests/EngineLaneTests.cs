@@ -23,8 +23,10 @@ public class EngineLaneTests
         var dir = Directory.CreateTempSubdirectory("rendara-engine-").FullName;
         File.Copy(EngineScript(), Path.Combine(dir, "slow-engine.js"));
         File.WriteAllText(Path.Combine(dir, "probe.js"), """
+            let release; const gate = new Promise(r => release = r);
             module.exports = {
-              slow: async (args) => { await new Promise(r => setTimeout(r, 300)); return { got: args.n }; },
+              slow: async (args) => { await gate; return { got: args.n }; },
+              release: async () => release(),
               fast: async (args, ctx) => { ctx.log('fast ran', 'ok'); ctx.progress(40, 'Applying: X'); return { got: args.n }; },
               fails: async () => { throw new Error('disk is full'); },
               hangs: () => new Promise(() => {}),
@@ -43,6 +45,7 @@ public class EngineLaneTests
             var fast = await lane.Run("fast", new Dictionary<string, object?> { ["n"] = 2 });
             Assert.False(slow.IsCompleted);
             Assert.Equal(2, fast.GetProperty("got").GetInt32());
+            await lane.Run("release", null);
             Assert.Equal(1, (await slow).GetProperty("got").GetInt32());
             Assert.Contains(("fast ran", "ok"), logs);
             Assert.Contains((40d, "Applying: X"), progress);
