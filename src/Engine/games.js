@@ -4,21 +4,13 @@
 const fs = require('fs');
 const fsp = fs.promises;
 const path = require('path');
-const { reg, expand } = require('./lib/win');
 const library = require('./lib/library');
 
 const games = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).games;
 
 async function steamGameFolders() {
-  const steam = await reg.get('HKCU\\Software\\Valve\\Steam', 'SteamPath');
-  if (!steam || typeof steam.data !== 'string') return [];
-  const libs = [steam.data];
-  try {
-    const vdf = await fsp.readFile(path.join(steam.data, 'steamapps', 'libraryfolders.vdf'), 'utf8');
-    for (const m of vdf.matchAll(/"path"\s+"([^"]+)"/g)) libs.push(m[1].replace(/\\\\/g, '\\'));
-  } catch { /* Steam keeps only its own folder */ }
   const out = [];
-  for (const lib of new Set(libs.map((l) => path.resolve(l)))) {
+  for (const lib of await library.steamLibraries()) {
     const common = path.join(lib, 'steamapps', 'common');
     for (const n of await fsp.readdir(common).catch(() => [])) out.push(path.join(common, n));
   }
@@ -26,13 +18,7 @@ async function steamGameFolders() {
 }
 
 async function epicGameFolders() {
-  const dir = expand('%ProgramData%/Epic/EpicGamesLauncher/Data/Manifests');
-  const out = [];
-  for (const n of dir ? await fsp.readdir(dir).catch(() => []) : []) {
-    if (!n.toLowerCase().endsWith('.item')) continue;
-    try { out.push(JSON.parse(await fsp.readFile(path.join(dir, n), 'utf8')).InstallLocation); } catch { /* not a manifest */ }
-  }
-  return out.filter(Boolean);
+  return (await library.epicManifests()).map((m) => m.InstallLocation).filter(Boolean);
 }
 
 // the game executables (by the catalog's process names) at most four folders below a game's install folder

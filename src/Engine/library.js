@@ -6,7 +6,7 @@
 const fs = require('fs');
 const fsp = fs.promises;
 const path = require('path');
-const { run, reg, expand } = require('./lib/win');
+const { run } = require('./lib/win');
 const store = require('./lib/library');
 
 const known = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).games;
@@ -33,15 +33,8 @@ async function mainExe(root) {
 }
 
 async function steamGames() {
-  const steam = await reg.get('HKCU\\Software\\Valve\\Steam', 'SteamPath');
-  if (!steam || typeof steam.data !== 'string') return [];
-  const libs = [steam.data];
-  try {
-    const vdf = await fsp.readFile(path.join(steam.data, 'steamapps', 'libraryfolders.vdf'), 'utf8');
-    for (const m of vdf.matchAll(/"path"\s+"([^"]+)"/g)) libs.push(m[1].replace(/\\\\/g, '\\'));
-  } catch { /* Steam keeps only its own folder */ }
   const out = [];
-  for (const lib of new Set(libs.map((l) => path.resolve(l)))) {
+  for (const lib of await store.steamLibraries()) {
     const apps = path.join(lib, 'steamapps');
     for (const n of await fsp.readdir(apps).catch(() => [])) {
       if (!/^appmanifest_\d+\.acf$/i.test(n) || n.includes(REDIST)) continue;
@@ -55,15 +48,10 @@ async function steamGames() {
 }
 
 async function epicGames() {
-  const dir = expand('%ProgramData%/Epic/EpicGamesLauncher/Data/Manifests');
   const out = [];
-  for (const n of dir ? await fsp.readdir(dir).catch(() => []) : []) {
-    if (!n.toLowerCase().endsWith('.item')) continue;
-    try {
-      const m = JSON.parse(await fsp.readFile(path.join(dir, n), 'utf8'));
-      const exe = path.join(m.InstallLocation, m.LaunchExecutable);
-      if (m.LaunchExecutable && fs.existsSync(exe)) out.push({ id: exe, name: m.DisplayName || path.basename(exe, '.exe'), launcher: 'Epic Games' });
-    } catch { /* not a manifest */ }
+  for (const m of await store.epicManifests()) {
+    const exe = m.InstallLocation && m.LaunchExecutable && path.join(m.InstallLocation, m.LaunchExecutable);
+    if (exe && fs.existsSync(exe)) out.push({ id: exe, name: m.DisplayName || path.basename(exe, '.exe'), launcher: 'Epic Games' });
   }
   return out;
 }

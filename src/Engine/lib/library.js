@@ -1,8 +1,11 @@
 // The game library (library.js's commands; game_profiles reads the enabled games): library.json in Rendara's data folder
-// (the engine runs from <data folder>/engine/<random>/), a list of {id: the game's exe, name, launcher, enabled}.
+// (the engine runs from <data folder>/engine/<random>/), a list of {id: the game's exe, name, launcher, enabled};
+// and where the launchers keep their games (games.js's known_games reads them too).
 'use strict';
 const fs = require('fs');
+const fsp = fs.promises;
 const path = require('path');
+const { reg, expand } = require('./win');
 
 const FILE = path.resolve(__dirname, '..', '..', '..', 'library.json');
 
@@ -15,4 +18,27 @@ function write(games) {
   fs.renameSync(FILE + '.tmp', FILE);
 }
 
-module.exports = { read, write };
+// Steam's library folders: its own, and the ones libraryfolders.vdf names
+async function steamLibraries() {
+  const steam = await reg.get('HKCU\\Software\\Valve\\Steam', 'SteamPath');
+  if (!steam || typeof steam.data !== 'string') return [];
+  const libs = [steam.data];
+  try {
+    const vdf = await fsp.readFile(path.join(steam.data, 'steamapps', 'libraryfolders.vdf'), 'utf8');
+    for (const m of vdf.matchAll(/"path"\s+"([^"]+)"/g)) libs.push(m[1].replace(/\\\\/g, '\\'));
+  } catch { /* Steam keeps only its own folder */ }
+  return [...new Set(libs.map((l) => path.resolve(l)))];
+}
+
+// the Epic Games launcher's install manifests, parsed
+async function epicManifests() {
+  const dir = expand('%ProgramData%/Epic/EpicGamesLauncher/Data/Manifests');
+  const out = [];
+  for (const n of dir ? await fsp.readdir(dir).catch(() => []) : []) {
+    if (!n.toLowerCase().endsWith('.item')) continue;
+    try { out.push(JSON.parse(await fsp.readFile(path.join(dir, n), 'utf8'))); } catch { /* not a manifest */ }
+  }
+  return out;
+}
+
+module.exports = { read, write, steamLibraries, epicManifests };
