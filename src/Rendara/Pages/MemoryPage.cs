@@ -162,11 +162,11 @@ public sealed class MemoryPage : KPage
                 if (u is TextBlock tb) { tb.MinWidth = 64; tb.TextAlignment = TextAlignment.Right; }
             var row2 = Ui.Row(null, p.Name, O.PidPrefix + p.Pid + O.Bullet + p.Threads + O.ThreadsSuffix, row);
             row2.Padding = new System.Windows.Thickness(18, 9, 18, 9);
-            UiKit.AddSep(holder);
+            Widgets.Cards.AddDivider(holder);
             holder.Children.Add(row2);
         }
         _procList.Children.Clear();
-        _procList.Children.Add(UiKit.Section(holder));
+        _procList.Children.Add(Widgets.Cards.Card(holder));
     }
 
     private void KillProc(ProcInfo p)
