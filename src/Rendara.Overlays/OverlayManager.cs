@@ -73,8 +73,7 @@ public static class OverlayManager
 
 		foreach (var g in Rendara.Core.GamePreset.All)
 		{
-			string ac = g.AntiCheat ?? "";
-			if (ac.Length == 0 || ac.StartsWith("il2cpp", StringComparison.OrdinalIgnoreCase) || ac.StartsWith("mono", StringComparison.OrdinalIgnoreCase)) continue;
+			if (!Rendara.Core.AntiCheat.Guards(g)) continue;
 			if (exes.Contains(g.Exe)) { SafeGame = g.Name; return true; }
 		}
 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace Rendara.Core;
 
 /// <summary>
-/// Games guarded by anti-cheat (the presets that name one, by the same rule as the overlays'
-/// safe mode) and the anti-cheat services themselves. Such processes are never killed, and
+/// Games guarded by anti-cheat (the presets that name one; the overlays' safe mode uses the
+/// same rule) and the anti-cheat services themselves. Such processes are never killed, and
 /// protected games are never pinned to cores.
 /// </summary>
 public static class AntiCheat
@@ -18,17 +18,20 @@ public static class AntiCheat
         "EAAntiCheat.GameService", "PnkBstrA", "PnkBstrB", "SGuard64", "SGuardSvc64", "GameMon", "GameMon64"
     };
 
+    /// <summary>The preset names an anti-cheat (not just its scripting backend, il2cpp or mono).</summary>
+    public static bool Guards(GamePreset g)
+    {
+        string ac = g.AntiCheat ?? "";
+        return ac.Length > 0 && !ac.StartsWith("il2cpp", StringComparison.OrdinalIgnoreCase) && !ac.StartsWith("mono", StringComparison.OrdinalIgnoreCase);
+    }
+
     /// <summary>The process (name with or without ".exe") is a preset game that names an anti-cheat.</summary>
     public static bool IsProtected(string exe)
     {
         if (string.IsNullOrEmpty(exe)) return false;
         if (exe.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)) exe = exe[..^4];
         foreach (var g in GamePreset.All)
-        {
-            string ac = g.AntiCheat ?? "";
-            if (ac.Length == 0 || ac.StartsWith("il2cpp", StringComparison.OrdinalIgnoreCase) || ac.StartsWith("mono", StringComparison.OrdinalIgnoreCase)) continue;
-            if (string.Equals(g.Exe, exe, StringComparison.OrdinalIgnoreCase)) return true;
-        }
+            if (Guards(g) && string.Equals(g.Exe, exe, StringComparison.OrdinalIgnoreCase)) return true;
         return false;
     }
 
