@@ -13,15 +13,7 @@ public class AssetsTests : IDisposable
 
     public void Dispose() { try { Directory.Delete(_data, true); } catch { } }
 
-    private static string Source(string name)
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-        {
-            var f = Path.Combine(d.FullName, "src", "Engine", name);
-            if (File.Exists(f)) return File.ReadAllText(f);
-        }
-        throw new FileNotFoundException(name);
-    }
+    private static string Source(string name) => File.ReadAllText(Repo.At("src", "Engine", name));
 
     [Fact]
     public void ExtractWritesEachEngineFileIntoAFreshFolder()

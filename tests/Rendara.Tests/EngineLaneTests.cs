@@ -7,21 +7,11 @@ namespace Rendara.Tests;
 
 public class EngineLaneTests
 {
-    static string EngineScript()
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-        {
-            var f = Path.Combine(d.FullName, "src", "Engine", "slow-engine.js");
-            if (File.Exists(f)) return f;
-        }
-        throw new FileNotFoundException("src/Engine/slow-engine.js");
-    }
-
     [Fact]
     public async Task CommandModulesAnswerByIdReportEventsAndStopFailsWaitingCalls()
     {
         var dir = Directory.CreateTempSubdirectory("rendara-engine-").FullName;
-        File.Copy(EngineScript(), Path.Combine(dir, "slow-engine.js"));
+        File.Copy(Repo.At("src", "Engine", "slow-engine.js"), Path.Combine(dir, "slow-engine.js"));
         File.WriteAllText(Path.Combine(dir, "probe.js"), """
             let release; const gate = new Promise(r => release = r);
             module.exports = {

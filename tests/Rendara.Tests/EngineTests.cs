@@ -26,9 +26,7 @@ public partial class EngineTests : IDisposable
     {
         _registry = Path.Combine(_dir, "registry.json");
         _temp = Directory.CreateDirectory(Path.Combine(_dir, "temp")).FullName;
-        var stubs = Path.Combine(Repo(), "stubs");
-        var path = Environment.GetEnvironmentVariable("PATH") ?? "";
-        if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
+        Repo.StubsFirstOnPath();
         Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
         Environment.SetEnvironmentVariable("TEMP", _temp);
         Environment.SetEnvironmentVariable("APPDATA", Directory.CreateDirectory(Path.Combine(_dir, "AppData")).FullName);
@@ -43,13 +41,6 @@ public partial class EngineTests : IDisposable
     {
         _eng.Shutdown();
         try { Directory.Delete(_dir, true); } catch { }
-    }
-
-    static string Repo()
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            if (File.Exists(Path.Combine(d.FullName, "stubs", "reg"))) return d.FullName;
-        throw new DirectoryNotFoundException("stubs/reg");
     }
 
     // aba.ahi is internal: its ids by name

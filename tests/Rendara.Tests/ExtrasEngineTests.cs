@@ -29,9 +29,7 @@ public class ExtrasEngineTests : IDisposable
     {
         _registry = Path.Combine(_dir, "registry.json");
         _programData = Directory.CreateDirectory(Path.Combine(_dir, "ProgramData")).FullName;
-        var stubs = Path.Combine(Repo(), "stubs");
-        var path = Environment.GetEnvironmentVariable("PATH") ?? "";
-        if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
+        Repo.StubsFirstOnPath();
         Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
         Environment.SetEnvironmentVariable("ProgramData", _programData);
         File.WriteAllText(_registry, JsonSerializer.Serialize(new Dictionary<string, object>
@@ -54,13 +52,6 @@ public class ExtrasEngineTests : IDisposable
         _eng.Shutdown();
         Environment.SetEnvironmentVariable("ProgramData", _oldProgramData);
         try { Directory.Delete(_dir, true); } catch { }
-    }
-
-    static string Repo()
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            if (File.Exists(Path.Combine(d.FullName, "stubs", "reg"))) return d.FullName;
-        throw new DirectoryNotFoundException("stubs/reg");
     }
 
     static string A(string id) => (string)typeof(T).Assembly.GetType("aba.ahi")!.GetMethod(id)!.Invoke(null, null)!;

@@ -16,9 +16,7 @@ public sealed class LicenceServerStandIn : IDisposable
 
     public LicenceServerStandIn()
     {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "stubs", "licence-server.js"))) dir = Path.GetDirectoryName(dir)!;
-        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Path.Combine(dir, "stubs", "licence-server.js"), "0" }, RedirectStandardOutput = true })!;
+        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", "licence-server.js"), "0" }, RedirectStandardOutput = true })!;
         string line = _node.StandardOutput.ReadLine()!;
         Url = line[line.IndexOf("http://", StringComparison.Ordinal)..];
     }

@@ -16,9 +16,7 @@ public sealed class LrclibStandIn : IDisposable
 
     public LrclibStandIn()
     {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "stubs", "lrclib.js"))) dir = Path.GetDirectoryName(dir)!;
-        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Path.Combine(dir, "stubs", "lrclib.js"), Folder }, RedirectStandardOutput = true })!;
+        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", "lrclib.js"), Folder }, RedirectStandardOutput = true })!;
         string line = _node.StandardOutput.ReadLine()!;
         Environment.SetEnvironmentVariable("RENDARA_LYRICS_URL", line[line.IndexOf("http://", StringComparison.Ordinal)..]);
     }
