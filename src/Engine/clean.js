@@ -7,7 +7,7 @@ const fsp = fs.promises;
 const path = require('path');
 const { expand } = require('./lib/win');
 
-const items = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).clean;
+const items = require('./catalog.json').clean;
 
 const glob = (p) => new RegExp('^' + p.replace(/[.+^${}()|[\]\\]/g, '\\$&').replace(/\*/g, '.*').replace(/\?/g, '.') + '$', 'i');
 

@@ -6,7 +6,7 @@ const fsp = fs.promises;
 const path = require('path');
 const library = require('./lib/library');
 
-const games = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).games;
+const games = require('./catalog.json').games;
 
 async function steamGameFolders() {
   const out = [];

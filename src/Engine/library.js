@@ -9,7 +9,7 @@ const path = require('path');
 const { run } = require('./lib/win');
 const store = require('./lib/library');
 
-const known = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8')).games;
+const known = require('./catalog.json').games;
 const HELPER = /^(unins|setup|install|vc_?redist|dxsetup|dotnet|oalinst|physx|ue\dprereq|crash|report|easyanticheat|battleye|.*launcher|.*helper)/i;
 const REDIST = '228980';   // Steamworks Common Redistributables
 

@@ -6,7 +6,7 @@ const os = require('os');
 const path = require('path');
 const { run, must, reg, expand, mapLimit } = require('./lib/win');
 
-const data = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8'));
+const data = require('./catalog.json');
 const byId = new Map(data.tweaks.map((t) => [t.id, t]));
 
 const GPU_CLASS = 'HKLM\\SYSTEM\\CurrentControlSet\\Control\\Class\\{4d36e968-e325-11ce-bfc1-08002be10318}';
