@@ -4,9 +4,10 @@
 'use strict';
 const fs = require('fs');
 const path = require('path');
-const { run, must, psJson, expand } = require('./lib/win');
+const { psJson, dataDir, tasks } = require('./lib/win');
 
 const TASK = 'Rendara\\Auto purge';
+const COPY = 'auto-purge.ps1';   // its own copy of standby-trim.ps1, which turning it off deletes
 const TYPES = { 20: 'DDR', 21: 'DDR2', 24: 'DDR3', 26: 'DDR4', 29: 'LPDDR3', 30: 'LPDDR4', 34: 'DDR5', 35: 'LPDDR5' };
 
 const MEMORY = [
@@ -17,18 +18,12 @@ const MEMORY = [
     + ' | ConvertTo-Json -Compress -Depth 3',
 ].join('; ');
 
-function script() {
-  const data = expand('%ProgramData%');
-  if (!data) throw new Error('The ProgramData folder is not set in the environment.');
-  return path.join(data, 'Rendara', 'auto-purge.ps1');
-}
-
 // {enabled, ThresholdKB} from the scheduled task
 async function task() {
-  const r = await run('schtasks', ['/query', '/tn', TASK, '/xml']);
-  if (r.code !== 0) return { enabled: false, ThresholdKB: 0 };
-  const settings = /<Settings>([\s\S]*?)<\/Settings>/i.exec(r.out)?.[1] ?? '';
-  return { enabled: !/<Enabled>false<\/Enabled>/i.test(settings), ThresholdKB: Number(/-StandbyKB (\d+)/.exec(r.out)?.[1] ?? 0) };
+  const xml = await tasks.xml(TASK);
+  if (xml == null) return { enabled: false, ThresholdKB: 0 };
+  const settings = /<Settings>([\s\S]*?)<\/Settings>/i.exec(xml)?.[1] ?? '';
+  return { enabled: !/<Enabled>false<\/Enabled>/i.test(settings), ThresholdKB: Number(/-StandbyKB (\d+)/.exec(xml)?.[1] ?? 0) };
 }
 
 // "DIMM A1: 16 GB DDR5, 4800 MT/s (rated 6000)", "Memory compression: on", ...
@@ -55,18 +50,14 @@ module.exports = {
   async mem_autopurge_on({ ThresholdKB } = {}, ctx) {
     const kb = Number(ThresholdKB);
     if (!Number.isInteger(kb) || kb <= 0) throw new Error('The auto purge needs a threshold in KB.');
-    const dest = script();
-    fs.mkdirSync(path.dirname(dest), { recursive: true });
-    fs.copyFileSync(path.join(__dirname, 'standby-trim.ps1'), dest);
-    await must('schtasks', ['/create', '/f', '/tn', TASK, '/sc', 'minute', '/mo', '1', '/ru', 'SYSTEM', '/rl', 'HIGHEST', '/tr',
-      `powershell -NoProfile -NonInteractive -WindowStyle Hidden -ExecutionPolicy Bypass -File "${dest}" -StandbyKB ${kb}`]);
+    await tasks.create(TASK, 1, 'standby-trim.ps1', { copy: COPY, args: ` -StandbyKB ${kb}` });
     ctx.log(`✓ Auto purge on: the standby list is emptied once it holds ${Math.round(kb / 1024)} MB`, 'ok');
     return { enabled: true, ThresholdKB: kb };
   },
 
   async mem_autopurge_off(args, ctx) {
-    if ((await run('schtasks', ['/query', '/tn', TASK])).code === 0) await must('schtasks', ['/delete', '/f', '/tn', TASK]);
-    fs.rmSync(script(), { force: true });
+    await tasks.remove(TASK);
+    fs.rmSync(path.join(dataDir(), COPY), { force: true });
     ctx.log('↺ Auto purge off', 'ok');
     return { enabled: false };
   },

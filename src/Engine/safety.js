@@ -3,7 +3,7 @@
 'use strict';
 const fs = require('fs');
 const path = require('path');
-const { psJson, reg, expand } = require('./lib/win');
+const { psJson, reg, dataDir } = require('./lib/win');
 
 const RENDARA = 'HKLM\\SOFTWARE\\Rendara';   // UninstallHook = the uninstall entry hooked, UninstallString = its own command
 const SYSTEM_RESTORE = 'HKLM\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\SystemRestore';
@@ -20,11 +20,7 @@ const RESTORE_POINTS = [
   '@{ count = $p.Count; last = $last } | ConvertTo-Json -Compress',
 ].join('; ');
 
-const hookDir = () => {
-  const dir = expand('%ProgramData%');
-  if (!dir) throw new Error('The ProgramData folder is not set in the environment.');
-  return path.join(dir, 'Rendara', 'uninstall');
-};
+const hookDir = () => path.join(dataDir(), 'uninstall');
 
 const norm = (p) => path.win32.normalize(String(p || '').replace(/^"|"$/g, '')).replace(/\\+$/, '').toLowerCase();
 const inside = (file, dir) => dir !== '' && dir !== '.' && (file === dir || file.startsWith(dir + '\\'));

@@ -1,13 +1,11 @@
 // Extras › Windows tools and Updates: the two memory timers (scheduled tasks that run as SYSTEM), their one-shot
 // versions (clear the standby list now, restart Explorer), and the check for driver, BIOS and Windows updates.
 'use strict';
-const fs = require('fs');
 const path = require('path');
 const { spawn } = require('child_process');
-const { run, must, psJson, expand } = require('./lib/win');
+const { run, must, psJson, expand, tasks } = require('./lib/win');
 
-// option name -> the scheduled task that runs it and the script it runs (copied to %ProgramData%\Rendara, because
-// the engine's own folder is new at every start)
+// option name -> the scheduled task that runs it and the script it runs (tasks.create copies it to %ProgramData%\Rendara)
 const TIMERS = {
   trim_interval: { task: 'Rendara\\Trim idle apps', script: 'trim-idle.ps1', args: '' },
   purge_interval: { task: 'Rendara\\Clear standby memory', script: 'standby-trim.ps1', args: ' -MinFreePercent 100' },
@@ -18,9 +16,7 @@ const powershellFile = (file, args = []) =>
 
 // minutes between runs of a timer's task; 0 when the task is not there
 async function interval(t) {
-  const r = await run('schtasks', ['/query', '/tn', t.task, '/xml']);
-  if (r.code !== 0) return 0;
-  const m = /<Interval>PT(?:(\d+)H)?(?:(\d+)M)?<\/Interval>/.exec(r.out);
+  const m = /<Interval>PT(?:(\d+)H)?(?:(\d+)M)?<\/Interval>/.exec((await tasks.xml(t.task)) ?? '');
   return m ? Number(m[1] || 0) * 60 + Number(m[2] || 0) : 0;
 }
 
@@ -62,17 +58,11 @@ module.exports = {
     const every = Number(minutes);
     if (!Number.isInteger(every) || every < 0 || every > 1439) throw new Error('Pick a time between 1 minute and a day, or Never.');
     if (every === 0) {
-      if ((await run('schtasks', ['/query', '/tn', t.task])).code === 0) await must('schtasks', ['/delete', '/f', '/tn', t.task]);
+      await tasks.remove(t.task);
       ctx.log(`↺ ${t.task.split('\\')[1]}: off`, 'ok');
       return { option, minutes: 0 };
     }
-    const data = expand('%ProgramData%');
-    if (!data) throw new Error('The ProgramData folder is not set in the environment.');
-    const dir = path.join(data, 'Rendara'), dest = path.join(dir, t.script);
-    fs.mkdirSync(dir, { recursive: true });
-    fs.copyFileSync(path.join(__dirname, t.script), dest);
-    await must('schtasks', ['/create', '/f', '/tn', t.task, '/sc', 'minute', '/mo', String(every), '/ru', 'SYSTEM', '/rl', 'HIGHEST',
-      '/tr', `powershell -NoProfile -NonInteractive -WindowStyle Hidden -ExecutionPolicy Bypass -File "${dest}"${t.args}`]);
+    await tasks.create(t.task, every, t.script, { args: t.args });
     ctx.log(`✓ ${t.task.split('\\')[1]}: every ${every} min`, 'ok');
     return { option, minutes: every };
   },

@@ -8,8 +8,13 @@
 //   reg.expand(key)                    -> the keys a pattern with one "*" segment stands for (e.g. ...\Interfaces\*)
 //   expand(text)                       -> %VAR% replaced from the environment; null when a variable is not set
 //   mapLimit(items, n, fn)             -> Promise.all(items.map(fn)) with at most n running at once
+//   dataDir()                          -> %ProgramData%\Rendara, what outlives the engine's folder (new at every start)
+//   tasks.xml(name)                    -> a scheduled task's definition (XML), or null when the task is not there
+//   tasks.create(name, minutes, script, {copy, args}) / tasks.remove(name)   Rendara's timers (see below)
 // REG_DWORD/REG_QWORD data are numbers, REG_MULTI_SZ an array of strings, the other types strings.
 'use strict';
+const fs = require('fs');
+const path = require('path');
 const { spawn } = require('child_process');
 
 function run(file, args = [], { timeout = 120000, input } = {}) {
@@ -109,4 +114,29 @@ async function mapLimit(items, n, fn) {
   return res;
 }
 
-module.exports = { run, must, ps, psJson, reg, expand, mapLimit };
+function dataDir() {
+  const dir = expand('%ProgramData%');
+  if (!dir) throw new Error('The ProgramData folder is not set in the environment.');
+  return path.join(dir, 'Rendara');
+}
+
+// Rendara's timers: scheduled tasks that run a copy of one of the engine's powershell scripts as SYSTEM
+const tasks = {
+  async xml(name) {
+    const r = await run('schtasks', ['/query', '/tn', name, '/xml']);
+    return r.code === 0 ? r.out : null;
+  },
+  // copies the script to dataDir() (as `copy`, or its own name) and has the task run it every `minutes` with `args`
+  async create(name, minutes, script, { copy = script, args = '' } = {}) {
+    const dest = path.join(dataDir(), copy);
+    fs.mkdirSync(path.dirname(dest), { recursive: true });
+    fs.copyFileSync(path.join(__dirname, '..', script), dest);
+    await must('schtasks', ['/create', '/f', '/tn', name, '/sc', 'minute', '/mo', String(minutes), '/ru', 'SYSTEM', '/rl', 'HIGHEST',
+      '/tr', `powershell -NoProfile -NonInteractive -WindowStyle Hidden -ExecutionPolicy Bypass -File "${dest}"${args}`]);
+  },
+  async remove(name) {
+    if ((await run('schtasks', ['/query', '/tn', name])).code === 0) await must('schtasks', ['/delete', '/f', '/tn', name]);
+  },
+};
+
+module.exports = { run, must, ps, psJson, reg, expand, mapLimit, dataDir, tasks };
