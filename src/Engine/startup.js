@@ -43,10 +43,9 @@ module.exports = {
   async 'startup.list'() {
     const items = [];
     for (const src of SOURCES) {
-      const approved = (await reg.read(src.approved))?.values ?? {};
-      const state = (n) => Object.entries(approved).find(([k]) => k.toLowerCase() === n.toLowerCase())?.[1];
+      const approved = await reg.read(src.approved);
       for (const [entry, command] of (await entries(src)).sort(([a], [b]) => a.localeCompare(b))) {
-        const v = state(entry);
+        const v = reg.value(approved, entry);
         const first = v && typeof v.data === 'string' ? parseInt(v.data.slice(0, 2), 16) : 2;
         items.push({ name: src.folder ? entry.replace(/\.[^.]+$/, '') : entry, command, source: src.source,
           enabled: (first & 1) === 0, entry });

@@ -80,11 +80,7 @@ async function probe(list) {
     for (const [key, name, , on] of t.reg || []) {
       const keys = keysOf.get(key);
       if (keys.length === 0) parts.push(false);
-      for (const k of keys) {
-        const values = read.get(k)?.values ?? {};
-        const n = Object.keys(values).find((v) => v.toLowerCase() === name.toLowerCase());
-        parts.push(same(n === undefined ? null : values[n], on));
-      }
+      for (const k of keys) parts.push(same(reg.value(read.get(k), name), on));
     }
     if (checks.has(t.id)) parts.push(checks.get(t.id));
     if (t.file) parts.push(fs.existsSync(expand(t.file[1]) || ''));

@@ -5,6 +5,7 @@
 //   ps(script, opts) / psJson(script)  -> powershell's stdout / its ConvertTo-Json output parsed
 //   reg.read(key)                      -> {key, values: {name: {type, data}}, subkeys: [full paths]} or null
 //   reg.get(key, name)                 -> {type, data} or null;  reg.set(key, name, type, data);  reg.remove(key, name?)
+//   reg.value(read, name)              -> the same from what reg.read gave (or null); names match without case, as in Windows
 //   reg.expand(key)                    -> the keys a pattern with one "*" segment stands for (e.g. ...\Interfaces\*)
 //   expand(text)                       -> %VAR% replaced from the environment; null when a variable is not set
 //   mapLimit(items, n, fn)             -> Promise.all(items.map(fn)) with at most n running at once
@@ -75,9 +76,10 @@ const reg = {
     return res;
   },
   async get(key, name) {
-    const k = await reg.read(key);
-    if (!k) return null;
-    const n = Object.keys(k.values).find((v) => v.toLowerCase() === name.toLowerCase());
+    return reg.value(await reg.read(key), name);
+  },
+  value(k, name) {
+    const n = k ? Object.keys(k.values).find((v) => v.toLowerCase() === name.toLowerCase()) : undefined;
     return n === undefined ? null : k.values[n];
   },
   async set(key, name, type, data) {
