@@ -21,16 +21,6 @@ async function epicGameFolders() {
   return (await library.epicManifests()).map((m) => m.InstallLocation).filter(Boolean);
 }
 
-// the game executables (by the catalog's process names) at most four folders below a game's install folder
-async function findExes(root, names, depth, found) {
-  const entries = await fsp.readdir(root, { withFileTypes: true }).catch(() => []);
-  for (const e of entries) {
-    const p = path.join(root, e.name);
-    if (e.isDirectory() && depth < 4) await findExes(p, names, depth + 1, found);
-    else if (e.isFile() && e.name.toLowerCase().endsWith('.exe') && names.has(e.name.slice(0, -4).toLowerCase())) found.push(p);
-  }
-}
-
 module.exports = {
   // the catalog's games and the library's enabled ones
   async game_profiles() {
@@ -41,7 +31,10 @@ module.exports = {
   async known_games() {
     const names = new Set(games.map((g) => g.exe.toLowerCase()));
     const found = [];
-    for (const root of [...(await steamGameFolders()), ...(await epicGameFolders())]) await findExes(root, names, 0, found);
+    // the game executables (by the catalog's process names) at most four folders below a game's install folder
+    for (const root of [...(await steamGameFolders()), ...(await epicGameFolders())]) {
+      found.push(...(await library.exesUnder(root, 4)).filter((p) => names.has(path.basename(p).slice(0, -4).toLowerCase())));
+    }
     return { found: found.map((p) => ({ path: p })) };
   },
 };

@@ -19,14 +19,7 @@ const nameOf = (exe) => known.find((g) => same(g.exe, path.basename(exe, path.ex
 // a game folder's main exe: one the catalog knows, else the biggest that isn't an installer, a launcher or a helper
 async function mainExe(root) {
   const exes = [];
-  async function walk(dir, depth) {
-    for (const e of await fsp.readdir(dir, { withFileTypes: true }).catch(() => [])) {
-      const p = path.join(dir, e.name);
-      if (e.isDirectory() && depth < 3) await walk(p, depth + 1);
-      else if (e.isFile() && /\.exe$/i.test(e.name)) exes.push({ p, size: (await fsp.stat(p)).size });
-    }
-  }
-  await walk(root, 0);
+  for (const p of await store.exesUnder(root, 3)) exes.push({ p, size: (await fsp.stat(p)).size });
   const best = exes.find((x) => nameOf(x.p))
     || exes.filter((x) => !HELPER.test(path.basename(x.p))).sort((a, b) => b.size - a.size)[0];
   return best ? best.p : null;

@@ -41,4 +41,15 @@ async function epicManifests() {
   return out;
 }
 
-module.exports = { read, write, steamLibraries, epicManifests };
+// the .exe files in a game's folder and at most `depth` folders below it
+async function exesUnder(root, depth) {
+  const out = [];
+  for (const e of await fsp.readdir(root, { withFileTypes: true }).catch(() => [])) {
+    const p = path.join(root, e.name);
+    if (e.isDirectory() && depth > 0) out.push(...(await exesUnder(p, depth - 1)));
+    else if (e.isFile() && /\.exe$/i.test(e.name)) out.push(p);
+  }
+  return out;
+}
+
+module.exports = { read, write, steamLibraries, epicManifests, exesUnder };
