@@ -122,15 +122,16 @@ function storage(disks) {
   };
 }
 
-// netsh's "Name : value" report, one object per block that starts with `first`
+// netsh's "Name : value" report as [name, value] pairs (a numbered name, "BSSID 1", without its number)
+const fields = (text) => text.split(/\r?\n/).map((line) => /^\s*([^:]+?)\s+:\s(.*)$/.exec(line)).filter(Boolean)
+  .map((m) => [m[1].replace(/\s+\d+$/, ''), m[2].trim()]);
+
+// one object per block that starts with `first`
 function blocks(text, first) {
   const out = [];
-  for (const line of text.split(/\r?\n/)) {
-    const m = /^\s*([^:]+?)\s+:\s(.*)$/.exec(line);
-    if (!m) continue;
-    const key = m[1].replace(/\s+\d+$/, '');
+  for (const [key, val] of fields(text)) {
     if (key === first) out.push({});
-    if (out.length) out[out.length - 1][key] = m[2].trim();
+    if (out.length) out[out.length - 1][key] = val;
   }
   return out;
 }
@@ -150,14 +151,10 @@ async function wifi(ctx) {
   }));
   // every BSSID line starts an access point; it inherits the SSID block it sits in
   const seen = new Map();
-  let ssid = '';
-  for (const line of nets.split(/\r?\n/)) {
-    const m = /^\s*([^:]+?)\s+:\s(.*)$/.exec(line);
-    if (!m) continue;
-    const key = m[1].replace(/\s+\d+$/, ''), val = m[2].trim();
+  let ssid = '', last = null;
+  for (const [key, val] of fields(nets)) {
     if (key === 'SSID') ssid = val;
-    if (key === 'BSSID') seen.set(val, { ssid, band: '', ch: 0 });
-    const last = [...seen.values()].pop();
+    if (key === 'BSSID') seen.set(val, last = { ssid, band: '', ch: 0 });
     if (last && key === 'Band') last.band = val;
     if (last && key === 'Channel') last.ch = Number(val) || 0;
   }
