@@ -6,7 +6,7 @@ const os = require('os');
 const path = require('path');
 const { run, must, reg, expand, mapLimit } = require('./lib/win');
 
-const data = JSON.parse(fs.readFileSync(path.join(__dirname, 'catalog.json'), 'utf8'));
+const data = require('./catalog.json');
 const byId = new Map(data.tweaks.map((t) => [t.id, t]));
 
 const GPU_CLASS = 'HKLM\\SYSTEM\\CurrentControlSet\\Control\\Class\\{4d36e968-e325-11ce-bfc1-08002be10318}';
@@ -80,11 +80,7 @@ async function probe(list) {
     for (const [key, name, , on] of t.reg || []) {
       const keys = keysOf.get(key);
       if (keys.length === 0) parts.push(false);
-      for (const k of keys) {
-        const values = read.get(k)?.values ?? {};
-        const n = Object.keys(values).find((v) => v.toLowerCase() === name.toLowerCase());
-        parts.push(same(n === undefined ? null : values[n], on));
-      }
+      for (const k of keys) parts.push(same(reg.value(read.get(k), name), on));
     }
     if (checks.has(t.id)) parts.push(checks.get(t.id));
     if (t.file) parts.push(fs.existsSync(expand(t.file[1]) || ''));
