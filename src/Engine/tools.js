@@ -8,7 +8,8 @@ const { run, must, psJson, expand, tasks } = require('./lib/win');
 // option name -> the scheduled task that runs it and the script it runs (tasks.create copies it to %ProgramData%\Rendara)
 const TIMERS = {
   trim_interval: { task: 'Rendara\\Trim idle apps', script: 'trim-idle.ps1', args: '' },
-  purge_interval: { task: 'Rendara\\Clear standby memory', script: 'standby-trim.ps1', args: ' -MinFreePercent 100' },
+  // its own copy: turning the standby_trim tweak off deletes standby-trim.ps1
+  purge_interval: { task: 'Rendara\\Clear standby memory', script: 'standby-trim.ps1', copy: 'clear-standby.ps1', args: ' -MinFreePercent 100' },
 };
 
 const powershellFile = (file, args = []) =>
@@ -62,7 +63,7 @@ module.exports = {
       ctx.log(`↺ ${t.task.split('\\')[1]}: off`, 'ok');
       return { option, minutes: 0 };
     }
-    await tasks.create(t.task, every, t.script, { args: t.args });
+    await tasks.create(t.task, every, t.script, { copy: t.copy, args: t.args });
     ctx.log(`✓ ${t.task.split('\\')[1]}: every ${every} min`, 'ok');
     return { option, minutes: every };
   },

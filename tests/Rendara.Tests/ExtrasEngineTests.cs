@@ -125,7 +125,7 @@ public class ExtrasEngineTests : IDisposable
             Assert.Equal("schtasks was not found on this PC.", ex.Message);
         }
         Assert.True(File.Exists(Path.Combine(_programData, "Rendara", "trim-idle.ps1")));
-        Assert.True(File.Exists(Path.Combine(_programData, "Rendara", "standby-trim.ps1")));
+        Assert.True(File.Exists(Path.Combine(_programData, "Rendara", "clear-standby.ps1")));
         var unknown = await Assert.ThrowsAnyAsync<Exception>(() => _eng.Act.Run(T.Py, new Dictionary<string, object?> { [T.PZ] = "turbo", [T.Pz] = 5 }));
         Assert.Equal("Rendara has no option \"turbo\".", unknown.Message);
     }
