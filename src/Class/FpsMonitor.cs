@@ -111,7 +111,7 @@ namespace Rendara.Core
                             for (int i = 0; i < cols.Length; i++)
                                 if (cols[i] == "Application") iApp = i;
                                 else if (cols[i] == "ProcessID") iPid = i;
-                                else if (cols[i] == "MsBetweenPresents") iMsg = i;
+                                else if (cols[i] == "msBetweenPresents") iMsg = i;
                                 else if (cols[i] == "TimeInSeconds") iMsgG = i;
                             header = iPid >= 0 && iMsg >= 0 && iMsgG >= 0;
                         }
@@ -194,7 +194,7 @@ namespace Rendara.Core
             while (!stopping)
             {
                 Thread.Sleep(250);
-                try { Latest = Pick(Native.ForegroundPid()); } catch { }
+                try { var d = Pick(Native.ForegroundPid()); if (!stopping) Latest = d; } catch { }
             }
         }
 

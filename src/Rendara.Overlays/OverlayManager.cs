@@ -32,7 +32,7 @@ public static class OverlayManager
 		}
 
 		Tick_++;
-		if (Tick_ % 6 == 0 && (AnyOpen || Safe)) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
+		if (Tick_ % 6 == 0) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
 		if (!Safe && Tick_ % 4 == 0)
 			foreach (var w in new OverlayWindow?[] { Perf, Cross, Keys }) w?.Top();
 	}
