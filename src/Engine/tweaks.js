@@ -38,13 +38,14 @@ async function readGpu() {
   return cards.find((c) => c.vendor === 'NVIDIA' || c.vendor === 'AMD') || cards.find((c) => c.vendor) || null;
 }
 
-async function machine() {
+// win11: the Windows version the user chose in Rendara (true/false); without it the build number decides
+async function machine(win11) {
   const [cv, battery, gpu] = await Promise.all([
     reg.read('HKLM\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion'),
     reg.read('HKLM\\SYSTEM\\CurrentControlSet\\Enum\\ACPI\\PNP0C0A'),   // the ACPI battery
     readGpu(),
   ]);
-  const win11 = Number(cv?.values.CurrentBuildNumber?.data) >= 22000;
+  if (typeof win11 !== 'boolean') win11 = Number(cv?.values.CurrentBuildNumber?.data) >= 22000;
   const laptop = battery != null;
   const vendor = gpu ? gpu.vendor || 'unknown' : 'unknown';
   const flags = new Set([laptop ? 'laptop' : 'desktop', win11 ? 'win11' : 'win10']);
@@ -171,8 +172,9 @@ async function setMany(ids, on, ctx) {
 }
 
 module.exports = {
-  async catalog() {
-    const m = await machine();
+  // args: win11, the user's choice of Windows version (App.Win11Now)
+  async catalog({ win11 }) {
+    const m = await machine(win11);
     const tweaks = data.tweaks.map((t) => {
       const o = { id: t.id, cat: t.cat, name: t.name, desc: t.desc, level: t.level, rec: !!t.rec, reboot: !!t.reboot, show: true, why: '', noFull: !!t.noFull };
       for (const [flag, over] of Object.entries(t.when || {})) if (m.flags.has(flag)) Object.assign(o, over);

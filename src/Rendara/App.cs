@@ -416,7 +416,7 @@ public partial class App : Application
         WatchEngineSlow();
         try
         {
-            Catalog = await Eng.Query("catalog");
+            Catalog = await Eng.Query("catalog", new { win11 = Win11Now() });
             Vendor = J.S(Catalog, "vendor") ?? "";
             IsLaptop = J.B(Catalog, "laptop");
             IsWin11 = J.B(Catalog, "win11");

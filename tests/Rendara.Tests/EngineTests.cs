@@ -118,6 +118,22 @@ public partial class EngineTests : IDisposable
     }
 
     [Fact]
+    public async Task TheWindowsVersionChosenInRendaraOverridesTheBuildNumber()
+    {
+        Registry(new()
+        {
+            [@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion"] = new() { ["CurrentBuildNumber"] = "22631" },
+            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000"] = new()
+                { ["DriverDesc"] = "AMD Radeon RX 7800 XT", ["MatchingDeviceId"] = @"PCI\VEN_1002&DEV_747E" },
+        });
+        var cat = await _eng.Query("catalog", new { win11 = false });   // as App.LoadCatalog hands App.Win11Now()
+        Assert.False(cat.GetProperty("win11").GetBoolean());
+        var hags = cat.GetProperty("tweaks").EnumerateArray().First(t => t.GetProperty("id").GetString() == A("eH"));
+        Assert.False(hags.GetProperty("show").GetBoolean());
+        Assert.NotEqual("", hags.GetProperty("why").GetString());
+    }
+
+    [Fact]
     public async Task TurningTweaksOnChangesStateAndTurningThemOffPutsWindowsBack()
     {
         var status = new ConcurrentQueue<string?>();
