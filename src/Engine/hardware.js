@@ -23,12 +23,11 @@
 //   (uninstall_hook_on writes it, uninstall_hook_off removes it).
 // What Windows can't tell is left empty and said in the log.
 'use strict';
-const { run, psJson, reg } = require('./lib/win');
+const { run, psJson, reg, RENDARA } = require('./lib/win');
 
 const BIOS = 'HKLM\\HARDWARE\\DESCRIPTION\\System\\BIOS';
 const CPU = 'HKLM\\HARDWARE\\DESCRIPTION\\System\\CentralProcessor';
 const BATTERY = 'HKLM\\SYSTEM\\CurrentControlSet\\Enum\\ACPI\\PNP0C0A';
-const RENDARA = 'HKLM\\SOFTWARE\\Rendara';
 const GB = 1024 ** 3;
 
 const DETAILS = [

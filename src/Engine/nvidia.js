@@ -4,9 +4,8 @@
 'use strict';
 const path = require('path');
 const fs = require('fs');
-const { run, reg, expand } = require('./lib/win');
-
-const GPU_CLASS = 'HKLM\\SYSTEM\\CurrentControlSet\\Control\\Class\\{4d36e968-e325-11ce-bfc1-08002be10318}';
+const { run, powershellFile, expand } = require('./lib/win');
+const { cards } = require('./lib/gpu');
 
 // page setting id -> the value the page sends -> [driver setting id, DWORD] pairs
 const DRS = {
@@ -34,20 +33,9 @@ const DRS = {
   preferred_gpu: { on: [[0x10F9DC80, 1], [0x10F9DC81, 1]] },                     // Optimus: render on the NVIDIA GPU
 };
 
-async function nvidiaCard() {
-  const cls = await reg.read(GPU_CLASS);
-  for (const sub of cls ? cls.subkeys : []) {
-    const v = (await reg.read(sub))?.values ?? {};
-    if (/VEN_10DE/i.test(String(v.MatchingDeviceId?.data ?? '')) || /NVIDIA/i.test(String(v.ProviderName?.data ?? ''))) {
-      return String(v.DriverDesc?.data ?? 'NVIDIA');
-    }
-  }
-  return null;
-}
-
 // {available: an NVIDIA card, ready: its driver's nvapi64.dll is there, note: why not}
 async function status() {
-  const card = await nvidiaCard();
+  const card = (await cards()).find((c) => c.vendor === 'NVIDIA')?.name ?? null;
   const root = expand('%SystemRoot%');
   const ready = card != null && root != null && fs.existsSync(path.join(root, 'System32', 'nvapi64.dll'));
   const note = !card ? 'No NVIDIA graphics card was found on this PC.'
@@ -70,8 +58,7 @@ module.exports = {
     }
     if (known.length > 0) {
       const spec = known.flatMap((k) => k.writes).map(([id, v]) => `${id}=${v}`).join(',');
-      const r = await run('powershell', ['-NoProfile', '-NonInteractive', '-ExecutionPolicy', 'Bypass', '-File',
-        path.join(__dirname, 'nvidia-drs.ps1'), spec]);
+      const r = await run('powershell', powershellFile(path.join(__dirname, 'nvidia-drs.ps1'), [spec]));
       if (r.code !== 0) throw new Error((r.err.trim() || r.out.trim() || 'The NVIDIA driver did not take the settings.').split(/\r?\n/)[0]);
       const codes = r.out.trim().split(',').map(Number);
       let i = 0;

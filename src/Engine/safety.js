@@ -3,10 +3,9 @@
 'use strict';
 const fs = require('fs');
 const path = require('path');
-const { psJson, reg, dataDir } = require('./lib/win');
+// RENDARA: UninstallHook = the uninstall entry hooked, UninstallString = its own command
+const { psJson, reg, RENDARA, SYSTEM_RESTORE, dataDir } = require('./lib/win');
 
-const RENDARA = 'HKLM\\SOFTWARE\\Rendara';   // UninstallHook = the uninstall entry hooked, UninstallString = its own command
-const SYSTEM_RESTORE = 'HKLM\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\SystemRestore';
 const UNINSTALL = [
   'HKCU\\Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall',
   'HKLM\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall',

@@ -2,10 +2,8 @@
 // (GameSetup's profile.boost, ProfileWatcher's "profile apply" / "restore power plan").
 'use strict';
 const path = require('path');
-const { must, ps, psJson, reg } = require('./lib/win');
+const { must, ps, psJson, reg, RENDARA, SYSTEM_RESTORE } = require('./lib/win');
 
-const RENDARA = 'HKLM\\SOFTWARE\\Rendara';   // what the engine must remember between calls
-const SYSTEM_RESTORE = 'HKLM\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\SystemRestore';
 const HVCI = 'HKLM\\SYSTEM\\CurrentControlSet\\Control\\DeviceGuard\\Scenarios\\HypervisorEnforcedCodeIntegrity';
 const IFEO = 'HKLM\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Image File Execution Options';
 const LAYERS = 'HKCU\\Software\\Microsoft\\Windows NT\\CurrentVersion\\AppCompatFlags\\Layers';

@@ -3,7 +3,7 @@
 'use strict';
 const path = require('path');
 const { spawn } = require('child_process');
-const { run, must, psJson, expand, tasks } = require('./lib/win');
+const { run, must, psJson, powershellFile, expand, tasks } = require('./lib/win');
 
 // option name -> the scheduled task that runs it and the script it runs (tasks.create copies it to %ProgramData%\Rendara)
 const TIMERS = {
@@ -11,9 +11,6 @@ const TIMERS = {
   // its own copy: turning the standby_trim tweak off deletes standby-trim.ps1
   purge_interval: { task: 'Rendara\\Clear standby memory', script: 'standby-trim.ps1', copy: 'clear-standby.ps1', args: ' -MinFreePercent 100' },
 };
-
-const powershellFile = (file, args = []) =>
-  ['-NoProfile', '-NonInteractive', '-WindowStyle', 'Hidden', '-ExecutionPolicy', 'Bypass', '-File', file, ...args];
 
 // minutes between runs of a timer's task; 0 when the task is not there
 async function interval(t) {
@@ -41,7 +38,6 @@ const PENDING = [
 function kind(u) {
   if (u.driver && /^firmware$/i.test(u.cls)) return 'bios';
   if (u.driver && /^display$/i.test(u.cls)) return 'graphics';
-  if (u.driver) return 'driver';
   return u.optional ? 'optional' : 'windows';
 }
 
@@ -92,12 +88,12 @@ module.exports = {
   },
 
   // -> {summary, items: [{kind, title, detail, version}]}: what Windows Update has waiting for this PC, drivers and
-  // firmware (BIOS/UEFI) included; kind is bios, graphics, driver, windows or optional
+  // firmware (BIOS/UEFI) included; kind is bios, graphics, windows or optional (the kinds Extras › Updates shows)
   async update_check(args, ctx) {
     ctx.progress(10, 'Asking Windows Update');
     const found = (await psJson(PENDING, { timeout: 600000 })) || [];
     ctx.progress(100, null);
-    const order = ['bios', 'graphics', 'driver', 'windows', 'optional'];
+    const order = ['bios', 'graphics', 'windows', 'optional'];
     const items = found.map((u) => ({
       kind: kind(u),
       title: u.title,

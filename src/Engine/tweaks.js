@@ -5,37 +5,18 @@ const fs = require('fs');
 const os = require('os');
 const path = require('path');
 const { run, must, reg, expand, mapLimit } = require('./lib/win');
+const { cards, directx } = require('./lib/gpu');
 
 const data = require('./catalog.json');
 const byId = new Map(data.tweaks.map((t) => [t.id, t]));
 
-const GPU_CLASS = 'HKLM\\SYSTEM\\CurrentControlSet\\Control\\Class\\{4d36e968-e325-11ce-bfc1-08002be10318}';
-const VENDORS = { '10DE': 'NVIDIA', '1002': 'AMD', '1022': 'AMD', '8086': 'Intel' };
-
 // ---- the machine ------------------------------------------------------------------------------------------------------
 
+// a dedicated card before the graphics built into the CPU, with the DirectX it supports
 async function readGpu() {
-  const cls = await reg.read(GPU_CLASS);
-  const cards = [];
-  for (const sub of cls ? cls.subkeys.filter((s) => /\\\d{4}$/.test(s)) : []) {
-    const v = (await reg.read(sub))?.values ?? {};
-    const s = (n) => (v[n] && typeof v[n].data === 'string' ? v[n].data.trim() : '');
-    if (!s('DriverDesc')) continue;
-    const ven = /VEN_([0-9A-F]{4})/i.exec(s('MatchingDeviceId'));
-    const vendor = (ven && VENDORS[ven[1].toUpperCase()])
-      || ['NVIDIA', 'AMD', 'Intel'].find((n) => (s('ProviderName') + ' ' + s('DriverDesc')).toLowerCase().includes(n.toLowerCase())) || '';
-    let driver = s('DriverVersion');
-    const nv = /^\d+\.\d+\.(\d+)\.(\d+)$/.exec(driver);
-    if (vendor === 'NVIDIA' && nv) { const d = (nv[1] + nv[2].padStart(4, '0')).slice(-5); driver = d.slice(0, 3) + '.' + d.slice(3); }
-    const date = /^(\d{1,2})-(\d{1,2})-(\d{4})$/.exec(s('DriverDate'));
-    cards.push({
-      name: s('DriverDesc'), adapter: s('HardwareInformation.AdapterString') || s('DriverDesc'), vendor, driver,
-      driverDate: date ? `${date[3]}-${date[1].padStart(2, '0')}-${date[2].padStart(2, '0')}` : '',
-      api: 'DirectX 12',
-    });
-  }
-  // a dedicated card before the graphics built into the CPU
-  return cards.find((c) => c.vendor === 'NVIDIA' || c.vendor === 'AMD') || cards.find((c) => c.vendor) || null;
+  const all = await cards();
+  const card = all.find((c) => c.vendor === 'NVIDIA' || c.vendor === 'AMD') || all.find((c) => c.vendor);
+  return card ? { ...card, api: await directx(card.name) } : null;
 }
 
 // win11: the Windows version the user chose in Rendara (true/false); without it the build number decides

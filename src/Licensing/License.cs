@@ -47,7 +47,8 @@ public static class License
         }
     }
 
-    /// <summary>Start-up check of the saved licence. Offline, the saved lease decides (HasValidOfflineLease).</summary>
+    /// <summary>Start-up check of the saved licence. Offline it is Active with the reason it could not check, and the
+    /// saved lease decides (HasValidOfflineLease).</summary>
     public static async Task<(Startup, string? failed)> CheckAsync()
     {
         var saved = Load();
@@ -71,7 +72,7 @@ public static class License
         catch (Exception ex)
         {
             Log.Write("License check offline: " + Log.Describe(ex));
-            return (Startup.Active, null);
+            return (Startup.Active, ex.Message);
         }
     }
 
@@ -121,14 +122,15 @@ public static class License
         }
     }
 
-    /// <summary>Re-checks the licence every 30 minutes; a refusal (or a licence gone) calls onRevoked, on a pool thread.</summary>
+    /// <summary>Re-checks the licence every 30 minutes; a refusal (or a licence gone, or offline past the lease) calls
+    /// onRevoked, on a pool thread.</summary>
     public static void StartWatch(Action<string> onRevoked)
     {
         _watch?.Dispose();
         _watch = new Timer(async _ =>
         {
             var (st, why) = await CheckAsync().ConfigureAwait(false);
-            if (st == Startup.Active) return;
+            if (st == Startup.Active && (why == null || HasValidOfflineLease())) return;
             _watch?.Dispose();
             onRevoked(why ?? "");
         }, null, WatchEvery, WatchEvery);

@@ -76,7 +76,8 @@ public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposa
         SaveLicence();
         Environment.SetEnvironmentVariable("RENDARA_LICENSE_URL", "http://127.0.0.1:" + ClosedPort() + "/");
 
-        Assert.Equal((License.Startup.Active, (string?)null), await License.CheckAsync());
+        // Active with the reason it could not check: the saved lease decides, at start and in the watch
+        Assert.Equal((License.Startup.Active, (string?)"Could not reach the license server. Check your internet connection."), await License.CheckAsync());
         Assert.True(License.HasValidOfflineLease());
     }
 

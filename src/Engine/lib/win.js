@@ -3,10 +3,12 @@
 //   run(file, args, {timeout, input})  -> {code, out, err}; throws only when the program can't start or times out
 //   must(file, args, opts)             -> stdout; throws the program's own message when it exits non-zero
 //   ps(script, opts) / psJson(script)  -> powershell's stdout / its ConvertTo-Json output parsed
+//   powershellFile(file, args)         -> powershell's arguments that run a script file of the engine's
 //   reg.read(key)                      -> {key, values: {name: {type, data}}, subkeys: [full paths]} or null
 //   reg.get(key, name)                 -> {type, data} or null;  reg.set(key, name, type, data);  reg.remove(key, name?)
 //   reg.value(read, name)              -> the same from what reg.read gave (or null); names match without case, as in Windows
 //   reg.expand(key)                    -> the keys a pattern with one "*" segment stands for (e.g. ...\Interfaces\*)
+//   RENDARA, SYSTEM_RESTORE            -> the keys of what the engine remembers between calls, and of System Restore
 //   expand(text)                       -> %VAR% replaced from the environment; null when a variable is not set
 //   mapLimit(items, n, fn)             -> Promise.all(items.map(fn)) with at most n running at once
 //   dataDir()                          -> %ProgramData%\Rendara, what outlives the engine's folder (new at every start)
@@ -48,11 +50,16 @@ async function must(file, args, opts) {
 const ps = (script, opts) => must('powershell', ['-NoProfile', '-NonInteractive', '-ExecutionPolicy', 'Bypass', '-Command',
   '[Console]::OutputEncoding = [Text.Encoding]::UTF8; ' + script], opts);
 
+const powershellFile = (file, args = []) =>
+  ['-NoProfile', '-NonInteractive', '-WindowStyle', 'Hidden', '-ExecutionPolicy', 'Bypass', '-File', file, ...args];
+
 async function psJson(script, opts) {
   const out = (await ps(script, opts)).trim();
   return out ? JSON.parse(out) : null;
 }
 
+const RENDARA = 'HKLM\\SOFTWARE\\Rendara';
+const SYSTEM_RESTORE = 'HKLM\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\SystemRestore';
 const NUMERIC = new Set(['REG_DWORD', 'REG_QWORD']);
 
 function toData(type, text) {
@@ -141,4 +148,4 @@ const tasks = {
   },
 };
 
-module.exports = { run, must, ps, psJson, reg, expand, mapLimit, dataDir, tasks };
+module.exports = { run, must, ps, psJson, powershellFile, reg, RENDARA, SYSTEM_RESTORE, expand, mapLimit, dataDir, tasks };

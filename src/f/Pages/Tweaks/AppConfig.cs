@@ -4,5 +4,6 @@ namespace Rendara.Pages;
 public static class AppConfig
 {
     public const string AppName = "Rendara";
+    public const string PinnedPower = "Pins";
     public const string GpuScheduling = "HwSchMode";
 }

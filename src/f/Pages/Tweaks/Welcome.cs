@@ -76,8 +76,8 @@ public static class Welcome
         strip.TextAlignment = TextAlignment.Center;
         strip.HorizontalAlignment = HorizontalAlignment.Center;
         strip.Margin = new Thickness(0, 8, 0, 0);
-        var footnote = Ui.Text("Pick how to start. Every change can be undone "
-                               + "in Settings, one or all of them.", 15, C.Up);
+        var footnote = Ui.Text("Set once per first activation. Actions → Resync detects it again; "
+                               + "change it any time in Settings.", 15, C.Up);
         footnote.HorizontalAlignment = HorizontalAlignment.Center;
         footnote.Margin = new Thickness(0, 26, 0, 14);
 
@@ -214,14 +214,14 @@ public static class Welcome
         var optimizeAll = OverlaySection(
             Glyphs.MagicWand,
             "Optimize everything",
-            "Turns on every tweak recommended for this PC in one go, after one confirmation.",
+            "Closes and disables what's safe to close for gaming and applies every game tweak — including what's needed above the CPU limit, after one extra confirmation.",
             [
                 installed > 0
                     ? $"{installed} recommended tweaks are still off"
                     : "Every recommended tweak is already on",
-                "Makes a restore point first",
-                "Cleans junk files, closes heavy background apps and frees RAM",
-                "Advanced or excluded tweaks",
+                $"{AppConfig.PinnedPower} the game core first, and Hyper-V if enabled for it",
+                "sets the Windows timer resolution",
+                "Out for benchmarks and workstation work",
             ],
             3,
             "Optimize everything",
@@ -238,8 +238,8 @@ public static class Welcome
             [
                 "each game gets its recommended set",
                 "plus eight general improvements for the rest",
-                "fastest power plan and paused updates while it runs",
-                "changes to your other games",
+                "…tried to close CsrCheat for",
+                "—it hosts every running trainer",
             ],
             3,
             "Optimize games",
