@@ -8,7 +8,7 @@
 // RENDARA_LYRICS_URL=http://127.0.0.1:<port>/
 //   GET /api/get?track_name&artist_name[&album_name][&duration]  -> the track (names match without case; a given
 //       album must match; a given duration must be within 2 s), else 404 in LRCLIB's error form
-//   GET /api/search?track_name&artist_name | ?q                   -> the tracks whose names contain the words
+//   GET /api/search?track_name&artist_name                        -> the tracks whose names contain the words
 'use strict';
 const fs = require('fs');
 const http = require('http');
@@ -31,9 +31,7 @@ function get(q) {
 }
 
 function search(q) {
-  const words = q.get('q') ? [[low(q.get('q')), (t) => low(t.trackName) + ' ' + low(t.artistName)]]
-    : [[low(q.get('track_name')), (t) => low(t.trackName)], [low(q.get('artist_name')), (t) => low(t.artistName)]];
-  return tracks().filter((t) => words.every(([w, of]) => of(t).includes(w)));
+  return tracks().filter((t) => low(t.trackName).includes(low(q.get('track_name'))) && low(t.artistName).includes(low(q.get('artist_name'))));
 }
 
 const server = http.createServer((req, res) => {
@@ -44,7 +42,7 @@ const server = http.createServer((req, res) => {
   };
   try {
     if (req.method !== 'GET') return send(405, { code: 405, name: 'MethodNotAllowed', message: 'Only GET is answered' });
-    if (url.pathname === '/api/get' || url.pathname === '/api/get-cached') {
+    if (url.pathname === '/api/get') {
       if (!url.searchParams.get('track_name') || !url.searchParams.get('artist_name')) {
         return send(400, { code: 400, name: 'QueryError', message: 'track_name and artist_name are required' });
       }
