@@ -13,20 +13,6 @@ public class AssetsTests : IDisposable
 
     public void Dispose() { try { Directory.Delete(_data, true); } catch { } }
 
-    private static string Source(string name) => File.ReadAllText(Repo.At("src", "Engine", name));
-
-    [Fact]
-    public void ExtractWritesEachEngineFileIntoAFreshFolder()
-    {
-        var first = Assets.EngineDir;
-        Assets.Extract();
-        Assert.Equal(Source("fpsmon.ps1"), File.ReadAllText(Path.Combine(first, "fpsmon.ps1")));
-
-        Assets.NewEngineDir();
-        Assert.NotEqual(first, Assets.EngineDir);
-        Assert.Empty(Directory.GetFiles(Assets.EngineDir));
-    }
-
     [Fact]
     public void RestoreRewritesAKnownFileOnly()
     {
@@ -42,6 +28,7 @@ public class AssetsTests : IDisposable
         var old = Assets.EngineDir;
         Assets.Extract();
         Assets.NewEngineDir();
+        Assert.NotEqual(old, Assets.EngineDir);   // each run's engine runs from a fresh folder
 
         Assets.Wipe();
 

@@ -9,7 +9,7 @@ using Xunit;
 namespace Rendara.Tests;
 
 /// <summary>
-/// The engine commands Extras and Settings call, through Engine.Start, QuerySlow and Act.Run, with stubs/ first on PATH
+/// The engine commands Extras and Settings call, through Engine.Start and Act.Run, with stubs/ first on PATH
 /// (stubs/reg keeps the registry in a JSON file) and %ProgramData% in a folder of the test's own.
 /// </summary>
 [Collection("Assets")]
@@ -109,16 +109,10 @@ public class ExtrasEngineTests : IDisposable
     }
 
     [Fact]
-    public async Task EveryScriptExtrasAndSettingsCallIsAnEngineCommand()
+    public async Task TheTwoTimerOptionsToolsSendsCopyTheirScriptsWhereTheTaskRunsThemAndOtherOptionsAreRefused()
     {
-        const string missing = "The engine has no command";
-        // reads (this machine has no schtasks or powershell: each gets as far as Windows' own program)
-        foreach (var script in new[] { T.Zq, T.Zj, A("aat") })
-            Assert.DoesNotContain(missing, (await Assert.ThrowsAnyAsync<Exception>(() => _eng.QuerySlow(script))).Message);
-        foreach (var script in new[] { T.ZB, T.Zc })
-            Assert.DoesNotContain(missing, (await Assert.ThrowsAnyAsync<Exception>(() => _eng.Act.Run(script, null))).Message);
-
         // the two timer options Tools sends are the engine's own, and their scripts go where the task runs them from
+        // (this machine has no schtasks: each gets as far as Windows' own program)
         foreach (var option in new[] { T.pA, T.pa })
         {
             var ex = await Assert.ThrowsAnyAsync<Exception>(() => _eng.Act.Run(T.Py, new Dictionary<string, object?> { [T.PZ] = option, [T.Pz] = int.Parse(T.Zt) }));

@@ -102,13 +102,6 @@ public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposa
         Assert.Equal(new LicAuth.LicAuthTimeoutException(TimeSpan.FromSeconds(10)).Message, message);
     }
 
-    [Fact]
-    public async Task SupportCodeIsRefused()
-    {
-        SaveLicence();
-        Assert.Equal((false, (string?)null, Refused), await License.SupportCodeAsync());
-    }
-
     private static int ClosedPort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);

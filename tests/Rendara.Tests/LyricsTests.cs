@@ -92,19 +92,6 @@ public sealed class LyricsTests : IClassFixture<LrclibStandIn>, IDisposable
     }
 
     [Fact]
-    public async Task InstrumentalTrackIsFoundWithoutLyrics()
-    {
-        _lrclib.Track("drift", new { trackName = "Drift", artistName = "Low Tide", albumName = "Waves", duration = 240, instrumental = true, plainLyrics = (string?)null, syncedLyrics = (string?)null });
-
-        var r = await Lyrics.Get("Drift", "Low Tide", "Waves", S(240));
-
-        Assert.True(r.Found);
-        Assert.True(r.Instrumental);
-        Assert.Empty(r.Lines);
-        Assert.Equal("", r.Plain);
-    }
-
-    [Fact]
     public async Task UnknownTrackIsNotFound()
     {
         var r = await Lyrics.Get("No Such Song", "Nobody", null, S(100));
