@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Text.Json;
 using Rendara.Core;
 using Xunit;
+using static Rendara.Tests.AbaAhi;
 
 namespace Rendara.Tests;
 
@@ -24,21 +25,23 @@ public partial class EngineTests
         [A("q")] = new List<object> { new Dictionary<string, object> { [A("mF")] = id, [A("Mx")] = value, [A("DG")] = id } },
     };
 
+    // SystemRoot of the test's own (its System32 holds nvapi64.dll once the driver is "installed")
+    string WindowsFolder() => Directory.CreateDirectory(Path.Combine(_dir, "Windows", "System32")).Parent!.FullName;
+
+    void NvidiaCard() => Registry(new()
+    {
+        [DisplayAdapter] = new() { ["DriverDesc"] = "NVIDIA GeForce RTX 4070", ["MatchingDeviceId"] = @"PCI\VEN_10DE&DEV_2786" },
+    });
+
     [Fact]
     public async Task NvidiaStatusIsReadyOnlyWithAnNvidiaCardAndItsDriverAndApplyRefusesWithoutThem()
     {
-        var windows = Directory.CreateDirectory(Path.Combine(_dir, "Windows", "System32")).Parent!.FullName;
+        var windows = WindowsFolder();
         var none = await WithEngine("SystemRoot", windows, e => e.Query(A("aaC")));
         Assert.False(none.GetProperty(A("aac")).GetBoolean());
         Assert.False(none.GetProperty(A("aaD")).GetBoolean());
 
-        Registry(new()
-        {
-            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000"] = new()
-            {
-                ["DriverDesc"] = "NVIDIA GeForce RTX 4070", ["MatchingDeviceId"] = @"PCI\VEN_10DE&DEV_2786",
-            },
-        });
+        NvidiaCard();
         var (noDriver, refused) = await WithEngine("SystemRoot", windows, async e => (await e.Query(A("aaC")),
             await Assert.ThrowsAnyAsync<Exception>(() => e.Act.Run(A("aAZ"), NvidiaSettings(A("UJ"), A("Uj"))))));
         Assert.True(noDriver.GetProperty(A("aac")).GetBoolean());
@@ -55,15 +58,9 @@ public partial class EngineTests
     [Fact]
     public async Task NvidiaApplyCountsASettingTheDriverHasNoPlaceForAsFailed()
     {
-        var windows = Directory.CreateDirectory(Path.Combine(_dir, "Windows", "System32")).Parent!.FullName;
+        var windows = WindowsFolder();
         File.WriteAllText(Path.Combine(windows, "System32", "nvapi64.dll"), "");
-        Registry(new()
-        {
-            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000"] = new()
-            {
-                ["DriverDesc"] = "NVIDIA GeForce RTX 4070", ["MatchingDeviceId"] = @"PCI\VEN_10DE&DEV_2786",
-            },
-        });
+        NvidiaCard();
         var r = await WithEngine("SystemRoot", windows, e => e.Act.Run(A("aAZ"), NvidiaSettings("no_such_setting", A("Uh"))));
         Assert.False(r.GetProperty(A("mX")).GetBoolean());
         Assert.Equal(0, r.GetProperty(A("aaa")).GetInt32());

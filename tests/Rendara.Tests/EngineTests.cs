@@ -1,10 +1,10 @@
 using System.Collections.Concurrent;
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using Rendara.Core;
 using Rendara.Pages;
 using Xunit;
+using static Rendara.Tests.AbaAhi;
 
 namespace Rendara.Tests;
 
@@ -13,52 +13,16 @@ namespace Rendara.Tests;
 /// with stubs/ first on PATH: stubs/reg keeps the registry in a JSON file, so the registry work runs for real.
 /// </summary>
 [Collection("Assets")]
-public partial class EngineTests : IDisposable
+public partial class EngineTests : EngineTestBase
 {
-    const string GameConfig = @"HKEY_CURRENT_USER\System\GameConfigStore";
+    const string DisplayAdapter = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000";
     const string GameDvrPolicy = @"HKEY_LOCAL_MACHINE\SOFTWARE\Policies\Microsoft\Windows\GameDVR";
-
-    readonly string _dir = Directory.CreateTempSubdirectory("rendara-engine-").FullName;
-    readonly string _registry, _temp;
-    readonly Engine _eng = new();
-
-    public EngineTests()
-    {
-        _registry = Path.Combine(_dir, "registry.json");
-        _temp = Directory.CreateDirectory(Path.Combine(_dir, "temp")).FullName;
-        Repo.StubsFirstOnPath();
-        Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
-        Environment.SetEnvironmentVariable("TEMP", _temp);
-        Environment.SetEnvironmentVariable("APPDATA", Directory.CreateDirectory(Path.Combine(_dir, "AppData")).FullName);
-        Environment.SetEnvironmentVariable("ProgramData", Directory.CreateDirectory(Path.Combine(_dir, "ProgramData")).FullName);
-        Assets.DataDir = _dir;
-        Assets.NewEngineDir();
-        Assets.Extract();
-        _eng.Start();
-    }
-
-    public void Dispose()
-    {
-        _eng.Shutdown();
-        try { Directory.Delete(_dir, true); } catch { }
-    }
-
-    // aba.ahi is internal: its ids by name
-    static string A(string id) => (string)typeof(T).Assembly.GetType("aba.ahi")!.GetMethod(id)!.Invoke(null, null)!;
-
-    static Dictionary<string, object> Turn(string value, params string[] ids) => new() { ["ids"] = ids.ToList(), ["value"] = value };
 
     static List<JsonElement> Results(JsonElement r) => r.GetProperty("results").EnumerateArray().ToList();
 
     async Task<JsonElement> State() => (await _eng.Query("state")).GetProperty("tweaks");
 
     static bool On(JsonElement state, string id) => state.GetProperty(id).ValueKind == JsonValueKind.True;
-
-    JsonNode? Value(string key, string name) => JsonNode.Parse(File.ReadAllText(_registry))?[key]?[name];
-
-    void Registry(Dictionary<string, Dictionary<string, object>> keys)
-        => File.WriteAllText(_registry, JsonSerializer.Serialize(keys.ToDictionary(k => k.Key,
-            k => k.Value.ToDictionary(v => v.Key, v => new { type = v.Value is int ? "REG_DWORD" : "REG_SZ", data = v.Value }))));
 
     [Fact]
     public async Task ExtractedEngineSignalsReadyAndAnUnknownScriptThrowsItsMessage()
@@ -94,7 +58,7 @@ public partial class EngineTests : IDisposable
         {
             [@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion"] = new() { ["CurrentBuildNumber"] = "19045" },
             [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Enum\ACPI\PNP0C0A\1"] = new() { ["DeviceDesc"] = "Battery" },
-            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000"] = new()
+            [DisplayAdapter] = new()
             {
                 ["DriverDesc"] = "NVIDIA GeForce RTX 4070 Laptop GPU", ["DriverVersion"] = "32.0.15.6094",
                 ["DriverDate"] = "11-5-2024", ["MatchingDeviceId"] = @"PCI\VEN_10DE&DEV_2820",
@@ -123,7 +87,7 @@ public partial class EngineTests : IDisposable
         Registry(new()
         {
             [@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion"] = new() { ["CurrentBuildNumber"] = "22631" },
-            [@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000"] = new()
+            [DisplayAdapter] = new()
                 { ["DriverDesc"] = "AMD Radeon RX 7800 XT", ["MatchingDeviceId"] = @"PCI\VEN_1002&DEV_747E" },
         });
         var cat = await _eng.Query("catalog", new { win11 = false });   // as App.LoadCatalog hands App.Win11Now()

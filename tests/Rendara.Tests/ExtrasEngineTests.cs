@@ -1,10 +1,9 @@
 using System.Diagnostics;
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Nodes;
-using Rendara.Core;
 using Rendara.Pages;
 using Xunit;
+using static Rendara.Tests.AbaAhi;
 
 namespace Rendara.Tests;
 
@@ -13,50 +12,19 @@ namespace Rendara.Tests;
 /// (stubs/reg keeps the registry in a JSON file) and %ProgramData% in a folder of the test's own.
 /// </summary>
 [Collection("Assets")]
-public class ExtrasEngineTests : IDisposable
+public class ExtrasEngineTests : EngineTestBase
 {
     const string Entry = @"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Uninstall\Rendara";
     const string Exe = @"C:\Users\Player\AppData\Local\Rendara\current\Rendara.exe";
     const string Uninstaller = "\"C:\\Users\\Player\\AppData\\Local\\Rendara\\Update.exe\" --uninstall";
-    const string GameConfig = @"HKEY_CURRENT_USER\System\GameConfigStore";
 
-    readonly string _dir = Directory.CreateTempSubdirectory("rendara-extras-").FullName;
-    readonly string _registry, _programData;
-    readonly string? _oldProgramData = Environment.GetEnvironmentVariable("ProgramData");
-    readonly Engine _eng = new();
-
-    public ExtrasEngineTests()
+    public ExtrasEngineTests() => Registry(new()
     {
-        _registry = Path.Combine(_dir, "registry.json");
-        _programData = Directory.CreateDirectory(Path.Combine(_dir, "ProgramData")).FullName;
-        Repo.StubsFirstOnPath();
-        Environment.SetEnvironmentVariable("RENDARA_REGISTRY", _registry);
-        Environment.SetEnvironmentVariable("ProgramData", _programData);
-        File.WriteAllText(_registry, JsonSerializer.Serialize(new Dictionary<string, object>
+        [Entry] = new()
         {
-            [Entry] = new Dictionary<string, object>
-            {
-                ["DisplayName"] = new { type = "REG_SZ", data = "Rendara" },
-                ["InstallLocation"] = new { type = "REG_SZ", data = @"C:\Users\Player\AppData\Local\Rendara" },
-                ["UninstallString"] = new { type = "REG_SZ", data = Uninstaller },
-            },
-        }));
-        Assets.DataDir = _dir;
-        Assets.NewEngineDir();
-        Assets.Extract();
-        _eng.Start();
-    }
-
-    public void Dispose()
-    {
-        _eng.Shutdown();
-        Environment.SetEnvironmentVariable("ProgramData", _oldProgramData);
-        try { Directory.Delete(_dir, true); } catch { }
-    }
-
-    static string A(string id) => (string)typeof(T).Assembly.GetType("aba.ahi")!.GetMethod(id)!.Invoke(null, null)!;
-
-    JsonNode? Value(string key, string name) => JsonNode.Parse(File.ReadAllText(_registry))?[key]?[name];
+            ["DisplayName"] = "Rendara", ["InstallLocation"] = @"C:\Users\Player\AppData\Local\Rendara", ["UninstallString"] = Uninstaller,
+        },
+    });
 
     string HookDir => Path.Combine(_programData, "Rendara", "uninstall");
 
@@ -85,7 +53,7 @@ public class ExtrasEngineTests : IDisposable
     [Fact]
     public async Task TheHookedUninstallPutsEveryTweakBackFirst()
     {
-        await _eng.Act.Run("tweaks", new Dictionary<string, object> { ["ids"] = new List<string> { Keys.DvrId }, ["value"] = "on" });
+        await _eng.Act.Run("tweaks", Turn("on", Keys.DvrId));
         Assert.Equal(0, (int)Value(GameConfig, "GameDVR_Enabled")!["data"]!);
         await HookOn(Exe);
         _eng.Shutdown();   // Rendara is closed when it is uninstalled

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,24 +8,7 @@ using Xunit;
 namespace Rendara.Tests;
 
 /// <summary>Starts stubs/licence-server.js (the stand-in that refuses everything) for the licence tests.</summary>
-public sealed class LicenceServerStandIn : IDisposable
-{
-    private readonly Process _node;
-    public string Url { get; }
-
-    public LicenceServerStandIn()
-    {
-        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", "licence-server.js"), "0" }, RedirectStandardOutput = true })!;
-        string line = _node.StandardOutput.ReadLine()!;
-        Url = line[line.IndexOf("http://", StringComparison.Ordinal)..];
-    }
-
-    public void Dispose()
-    {
-        _node.Kill();
-        _node.Dispose();
-    }
-}
+public sealed class LicenceServerStandIn() : NodeStandIn("licence-server.js", "0");
 
 [Collection("Assets")]
 public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposable

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
@@ -9,24 +8,23 @@ using Xunit;
 namespace Rendara.Tests;
 
 /// <summary>Starts stubs/lrclib.js (the LRCLIB stand-in) on a folder of lyrics files, and points Lyrics at it.</summary>
-public sealed class LrclibStandIn : IDisposable
+public sealed class LrclibStandIn : NodeStandIn
 {
-    private readonly Process _node;
-    public string Folder { get; } = Directory.CreateTempSubdirectory("rendara-lrclib").FullName;
+    public string Folder { get; }
 
-    public LrclibStandIn()
+    public LrclibStandIn() : this(Directory.CreateTempSubdirectory("rendara-lrclib").FullName) { }
+
+    private LrclibStandIn(string folder) : base("lrclib.js", folder)
     {
-        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", "lrclib.js"), Folder }, RedirectStandardOutput = true })!;
-        string line = _node.StandardOutput.ReadLine()!;
-        Environment.SetEnvironmentVariable("RENDARA_LYRICS_URL", line[line.IndexOf("http://", StringComparison.Ordinal)..]);
+        Folder = folder;
+        Environment.SetEnvironmentVariable("RENDARA_LYRICS_URL", Url);
     }
 
     public void Track(string file, object track) => File.WriteAllText(Path.Combine(Folder, file + ".json"), JsonSerializer.Serialize(track));
 
-    public void Dispose()
+    public override void Dispose()
     {
-        _node.Kill();
-        _node.Dispose();
+        base.Dispose();
         Directory.Delete(Folder, true);
     }
 }

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 
 namespace Rendara.Tests;
@@ -23,5 +24,33 @@ static class Repo
         var stubs = At("stubs");
         var path = Environment.GetEnvironmentVariable("PATH") ?? "";
         if (!path.StartsWith(stubs + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
+    }
+}
+
+/// <summary>The program's string table aba.ahi, which is internal: its strings by id.</summary>
+static class AbaAhi
+{
+    public static string A(string id) => (string)typeof(T).Assembly.GetType("aba.ahi")!.GetMethod(id)!.Invoke(null, null)!;
+}
+
+/// <summary>A Node stand-in from stubs/ (node stubs/&lt;script&gt; args), and the address it prints on its first line.</summary>
+public class NodeStandIn : IDisposable
+{
+    private readonly Process _node;
+    public string Url { get; }
+
+    public NodeStandIn(string script, params string[] args)
+    {
+        var start = new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", script) }, RedirectStandardOutput = true };
+        foreach (var arg in args) start.ArgumentList.Add(arg);
+        _node = Process.Start(start)!;
+        string line = _node.StandardOutput.ReadLine()!;
+        Url = line[line.IndexOf("http://", StringComparison.Ordinal)..];
+    }
+
+    public virtual void Dispose()
+    {
+        _node.Kill();
+        _node.Dispose();
     }
 }
