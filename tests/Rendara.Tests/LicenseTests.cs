@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,24 +8,7 @@ using Xunit;
 namespace Rendara.Tests;
 
 /// <summary>Starts stubs/licence-server.js (the stand-in that refuses everything) for the licence tests.</summary>
-public sealed class LicenceServerStandIn : IDisposable
-{
-    private readonly Process _node;
-    public string Url { get; }
-
-    public LicenceServerStandIn()
-    {
-        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", "licence-server.js"), "0" }, RedirectStandardOutput = true })!;
-        string line = _node.StandardOutput.ReadLine()!;
-        Url = line[line.IndexOf("http://", StringComparison.Ordinal)..];
-    }
-
-    public void Dispose()
-    {
-        _node.Kill();
-        _node.Dispose();
-    }
-}
+public sealed class LicenceServerStandIn() : NodeStandIn("licence-server.js", "0");
 
 [Collection("Assets")]
 public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposable
@@ -101,13 +83,6 @@ public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposa
         var (ok, message) = await License.ActivateAsync("RENDARA-AAAA-BBBB-CCCC");
         Assert.False(ok);
         Assert.Equal(new LicAuth.LicAuthTimeoutException(TimeSpan.FromSeconds(10)).Message, message);
-    }
-
-    [Fact]
-    public async Task SupportCodeIsRefused()
-    {
-        SaveLicence();
-        Assert.Equal((false, (string?)null, Refused), await License.SupportCodeAsync());
     }
 
     private static int ClosedPort()

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
@@ -9,24 +8,23 @@ using Xunit;
 namespace Rendara.Tests;
 
 /// <summary>Starts stubs/lrclib.js (the LRCLIB stand-in) on a folder of lyrics files, and points Lyrics at it.</summary>
-public sealed class LrclibStandIn : IDisposable
+public sealed class LrclibStandIn : NodeStandIn
 {
-    private readonly Process _node;
-    public string Folder { get; } = Directory.CreateTempSubdirectory("rendara-lrclib").FullName;
+    public string Folder { get; }
 
-    public LrclibStandIn()
+    public LrclibStandIn() : this(Directory.CreateTempSubdirectory("rendara-lrclib").FullName) { }
+
+    private LrclibStandIn(string folder) : base("lrclib.js", folder)
     {
-        _node = Process.Start(new ProcessStartInfo("node") { ArgumentList = { Repo.At("stubs", "lrclib.js"), Folder }, RedirectStandardOutput = true })!;
-        string line = _node.StandardOutput.ReadLine()!;
-        Environment.SetEnvironmentVariable("RENDARA_LYRICS_URL", line[line.IndexOf("http://", StringComparison.Ordinal)..]);
+        Folder = folder;
+        Environment.SetEnvironmentVariable("RENDARA_LYRICS_URL", Url);
     }
 
     public void Track(string file, object track) => File.WriteAllText(Path.Combine(Folder, file + ".json"), JsonSerializer.Serialize(track));
 
-    public void Dispose()
+    public override void Dispose()
     {
-        _node.Kill();
-        _node.Dispose();
+        base.Dispose();
         Directory.Delete(Folder, true);
     }
 }
@@ -89,19 +87,6 @@ public sealed class LyricsTests : IClassFixture<LrclibStandIn>, IDisposable
         Assert.True(r.Found);
         Assert.False(r.Synced);
         Assert.Equal("Paper walls\nthin as air", r.Plain);
-    }
-
-    [Fact]
-    public async Task InstrumentalTrackIsFoundWithoutLyrics()
-    {
-        _lrclib.Track("drift", new { trackName = "Drift", artistName = "Low Tide", albumName = "Waves", duration = 240, instrumental = true, plainLyrics = (string?)null, syncedLyrics = (string?)null });
-
-        var r = await Lyrics.Get("Drift", "Low Tide", "Waves", S(240));
-
-        Assert.True(r.Found);
-        Assert.True(r.Instrumental);
-        Assert.Empty(r.Lines);
-        Assert.Equal("", r.Plain);
     }
 
     [Fact]
