@@ -63,6 +63,9 @@ public partial class EngineTests : EngineTestBase
                 ["DriverDesc"] = "NVIDIA GeForce RTX 4070 Laptop GPU", ["DriverVersion"] = "32.0.15.6094",
                 ["DriverDate"] = "11-5-2024", ["MatchingDeviceId"] = @"PCI\VEN_10DE&DEV_2820",
             },
+            // DirectX's record of the adapter: the highest Direct3D feature level it supports (0xc100 = 12_1)
+            [@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\DirectX\{7f3a0c52-0000-0000-0000-000000000001}"] = new()
+                { ["Description"] = "NVIDIA GeForce RTX 4070 Laptop GPU", ["MaxD3D12FeatureLevel"] = 0xc100 },
         });
         var cat = await _eng.Query("catalog");
         Assert.Equal("NVIDIA", cat.GetProperty("vendor").GetString());
@@ -72,6 +75,7 @@ public partial class EngineTests : EngineTestBase
         Assert.Equal("NVIDIA GeForce RTX 4070 Laptop GPU", gpu.GetProperty(A("DG")).GetString());
         Assert.Equal("560.94", gpu.GetProperty(A("uZ")).GetString());
         Assert.Equal(new DateTime(2024, 11, 5), DateTime.Parse(gpu.GetProperty(Keys.ReleaseKey).GetString()!));
+        Assert.Equal("DirectX 12 (feature level 12_1)", gpu.GetProperty(A("qS")).GetString());   // NvidiaPage's "API: "
 
         var tweaks = cat.GetProperty("tweaks").EnumerateArray().ToDictionary(t => t.GetProperty("id").GetString()!);
         var widgets = tweaks[A("eP")];
