@@ -61,6 +61,7 @@ namespace Rendara.Core
         {
             if (Running) return;
             stopping = false;
+            presentMon?.Dispose();                         // a capture that ended by itself
             try
             {
                 var psi = new ProcessStartInfo(Path.Combine(Environment.SystemDirectory, @"WindowsPowerShell\v1.0\powershell.exe"), "-NoProfile -NonInteractive -ExecutionPolicy Bypass -File \"" + exe + "\"")
@@ -83,8 +84,9 @@ namespace Rendara.Core
         {
             stopping = true;
             try { if (presentMon != null && !presentMon.HasExited) presentMon.Kill(true); } catch { }
+            presentMon?.Dispose();
             presentMon = null;
-            lock (gate) { Agg.Clear(); Names.Clear(); }
+            lock (gate) { Agg.Clear(); Names.Clear(); peak = 0; }
             Latest = new FpsData { Running = false };
         }
 
@@ -98,10 +100,10 @@ namespace Rendara.Core
             bool header = false;
             var inv = CultureInfo.InvariantCulture;
             var lastTrim = DateTime.Now;
+            var p = presentMon;
             try
             {
-                var p = presentMon;
-                while (!stopping && p != null && (line = p.StandardOutput.ReadLine()) != null)
+                while (!stopping && p == presentMon && p != null && (line = p.StandardOutput.ReadLine()) != null)
                 {
                     if (!header)
                     {
@@ -156,9 +158,9 @@ namespace Rendara.Core
                     if (spike) Stutter?.Invoke(pid, msg, DateTime.Now);
                     if ((DateTime.Now - lastTrim).TotalMilliseconds > 500) { Trim(); lastTrim = DateTime.Now; }
                 }
-                if (!stopping) { stopping = true; Latest = new FpsData { Error = "PresentMon stopped or was not found" }; }
+                if (!stopping && p == presentMon) { stopping = true; Latest = new FpsData { Error = "PresentMon stopped or was not found" }; }
             }
-            catch (Exception e) { if (!stopping) Latest = new FpsData { Error = e.Message }; }
+            catch (Exception e) { if (!stopping && p == presentMon) Latest = new FpsData { Error = e.Message }; }
         }
 
         // Removes samples more than 10 s behind the newest one and forgets processes
@@ -191,7 +193,8 @@ namespace Rendara.Core
         // Picks the target from the foreground process every 0.25 s.
         private void ForegroundLoop()
         {
-            while (!stopping)
+            var p = presentMon;
+            while (!stopping && p == presentMon)
             {
                 Thread.Sleep(250);
                 try { var d = Pick(Native.ForegroundPid()); if (!stopping) Latest = d; } catch { }

@@ -25,6 +25,7 @@ public sealed class FpsPage : KPage
     private StackPanel _results = null!, _proofResults = null!, _historyBody = null!;
     private Button _measureBtn = null!, _proofNowBtn = null!, _proofAftBtn = null!;
     private int _duration = 60;
+    private int _benchDuration = 60;
     private string _benchMode = Lc.Blank;
     private bool _fpsHeld;
 
@@ -193,7 +194,7 @@ public sealed class FpsPage : KPage
 
         _benchMode = mode;
         if (!_fpsHeld) { App.UseFps(true); _fpsHeld = true; }
-        App.Fps.StartBench(_duration);
+        App.Fps.StartBench(_benchDuration = _duration);
 
         _measureBtn.IsEnabled = _proofNowBtn.IsEnabled = _proofAftBtn.IsEnabled = false;
         var active = mode == Lc.BenchProofBefore ? _proofNowBtn : mode == Lc.BenchProofAfter ? _proofAftBtn : _measureBtn;
@@ -238,7 +239,7 @@ public sealed class FpsPage : KPage
         App.Set.Benchmarks.Insert(0, rec);
         if (App.Set.Benchmarks.Count > 40) App.Set.Benchmarks.RemoveAt(App.Set.Benchmarks.Count - 1);
 
-        bool tooFew = rec.Frames < rec.Avg * _duration * 0.5;
+        bool tooFew = rec.Frames < rec.Avg * _benchDuration * 0.5;
         bool spiky = rec.Avg > 0 && rec.Low1 < rec.Avg * 0.1;
         if (tooFew | spiky || rec.Frames < 300)
         {
@@ -277,7 +278,7 @@ public sealed class FpsPage : KPage
     {
         var b = App.Set.ProofBefore;
         _proofState.Text = b == null ? Lc.ProofNone
-            : Lc.ProofSaved + b.App + Lc.DotSep + b.Avg + Lc.ProofAvgTail + b.Date.ToString(Lc.ProofDateFmt) + Lc.ProofTail;
+            : Lc.ProofSaved + b.App + Lc.DotSep + b.Avg.ToString(Lc.Fx1) + Lc.ProofAvgTail + b.Date.ToString(Lc.ProofDateFmt) + Lc.ProofTail;
     }
 
     private void ShowProof(BenchRecord? after)

@@ -83,10 +83,10 @@ public sealed class StutterDetective
             _pdh.Add(@"\Processor(_Total)\% Interrupt Time"); _pdh.Add(@"\Processor(_Total)\% DPC Time");
             _pdh.Collect();
         }
-        catch { }
+        catch (Exception ex) { Log.Write(Strings.S.DetectiveSampleBroke + ex.Message); }
 
         int cores = Environment.ProcessorCount;
-        while (!_stop)
+        while (!_stop && _thread == Thread.CurrentThread)
         {
             Thread.Sleep(250);
             try
@@ -108,15 +108,15 @@ public sealed class StutterDetective
                     load[p.Name] = cur + pct; // merge same-named processes
                 }
                 _cpu = newCpu;
-                _pdh.Collect();
+                _pdh?.Collect();
 
                 var m = Native.Memory();
                 var s = new Snap
                 {
                     At = now,
                     Load = load,
-                    BusyPct = _pdh.Get(@"\Processor Information(_Total)\% Processor Performance"),
-                    IntrPct = _pdh.Get(@"\Processor(_Total)\% Interrupt Time") + _pdh.Get(@"\Processor(_Total)\% DPC Time"),
+                    BusyPct = _pdh?.Get(@"\Processor Information(_Total)\% Processor Performance") ?? double.NaN,
+                    IntrPct = _pdh?.Get(@"\Processor(_Total)\% Interrupt Time") + _pdh?.Get(@"\Processor(_Total)\% DPC Time") ?? double.NaN,
                     FreeRamPct = m.ullAvailPhys * 100.0 / m.ullTotalPhys
                 };
                 lock (_lock)

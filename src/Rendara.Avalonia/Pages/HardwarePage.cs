@@ -138,7 +138,7 @@ public sealed class HardwarePage : KPage
             double maxP = J.D(c, "maxPass", -1), avg = J.D(c, "avgPass", -1), mbit = J.D(c, "mbit", -1);
             string lv = J.S(c, "linkVisible", "");
             Border tag = lv == _("h_val_no") && maxP < 80 ? Ui.Badge(_("h_val_no"), Pal.Muted)
-                : Ui.Badge(lv == "" ? _("h_val_yes_visible") : lv, lv == _("h_val_no") ? Pal.Orange : _("h_val_ok"));
+                : Ui.Badge(lv == "" ? _("h_val_yes_visible") : lv, lv == _("h_val_no") ? Pal.Orange : Pal.Green);
             string info = J.S(c, "id", "") + _("h_fmt_space_paren") + J.S(c, "ssid", "") + _("h_fmt_space_paren")
                     + _("h_channel") + J.D(c, "ch", 0)
                 + (maxP >= 0 ? _("h_fmt_space_paren") + maxP + _("hw_percent") : "")

@@ -41,7 +41,7 @@ public static class Nvml
 
     public static NvmlReading Read()
     {
-        var r = new NvmlReading { Util = -1, Temp = -1, Fan = -1 };
+        var r = new NvmlReading { Util = -1, Temp = -1, CoreMHz = -1, MemMHz = -1, VramUsedGB = -1, VramTotalGB = -1, PowerW = -1, Fan = -1 };
         if (!Available) return r;
         if (nvmlDeviceGetUtilizationRates(_dev, out var u) == 0) r.Util = u.Gpu;
         if (nvmlDeviceGetTemperature(_dev, 0, out uint t) == 0) r.Temp = (int)t;           // NVML_TEMPERATURE_GPU
