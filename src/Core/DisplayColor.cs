@@ -49,9 +49,9 @@ public static class DisplayColor
     [DllImport("nvapi64.dll", CallingConvention = CallingConvention.Cdecl)]
     private static extern IntPtr nvapi_QueryInterface(uint id);
 
-    // info struct = { u32 version; i32 min, cur, max } ; version = size | (1<<16)
+    // info struct = { u32 version; i32 cur, min, max } ; version = size | (1<<16)
     [StructLayout(LayoutKind.Sequential)]
-    private struct NvDvcInfo { public uint Version; public int Min, Cur, Max; }
+    private struct NvDvcInfo { public uint Version; public int Cur, Min, Max; }
 
     private static NvEnum nE;
     private static NvGet nGet;
@@ -73,7 +73,7 @@ public static class DisplayColor
         }
     }
 
-    /// <summary>Sets vibrance for up to 8 attached displays by ramping the DVC current..max range (50% = current).</summary>
+    /// <summary>Sets vibrance for up to 8 attached displays by ramping the DVC min..max range (50% = min, the driver default).</summary>
     public static bool SetVibrance(int percent)
     {
         if (!VibranceAvailable) return false;
@@ -83,9 +83,9 @@ public static class DisplayColor
             if (nE(d, out IntPtr h) != 0) break;
             var info = new NvDvcInfo { Version = (uint)(Marshal.SizeOf<NvDvcInfo>() | (1 << 16)) };
             if (nGet(h, 0, ref info) != 0) continue;
-            // 50% or less -> current level, 100% -> Max
+            // 50% or less -> Min, 100% -> Max
             double k = Math.Clamp((percent - 50) / 50.0, 0, 1);
-            int level = info.Cur + (int)Math.Round(k * (info.Max - info.Cur));
+            int level = info.Min + (int)Math.Round(k * (info.Max - info.Min));
             if (nSet(h, 0, level) == 0) any = true;
         }
         return any;

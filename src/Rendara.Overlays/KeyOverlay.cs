@@ -232,7 +232,7 @@ public sealed class KeyOverlay : OverlayWindow
 		if (Hwnd == IntPtr.Zero || Dragging) return;
 		var S = App.Set.Keys;
 		PhysSize(out int w, out int h);
-		if (S.X >= 0 && S.Y >= 0)
+		if (S.X != -1 || S.Y != -1)
 		{
 			// the saved spot, placed through win32 directly
 			Rendara.Core.Native.Place(Hwnd, (int)S.X, (int)S.Y, w, h);

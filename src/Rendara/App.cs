@@ -381,6 +381,7 @@ public partial class App : Application
             Log.Write("State refresh: " + Log.Describe(ex));
         }
         finally { Interlocked.Exchange(ref refreshing, 0); }
+        if (Volatile.Read(ref refreshAgain) == 1) RefreshStates();   // asked for after the loop's last check
     }
 
     private static void ApplyStates(JsonElement states)

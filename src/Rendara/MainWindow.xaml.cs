@@ -1178,7 +1178,7 @@ public class MainWindow : Window, IComponentConnector
 	{
 		AddLog(text, aba.ahi.aP());
 		ShowToast(text);
-		if (!base.IsActive && trayIcon != null && trayIcon.Visible)
+		if (base.IsVisible && !base.IsActive && trayIcon != null && trayIcon.Visible)
 		{
 			trayIcon.ShowBalloonTip(5000, aba.ahi.E(), text, WF.ToolTipIcon.Warning);
 		}

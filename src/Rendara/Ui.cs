@@ -24,6 +24,8 @@ public static class Ui
     private static readonly GridLengthConverter Lengths = new();
     private static readonly Dictionary<string, Brush> Parsed = new();
     private static readonly object RowGroup = new();
+    // a flashing border's own background (a value or a resource reference), given back when its last flash ends
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Border, object> Unflashed = new();
 
     // badge tones: what a tone word means
     private static readonly Dictionary<string, string> Tones = new(StringComparer.OrdinalIgnoreCase)
@@ -501,11 +503,11 @@ public static class Ui
             e.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(0.3, 1, TimeSpan.FromMilliseconds(700)) { FillBehavior = FillBehavior.Stop });
             return;
         }
-        var old = b.Background;
+        var old = Unflashed.GetValue(b, x => x.ReadLocalValue(Border.BackgroundProperty));
         var glow = new SolidColorBrush(Color.FromArgb(70, c.R, c.G, c.B));
         b.Background = glow;
         var fade = new ColorAnimation(Color.FromArgb(0, c.R, c.G, c.B), TimeSpan.FromMilliseconds(1400)) { BeginTime = TimeSpan.FromMilliseconds(500) };
-        fade.Completed += (_, _) => { if (b.Background == glow) b.Background = old; };
+        fade.Completed += (_, _) => { if (b.Background == glow) { b.SetValue(Border.BackgroundProperty, old); Unflashed.Remove(b); } };
         glow.BeginAnimation(SolidColorBrush.ColorProperty, fade);
     }
 

@@ -87,6 +87,7 @@ public sealed class Media
 				{
 					// manager belongs to another thread, rebuild it and retry once
 					Unsubscribe();
+					try { if (_manager != null) _manager.CurrentSessionChanged -= OnSessionChanged; } catch { /* manager may already be gone */ }
 					_manager = null;
 					await Read().ConfigureAwait(false);
 					break;
@@ -97,6 +98,7 @@ public sealed class Media
 		catch (Exception ex)
 		{
 			Unsubscribe();
+			try { if (_manager != null) _manager.CurrentSessionChanged -= OnSessionChanged; } catch { /* manager may already be gone */ }
 			_manager = null;
 			Publish(new MediaInfo());
 			var why = Log.Describe(ex);

@@ -77,7 +77,7 @@ public static class DiscordAuth
         if (me.RootElement.TryGetProperty("avatar", out var hash) && hash.GetString() is { } h)
         {
             try { avatar = await Http.GetByteArrayAsync("https://cdn.discordapp.com/avatars/" + id + "/" + h + ".png?size=128", ct).ConfigureAwait(false); }
-            catch (HttpRequestException ex) { Log.Write("[discord] avatar: " + Log.Describe(ex)); }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException && !ct.IsCancellationRequested) { Log.Write("[discord] avatar: " + Log.Describe(ex)); }
         }
         return new DiscordUser { Username = me.RootElement.GetProperty("username").GetString() ?? "", Avatar = avatar };
     }

@@ -169,6 +169,8 @@ public static class Lyrics
                             .FirstOrDefault();
                     }
                 }
+                else if (found.StatusCode != HttpStatusCode.NotFound && found.StatusCode != HttpStatusCode.BadRequest)
+                    throw new HttpRequestException("LRCLIB HTTP " + (int)found.StatusCode);
             }
 
             var result = hit.HasValue ? Parse(hit.Value) : new LyricsResult();

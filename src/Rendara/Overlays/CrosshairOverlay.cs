@@ -70,10 +70,10 @@ public sealed class CrosshairOverlay : OverlayWindow
             else                 { ring = new Rectangle { Width = r * 2, Height = r * 2 }; }
             if (c.Outline) {
                 System.Windows.Shapes.Shape rb;
-                if (pk != "Bracket") { rb = new Ellipse { Width = r * 2, Height = r * 2 }; }
-                else                 { rb = new Rectangle { Width = r * 2, Height = r * 2 }; }
+                if (pk != "Bracket") { rb = new Ellipse { Width = r * 2 + 2, Height = r * 2 + 2 }; }
+                else                 { rb = new Rectangle { Width = r * 2 + 2, Height = r * 2 + 2 }; }
                 rb.Stroke = blk; rb.StrokeThickness = th + 2;
-                Canvas.SetLeft(rb, cx - r); Canvas.SetTop(rb, cy - r); cv.Children.Add(rb); }
+                Canvas.SetLeft(rb, cx - r - 1); Canvas.SetTop(rb, cy - r - 1); cv.Children.Add(rb); }
             ring.Stroke = col; ring.StrokeThickness = th;
             Canvas.SetLeft(ring, cx - r); Canvas.SetTop(ring, cy - r);
             cv.Children.Add(ring);

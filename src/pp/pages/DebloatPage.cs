@@ -19,6 +19,7 @@ public sealed class DebloatPage : KPage
     private TextBlock _summary;
     private Button _apply;
     private bool _loaded;
+    private int _loads;
 
     public override void Build()
     {
@@ -52,9 +53,11 @@ public sealed class DebloatPage : KPage
         _list.Children.Clear();
         _list.Children.Add(Ui.M(Ui.Skeleton(3), top: 6));
         _checks.Clear();
+        int load = ++_loads;
         try
         {
             var res = await App.Eng.QuerySlow("debloat_query");
+            if (load != _loads) return;                    // a newer load fills the list
             var items = J.A(res, "items");
             var wrap = new WrapPanel();
             foreach (var it in items.OrderByDescending(x => J.B(x, "recommended")).ThenBy(x => J.S(x, "display")))
@@ -70,7 +73,7 @@ public sealed class DebloatPage : KPage
             else _list.Children.Add(wrap);
             Refresh();
         }
-        catch (Exception e) { _list.Children.Clear(); _summary.Text = Strings.Get("dbg.iso") + e.Message; }
+        catch (Exception e) { if (load != _loads) return; _list.Children.Clear(); _summary.Text = Strings.Get("dbg.iso") + e.Message; }
     }
 
     void ApplyRec()

@@ -150,7 +150,7 @@ namespace Rendara.Pages
                 App.Win.AddLog(aba.ahi.NO() + freed + aba.ahi.NX(), aba.ahi.ao());
                 prog.Set(aba.ahi.LE(), aba.ahi.ao(), aba.ahi.NP() + freed + aba.ahi.cM());
                 prog.Set(aba.ahi.NT(), aba.ahi.du());
-                await Task.Run(() => { try { Process.Start(new ProcessStartInfo(aba.ahi.Nl(), aba.ahi.NM()) { CreateNoWindow = true, UseShellExecute = false })?.WaitForExit(3000); } catch { } });
+                await Task.Run(() => { try { using var p = Process.Start(new ProcessStartInfo(aba.ahi.Nl(), aba.ahi.NM()) { CreateNoWindow = true, UseShellExecute = false }); p?.WaitForExit(3000); } catch { } });
                 prog.Set(aba.ahi.NT(), aba.ahi.ao());
                 var tot = closed.Count + closed2.Count;
                 prog.Finish(aba.ahi.Nx(), aba.ahi.NP() + freed + aba.ahi.NX() + (tot > 0 ? aba.ahi.NY() + tot + aba.ahi.Ny() : aba.ahi.a()) + aba.ahi.Dv());

@@ -180,7 +180,7 @@ public sealed class SettingsPage : KPage
     private async void SetUninstall(bool on)
     {
         _uninstToggle.IsEnabled = false;
-        var exe = Process.GetCurrentProcess().MainModule!.FileName;
+        var exe = Environment.ProcessPath!;
         try
         {
             if (on)

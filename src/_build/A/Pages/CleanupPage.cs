@@ -48,6 +48,7 @@ public sealed class CleanupPage : KPage
         _clean.IsEnabled = false;
         if (_rows.Count == 0) { _list.Children.Clear(); _list.Children.Add(Ui.Skeleton(6)); }
         var sizes = new Dictionary<string, double>();
+        string? failed = null;
         try
         {
             var res = await App.Eng.QuerySlow(aba.ahi.yS(), null);
@@ -56,7 +57,7 @@ public sealed class CleanupPage : KPage
                 foreach (var p in root.EnumerateObject())
                     sizes[p.Name] = p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetDouble() : -1;
         }
-        catch (Exception ex) { _sub.Text = aba.ahi.yT() + ex.Message; }
+        catch (Exception ex) { failed = aba.ahi.yT() + ex.Message; }
         _list.Children.Clear(); _rows.Clear();
         var groups = new StackPanel();
         foreach (var it in App.CleanItems)
@@ -79,6 +80,7 @@ public sealed class CleanupPage : KPage
         }
         _list.Children.Add(Ui.Card(groups));
         RecalcTotal();
+        if (failed != null) _sub.Text = failed;
     }
 
     private void RecalcTotal()
