@@ -62,6 +62,7 @@ namespace Rendara.Core
             if (Running) return;
             stopping = false;
             presentMon?.Dispose();                         // a capture that ended by itself
+            lock (gate) { Agg.Clear(); Names.Clear(); peak = 0; }   // the new capture's time starts again
             try
             {
                 var psi = new ProcessStartInfo(Path.Combine(Environment.SystemDirectory, @"WindowsPowerShell\v1.0\powershell.exe"), "-NoProfile -NonInteractive -ExecutionPolicy Bypass -File \"" + exe + "\"")
@@ -86,7 +87,7 @@ namespace Rendara.Core
             try { if (presentMon != null && !presentMon.HasExited) presentMon.Kill(true); } catch { }
             presentMon?.Dispose();
             presentMon = null;
-            lock (gate) { Agg.Clear(); Names.Clear(); peak = 0; }
+            lock (gate) { Agg.Clear(); Names.Clear(); }
             Latest = new FpsData { Running = false };
         }
 
