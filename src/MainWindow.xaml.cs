@@ -1344,7 +1344,7 @@ public class MainWindow : Window, IComponentConnector
 		Activate();
 	}
 
-	private void OnWindowClosing(object? n, CancelEventArgs o)
+	private void OnWindowClosing(object? sender, CancelEventArgs e)
 	{
 		if (exiting)
 		{
@@ -1352,7 +1352,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 		if (App.Set.App.Tray && (OverlayManager.AnyOpen || App.Prof.Active.Count > 0 || App.Set.Profiles.Any((GameProfile p) => p.Enabled) || App.Det.Active))
 		{
-			o.Cancel = true;
+			e.Cancel = true;
 			Hide();
 			trayIcon.Visible = true;
 			trayIcon.ShowBalloonTip(2500, aba.ahi.bg(), aba.ahi.bH(), WF.ToolTipIcon.Info);
@@ -1360,7 +1360,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 		if (App.Eng.Busy && !Ask(aba.ahi.bh(), aba.ahi.E()))
 		{
-			o.Cancel = true;
+			e.Cancel = true;
 			return;
 		}
 		exiting = true;
@@ -1568,7 +1568,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void ApplyDarkFrame(object n, EventArgs o)
+	private void ApplyDarkFrame(object sender, EventArgs e)
 	{
 		try
 		{
@@ -1579,7 +1579,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void OnWindowLoaded(object n, RoutedEventArgs o)
+	private void OnWindowLoaded(object sender, RoutedEventArgs e)
 	{
 		AppLook.TintTree(this);
 		if (App.Animations)
@@ -1601,48 +1601,48 @@ public class MainWindow : Window, IComponentConnector
 		RefreshSideProfile();
 	}
 
-	private void OnWindowStateChanged(object? n, EventArgs o)
+	private void OnWindowStateChanged(object? sender, EventArgs e)
 	{
 		FitMaximized();
 		base.Dispatcher.BeginInvoke(new Action(FitMaximized), DispatcherPriority.Loaded);
 	}
 
-	private void OnMinimizeClick(object n, RoutedEventArgs o)
+	private void OnMinimizeClick(object sender, RoutedEventArgs e)
 	{
 		base.WindowState = WindowState.Minimized;
 	}
 
-	private void OnMaximizeClick(object n, RoutedEventArgs o)
+	private void OnMaximizeClick(object sender, RoutedEventArgs e)
 	{
 		base.WindowState = ((base.WindowState == WindowState.Maximized) ? WindowState.Normal : WindowState.Maximized);
 	}
 
-	private void OnCloseClick(object n, RoutedEventArgs o)
+	private void OnCloseClick(object sender, RoutedEventArgs e)
 	{
 		Close();
 	}
 
-	private void OnProfileClick(object n, MouseButtonEventArgs o)
+	private void OnProfileClick(object sender, MouseButtonEventArgs e)
 	{
 		Navigate(aba.ahi.Cc());
 	}
 
-	private void OnProfileEnter(object n, MouseEventArgs o)
+	private void OnProfileEnter(object sender, MouseEventArgs e)
 	{
 		profileCard.Background = Ui.B(aba.ahi.CD());
 	}
 
-	private void OnProfileLeave(object n, MouseEventArgs o)
+	private void OnProfileLeave(object sender, MouseEventArgs e)
 	{
 		profileCard.Background = Ui.B(aba.ahi.Cd());
 	}
 
-	private void OnLogToggleClick(object n, RoutedEventArgs o)
+	private void OnLogToggleClick(object sender, RoutedEventArgs e)
 	{
 		ToggleLog();
 	}
 
-	private void OnTaskBadgeClick(object n, MouseButtonEventArgs o)
+	private void OnTaskBadgeClick(object sender, MouseButtonEventArgs e)
 	{
 		if (OptimizeProgress.Current != null)
 		{
@@ -1654,7 +1654,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void OnRestartClick(object n, RoutedEventArgs o)
+	private void OnRestartClick(object sender, RoutedEventArgs e)
 	{
 		if (Ask(aba.ahi.CE(), aba.ahi.E()))
 		{
@@ -1666,12 +1666,12 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void OnToastTimerTick(object? n, EventArgs o)
+	private void OnToastTimerTick(object? sender, EventArgs e)
 	{
 		HideToast();
 	}
 
-	private void OnToastActionClick(object n, RoutedEventArgs o)
+	private void OnToastActionClick(object sender, RoutedEventArgs e)
 	{
 		Action action = toastAction;
 		toastAction = null;
@@ -1679,7 +1679,7 @@ public class MainWindow : Window, IComponentConnector
 		action?.Invoke();
 	}
 
-	private void OnTickTimer(object? n, EventArgs o)
+	private void OnTickTimer(object? sender, EventArgs e)
 	{
 		OnTick();
 	}
@@ -1755,12 +1755,12 @@ public class MainWindow : Window, IComponentConnector
 		});
 	}
 
-	private void OnSearchTextChanged(object n, TextChangedEventArgs o)
+	private void OnSearchTextChanged(object sender, TextChangedEventArgs e)
 	{
 		UpdateSearch();
 	}
 
-	private void OnSearchFocus(object n, KeyboardFocusChangedEventArgs o)
+	private void OnSearchFocus(object sender, KeyboardFocusChangedEventArgs e)
 	{
 		if (searchBox.Text.Length > 0)
 		{
@@ -1768,35 +1768,35 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void OnSearchKeyDown(object n, KeyEventArgs o)
+	private void OnSearchKeyDown(object sender, KeyEventArgs e)
 	{
-		if (o.Key == Key.Escape)
+		if (e.Key == Key.Escape)
 		{
 			searchBox.Text = aba.ahi.a();
 			searchPopup.IsOpen = false;
 		}
-		else if (o.Key == Key.Return && searchResults.Children.Count > 0)
+		else if (e.Key == Key.Return && searchResults.Children.Count > 0)
 		{
 			(searchResults.Children[0] as Button)?.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
 		}
 	}
 
-	private void OnLogAllChecked(object n, RoutedEventArgs o)
+	private void OnLogAllChecked(object sender, RoutedEventArgs e)
 	{
 		ApplyLogFilter();
 	}
 
-	private void OnLogIssuesChecked(object n, RoutedEventArgs o)
+	private void OnLogIssuesChecked(object sender, RoutedEventArgs e)
 	{
 		ApplyLogFilter();
 	}
 
-	private void OnLogCloseClick(object n, RoutedEventArgs o)
+	private void OnLogCloseClick(object sender, RoutedEventArgs e)
 	{
 		ToggleLog(false);
 	}
 
-	private void OnLogClearClick(object n, RoutedEventArgs o)
+	private void OnLogClearClick(object sender, RoutedEventArgs e)
 	{
 		logEntries.Clear();
 		logList.Children.Clear();
@@ -1804,10 +1804,10 @@ public class MainWindow : Window, IComponentConnector
 		UpdateLogSummary();
 	}
 
-	private void OnLogCopyClick(object n, RoutedEventArgs o)
+	private void OnLogCopyClick(object sender, RoutedEventArgs e)
 	{
 		bool filter = logIssuesRadio.IsChecked.GetValueOrDefault();
-		string text = string.Join(Environment.NewLine, logEntries.Where((LogEntry e) => !filter || IsIssue(e.Level)).Select((LogEntry e) => aba.ahi.Lj() + e.Time.ToString(aba.ahi.LK()) + aba.ahi.Lk() + e.Text));
+		string text = string.Join(Environment.NewLine, logEntries.Where((LogEntry entry) => !filter || IsIssue(entry.Level)).Select((LogEntry entry) => aba.ahi.Lj() + entry.Time.ToString(aba.ahi.LK()) + aba.ahi.Lk() + entry.Text));
 		try
 		{
 			Clipboard.SetText((text.Length > 0) ? text : aba.ahi.D());
@@ -1819,7 +1819,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void OnLogOpenClick(object n, RoutedEventArgs o)
+	private void OnLogOpenClick(object sender, RoutedEventArgs e)
 	{
 		try
 		{
@@ -1834,24 +1834,24 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void OnWindowPreviewKeyDown(object n, KeyEventArgs o)
+	private void OnWindowPreviewKeyDown(object sender, KeyEventArgs e)
 	{
-		bool flag = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
-		if (flag && (o.Key == Key.K || o.Key == Key.F))
+		bool ctrl = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+		if (ctrl && (e.Key == Key.K || e.Key == Key.F))
 		{
 			searchBox.Focus();
 			searchBox.SelectAll();
-			o.Handled = true;
+			e.Handled = true;
 		}
-		else if (flag && o.Key == Key.L)
+		else if (ctrl && e.Key == Key.L)
 		{
 			ToggleLog();
-			o.Handled = true;
+			e.Handled = true;
 		}
-		else if (o.Key == Key.Escape && !searchBox.IsKeyboardFocused && logPanel.Visibility == Visibility.Visible)
+		else if (e.Key == Key.Escape && !searchBox.IsKeyboardFocused && logPanel.Visibility == Visibility.Visible)
 		{
 			ToggleLog(false);
-			o.Handled = true;
+			e.Handled = true;
 		}
 	}
 
