@@ -1684,21 +1684,21 @@ public class MainWindow : Window, IComponentConnector
 		OnTick();
 	}
 
-	private void OnTaskStarted(string n)
+	private void OnTaskStarted(string title)
 	{
 		base.Dispatcher.BeginInvoke((Action)delegate
 		{
 			taskBadge.Visibility = Visibility.Visible;
-			taskText.Text = n + ((App.Eng.Queued > 1) ? (aba.ahi.Nf() + (App.Eng.Queued - 1) + aba.ahi.fk()) : aba.ahi.a());
+			taskText.Text = title + ((App.Eng.Queued > 1) ? (aba.ahi.Nf() + (App.Eng.Queued - 1) + aba.ahi.fk()) : aba.ahi.a());
 			activityProgress.Visibility = Visibility.Visible;
 			activityProgress.Value = 0.0;
 			activityDot.Fill = Ui.B(aba.ahi.BG());
-			AddLog(aba.ahi.NG() + n, aba.ahi.Bs());
+			AddLog(aba.ahi.NG() + title, aba.ahi.Bs());
 			SetTaskPulse(true);
 		});
 	}
 
-	private void OnTaskFinished(string n, bool cancelled)
+	private void OnTaskFinished(string title, bool succeeded)
 	{
 		base.Dispatcher.BeginInvoke((Action)delegate
 		{
@@ -1707,50 +1707,50 @@ public class MainWindow : Window, IComponentConnector
 				taskBadge.Visibility = Visibility.Collapsed;
 				activityProgress.Visibility = Visibility.Hidden;
 				activityDot.Fill = Ui.B(aba.ahi.Bm());
-				activityText.Text = (cancelled ? aba.ahi.NH() : aba.ahi.Ng());
+				activityText.Text = (succeeded ? aba.ahi.NH() : aba.ahi.Ng());
 				SetTaskPulse(false);
 			}
 		});
 	}
 
-	private void OnActLogLine(string n, string o)
+	private void OnActLogLine(string text, string level)
 	{
 		base.Dispatcher.BeginInvoke((Action)delegate
 		{
-			AddLog(n, o);
+			AddLog(text, level);
 		});
 	}
 
-	private void OnReadLogLine(string n, string o)
+	private void OnReadLogLine(string text, string level)
 	{
-		if (o == aba.ahi.Br())
+		if (level == aba.ahi.Br())
 		{
 			base.Dispatcher.BeginInvoke((Action)delegate
 			{
-				AddLog(n, o);
+				AddLog(text, level);
 			});
 		}
 	}
 
-	private void OnProgress(double n, string o)
+	private void OnProgress(double percent, string status)
 	{
 		base.Dispatcher.BeginInvoke((Action)delegate
 		{
-			activityProgress.Value = n;
-			if (!string.IsNullOrEmpty(o))
+			activityProgress.Value = percent;
+			if (!string.IsNullOrEmpty(status))
 			{
-				activityText.Text = o;
+				activityText.Text = status;
 			}
 		});
 	}
 
-	private DispatcherOperation OnReadReady(Task<bool> n)
+	private DispatcherOperation OnReadReady(Task<bool> ready)
 	{
 		return base.Dispatcher.BeginInvoke((Action)delegate
 		{
 			if (App.Eng.Queued == 0)
 			{
-				activityText.Text = (n.Result ? aba.ahi.NH() : aba.ahi.Nh());
+				activityText.Text = (ready.Result ? aba.ahi.NH() : aba.ahi.Nh());
 			}
 		});
 	}
