@@ -417,11 +417,11 @@ public class MainWindow : Window, IComponentConnector
 		CreateTray();
 	}
 
-	private void ApplyCompactStatus(bool n)
+	private void ApplyCompactStatus(bool compact)
 	{
-		statusCompact = n;
+		statusCompact = compact;
 		statusCard.Visibility = Visibility.Visible;
-		statusCard.Padding = (n ? new Thickness(8.0, 6.0, 8.0, 9.0) : new Thickness(14.0, 12.0, 14.0, 13.0));
+		statusCard.Padding = (compact ? new Thickness(8.0, 6.0, 8.0, 9.0) : new Thickness(14.0, 12.0, 14.0, 13.0));
 		if (!(statusCard.Child is StackPanel { Children: var children }))
 		{
 			return;
@@ -430,14 +430,14 @@ public class MainWindow : Window, IComponentConnector
 		{
 			if (item is Grid { ColumnDefinitions: not null, ColumnDefinitions: var columnDefinitions } grid && columnDefinitions.Count == 3)
 			{
-				grid.ColumnDefinitions[0].Width = new GridLength(n ? 0.0 : 36.0);
-				grid.ColumnDefinitions[2].Width = new GridLength(n ? 0.0 : 40.0);
+				grid.ColumnDefinitions[0].Width = new GridLength(compact ? 0.0 : 36.0);
+				grid.ColumnDefinitions[2].Width = new GridLength(compact ? 0.0 : 40.0);
 				{
-					foreach (UIElement item2 in grid.Children)
+					foreach (UIElement child in grid.Children)
 					{
-						if (item2 is TextBlock)
+						if (child is TextBlock)
 						{
-							item2.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+							child.Visibility = (compact ? Visibility.Collapsed : Visibility.Visible);
 						}
 					}
 					continue;
@@ -445,15 +445,15 @@ public class MainWindow : Window, IComponentConnector
 			}
 			if (item is Grid grid2)
 			{
-				grid2.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
+				grid2.Visibility = (compact ? Visibility.Collapsed : Visibility.Visible);
 			}
 		}
-		if (n)
+		if (compact)
 		{
 			fpsText.Visibility = Visibility.Collapsed;
 		}
-		profileInfoPanel.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
-		profileCard.Padding = (n ? new Thickness(5.0, 9.0, 5.0, 9.0) : new Thickness(8.0, 9.0, 8.0, 9.0));
+		profileInfoPanel.Visibility = (compact ? Visibility.Collapsed : Visibility.Visible);
+		profileCard.Padding = (compact ? new Thickness(5.0, 9.0, 5.0, 9.0) : new Thickness(8.0, 9.0, 8.0, 9.0));
 	}
 
 	public void RefreshSideProfile()
@@ -479,30 +479,30 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private static void SetMeter(Grid n, Border o, TextBlock p, double q)
+	private static void SetMeter(Grid track, Border bar, TextBlock label, double percent)
 	{
-		if (double.IsNaN(q) || q < 0.0)
+		if (double.IsNaN(percent) || percent < 0.0)
 		{
-			p.Text = aba.ahi.an();
-			o.Width = 0.0;
+			label.Text = aba.ahi.an();
+			bar.Width = 0.0;
 			return;
 		}
-		q = Math.Min(100.0, q);
-		string text = Math.Round(q).ToString() + aba.ahi.aO();
-		if (p.Text != text)
+		percent = Math.Min(100.0, percent);
+		string text = Math.Round(percent).ToString() + aba.ahi.aO();
+		if (label.Text != text)
 		{
-			p.Text = text;
+			label.Text = text;
 		}
-		double num = Math.Round(n.ActualWidth * q / 100.0);
-		if (Math.Abs(o.Width - num) >= 1.0 || double.IsNaN(o.Width))
+		double width = Math.Round(track.ActualWidth * percent / 100.0);
+		if (Math.Abs(bar.Width - width) >= 1.0 || double.IsNaN(bar.Width))
 		{
-			o.Width = num;
+			bar.Width = width;
 		}
-		string text2 = ((q >= 90.0) ? aba.ahi.ap() : ((q >= 75.0) ? aba.ahi.aP() : aba.ahi.ao()));
-		if (o.Tag as string != text2)
+		string level = ((percent >= 90.0) ? aba.ahi.ap() : ((percent >= 75.0) ? aba.ahi.aP() : aba.ahi.ao()));
+		if (bar.Tag as string != level)
 		{
-			o.Tag = text2;
-			o.Background = ((text2 == aba.ahi.ap()) ? Ui.B(aba.ahi.aR()) : ((text2 == aba.ahi.aP()) ? Ui.B(aba.ahi.aq()) : Ui.Res<Brush>(aba.ahi.aQ())));
+			bar.Tag = level;
+			bar.Background = ((level == aba.ahi.ap()) ? Ui.B(aba.ahi.aR()) : ((level == aba.ahi.aP()) ? Ui.B(aba.ahi.aq()) : Ui.Res<Brush>(aba.ahi.aQ())));
 		}
 	}
 
@@ -590,24 +590,24 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private static string NavLabel(KPage n)
+	private static string NavLabel(KPage page)
 	{
-		if (!(n.Key == aba.ahi.Q()))
+		if (!(page.Key == aba.ahi.Q()))
 		{
-			return n.Title;
+			return page.Title;
 		}
 		return aba.ahi.au();
 	}
 
-	private void SetCollapsed(bool n, bool animate)
+	private void SetCollapsed(bool collapsed, bool animate)
 	{
-		double num = (n ? 76 : 240);
+		double width = (collapsed ? 76 : 240);
 		if (animate && App.Animations)
 		{
 			GridLengthAnimation animation = new GridLengthAnimation
 			{
 				From = sidebarColumn.Width,
-				To = new GridLength(num),
+				To = new GridLength(width),
 				Duration = TimeSpan.FromMilliseconds(220.0)
 			};
 			sidebarColumn.BeginAnimation(ColumnDefinition.WidthProperty, animation);
@@ -615,21 +615,21 @@ public class MainWindow : Window, IComponentConnector
 		else
 		{
 			sidebarColumn.BeginAnimation(ColumnDefinition.WidthProperty, null);
-			sidebarColumn.Width = new GridLength(num);
+			sidebarColumn.Width = new GridLength(width);
 		}
-		brandPanel.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
-		ApplyCompactStatus(n);
+		brandPanel.Visibility = (collapsed ? Visibility.Collapsed : Visibility.Visible);
+		ApplyCompactStatus(collapsed);
 		foreach (KeyValuePair<string, RadioButton> row in navButtons)
 		{
 			KPage kPage = pages.FirstOrDefault((KPage p) => p.Key == row.Key);
-			row.Value.Content = (n ? aba.ahi.a() : ((kPage != null) ? NavLabel(kPage) : aba.ahi.@as()));
+			row.Value.Content = (collapsed ? aba.ahi.a() : ((kPage != null) ? NavLabel(kPage) : aba.ahi.@as()));
 		}
 		foreach (Tuple<TextBlock, Border> item in sectionHeaders)
 		{
-			item.Item1.Visibility = (n ? Visibility.Collapsed : Visibility.Visible);
-			item.Item2.Visibility = (n ? Visibility.Visible : Visibility.Collapsed);
+			item.Item1.Visibility = (collapsed ? Visibility.Collapsed : Visibility.Visible);
+			item.Item2.Visibility = (collapsed ? Visibility.Visible : Visibility.Collapsed);
 		}
-		navHighlight.Width = (n ? 52 : 216);
+		navHighlight.Width = (collapsed ? 52 : 216);
 	}
 
 	public void Navigate(string key, string highlight = null)
@@ -717,16 +717,16 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private void MoveNavHighlight(string n)
+	private void MoveNavHighlight(string key)
 	{
-		double num = 0.0;
+		double offset = 0.0;
 		foreach (UIElement child in navPanel.Children)
 		{
-			if (child == navButtons[n])
+			if (child == navButtons[key])
 			{
 				break;
 			}
-			num += ((child is RadioButton) ? 42.0 : 28.0);
+			offset += ((child is RadioButton) ? 42.0 : 28.0);
 		}
 		if (App.Animations)
 		{
@@ -734,32 +734,32 @@ public class MainWindow : Window, IComponentConnector
 			{
 				EasingMode = EasingMode.EaseOut
 			};
-			navHighlightTransform.BeginAnimation(TranslateTransform.YProperty, new DoubleAnimation(num, TimeSpan.FromMilliseconds(260.0))
+			navHighlightTransform.BeginAnimation(TranslateTransform.YProperty, new DoubleAnimation(offset, TimeSpan.FromMilliseconds(260.0))
 			{
 				EasingFunction = easingFunction
 			});
-			navIndicatorTransform.BeginAnimation(TranslateTransform.YProperty, new DoubleAnimation(num + 10.0, TimeSpan.FromMilliseconds(320.0))
+			navIndicatorTransform.BeginAnimation(TranslateTransform.YProperty, new DoubleAnimation(offset + 10.0, TimeSpan.FromMilliseconds(320.0))
 			{
 				EasingFunction = easingFunction
 			});
 		}
 		else
 		{
-			navHighlightTransform.Y = num;
-			navIndicatorTransform.Y = num + 10.0;
+			navHighlightTransform.Y = offset;
+			navIndicatorTransform.Y = offset + 10.0;
 		}
 	}
 
-	private void Highlight(string n)
+	private void Highlight(string id)
 	{
-		if (SearchRows.TryGetValue(n, out var tg))
+		if (SearchRows.TryGetValue(id, out var target))
 		{
-			KPage kPage = pages.FirstOrDefault((KPage p) => p.Key == tg.Item1);
-			kPage?.Reveal(n);
+			KPage kPage = pages.FirstOrDefault((KPage p) => p.Key == target.Item1);
+			kPage?.Reveal(id);
 			base.Dispatcher.BeginInvoke((Action)delegate
 			{
-				tg.Item2.BringIntoView();
-				Ui.Flash(tg.Item2);
+				target.Item2.BringIntoView();
+				Ui.Flash(target.Item2);
 			}, DispatcherPriority.Loaded);
 		}
 	}
@@ -834,11 +834,11 @@ public class MainWindow : Window, IComponentConnector
 		return aba.ahi.Bc();
 	}
 
-	private Button SearchResult(string n, string o, string p, Action q)
+	private Button SearchResult(string title, string subtitle, string glyph, Action onClick)
 	{
 		Grid grid = Ui.Cols(aba.ahi.BF(), aba.ahi.Bf());
-		grid.Children.Add(Ui.M(Ui.Glyph(p, 13.0, aba.ahi.BG()), 4.0, 0.0, 12.0, 0.0));
-		StackPanel content = Ui.Stack(Ui.Text(n, 13.0, null, true, false), Ui.Muted(o, 11.5));
+		grid.Children.Add(Ui.M(Ui.Glyph(glyph, 13.0, aba.ahi.BG()), 4.0, 0.0, 12.0, 0.0));
+		StackPanel content = Ui.Stack(Ui.Text(title, 13.0, null, true, false), Ui.Muted(subtitle, 11.5));
 		Grid.SetColumn(content, 1);
 		grid.Children.Add(content);
 		Button button = new Button
@@ -854,7 +854,7 @@ public class MainWindow : Window, IComponentConnector
 		{
 			searchPopup.IsOpen = false;
 			searchBox.Text = aba.ahi.a();
-			q();
+			onClick();
 		};
 		return button;
 	}
@@ -995,9 +995,9 @@ public class MainWindow : Window, IComponentConnector
 		OverlayManager.Tick();
 	}
 
-	private void SetTaskPulse(bool n)
+	private void SetTaskPulse(bool on)
 	{
-		if (n && App.Animations)
+		if (on && App.Animations)
 		{
 			taskPulse.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(1.0, 0.25, TimeSpan.FromMilliseconds(650.0))
 			{
@@ -1011,11 +1011,11 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private static bool IsIssue(string n)
+	private static bool IsIssue(string level)
 	{
-		if (!(n == aba.ahi.Br()))
+		if (!(level == aba.ahi.Br()))
 		{
-			return n == aba.ahi.aP();
+			return level == aba.ahi.aP();
 		}
 		return true;
 	}
@@ -1066,47 +1066,47 @@ public class MainWindow : Window, IComponentConnector
 		}
 	}
 
-	private FrameworkElement BuildLogRow(LogEntry n)
+	private FrameworkElement BuildLogRow(LogEntry entry)
 	{
-		string p;
-		string q;
-		string level = n.Level;
+		string glyph;
+		string color;
+		string level = entry.Level;
 		if (level == aba.ahi.Bs())
 		{
-			p = aba.ahi.Bt();
-			q = aba.ahi.BG();
+			glyph = aba.ahi.Bt();
+			color = aba.ahi.BG();
 		}
 		else if (level == aba.ahi.Br())
 		{
-			p = aba.ahi.BU();
-			q = aba.ahi.aR();
+			glyph = aba.ahi.BU();
+			color = aba.ahi.aR();
 		}
 		else if (level == aba.ahi.aP())
 		{
-			p = aba.ahi.Bu();
-			q = aba.ahi.aq();
+			glyph = aba.ahi.Bu();
+			color = aba.ahi.aq();
 		}
 		else if (level == aba.ahi.ao())
 		{
-			p = aba.ahi.BV();
-			q = aba.ahi.Bm();
+			glyph = aba.ahi.BV();
+			color = aba.ahi.Bm();
 		}
 		else
 		{
-			p = aba.ahi.Bv();
-			q = aba.ahi.BW();
+			glyph = aba.ahi.Bv();
+			color = aba.ahi.BW();
 		}
-		string text = n.Text.TrimStart('✓', '✗', '↺', '▶', ' ');
-		TextBlock textBlock = Ui.Text(n.Time.ToString(aba.ahi.Bw()), 11.5, aba.ahi.BX(), false, false);
+		string text = entry.Text.TrimStart('✓', '✗', '↺', '▶', ' ');
+		TextBlock textBlock = Ui.Text(entry.Time.ToString(aba.ahi.Bw()), 11.5, aba.ahi.BX(), false, false);
 		textBlock.FontFamily = Ui.Res<FontFamily>(aba.ahi.Bx());
 		textBlock.Width = 70.0;
 		textBlock.VerticalAlignment = VerticalAlignment.Top;
 		textBlock.Margin = new Thickness(0.0, 1.0, 0.0, 0.0);
-		TextBlock textBlock2 = Ui.Glyph(p, 11.5, q);
+		TextBlock textBlock2 = Ui.Glyph(glyph, 11.5, color);
 		textBlock2.Width = 22.0;
 		textBlock2.VerticalAlignment = VerticalAlignment.Top;
 		textBlock2.Margin = new Thickness(0.0, 3.0, 0.0, 0.0);
-		TextBlock textBlock3 = Ui.Text(text, 12.5, (n.Level == aba.ahi.Bs()) ? aba.ahi.Bz() : ((n.Level == aba.ahi.BY()) ? aba.ahi.BZ() : aba.ahi.By()), n.Level == aba.ahi.Bs(), true);
+		TextBlock textBlock3 = Ui.Text(text, 12.5, (entry.Level == aba.ahi.Bs()) ? aba.ahi.Bz() : ((entry.Level == aba.ahi.BY()) ? aba.ahi.BZ() : aba.ahi.By()), entry.Level == aba.ahi.Bs(), true);
 		Grid grid = Ui.Cols(aba.ahi.BF(), aba.ahi.BF(), aba.ahi.Bf());
 		grid.Children.Add(textBlock);
 		Grid.SetColumn(textBlock2, 1);
@@ -1118,19 +1118,19 @@ public class MainWindow : Window, IComponentConnector
 			Child = grid,
 			Padding = new Thickness(8.0, 4.0, 8.0, 4.0),
 			CornerRadius = new CornerRadius(6.0),
-			Margin = new Thickness(0.0, (n.Level == aba.ahi.Bs()) ? 6 : 0, 0.0, 0.0),
-			Background = ((n.Level == aba.ahi.Br()) ? Ui.B(aba.ahi.bA()) : Brushes.Transparent)
+			Margin = new Thickness(0.0, (entry.Level == aba.ahi.Bs()) ? 6 : 0, 0.0, 0.0),
+			Background = ((entry.Level == aba.ahi.Br()) ? Ui.B(aba.ahi.bA()) : Brushes.Transparent)
 		};
 		row.MouseEnter += delegate
 		{
-			if (n.Level != aba.ahi.Br())
+			if (entry.Level != aba.ahi.Br())
 			{
 				row.Background = Ui.B(aba.ahi.Ni());
 			}
 		};
 		row.MouseLeave += delegate
 		{
-			row.Background = ((n.Level == aba.ahi.Br()) ? Ui.B(aba.ahi.bA()) : Brushes.Transparent);
+			row.Background = ((entry.Level == aba.ahi.Br()) ? Ui.B(aba.ahi.bA()) : Brushes.Transparent);
 		};
 		return row;
 	}
@@ -1150,11 +1150,11 @@ public class MainWindow : Window, IComponentConnector
 		logScroller.ScrollToEnd();
 	}
 
-	private void ToggleLog(bool? n = null)
+	private void ToggleLog(bool? show = null)
 	{
-		bool flag = n ?? (logPanel.Visibility != Visibility.Visible);
-		logPanel.Visibility = (flag ? Visibility.Visible : Visibility.Collapsed);
-		if (flag)
+		bool visible = show ?? (logPanel.Visibility != Visibility.Visible);
+		logPanel.Visibility = (visible ? Visibility.Visible : Visibility.Collapsed);
+		if (visible)
 		{
 			logToggleButton.Content = aba.ahi.bc();
 			Ui.FadeIn(logPanel, 10.0, 180, 0);
