@@ -872,24 +872,24 @@ public class MainWindow : Window, IComponentConnector
 		}
 		try
 		{
-			string text = System.IO.Path.Combine(Assets.DataDir, aba.ahi.Bh());
-			if (File.Exists(text))
+			string requestPath = System.IO.Path.Combine(Assets.DataDir, aba.ahi.Bh());
+			if (File.Exists(requestPath))
 			{
-				string text2 = File.ReadAllText(text).Trim();
-				File.Delete(text);
-				double result = 0.0;
-				int num = text2.IndexOf('@');
-				if (num > 0)
+				string request = File.ReadAllText(requestPath).Trim();
+				File.Delete(requestPath);
+				double offset = 0.0;
+				int offsetAt = request.IndexOf('@');
+				if (offsetAt > 0)
 				{
-					double.TryParse(text2.Substring(num + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
-					text2 = text2.Substring(0, num);
+					double.TryParse(request.Substring(offsetAt + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out offset);
+					request = request.Substring(0, offsetAt);
 				}
 				string preset = null;
-				int num2 = text2.IndexOf('>');
-				if (num2 > 0)
+				int presetAt = request.IndexOf('>');
+				if (presetAt > 0)
 				{
-					preset = text2.Substring(num2 + 1).Trim();
-					text2 = text2.Substring(0, num2);
+					preset = request.Substring(presetAt + 1).Trim();
+					request = request.Substring(0, presetAt);
 				}
 				if (preset != null && preset.Length > 0 && preset.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0)
 				{
@@ -904,16 +904,16 @@ public class MainWindow : Window, IComponentConnector
 						try
 						{
 							Directory.CreateDirectory(System.IO.Path.GetDirectoryName(outPath));
-							int num3 = (int)rootGrid.ActualWidth;
-							int num4 = (int)rootGrid.ActualHeight;
-							if (num3 > 0 && num4 > 0)
+							int w = (int)rootGrid.ActualWidth;
+							int h = (int)rootGrid.ActualHeight;
+							if (w > 0 && h > 0)
 							{
-								RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap(num3, num4, 96.0, 96.0, PixelFormats.Pbgra32);
+								RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap(w, h, 96.0, 96.0, PixelFormats.Pbgra32);
 								DrawingVisual drawingVisual = new DrawingVisual();
 								using (DrawingContext drawingContext = drawingVisual.RenderOpen())
 								{
-									drawingContext.DrawRectangle(Brushes.Black, null, new Rect(0.0, 0.0, num3, num4));
-									drawingContext.DrawRectangle(new VisualBrush(rootGrid), null, new Rect(0.0, 0.0, num3, num4));
+									drawingContext.DrawRectangle(Brushes.Black, null, new Rect(0.0, 0.0, w, h));
+									drawingContext.DrawRectangle(new VisualBrush(rootGrid), null, new Rect(0.0, 0.0, w, h));
 								}
 								renderTargetBitmap.Render(drawingVisual);
 								PngBitmapEncoder pngBitmapEncoder = new PngBitmapEncoder();
@@ -922,14 +922,14 @@ public class MainWindow : Window, IComponentConnector
 								pngBitmapEncoder.Save(fileStream);
 							}
 						}
-						catch (Exception ex2)
+						catch (Exception ex)
 						{
-							Log.Write(aba.ahi.NI() + Log.Describe(ex2));
+							Log.Write(aba.ahi.NI() + Log.Describe(ex));
 						}
 					};
 					shot.Start();
 				}
-				string[] seg = text2.Split(':');
+				string[] seg = request.Split(':');
 				if (seg[0] == aba.ahi.BJ())
 				{
 					Navigate(aba.ahi.Bj());
@@ -950,10 +950,9 @@ public class MainWindow : Window, IComponentConnector
 					{
 						ExtraPage.OpenSub(seg[1]);
 					}
-					double snap = result;
 					base.Dispatcher.BeginInvoke((Action)delegate
 					{
-						currentPage?.Scroller?.ScrollToVerticalOffset(snap);
+						currentPage?.Scroller?.ScrollToVerticalOffset(offset);
 					}, DispatcherPriority.Background);
 				}
 			}
@@ -971,10 +970,10 @@ public class MainWindow : Window, IComponentConnector
 		}
 		else
 		{
-			string text3 = App.Prof.Active.FirstOrDefault();
+			string profileExe = App.Prof.Active.FirstOrDefault();
 			string active = App.Sess?.Active;
-			statusDot.Fill = Ui.B((text3 != null || active != null) ? aba.ahi.Bm() : aba.ahi.Bn());
-			statusText.Text = ((active != null) ? (active + aba.ahi.BP()) : ((text3 != null) ? (text3 + aba.ahi.Bo()) : aba.ahi.BO()));
+			statusDot.Fill = Ui.B((profileExe != null || active != null) ? aba.ahi.Bm() : aba.ahi.Bn());
+			statusText.Text = ((active != null) ? (active + aba.ahi.BP()) : ((profileExe != null) ? (profileExe + aba.ahi.Bo()) : aba.ahi.BO()));
 			fpsText.Visibility = Visibility.Collapsed;
 		}
 		StatsSnapshot tickSnap = App.TickSnap;
