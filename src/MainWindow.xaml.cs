@@ -513,14 +513,14 @@ public class MainWindow : Window, IComponentConnector
 			rootGrid.Margin = new Thickness(0.0);
 			return;
 		}
-		int[] array = Native.MaximizedOverhang(new WindowInteropHelper(this).Handle);
-		if (array == null)
+		int[] overhang = Native.MaximizedOverhang(new WindowInteropHelper(this).Handle);
+		if (overhang == null)
 		{
 			rootGrid.Margin = new Thickness(8.0);
 			return;
 		}
 		DpiScale dpi = VisualTreeHelper.GetDpi(this);
-		rootGrid.Margin = new Thickness((double)array[0] / dpi.DpiScaleX, (double)array[1] / dpi.DpiScaleY, (double)array[2] / dpi.DpiScaleX, (double)array[3] / dpi.DpiScaleY);
+		rootGrid.Margin = new Thickness(overhang[0] / dpi.DpiScaleX, overhang[1] / dpi.DpiScaleY, overhang[2] / dpi.DpiScaleX, overhang[3] / dpi.DpiScaleY);
 	}
 
 	private void BuildNav()
