@@ -458,12 +458,11 @@ public class MainWindow : Window, IComponentConnector
 
 	public void RefreshSideProfile()
 	{
-		string text = DiscordAuth.DisplayName();
-		profileNameText.Text = text;
+		string name = DiscordAuth.DisplayName();
+		profileNameText.Text = name;
 		DateTime? expiresAtLocal = Rendara.Licensing.License.ExpiresAtLocal;
 		licenseText.Text = ((!Rendara.Licensing.License.IsLifetime) ? ((!expiresAtLocal.HasValue) ? aba.ahi.aL() : (Rendara.Licensing.License.TimeLeftText ?? (aba.ahi.al() + expiresAtLocal.Value.ToString(aba.ahi.aM())))) : aba.ahi.am());
-		string text2 = ((text.Length > 0) ? text.Substring(0, 1).ToUpperInvariant() : aba.ahi.aN());
-		avatarInitial.Text = text2;
+		avatarInitial.Text = ((name.Length > 0) ? name.Substring(0, 1).ToUpperInvariant() : aba.ahi.aN());
 		if (DiscordAuth.LoadCachedAvatar(App.Set.App.DiscordAvatarCache) is { } source)
 		{
 			avatarBorder.Background = new ImageBrush(source)
@@ -580,13 +579,12 @@ public class MainWindow : Window, IComponentConnector
 				Content = NavLabel(p),
 				ToolTip = p.Title
 			};
-			RadioButton radio2 = radioButton;
-			radio2.Checked += delegate
+			radioButton.Checked += delegate
 			{
 				Navigate(key);
 			};
-			navPanel.Children.Add(radio2);
-			navButtons[key] = radio2;
+			navPanel.Children.Add(radioButton);
+			navButtons[key] = radioButton;
 		}
 	}
 
@@ -789,19 +787,18 @@ public class MainWindow : Window, IComponentConnector
 			}));
 			num++;
 		}
-		foreach (string[] item2 in quickLinks.Where((string[] e) => e[0].IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Take(6))
+		foreach (string[] link in quickLinks.Where((string[] e) => e[0].IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Take(6))
 		{
-			string[] it = item2;
-			searchResults.Children.Add(SearchResult(it[0], aba.ahi.aY(), aba.ahi.ay(), delegate
+			searchResults.Children.Add(SearchResult(link[0], aba.ahi.aY(), aba.ahi.ay(), delegate
 			{
-				if (it[2] != null)
+				if (link[2] != null)
 				{
 					Navigate(aba.ahi.BM());
-					ExtraPage.OpenSub(it[2]);
+					ExtraPage.OpenSub(link[2]);
 				}
 				else
 				{
-					Navigate(it[1]);
+					Navigate(link[1]);
 				}
 			}));
 			num++;
@@ -1584,13 +1581,11 @@ public class MainWindow : Window, IComponentConnector
 		if (App.Animations)
 		{
 			rootGrid.Opacity = 0.0;
-			Grid grid = rootGrid;
-			DependencyProperty opacityProperty = UIElement.OpacityProperty;
 			EasingFunctionBase easingFunction = new CubicEase
 			{
 				EasingMode = EasingMode.EaseOut
 			};
-			grid.BeginAnimation(opacityProperty, new DoubleAnimation(1.0, TimeSpan.FromMilliseconds(320.0))
+			rootGrid.BeginAnimation(UIElement.OpacityProperty, new DoubleAnimation(1.0, TimeSpan.FromMilliseconds(320.0))
 			{
 				EasingFunction = easingFunction
 			});
