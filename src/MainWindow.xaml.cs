@@ -540,13 +540,13 @@ public class MainWindow : Window, IComponentConnector
 		};
 		navPanel.Children.Add(radio);
 		navButtons[aba.ahi.aT()] = radio;
-		foreach (KPage p in pages)
+		foreach (KPage page in pages)
 		{
-			if (sectionTitles.TryGetValue(p.Key, out var value))
+			if (sectionTitles.TryGetValue(page.Key, out var title))
 			{
 				TextBlock textBlock = new TextBlock
 				{
-					Text = value,
+					Text = title,
 					FontSize = 10.0,
 					FontWeight = FontWeights.SemiBold,
 					Foreground = Ui.B(aba.ahi.at()),
@@ -571,13 +571,13 @@ public class MainWindow : Window, IComponentConnector
 				navPanel.Children.Add(grid);
 				sectionHeaders.Add(Tuple.Create(textBlock, border));
 			}
-			string key = p.Key;
+			string key = page.Key;
 			RadioButton radioButton = new RadioButton
 			{
 				Style = Ui.St(aba.ahi.ar()),
-				Tag = p.Icon,
-				Content = NavLabel(p),
-				ToolTip = p.Title
+				Tag = page.Icon,
+				Content = NavLabel(page),
+				ToolTip = page.Title
 			};
 			radioButton.Checked += delegate
 			{
@@ -675,11 +675,11 @@ public class MainWindow : Window, IComponentConnector
 			StackPanel root = kPage.Root;
 			SizeChangedEventHandler handler = delegate
 			{
-				double num = scroller.ActualHeight - 8.0 - root.ActualHeight;
-				double num2 = ((num >= 0.0) ? Math.Min(40.0, Math.Floor(num)) : 40.0);
-				if (root.Margin.Bottom != num2)
+				double space = scroller.ActualHeight - 8.0 - root.ActualHeight;
+				double bottom = ((space >= 0.0) ? Math.Min(40.0, Math.Floor(space)) : 40.0);
+				if (root.Margin.Bottom != bottom)
 				{
-					root.Margin = new Thickness(32.0, 8.0, 32.0, num2);
+					root.Margin = new Thickness(32.0, 8.0, 32.0, bottom);
 				}
 			};
 			scroller.SizeChanged += handler;
@@ -702,9 +702,9 @@ public class MainWindow : Window, IComponentConnector
 		{
 			kPage.OnShow();
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			Log.Write(aba.ahi.aw() + key + aba.ahi.av() + ex2);
+			Log.Write(aba.ahi.aw() + key + aba.ahi.av() + ex);
 		}
 		if (highlight != null)
 		{
@@ -776,7 +776,7 @@ public class MainWindow : Window, IComponentConnector
 			searchPopup.IsOpen = false;
 			return;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (Tweak item in App.Tweaks.Where((Tweak t) => t.Name.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0 || t.Desc.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Take(8))
 		{
 			string page = PageForCat(item.Cat);
@@ -785,7 +785,7 @@ public class MainWindow : Window, IComponentConnector
 			{
 				Navigate(page, tid);
 			}));
-			num++;
+			count++;
 		}
 		foreach (string[] link in quickLinks.Where((string[] e) => e[0].IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Take(6))
 		{
@@ -801,9 +801,9 @@ public class MainWindow : Window, IComponentConnector
 					Navigate(link[1]);
 				}
 			}));
-			num++;
+			count++;
 		}
-		if (num == 0)
+		if (count == 0)
 		{
 			searchResults.Children.Add(Ui.M(Ui.Muted(aba.ahi.aZ() + q + aba.ahi.az(), 12.5), 10.0, 8.0, 10.0, 8.0));
 		}
@@ -1138,10 +1138,10 @@ public class MainWindow : Window, IComponentConnector
 
 	private void ApplyLogFilter()
 	{
-		bool flag = logIssuesRadio.IsChecked.GetValueOrDefault();
+		bool issuesOnly = logIssuesRadio.IsChecked.GetValueOrDefault();
 		foreach (LogEntry entry in logEntries)
 		{
-			entry.Row.Visibility = ((flag && !IsIssue(entry.Level)) ? Visibility.Collapsed : Visibility.Visible);
+			entry.Row.Visibility = ((issuesOnly && !IsIssue(entry.Level)) ? Visibility.Collapsed : Visibility.Visible);
 		}
 		logScroller.ScrollToEnd();
 	}
