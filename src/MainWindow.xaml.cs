@@ -1377,186 +1377,186 @@ public class MainWindow : Window, IComponentConnector
 	[DebuggerNonUserCode]
 	[GeneratedCode("PresentationBuildTasks", "8.0.34.0")]
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	void IComponentConnector.Connect(int n, object o)
+	void IComponentConnector.Connect(int connectionId, object target)
 	{
-		switch (n)
+		switch (connectionId)
 		{
 		case 1:
-			rootGrid = (Grid)o;
+			rootGrid = (Grid)target;
 			break;
 		case 2:
-			sidebarColumn = (ColumnDefinition)o;
+			sidebarColumn = (ColumnDefinition)target;
 			break;
 		case 3:
-			logoImage = (Image)o;
+			logoImage = (Image)target;
 			break;
 		case 4:
-			brandPanel = (StackPanel)o;
+			brandPanel = (StackPanel)target;
 			break;
 		case 5:
-			appTitleText = (TextBlock)o;
+			appTitleText = (TextBlock)target;
 			break;
 		case 6:
-			profileCard = (Border)o;
+			profileCard = (Border)target;
 			break;
 		case 7:
-			avatarBorder = (Border)o;
+			avatarBorder = (Border)target;
 			break;
 		case 8:
-			avatarInitial = (TextBlock)o;
+			avatarInitial = (TextBlock)target;
 			break;
 		case 9:
-			profileInfoPanel = (StackPanel)o;
+			profileInfoPanel = (StackPanel)target;
 			break;
 		case 10:
-			profileNameText = (TextBlock)o;
+			profileNameText = (TextBlock)target;
 			break;
 		case 11:
-			licenseText = (TextBlock)o;
+			licenseText = (TextBlock)target;
 			break;
 		case 12:
-			statusCard = (Border)o;
+			statusCard = (Border)target;
 			break;
 		case 13:
-			statusDot = (Ellipse)o;
+			statusDot = (Ellipse)target;
 			break;
 		case 14:
-			statusText = (TextBlock)o;
+			statusText = (TextBlock)target;
 			break;
 		case 15:
-			cpuTrack = (Grid)o;
+			cpuTrack = (Grid)target;
 			break;
 		case 16:
-			cpuBar = (Border)o;
+			cpuBar = (Border)target;
 			break;
 		case 17:
-			cpuText = (TextBlock)o;
+			cpuText = (TextBlock)target;
 			break;
 		case 18:
-			gpuTrack = (Grid)o;
+			gpuTrack = (Grid)target;
 			break;
 		case 19:
-			gpuBar = (Border)o;
+			gpuBar = (Border)target;
 			break;
 		case 20:
-			gpuText = (TextBlock)o;
+			gpuText = (TextBlock)target;
 			break;
 		case 21:
-			ramTrack = (Grid)o;
+			ramTrack = (Grid)target;
 			break;
 		case 22:
-			ramBar = (Border)o;
+			ramBar = (Border)target;
 			break;
 		case 23:
-			ramText = (TextBlock)o;
+			ramText = (TextBlock)target;
 			break;
 		case 24:
-			fpsText = (TextBlock)o;
+			fpsText = (TextBlock)target;
 			break;
 		case 25:
-			navHighlight = (Border)o;
+			navHighlight = (Border)target;
 			break;
 		case 26:
-			navHighlightTransform = (TranslateTransform)o;
+			navHighlightTransform = (TranslateTransform)target;
 			break;
 		case 27:
-			navIndicator = (Border)o;
+			navIndicator = (Border)target;
 			break;
 		case 28:
-			navIndicatorTransform = (TranslateTransform)o;
+			navIndicatorTransform = (TranslateTransform)target;
 			break;
 		case 29:
-			navPanel = (StackPanel)o;
+			navPanel = (StackPanel)target;
 			break;
 		case 30:
-			searchBox = (TextBox)o;
+			searchBox = (TextBox)target;
 			break;
 		case 31:
-			searchPopup = (Popup)o;
+			searchPopup = (Popup)target;
 			break;
 		case 32:
-			searchResults = (StackPanel)o;
+			searchResults = (StackPanel)target;
 			break;
 		case 33:
-			taskBadge = (Border)o;
+			taskBadge = (Border)target;
 			break;
 		case 34:
-			taskPulse = (Ellipse)o;
+			taskPulse = (Ellipse)target;
 			break;
 		case 35:
-			taskText = (TextBlock)o;
+			taskText = (TextBlock)target;
 			break;
 		case 36:
-			minimizeButton = (Button)o;
+			minimizeButton = (Button)target;
 			break;
 		case 37:
-			maximizeButton = (Button)o;
+			maximizeButton = (Button)target;
 			break;
 		case 38:
-			closeButton = (Button)o;
+			closeButton = (Button)target;
 			break;
 		case 39:
-			restartBanner = (Border)o;
+			restartBanner = (Border)target;
 			break;
 		case 40:
-			restartButton = (Button)o;
+			restartButton = (Button)target;
 			break;
 		case 41:
-			pageHost = (Grid)o;
+			pageHost = (Grid)target;
 			break;
 		case 42:
-			logPanel = (Border)o;
+			logPanel = (Border)target;
 			break;
 		case 43:
-			logAllRadio = (RadioButton)o;
+			logAllRadio = (RadioButton)target;
 			break;
 		case 44:
-			logIssuesRadio = (RadioButton)o;
+			logIssuesRadio = (RadioButton)target;
 			break;
 		case 45:
-			logSummaryText = (TextBlock)o;
+			logSummaryText = (TextBlock)target;
 			break;
 		case 46:
-			copyLogButton = (Button)o;
+			copyLogButton = (Button)target;
 			break;
 		case 47:
-			openLogFileButton = (Button)o;
+			openLogFileButton = (Button)target;
 			break;
 		case 48:
-			clearLogButton = (Button)o;
+			clearLogButton = (Button)target;
 			break;
 		case 49:
-			closeLogButton = (Button)o;
+			closeLogButton = (Button)target;
 			break;
 		case 50:
-			logScroller = (ScrollViewer)o;
+			logScroller = (ScrollViewer)target;
 			break;
 		case 51:
-			logList = (StackPanel)o;
+			logList = (StackPanel)target;
 			break;
 		case 52:
-			activityDot = (Ellipse)o;
+			activityDot = (Ellipse)target;
 			break;
 		case 53:
-			activityText = (TextBlock)o;
+			activityText = (TextBlock)target;
 			break;
 		case 54:
-			activityProgress = (ProgressBar)o;
+			activityProgress = (ProgressBar)target;
 			break;
 		case 55:
-			logToggleButton = (Button)o;
+			logToggleButton = (Button)target;
 			break;
 		case 56:
-			toast = (Border)o;
+			toast = (Border)target;
 			break;
 		case 57:
-			toastTransform = (TranslateTransform)o;
+			toastTransform = (TranslateTransform)target;
 			break;
 		case 58:
-			toastText = (TextBlock)o;
+			toastText = (TextBlock)target;
 			break;
 		case 59:
-			toastActionButton = (Button)o;
+			toastActionButton = (Button)target;
 			break;
 		default:
 			contentLoaded = true;
