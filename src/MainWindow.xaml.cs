@@ -1093,22 +1093,22 @@ public class MainWindow : Window, IComponentConnector
 			color = aba.ahi.BW();
 		}
 		string text = entry.Text.TrimStart('✓', '✗', '↺', '▶', ' ');
-		TextBlock textBlock = Ui.Text(entry.Time.ToString(aba.ahi.Bw()), 11.5, aba.ahi.BX(), false, false);
-		textBlock.FontFamily = Ui.Res<FontFamily>(aba.ahi.Bx());
-		textBlock.Width = 70.0;
-		textBlock.VerticalAlignment = VerticalAlignment.Top;
-		textBlock.Margin = new Thickness(0.0, 1.0, 0.0, 0.0);
-		TextBlock textBlock2 = Ui.Glyph(glyph, 11.5, color);
-		textBlock2.Width = 22.0;
-		textBlock2.VerticalAlignment = VerticalAlignment.Top;
-		textBlock2.Margin = new Thickness(0.0, 3.0, 0.0, 0.0);
-		TextBlock textBlock3 = Ui.Text(text, 12.5, (entry.Level == aba.ahi.Bs()) ? aba.ahi.Bz() : ((entry.Level == aba.ahi.BY()) ? aba.ahi.BZ() : aba.ahi.By()), entry.Level == aba.ahi.Bs(), true);
+		TextBlock timeText = Ui.Text(entry.Time.ToString(aba.ahi.Bw()), 11.5, aba.ahi.BX(), false, false);
+		timeText.FontFamily = Ui.Res<FontFamily>(aba.ahi.Bx());
+		timeText.Width = 70.0;
+		timeText.VerticalAlignment = VerticalAlignment.Top;
+		timeText.Margin = new Thickness(0.0, 1.0, 0.0, 0.0);
+		TextBlock iconText = Ui.Glyph(glyph, 11.5, color);
+		iconText.Width = 22.0;
+		iconText.VerticalAlignment = VerticalAlignment.Top;
+		iconText.Margin = new Thickness(0.0, 3.0, 0.0, 0.0);
+		TextBlock messageText = Ui.Text(text, 12.5, (entry.Level == aba.ahi.Bs()) ? aba.ahi.Bz() : ((entry.Level == aba.ahi.BY()) ? aba.ahi.BZ() : aba.ahi.By()), entry.Level == aba.ahi.Bs(), true);
 		Grid grid = Ui.Cols(aba.ahi.BF(), aba.ahi.BF(), aba.ahi.Bf());
-		grid.Children.Add(textBlock);
-		Grid.SetColumn(textBlock2, 1);
-		grid.Children.Add(textBlock2);
-		Grid.SetColumn(textBlock3, 2);
-		grid.Children.Add(textBlock3);
+		grid.Children.Add(timeText);
+		Grid.SetColumn(iconText, 1);
+		grid.Children.Add(iconText);
+		Grid.SetColumn(messageText, 2);
+		grid.Children.Add(messageText);
 		Border row = new Border
 		{
 			Child = grid,
