@@ -6,7 +6,7 @@ using static Rendara.Ui;
 namespace Rendara.Pages;
 public static class TweakUi
 {
-    static Dictionary<string, string> OV = new()
+    static Dictionary<string, string> IconOverrides = new()
     {
         { aba.ahi.Eo(), aba.ahi.Ed() },
         { aba.ahi.EP(), aba.ahi.Ep() },
@@ -68,7 +68,7 @@ public static class TweakUi
         { aba.ahi.Fl(), aba.ahi.EG() },
         { aba.ahi.FM(), aba.ahi.Eq() }
     };
-    public static string IconFor(Tweak t) => OV.TryGetValue(t.Id, out var v) ? v : Icon(t.Cat);
+    public static string IconFor(Tweak t) => IconOverrides.TryGetValue(t.Id, out var v) ? v : Icon(t.Cat);
     public static string Icon(string cat) => cat switch
     {
         string c when c == aba.ahi.EC() => aba.ahi.Ed(),
@@ -81,14 +81,14 @@ public static class TweakUi
         string c when c == aba.ahi.Ec() => aba.ahi.EH(),
         _ => aba.ahi.ax()
     };
-    static bool BF;
+    static bool Hooked;
 
     public static string Filter = aba.ahi.EO();
 
-    static readonly List<R> Rows = [];
-    static readonly List<(Panel panel, string cat, string page)> MPanels = [];
+    static readonly List<TweakRow> Rows = [];
+    static readonly List<(Panel panel, string cat, string page)> Panels = [];
 
-    sealed record R(Tweak T, CheckBox Onoff, Button Exb, Border Sb, Border Rb, Panel Parent, Border Row);
+    sealed record TweakRow(Tweak Tweak, CheckBox Onoff, Button ExcludeButton, Border StatusBadge, Border RebootBadge, Panel Parent, Border Row);
 
     static bool Matches(Tweak t)
     {
@@ -101,22 +101,22 @@ public static class TweakUi
         return true;
     }
 
-    static async void SetT(Tweak t, bool v) => await App.SetTweaks([t.Id], v, null);
+    static async void SetTweak(Tweak t, bool v) => await App.SetTweaks([t.Id], v, null);
 
     public static void Build(Panel panel, string cat, string page)
     {
-        if (!BF) { BF = true;
+        if (!Hooked) { Hooked = true;
             App.StatesChanged += () => Application.Current.Dispatcher.BeginInvoke(new Action(Update));
-            App.CatalogLoaded += () => Application.Current.Dispatcher.BeginInvoke(new Action(() => { foreach (var m in MPanels.ToList()) BuildRows(m.panel, m.cat, m.page); }));
+            App.CatalogLoaded += () => Application.Current.Dispatcher.BeginInvoke(new Action(() => { foreach (var m in Panels.ToList()) BuildRows(m.panel, m.cat, m.page); }));
         }
-        MPanels.Add((panel, cat, page));
+        Panels.Add((panel, cat, page));
         BuildRows(panel, cat, page);
     }
 
     static void BuildRows(Panel panel, string cat, string page)
     {
         panel.Children.Clear();
-        Rows.RemoveAll(n => n.Parent == panel);
+        Rows.RemoveAll(r => r.Parent == panel);
         var items = App.Tweaks.Where(t => t.Cat == cat).OrderBy(t => !t.Show).ToList();
         if (items.Count == 0 && App.Tweaks.Count == 0) { panel.Children.Add(Skeleton(4)); return; }
 
@@ -124,35 +124,35 @@ public static class TweakUi
         {
             var badges = new List<UIElement>();
             if (t.Rec) badges.Add(Badge(aba.ahi.Eh(), aba.ahi.Cn())); else if (t.Level == aba.ahi.C()) badges.Add(Badge(aba.ahi.C(), aba.ahi.CO()));
-            Border rb = null;
-            if (t.Reboot) { rb = Badge(aba.ahi.EI(), aba.ahi.aP()); rb.ToolTip = aba.ahi.Ei(); badges.Add(rb); }
-            var sb = Badge(aba.ahi.EJ(), aba.ahi.Ej());
-            badges.Add(sb);
+            Border rebootBadge = null;
+            if (t.Reboot) { rebootBadge = Badge(aba.ahi.EI(), aba.ahi.aP()); rebootBadge.ToolTip = aba.ahi.Ei(); badges.Add(rebootBadge); }
+            var statusBadge = Badge(aba.ahi.EJ(), aba.ahi.Ej());
+            badges.Add(statusBadge);
 
-            var onoff = Toggle(t.Active, v => SetT(t, v));
+            var onoff = Toggle(t.Active, v => SetTweak(t, v));
             onoff.IsEnabled = App.StatesLoaded && t.Show;
             var desc = t.Show ? t.Desc : t.Desc + aba.ahi.EK() + t.Why;
-            Button exb = null; UIElement ctl = onoff;
+            Button excludeButton = null; UIElement ctl = onoff;
             if (t.Show)
             {
-                exb = new Button { Style = St(aba.ahi.dJ()), Content = aba.ahi.Ek(), Width = 30, Height = 30, FontSize = 12,
+                excludeButton = new Button { Style = St(aba.ahi.dJ()), Content = aba.ahi.Ek(), Width = 30, Height = 30, FontSize = 12,
                     Margin = new Thickness(0, 0, 12, 0), VerticalAlignment = VerticalAlignment.Center };
-                exb.Click += (_, _) => App.SetExcluded(t.Id, !t.Excluded);
-                ctl = HStack(exb, onoff);
+                excludeButton.Click += (_, _) => App.SetExcluded(t.Id, !t.Excluded);
+                ctl = HStack(excludeButton, onoff);
             }
             var row = Row(IconFor(t), t.Name, desc, ctl, badges.ToArray());
             if (!t.Show) row.Opacity = 0.55;
             AddRow(panel, row);
             // search opens the page PageForCat names (a GPU row is built on two pages): only that page's row is flashed
             if (page == MainWindow.PageForCat(t.Cat)) App.Win.Register(t.Id, page, row);
-            Rows.Add(new R(t, onoff, exb, sb, rb, panel, row));
+            Rows.Add(new TweakRow(t, onoff, excludeButton, statusBadge, rebootBadge, panel, row));
         }
         Update();
     }
 
-    static void Move(Border r2, UIElement panel)
+    static void Move(Border row, UIElement panel)
     {
-        var tb = Find(r2.Child);
+        var tb = Find(row.Child);
         if (tb?.Parent is not Panel p) return;
         p.Children.Insert(p.Children.IndexOf(tb) + 1, panel);
     }
@@ -167,12 +167,12 @@ public static class TweakUi
 
     public static void Update()
     {
-        foreach (var n in Rows)
+        foreach (var r in Rows)
         {
-            var t = App.Tweaks.FirstOrDefault(x => x.Id == n.T.Id) ?? n.T;
-            n.Onoff.IsChecked = t.Active;
-            n.Onoff.IsEnabled = App.StatesLoaded && !t.Busy && t.Show;
-            if (n.Exb != null) { bool ex = t.Excluded; n.Exb.Opacity = ex ? 1.0 : 0.3; n.Exb.Foreground = B(ex ? aba.ahi.Cq() : aba.ahi.EL()); n.Exb.ToolTip = ex ? aba.ahi.EM() : aba.ahi.El(); }
+            var t = App.Tweaks.FirstOrDefault(x => x.Id == r.Tweak.Id) ?? r.Tweak;
+            r.Onoff.IsChecked = t.Active;
+            r.Onoff.IsEnabled = App.StatesLoaded && !t.Busy && t.Show;
+            if (r.ExcludeButton != null) { bool excluded = t.Excluded; r.ExcludeButton.Opacity = excluded ? 1.0 : 0.3; r.ExcludeButton.Foreground = B(excluded ? aba.ahi.Cq() : aba.ahi.EL()); r.ExcludeButton.ToolTip = excluded ? aba.ahi.EM() : aba.ahi.El(); }
             string label, color;
             if (!t.Show) { label = aba.ahi.Em(); color = aba.ahi.Ej(); }
             else if (t.Busy) { label = aba.ahi.EN(); color = aba.ahi.BY(); }
@@ -181,13 +181,13 @@ public static class TweakUi
             else if (t.Active) { label = aba.ahi.dz(); color = aba.ahi.Co(); }
             else if (t.Excluded) { label = aba.ahi.EB(); color = aba.ahi.CO(); }
             else { label = aba.ahi.En(); color = aba.ahi.Ej(); }
-            Ui.SetBadge(n.Sb, label, color);
-            n.Sb.ToolTip = t.Failed && !string.IsNullOrEmpty(t.Error) ? t.Error : null;
-            if (n.Rb != null) n.Rb.Visibility = label == aba.ahi.Eb() ? Visibility.Collapsed : Visibility.Visible;
-            if (n.Row != null) n.Row.Visibility = Matches(t) ? Visibility.Visible : Visibility.Collapsed;
+            Ui.SetBadge(r.StatusBadge, label, color);
+            r.StatusBadge.ToolTip = t.Failed && !string.IsNullOrEmpty(t.Error) ? t.Error : null;
+            if (r.RebootBadge != null) r.RebootBadge.Visibility = label == aba.ahi.Eb() ? Visibility.Collapsed : Visibility.Visible;
+            if (r.Row != null) r.Row.Visibility = Matches(t) ? Visibility.Visible : Visibility.Collapsed;
         }
         var groups = new HashSet<Border>();
-        foreach (var n in Rows) if (n.Row?.Parent is StackPanel { Parent: Border b }) groups.Add(b);
+        foreach (var r in Rows) if (r.Row?.Parent is StackPanel { Parent: Border b }) groups.Add(b);
         foreach (var b in groups) Ui.FixGroup(b);
     }
 }
