@@ -73,11 +73,11 @@ public partial class App : Application
     {
         get
         {
-            var dep = Tweaks.Where(i => i.Show && !i.Excluded).ToList();
-            double total = dep.Sum(Weight);
+            var counted = Tweaks.Where(i => i.Show && !i.Excluded).ToList();
+            double total = counted.Sum(Weight);
             if (total <= 0) return 100;
-            int pct = (int)Math.Floor(dep.Where(i => i.Active).Sum(Weight) * 100 / total);
-            return pct == 100 && dep.Any(i => !i.Active) ? 99 : pct;
+            int pct = (int)Math.Floor(counted.Where(i => i.Active).Sum(Weight) * 100 / total);
+            return pct == 100 && counted.Any(i => !i.Active) ? 99 : pct;
         }
     }
 
@@ -102,9 +102,9 @@ public partial class App : Application
     {
         Set.App.Excluded.RemoveAll(i => i == id);
         Set.App.Included.RemoveAll(i => i == id);
-        bool diff = Tweaks.FirstOrDefault(i => i.Id == id)?.NoFull == true;
-        if (excluded && !diff) Set.App.Excluded.Add(id);
-        else if (!excluded && diff) Set.App.Included.Add(id);
+        bool excludedByDefault = Tweaks.FirstOrDefault(i => i.Id == id)?.NoFull == true;
+        if (excluded && !excludedByDefault) Set.App.Excluded.Add(id);
+        else if (!excluded && excludedByDefault) Set.App.Included.Add(id);
         Set.Save();
         StatesChanged?.Invoke();
     }
@@ -192,12 +192,12 @@ public partial class App : Application
             if (System.IO.File.Exists(Log.Path) && new System.IO.FileInfo(Log.Path).Length > 2 * 1048576)
                 System.IO.File.Delete(Log.Path);
             // a log left in the app folder is removed too
-            string fld = System.IO.Path.Combine(ExeDir, "Rendara.log");
-            if (System.IO.File.Exists(fld)) System.IO.File.Delete(fld);
+            string oldLog = System.IO.Path.Combine(ExeDir, "Rendara.log");
+            if (System.IO.File.Exists(oldLog)) System.IO.File.Delete(oldLog);
         }
         catch { }
         Log.Write("Rendara starting");
-        foreach (var acl_item in acl) Log.Write("Data folder ACL: " + acl_item);
+        foreach (var entry in acl) Log.Write("Data folder ACL: " + entry);
 
         DispatcherUnhandledException += (s, e) =>
         {
@@ -306,7 +306,7 @@ public partial class App : Application
         return false;
     }
 
-    private void OnRevoked(string r)
+    private void OnRevoked(string reason)
     {
         Dispatcher.BeginInvoke(new Action(() =>
         {
@@ -314,7 +314,7 @@ public partial class App : Application
             // clickable.
             try
             {
-                foreach (Window i in Windows) { i.IsEnabled = false; i.Hide(); }
+                foreach (Window w in Windows) { w.IsEnabled = false; w.Hide(); }
             }
             catch (Exception ex) { Log.Write("Revocation lockdown: " + Log.Describe(ex)); }
             // if the dialog is not closed within a minute, the process ends anyway
@@ -326,7 +326,7 @@ public partial class App : Application
                 Log.Write("Revocation: forced exit after timeout");
                 Native.ExitProcessNow(0);
             }, null, 60000, System.Threading.Timeout.Infinite);
-            try { MessageBox.Show((string.IsNullOrEmpty(r) ? "This license is no longer valid." : r) + " The program will now close.", "Rendara"); } catch { }
+            try { MessageBox.Show((string.IsNullOrEmpty(reason) ? "This license is no longer valid." : reason) + " The program will now close.", "Rendara"); } catch { }
             GC.KeepAlive(guard);
             Shutdown();
         }));
