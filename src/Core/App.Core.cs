@@ -45,18 +45,18 @@ public sealed class SessionTracker
 
     public void SetGames(IEnumerable<KeyValuePair<string, string>> list)   // (name, exe) pairs
     {
-        var m = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        var games = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         foreach (var kv in list)
         {
-            var nm = System.IO.Path.GetFileNameWithoutExtension(kv.Value ?? "");   // normalized exe, no .exe
-            if (nm.Length == 0 || FpsMonitor.Ignore.Contains(nm)
-                || nm.IndexOf("steam", StringComparison.OrdinalIgnoreCase) >= 0        // launchers and platform
-                || nm.IndexOf("epicgames", StringComparison.OrdinalIgnoreCase) >= 0
-                || nm.IndexOf("gameoverlay", StringComparison.OrdinalIgnoreCase) >= 0
-                || nm.IndexOf("eos", StringComparison.OrdinalIgnoreCase) >= 0) continue;
-            m[nm] = kv.Key;
+            var exe = System.IO.Path.GetFileNameWithoutExtension(kv.Value ?? "");   // normalized exe, no .exe
+            if (exe.Length == 0 || FpsMonitor.Ignore.Contains(exe)
+                || exe.IndexOf("steam", StringComparison.OrdinalIgnoreCase) >= 0        // launchers and platform
+                || exe.IndexOf("epicgames", StringComparison.OrdinalIgnoreCase) >= 0
+                || exe.IndexOf("gameoverlay", StringComparison.OrdinalIgnoreCase) >= 0
+                || exe.IndexOf("eos", StringComparison.OrdinalIgnoreCase) >= 0) continue;
+            games[exe] = kv.Key;
         }
-        _games = m;
+        _games = games;
     }
 
     public async void RefreshGames()
@@ -159,7 +159,7 @@ public sealed class SessionTracker
 // Smart alerts: crossing a threshold N seconds in a row → one toast, rate-limited per alert.
 public sealed class Alerts
 {
-    private int _cpu, _gpu, _ram;
+    private int _cpuTicks, _gpuTicks, _ramTicks;
     private readonly Dictionary<string, DateTime> _last = new();
     public event Action<string>? Raised;
 
@@ -172,12 +172,12 @@ public sealed class Alerts
     {
         var a = App.Set?.App;
         if (a == null || !a.AlertsOn || s == null) return;
-        _cpu = (!double.IsNaN(s.CpuTemp) && s.CpuTemp >= a.AlertCpuTemp) ? _cpu + 1 : 0;
-        _gpu = (s.GpuTemp >= a.AlertGpuTemp) ? _gpu + 1 : 0;
-        _ram = (s.RamPct >= a.AlertRam) ? _ram + 1 : 0;
-        if (_cpu == 10) Raise(self_strings.Instance().Str4249(), self_strings.Instance().Str4250() + Math.Round(s.CpuTemp) + self_strings.Instance().Str4251() + a.AlertCpuTemp + self_strings.Instance().Str4252(), 10);
-        if (_gpu == 10) Raise(self_strings.Instance().Str4253(), self_strings.Instance().Str4254() + s.GpuTemp + self_strings.Instance().Str4255() + a.AlertGpuTemp + self_strings.Instance().Str4256(), 10);
-        if (_ram == 10) Raise(self_strings.Instance().Str4257(), self_strings.Instance().Str4258() + Math.Round(s.RamPct) + self_strings.Instance().Str4259(), 10);
+        _cpuTicks = (!double.IsNaN(s.CpuTemp) && s.CpuTemp >= a.AlertCpuTemp) ? _cpuTicks + 1 : 0;
+        _gpuTicks = (s.GpuTemp >= a.AlertGpuTemp) ? _gpuTicks + 1 : 0;
+        _ramTicks = (s.RamPct >= a.AlertRam) ? _ramTicks + 1 : 0;
+        if (_cpuTicks == 10) Raise(self_strings.Instance().Str4249(), self_strings.Instance().Str4250() + Math.Round(s.CpuTemp) + self_strings.Instance().Str4251() + a.AlertCpuTemp + self_strings.Instance().Str4252(), 10);
+        if (_gpuTicks == 10) Raise(self_strings.Instance().Str4253(), self_strings.Instance().Str4254() + s.GpuTemp + self_strings.Instance().Str4255() + a.AlertGpuTemp + self_strings.Instance().Str4256(), 10);
+        if (_ramTicks == 10) Raise(self_strings.Instance().Str4257(), self_strings.Instance().Str4258() + Math.Round(s.RamPct) + self_strings.Instance().Str4259(), 10);
         if (s.TopHandleCount > 200_000 && !string.IsNullOrEmpty(s.TopHandleName))
             Raise(self_strings.Instance().Str4260() + s.TopHandleName,
                   s.TopHandleName + self_strings.Instance().Str4261() + s.TopHandleCount.ToString(self_strings.Instance().Str4262()) + self_strings.Instance().Str4263(), 30);
