@@ -20,7 +20,7 @@ public sealed class GridLengthAnimation : AnimationTimeline
 
     public override object GetCurrentValue(object defaultOriginValue, object defaultDestinationValue, AnimationClock animationClock)
     {
-        double p = 1 - Math.Pow(1 - (animationClock.CurrentProgress ?? 0), 3);
-        return new GridLength(From.Value + (To.Value - From.Value) * p, To.GridUnitType);
+        double eased = 1 - Math.Pow(1 - (animationClock.CurrentProgress ?? 0), 3);
+        return new GridLength(From.Value + (To.Value - From.Value) * eased, To.GridUnitType);
     }
 }
