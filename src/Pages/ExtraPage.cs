@@ -19,7 +19,7 @@ namespace Rendara.Pages;
 /// <summary>One page that lists the settings windows and opens each of them as a sub-view.</summary>
 public sealed class ExtraPage : KPage
 {
-    static ExtraPage? _ava;
+    static ExtraPage? _instance;
     StackPanel _root = null!;
     StackPanel _detail = null!;
     Canvas? _preview;
@@ -27,17 +27,17 @@ public sealed class ExtraPage : KPage
     string _drive = "";
     System.Threading.CancellationTokenSource? _scanCts;
     StackPanel _stor = null!;
-    private TextBlock _storTxt = null!, _storLoc = null!;
+    private TextBlock _storTxt = null!, _storStatus = null!;
     public override string Key => T.BM;
     public override string Title => T.ob;
     public override string Subtitle => T.oC;
     public override string Icon => T.oc;
-    public ExtraPage() => _ava = this;
+    public ExtraPage() => _instance = this;
 
     // Opens one entry directly, or remembers it until the page is built.
     public static void OpenSub(string key)
     {
-        if (_ava != null && _ava.Built) _ava.Sub(key);
+        if (_instance != null && _instance.Built) _instance.Sub(key);
         else _pendingSub = key;
     }
 
@@ -99,7 +99,7 @@ public sealed class ExtraPage : KPage
             case T.bJ: Crosshair(); break;
             case T.bK: Keys(); break;
             case T.lt: Storage(); break;
-            case T.oH: App_(); break;
+            case T.oH: Appearance(); break;
             case T.of: Display(); break;
             case T.bv: Mouse(); break;
             case T.bw: Tools(); break;
@@ -269,14 +269,14 @@ public sealed class ExtraPage : KPage
                      }).ToList());
 
         _storTxt = Ui.Text(T.a, 13, null, true);
-        _storLoc = Ui.Muted(T.a, 12);
+        _storStatus = Ui.Muted(T.a, 12);
         var actions = Ui.Add(Ui.Cols(T.BF, T.Bf, T.BF),
             Ui.M(Ui.Btn(T.PE, T.dJ, () =>
             {
                 var up = Path.GetDirectoryName(_drive.TrimEnd('\\'));
                 if (!string.IsNullOrEmpty(up)) Storage(up);
             }), 0, 0, 10, 0),
-            Ui.At(Ui.VC(Ui.Stack(_storTxt, _storLoc)), 1),
+            Ui.At(Ui.VC(Ui.Stack(_storTxt, _storStatus)), 1),
             Ui.At(Ui.VC(Ui.Btn(T.Pe, T.OZ, () => Actions.OpenUrl(_drive))), 2));
 
         _stor = new StackPanel { Margin = new Thickness(0, 14, 0, 0) };
@@ -291,9 +291,9 @@ public sealed class ExtraPage : KPage
         long total = 0;
         try
         {
-            var enumerateFileSystemInfos = new EnumerationOptions { IgnoreInaccessible = true, RecurseSubdirectories = true, AttributesToSkip = FileAttributes.ReparsePoint };
+            var options = new EnumerationOptions { IgnoreInaccessible = true, RecurseSubdirectories = true, AttributesToSkip = FileAttributes.ReparsePoint };
             var root = new DirectoryInfo(path);
-            foreach (var fi in root.EnumerateFiles(T.Bf, enumerateFileSystemInfos))
+            foreach (var fi in root.EnumerateFiles(T.Bf, options))
             {
                 if (ct.IsCancellationRequested)
                 {
@@ -314,13 +314,13 @@ public sealed class ExtraPage : KPage
         var cts = _scanCts = new CancellationTokenSource();
         _drive = path;
         _storTxt.Text = path;
-        _storLoc.Text = T.Of;
+        _storStatus.Text = T.Of;
 
         _stor.Children.Clear();
         _stor.Children.Add(Ui.Skeleton(6));
         long filesCounted = 0;
         var tick = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(400) };
-        tick.Tick += (_, _) => _storLoc.Text = T.Ze +
+        tick.Tick += (_, _) => _storStatus.Text = T.Ze +
             Interlocked.Read(ref filesCounted).ToString(T.Lg) + T.ZF;
         tick.Start();
 
@@ -331,8 +331,8 @@ public sealed class ExtraPage : KPage
             {
                 var parent = new DirectoryInfo(path);
                 long loose = 0;
-                var enumerateFileSystemInfos = new EnumerationOptions { IgnoreInaccessible = true, AttributesToSkip = FileAttributes.ReparsePoint };
-                foreach (var fi in parent.EnumerateFiles(T.Bf, enumerateFileSystemInfos))
+                var options = new EnumerationOptions { IgnoreInaccessible = true, AttributesToSkip = FileAttributes.ReparsePoint };
+                foreach (var fi in parent.EnumerateFiles(T.Bf, options))
                 {
                     loose += fi.Length;
                     Interlocked.Increment(ref filesCounted);
@@ -343,15 +343,15 @@ public sealed class ExtraPage : KPage
                     bag.Add(Tuple.Create(T.Zf, loose, false));
                 }
 
-                Parallel.ForEach(parent.EnumerateDirectories(T.Bf, enumerateFileSystemInfos), new ParallelOptions { MaxDegreeOfParallelism = 4 },
+                Parallel.ForEach(parent.EnumerateDirectories(T.Bf, options), new ParallelOptions { MaxDegreeOfParallelism = 4 },
                     dir =>
                     {
                         if (!cts.IsCancellationRequested)
                         {
-                            long nf = 0;
-                            long sz = DirSize(dir.FullName, cts.Token, ref nf);
-                            Interlocked.Add(ref filesCounted, nf);
-                            bag.Add(Tuple.Create(dir.FullName, sz, true));
+                            long files = 0;
+                            long size = DirSize(dir.FullName, cts.Token, ref files);
+                            Interlocked.Add(ref filesCounted, files);
+                            bag.Add(Tuple.Create(dir.FullName, size, true));
                         }
                     });
             }
@@ -367,7 +367,7 @@ public sealed class ExtraPage : KPage
 
         _stor.Children.Clear();
         var grand = sizes.Sum(s => s.Item2);
-        _storLoc.Text = Ui.Size(grand) + T.zA + Interlocked.Read(ref filesCounted).ToString(T.Lg) +
+        _storStatus.Text = Ui.Size(grand) + T.zA + Interlocked.Read(ref filesCounted).ToString(T.Lg) +
                         T.za;
         if (sizes.Count == 0)
         {
@@ -391,13 +391,13 @@ public sealed class ExtraPage : KPage
                     HorizontalAlignment = HorizontalAlignment.Left,
                     Width = Math.Max(2, 160.0 * e.Item2 / max)
                 });
-                var num = Ui.Text(Ui.Size(e.Item2), 13, null, true);
-                num.MinWidth = 76;
-                num.TextAlignment = TextAlignment.Right;
+                var sizeText = Ui.Text(Ui.Size(e.Item2), 13, null, true);
+                sizeText.MinWidth = 76;
+                sizeText.TextAlignment = TextAlignment.Right;
 
                 var row = Ui.Row(folder ? T.SK : T.Fh, name,
                     grand > 0 ? System.Math.Round(e.Item2 * 100.0 / grand) + T.zc : T.a,
-                    Ui.HStack(bar, Ui.VC(num)));
+                    Ui.HStack(bar, Ui.VC(sizeText)));
                 if (folder)
                 {
                     row.Cursor = Cursors.Hand;
@@ -415,7 +415,7 @@ public sealed class ExtraPage : KPage
     }
 
     // Background image, card opacity and accent colour.
-    void App_()
+    void Appearance()
     {
         var look = App.Set.App;
         _detail.Children.Add(Ui.H1(T.oG));
@@ -584,12 +584,12 @@ public sealed class ExtraPage : KPage
         _detail.Children.Add(holder);
         holder.Children.Add(Ui.Muted(T.ZQ, 12.5));
 
-        int q = 0, tk = 0;
+        int purge = 0, trim = 0;
         try
         {
             var st = await App.Eng.QuerySlow(T.Zq);
-            q = (int)J.D(st, T.ZR);
-            tk = (int)J.D(st, T.Zr);
+            purge = (int)J.D(st, T.ZR);
+            trim = (int)J.D(st, T.Zr);
         }
         catch { }
 
@@ -599,12 +599,12 @@ public sealed class ExtraPage : KPage
         var tools = new StackPanel();
         Ui.AddRow(tools, Ui.Row(T.Ee, T.ZS, T.Zs,
             Ui.Pills(T.ZT, new[] { T.Xn, T.b, T.Zt, T.pI, T.cl },
-                Rate(tk),
+                Rate(trim),
                 v => Fire(T.pA, v),
                 new[] { T.ZU, T.Zu, T.ZV, T.Zv, T.ZW })));
         Ui.AddRow(tools, Ui.Row(T.EW, T.Zw, T.ZX,
             Ui.Pills(T.Zx, new[] { T.Zt, T.pI, T.ow, T.cl },
-                Rate(q),
+                Rate(purge),
                 v => Fire(T.pa, v),
                 new[] { T.ZV, T.Zv, T.ZY, T.ZW })));
         Ui.AddRow(tools, Ui.Row(T.Ed, T.Zy, T.ZZ,
