@@ -24,7 +24,7 @@ public sealed class GamingPage : KPage
     private StackPanel _profiles=null!;
     private TextBox _exe=null!;
     private WrapPanel _suggest=null!;
-    private long _lastGpu;
+    private long _lastStamp;
     private StackPanel _sessions=null!;
     private StackPanel _library=null!;
     private static readonly HashSet<string> _launchers = new(StringComparer.OrdinalIgnoreCase)
@@ -121,9 +121,9 @@ public sealed class GamingPage : KPage
             return;
         }
         _driverBrand.Text = J.S(dr,Strings.El("Dy0ABEA="),Strings.El(""));
-        var gen = J.S(dr,Strings.El("DiYCE0se"),Strings.El(""));
-        _driverVer.Text = Strings.El("GQ0AAVAqN1UBEDEAB44=")+J.S(dr,Strings.El("GRcYATALGg=="),Strings.El(""))+(gen!=Strings.El("")?Strings.El("GUsMGAMAFQ==")+gen:Strings.El(""));
-        if (DateTime.TryParse(gen,out var d)){
+        var date = J.S(dr,Strings.El("DiYCE0se"),Strings.El(""));
+        _driverVer.Text = Strings.El("GQ0AAVAqN1UBEDEAB44=")+J.S(dr,Strings.El("GRcYATALGg=="),Strings.El(""))+(date!=Strings.El("")?Strings.El("GUsMGAMAFQ==")+date:Strings.El(""));
+        if (DateTime.TryParse(date,out var d)){
             int months=(int)((DateTime.Now-d).TotalDays/30);
             _driverAge.Text = months>=4
                 ? Strings.El("DRoRHBgRRxUXGEJF")+months+Strings.El("Gh1R")
@@ -134,8 +134,8 @@ public sealed class GamingPage : KPage
     public override void Tick()
     {
         var s = App.St.Latest;
-        if (s==null || s.Stamp==_lastGpu) return;
-        _lastGpu = s.Stamp;
+        if (s==null || s.Stamp==_lastStamp) return;
+        _lastStamp = s.Stamp;
         _gpu[Strings.El("Og==")].Text=s.Gpu>=0?Math.Round(s.Gpu)+Strings.El("Cw=="):Strings.El("AwMZAR8UBwo=");
         _gpu[Strings.El("PAo=")].Text=s.GpuTemp>0?s.GpuTemp+Strings.El("BUNP"):Strings.El("AwMZAR8UBwo=");
         _gpu[Strings.El("PAo=")].Foreground=Ui.B(s.GpuTemp>83?Ui.C2:s.GpuTemp>75?Ui.C3:Ui.T0);
@@ -243,18 +243,18 @@ public sealed class GamingPage : KPage
     {
         Action save = () => App.Set.Save();
         var row = new WrapPanel();
-        void mech(string label, bool value, Action<bool> set)
+        void option(string label, bool value, Action<bool> set)
         {
             var cb = Ui.Check(label, value, x => { set(x); save(); });
             cb.Margin = new Thickness(0, 0, 22, 10);
             row.Children.Add(cb);
         }
-        mech(Strings.El("FDciIA0dLiAhKQAvLCw8"), p.PowerPlan, x => p.PowerPlan = x);
-        mech(Strings.El("JiwqJA1GCj0YLDghKTo6PRw="), p.FreeRam, x => p.FreeRam = x);
-        mech(Strings.El("GD03MjQCPToYJwQwKDw0Ew=="), p.PauseUpdates, x => p.PauseUpdates = x);
-        mech(Strings.El("FCYqNA0dLiAhKQAvLCw8"), p.HighPriority, x => p.HighPriority = x);
-        mech(Strings.El("AR0OGDU7Gy4mJhYKKjw="), p.CloseLeaks, x => p.CloseLeaks = x);
-        mech(Strings.El("GzguGDUnAw=="), p.ReopenApps, x => p.ReopenApps = x);
+        option(Strings.El("FDciIA0dLiAhKQAvLCw8"), p.PowerPlan, x => p.PowerPlan = x);
+        option(Strings.El("JiwqJA1GCj0YLDghKTo6PRw="), p.FreeRam, x => p.FreeRam = x);
+        option(Strings.El("GD03MjQCPToYJwQwKDw0Ew=="), p.PauseUpdates, x => p.PauseUpdates = x);
+        option(Strings.El("FCYqNA0dLiAhKQAvLCw8"), p.HighPriority, x => p.HighPriority = x);
+        option(Strings.El("AR0OGDU7Gy4mJhYKKjw="), p.CloseLeaks, x => p.CloseLeaks = x);
+        option(Strings.El("GzguGDUnAw=="), p.ReopenApps, x => p.ReopenApps = x);
         panel.Children.Add(row);
         AddCpuMask(panel, p, save);
         panel.Children.Add(Ui.M(Ui.Muted(Strings.El("GTonJDMrIw02KQUhMyw7Byo9JCwhPBQ0KD09YQ=="),12), 0,6,0,8));
@@ -325,19 +325,19 @@ public sealed class GamingPage : KPage
             long cur = (p.CoreMask & full) == 0 ? full : (p.CoreMask & full);
 
             // -- Presets
-            var pre = new WrapPanel();
+            var presets = new WrapPanel();
             void Chip(string label, long set)
             {
                 var b = Ui.Btn(label, "SoftButton", () => mask(set));
                 b.Margin = new Thickness(0, 0, 8, 8);
                 b.Opacity = cur == (set & full) ? 1.0 : 0.6;
-                pre.Children.Add(b);
+                presets.Children.Add(b);
             }
             Chip(Strings.El("GToqMCQ="), full);
             if (CpuTopology.PerformanceMask != 0) Chip(Strings.El("DTguGDUnAw=="), CpuTopology.PerformanceMask);
             if (CpuTopology.CacheMask != 0)       Chip(Strings.El("DToxOSo8JCs7Kw=="), CpuTopology.CacheMask);
             if (CpuTopology.Count > 2)            Chip(Strings.El("FToROw=="), full & ~1L);
-            host.Children.Add(pre);
+            host.Children.Add(presets);
 
             // -- One checkbox per logical CPU, active count shown plainly.
             var wrap = new WrapPanel();
@@ -353,8 +353,8 @@ public sealed class GamingPage : KPage
                 wrap.Children.Add(cb);
             }
             host.Children.Add(wrap);
-            int n = CpuTopology.Bits(cur);
-            host.Children.Add(Ui.M(Ui.Muted(n == CpuTopology.Count ? Strings.El("CQQVHVlCKjFvLCw8JyobPgIkAD0hOSoo") : Strings.El("BRwXFVZdVw==") + n + Strings.El("QAUEADAY") + CpuTopology.Count + Strings.El("Q1kdEg=="), 11.5), 0, 2, 0, 0));
+            int chosen = CpuTopology.Bits(cur);
+            host.Children.Add(Ui.M(Ui.Muted(chosen == CpuTopology.Count ? Strings.El("CQQVHVlCKjFvLCw8JyobPgIkAD0hOSoo") : Strings.El("BRwXFVZdVw==") + chosen + Strings.El("QAUEADAY") + CpuTopology.Count + Strings.El("Q1kdEg=="), 11.5), 0, 2, 0, 0));
         };
         grid();
     }
@@ -383,11 +383,11 @@ public sealed class GamingPage : KPage
             var act = Ui.HStack(Ui.M(play, right: 10),
                 Ui.M(open, right: 12),
                 toggle);
-            var row2 = Ui.Row(Strings.El("FZRZ6"), name,
+            var item = Ui.Row(Strings.El("FZRZ6"), name,
                 J.S(row, Strings.El("EQ46DjMbGw=="), Strings.El("")) + Strings.El("fA==") + id, act, J.B(row, Strings.El("UCoEAAIdWw=="))? Ui.Badge(Strings.El("UCoEAAIdWw=="), Ui.Ok):null);
             if (list.Children.Count > 0)
                 list.Children.Add(new Border{ Height = 1, Background = Ui.B(Strings.El("TwkTGwBWEF0cGxEA")), Margin = new Thickness(18, 0, 18, 0) });
-            list.Children.Add(row2);
+            list.Children.Add(item);
         }
         _library.Children.Add(new Border
         {
@@ -407,7 +407,7 @@ public sealed class GamingPage : KPage
                 Strings.El("OhwMCxEfBxsbWVs="),
                 new Dictionary<string, object> { [Strings.El("WBE=")] = id, [Strings.El("VBQME0lP")] = enabled });
         }
-        catch (Exception x) { App.Toast(x.Message); }
+        catch (Exception ex) { App.Toast(ex.Message); }
         Load();
     }
 
@@ -418,7 +418,7 @@ public sealed class GamingPage : KPage
             await App.Eng.Do(string.Concat(Strings.El("CxYIMwQUHBs6NybT2djVCDAxJDwg"), name), Strings.El("OhwMCxEfBxsbWVs="), new Dictionary<string, object> { [Strings.El("WBE=")] = id });
             Load();
         }
-        catch (Exception x) { App.Toast(x.Message); }
+        catch (Exception ex) { App.Toast(ex.Message); }
     }
 
     async void ScanLibrary()
@@ -429,7 +429,7 @@ public sealed class GamingPage : KPage
                 Strings.El("OhwMCxEfBxsbWVs="),
                 null);
         }
-        catch (Exception x) { App.Toast(x.Message); }
+        catch (Exception ex) { App.Toast(ex.Message); }
         Load();
     }
 
@@ -440,10 +440,10 @@ public sealed class GamingPage : KPage
             var catalog = await App.Eng.Query(Strings.El("ABwMERYM"), null);
             RenderLibrary(J.A(catalog, Strings.El("UBoMC18qPQ==")));
         }
-        catch (Exception x)
+        catch (Exception ex)
         {
             _library.Children.Clear();
-            _library.Children.Add(Ui.Text(x.Message, 12.5, Ui.C2, wrap: true));
+            _library.Children.Add(Ui.Text(ex.Message, 12.5, Ui.C2, wrap: true));
         }
     }
 
@@ -464,7 +464,7 @@ public sealed class GamingPage : KPage
                 Load();
             }
         }
-        catch (Exception x) { App.Toast(x.Message); }
+        catch (Exception ex) { App.Toast(ex.Message); }
     }
 
     void RenderSessions()
