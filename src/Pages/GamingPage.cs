@@ -182,8 +182,7 @@ public sealed class GamingPage : KPage
         _suggest.Children.Add(Ui.M(Ui.VC(Ui.Muted(Strings.El("XRUKHR88BhkGCw5EAA0HEQ=="),12)),0,0,10,6));
         foreach (var exe in installed.Take(14))
         {
-            var e = exe; // capture for closure
-            _suggest.Children.Add(Ui.M(Ui.Btn(e,"SoftButton",()=>{_exe.Text=e;AddProfile();}),0,0,6,6));
+            _suggest.Children.Add(Ui.M(Ui.Btn(exe,"SoftButton",()=>{_exe.Text=exe;AddProfile();}),0,0,6,6));
         }
     }
 
