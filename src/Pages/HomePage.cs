@@ -56,7 +56,7 @@ public sealed class HomePage : KPage
 	private TextBlock? lyrPlain;
 	private LyricsResult? cachedLyrics;
 	private bool dragging;
-	private SolidColorBrush[]? wordRuns;
+	private SolidColorBrush[]? wordBrushes;
 	private int[]? wordState;
 	private readonly Dictionary<string,TextBlock> trend=new();
 	private readonly DispatcherTimer poll=new(){Interval=TimeSpan.FromMilliseconds(250)};
@@ -80,12 +80,12 @@ public sealed class HomePage : KPage
 		tipLine=new Border{CornerRadius=new CornerRadius(14),Padding=new Thickness(18,12,14,12),Margin=new Thickness(0,0,0,14),BorderThickness=new Thickness(1)};
 		Root.Children.Add(tipLine);RenderTip();
 
-		var c1=Ring(Lang.Cpu(),out cpuRing,out cpuText);var c2=Ring(Lang.Gpu(),out gpuRing,out gpuText);var c3=Ring(Lang.Memory(),out ramRing,out ramText);
+		var cpuCard=Ring(Lang.Cpu(),out cpuRing,out cpuText);var gpuCard=Ring(Lang.Gpu(),out gpuRing,out gpuText);var ramCard=Ring(Lang.Memory(),out ramRing,out ramText);
 		scoreRing=new RingGauge{Width=112,Height=112,Thickness=9,TextSize=28,Caption=Lang.Readiness(),Fill=Ui.Res<Brush>(Keys.AccentMintRes)};
 		scoreDetails=Ui.M(Ui.Muted(Lang.Calculating(),12.5),0,4,0,14);
 		var right=Ui.VC(Ui.M(Ui.Stack(Ui.H2(Lang.ReadinessTitle()),scoreDetails,Ui.Wrap(Ui.M(Ui.Btn(Lang.RunSuggested(),Keys.AccentBtn,()=>Actions.OptimizeNow()),0,0,8,6),Ui.M(Ui.Btn(Lang.GameBoostBtn(),Keys.SoftBtn,()=>Actions.GameBoost()),0,0,0,6))),20,0,0,0));
 		var hero=Ui.Hero(Ui.Add(Ui.Cols(Keys.AutoW,Keys.StarW),scoreRing,Ui.At(right,1,0)));
-		Root.Children.Add(Ui.Weighted(14,new[]{1,1,1,2.1},new UIElement[]{c1,c2,c3,hero}));
+		Root.Children.Add(Ui.Weighted(14,new[]{1,1,1,2.1},new UIElement[]{cpuCard,gpuCard,ramCard,hero}));
 
 		statsGrid=new UniformGrid2(4);
 		Root.Children.Add(Ui.M(statsGrid.Panel,-5,9,-5,-5));
@@ -101,11 +101,11 @@ public sealed class HomePage : KPage
 
 		chartTitle=Ui.H2(Lang.PerformanceCheck());
 		chartSub=Ui.Muted(Lang.MeasuresCpu(),12);
-		var periodTabs=Ui.Tabs(new[]{Lang.Cpu(),Lang.Gpu(),Lang.Memory()},Lang.Cpu(),ShowView);
-		var checkHead=Ui.Add(Ui.Cols(Keys.StarW,Keys.AutoW),Ui.Stack(chartTitle,chartSub),Ui.At(periodTabs,1,0));
+		var viewTabs=Ui.Tabs(new[]{Lang.Cpu(),Lang.Gpu(),Lang.Memory()},Lang.Cpu(),ShowView);
+		var chartHead=Ui.Add(Ui.Cols(Keys.StarW,Keys.AutoW),Ui.Stack(chartTitle,chartSub),Ui.At(viewTabs,1,0));
 		hwGraph=new SparkGraph{MinHeight=150,Margin=new Thickness(0,14,0,0)};
 		var chartDock=new DockPanel{LastChildFill=true};
-		DockPanel.SetDock(checkHead,Dock.Top);chartDock.Children.Add(checkHead);chartDock.Children.Add(hwGraph);
+		DockPanel.SetDock(chartHead,Dock.Top);chartDock.Children.Add(chartHead);chartDock.Children.Add(hwGraph);
 		var chartCard=Ui.Card(chartDock,Lang.PerformanceCheckSub());
 
 		// now playing
@@ -156,7 +156,7 @@ public sealed class HomePage : KPage
 	static readonly Color runDim=Color.FromRgb(138,134,160);
 	static readonly Color runLit=Color.FromRgb(216,212,232);
 
-	static void Add(List<double> l,double v){l.Add(v);if(l.Count>60)l.RemoveAt(0);}
+	static void Add(List<double> hist,double value){hist.Add(value);if(hist.Count>60)hist.RemoveAt(0);}
 
 	void QueueStats()=>Application.Current?.Dispatcher.BeginInvoke(new Action(FillStats));
 
@@ -421,37 +421,37 @@ public sealed class HomePage : KPage
 		lyricsScroll!.Visibility=Visibility.Collapsed;lyrStatus!.Visibility=Visibility.Collapsed;lyricsCanvas!.Height=96;
 
 		// fire slightly before so switched-in lyrics arrive as the word is sung, not after
-		var now=i.Now+TimeSpan.FromMilliseconds(200);int n=cachedLyrics.IndexAt(now);
+		var now=i.Now+TimeSpan.FromMilliseconds(200);int line=cachedLyrics.IndexAt(now);
 		SetPollInterval(i.Playing?60:250);
-		if(n!=displayLine)
+		if(line!=displayLine)
 		{
-			displayLine=n;litWord=int.MinValue;
+			displayLine=line;litWord=int.MinValue;
 			lyrPrev!.Visibility=lyrCur!.Visibility=lyrNext!.Visibility=Visibility.Visible;
-			lyrPrev.Text=n>=1?cachedLyrics.Lines[n-1].Text:Keys.Empty;
-			lyrNext.Text=n+1<cachedLyrics.Lines.Count?cachedLyrics.Lines[n+1].Text:Keys.Empty;
+			lyrPrev.Text=line>=1?cachedLyrics.Lines[line-1].Text:Keys.Empty;
+			lyrNext.Text=line+1<cachedLyrics.Lines.Count?cachedLyrics.Lines[line+1].Text:Keys.Empty;
 			lyrCur.Inlines.Clear();
-			var words=n>=0?cachedLyrics.Lines[n].Words:null;
-			if(words==null||words.Count==0){wordRuns=null;lyrCur.Text=Keys.MusicNote;}
+			var words=line>=0?cachedLyrics.Lines[line].Words:null;
+			if(words==null||words.Count==0){wordBrushes=null;lyrCur.Text=Keys.MusicNote;}
 			else
 			{
-				wordRuns=new SolidColorBrush[words.Count];wordState=new int[words.Count];
+				wordBrushes=new SolidColorBrush[words.Count];wordState=new int[words.Count];
 				for(int j=0;j<words.Count;j++)
-				{wordRuns[j]=new SolidColorBrush(runDim);lyrCur.Inlines.Add(new Run(words[j].Text){Foreground=wordRuns[j]});}
+				{wordBrushes[j]=new SolidColorBrush(runDim);lyrCur.Inlines.Add(new Run(words[j].Text){Foreground=wordBrushes[j]});}
 			}
 			Ui.FadeIn(lyrCur,6,220);
 		}
-		if(n<0||wordRuns==null)return;
-		int w=cachedLyrics.Lines[n].WordAt(now);if(w==litWord)return;litWord=w;
+		if(line<0||wordBrushes==null)return;
+		int word=cachedLyrics.Lines[line].WordAt(now);if(word==litWord)return;litWord=word;
 		// colours only
-		for(int j=0;j<wordRuns.Length;j++)
+		for(int j=0;j<wordBrushes.Length;j++)
 		{
-			int s=j==w?1:j<w?2:0;
+			int s=j==word?1:j<word?2:0;
 			if(s!=wordState![j])
 			{
 				wordState[j]=s;
 				var c=s==2?runLit:s==1?Colors.White:runDim;
-				if(App.Animations)wordRuns[j].BeginAnimation(SolidColorBrush.ColorProperty,new ColorAnimation(c,TimeSpan.FromMilliseconds(s==1?130:260)));
-				else wordRuns[j].Color=c;
+				if(App.Animations)wordBrushes[j].BeginAnimation(SolidColorBrush.ColorProperty,new ColorAnimation(c,TimeSpan.FromMilliseconds(s==1?130:260)));
+				else wordBrushes[j].Color=c;
 			}
 		}
 	}
@@ -487,41 +487,41 @@ public sealed class HomePage : KPage
 
 	void RenderChecks()
 	{
-		if(checkBody==null)return;checkBody.Children.Clear();int pending=0;var s=App.St.Latest;Func<string,Tweak?> tw=id=>App.Tweaks.FirstOrDefault(t=>t.Id==id);
+		if(checkBody==null)return;checkBody.Children.Clear();int pending=0;var s=App.St.Latest;Func<string,Tweak?> tweak=id=>App.Tweaks.FirstOrDefault(t=>t.Id==id);
 		if(App.StatesLoaded)
 		{
-			var pl=tw(Keys.UltimateId);if(pl!=null&&!pl.Active&&!App.IsLaptop){pending++;RenderCheck(Keys.Tip,Lang.UltimatePowerBody(),Lang.RunIt(),()=>App.SetTweaks(new[]{Keys.UltimateId},true));}
-			var dvr=tw(Keys.DvrId);if(dvr!=null&&!dvr.Active){pending++;RenderCheck(Keys.Tip,Lang.BackgroundRecordingBody(),Lang.RunIt(),()=>App.SetTweaks(new[]{Keys.DvrId},true));}
-			var mem=tw(Keys.MemoryListsId);if(mem!=null&&mem.Rec&&!mem.Active){pending++;RenderCheck(Keys.Tip,Lang.StandbyBodyShort(),Lang.RunIt(),()=>App.SetTweaks(new[]{Keys.MemoryListsId},true));}
+			var plan=tweak(Keys.UltimateId);if(plan!=null&&!plan.Active&&!App.IsLaptop){pending++;RenderCheck(Keys.Tip,Lang.UltimatePowerBody(),Lang.RunIt(),()=>App.SetTweaks(new[]{Keys.UltimateId},true));}
+			var dvr=tweak(Keys.DvrId);if(dvr!=null&&!dvr.Active){pending++;RenderCheck(Keys.Tip,Lang.BackgroundRecordingBody(),Lang.RunIt(),()=>App.SetTweaks(new[]{Keys.DvrId},true));}
+			var mem=tweak(Keys.MemoryListsId);if(mem!=null&&mem.Rec&&!mem.Active){pending++;RenderCheck(Keys.Tip,Lang.StandbyBodyShort(),Lang.RunIt(),()=>App.SetTweaks(new[]{Keys.MemoryListsId},true));}
 		}
 		if(s!=null&&s.Handles>300000)
 		{
-			pending++;var (hp,hn)=(s.TopHandlePid,s.TopHandleName);
-			RenderCheck(Keys.Warn,s.Handles.ToString(Keys.N0)+Lang.HandlesMid()+hn+Lang.HandlesTop()+s.TopHandleCount.ToString(Keys.N0)+Keys.CloseParen,Lang.EndProcess(),()=>{try{Process.GetProcessById(hp).Kill();App.Toast(hn+Lang.Ended());}catch(Exception ex){App.Toast(ex.Message);}});
+			pending++;var (topPid,topName)=(s.TopHandlePid,s.TopHandleName);
+			RenderCheck(Keys.Warn,s.Handles.ToString(Keys.N0)+Lang.HandlesMid()+topName+Lang.HandlesTop()+s.TopHandleCount.ToString(Keys.N0)+Keys.CloseParen,Lang.EndProcess(),()=>{try{Process.GetProcessById(topPid).Kill();App.Toast(topName+Lang.Ended());}catch(Exception ex){App.Toast(ex.Message);}});
 		}
 		if(s!=null&&s.RamPct>90){pending++;RenderCheck(Keys.Tip,Lang.RamHighPrefix()+Math.Round(s.RamPct)+Lang.RamHighSuffix(),Lang.FreeMemory(),()=>Actions.FreeRam());}
 		if(s!=null&&s.GpuTemp>83){pending++;RenderCheck(Keys.Warn,Lang.GpuHotPrefix()+s.GpuTemp+Lang.GpuHotSuffix(),null,null);}
 		if(Cache.HardwareLoaded)
 		{
-			var fa=J.P(Cache.Hardware,Keys.FansKey);
-			if(J.S(fa,Keys.StateKey,Keys.Empty)==Keys.Warn){pending++;RenderCheck(Keys.Warn,J.S(fa,Keys.MessageKey,Keys.Empty),Lang.View(),()=>App.Win.Navigate(Keys.HardwarePage));}
+			var fans=J.P(Cache.Hardware,Keys.FansKey);
+			if(J.S(fans,Keys.StateKey,Keys.Empty)==Keys.Warn){pending++;RenderCheck(Keys.Warn,J.S(fans,Keys.MessageKey,Keys.Empty),Lang.View(),()=>App.Win.Navigate(Keys.HardwarePage));}
 			foreach(var t in J.Items(J.P(Cache.Hardware,Keys.TempsKey)))if(J.D(t,Keys.ValueKey,-1)>=80){pending++;RenderCheck(Keys.Warn,J.S(t,Keys.LabelKey,Keys.Empty)+Lang.TempColon()+J.D(t,Keys.ValueKey,0)+Lang.HeatNote(),Lang.View(),()=>App.Win.Navigate(Keys.HardwarePage));}
 			if(J.D(J.P(Cache.Hardware,Keys.BiosKey),Keys.AgeMonthsKey,0)>24)
 			{
-				pending++;var bv=J.P(Cache.Hardware,Keys.BiosKey);
-				RenderCheck(Keys.Tip,Lang.BiosOlderPrefix()+(int)(J.D(bv,Keys.AgeMonthsKey,0)/12)+Lang.BiosOlderSuffix(),Lang.View(),()=>App.Win.Navigate(Keys.HardwarePage),Lang.CheckUpdate(),()=>Actions.BiosPage(J.S(bv,Keys.BiosVendorKey,Keys.Empty),J.S(bv,Keys.BiosVersionKey,Keys.Empty)));
+				pending++;var bios=J.P(Cache.Hardware,Keys.BiosKey);
+				RenderCheck(Keys.Tip,Lang.BiosOlderPrefix()+(int)(J.D(bios,Keys.AgeMonthsKey,0)/12)+Lang.BiosOlderSuffix(),Lang.View(),()=>App.Win.Navigate(Keys.HardwarePage),Lang.CheckUpdate(),()=>Actions.BiosPage(J.S(bios,Keys.BiosVendorKey,Keys.Empty),J.S(bios,Keys.BiosVersionKey,Keys.Empty)));
 			}
 		}
-		if(App.Catalog.ValueKind==JsonValueKind.Object&&DateTime.TryParse(J.S(J.P(App.Catalog,Keys.GpuKey),Keys.ReleaseKey,Keys.Empty),out var rel)){int mo=(int)((DateTime.Now-rel).TotalDays/30);if(mo>=6){pending++;RenderCheck(Keys.Tip,Lang.DriverAgePrefix()+mo+Lang.DriverAgeSuffix(),Lang.View(),()=>App.Win.Navigate(Keys.GpuPage),Lang.Browse(),()=>Actions.GpuDriverPage());}}
+		if(App.Catalog.ValueKind==JsonValueKind.Object&&DateTime.TryParse(J.S(J.P(App.Catalog,Keys.GpuKey),Keys.ReleaseKey,Keys.Empty),out var released)){int months=(int)((DateTime.Now-released).TotalDays/30);if(months>=6){pending++;RenderCheck(Keys.Tip,Lang.DriverAgePrefix()+months+Lang.DriverAgeSuffix(),Lang.View(),()=>App.Win.Navigate(Keys.GpuPage),Lang.Browse(),()=>Actions.GpuDriverPage());}}
 		try
 		{
-			foreach(var (id,name,_,hi,mx)in Cache.Displays())if(mx>hi+1)
+			foreach(var (id,name,_,hz,max)in Cache.Displays())if(max>hz+1)
 			{
 				pending++;
-				RenderCheck(Keys.Warn,Lang.Monitor()+id+Lang.MaxRateMid()+hi+Lang.MaxRateTo()+mx+Lang.HzSuffix(),Lang.RunIt(),()=>
+				RenderCheck(Keys.Warn,Lang.Monitor()+id+Lang.MaxRateMid()+hz+Lang.MaxRateTo()+max+Lang.HzSuffix(),Lang.RunIt(),()=>
 				{
-					int rc=Native.DisplaySetHz(name,mx);
-					App.Toast(rc==0?string.Concat(Lang.Monitor(),id.ToString(),Lang.SetTo(),mx.ToString(),Lang.HzSuffix()):string.Concat(Lang.SetHzFailed(),rc.ToString(),Keys.CloseParen));
+					int rc=Native.DisplaySetHz(name,max);
+					App.Toast(rc==0?string.Concat(Lang.Monitor(),id.ToString(),Lang.SetTo(),max.ToString(),Lang.HzSuffix()):string.Concat(Lang.SetHzFailed(),rc.ToString(),Keys.CloseParen));
 					RenderChecks();
 				});
 			}
@@ -535,14 +535,14 @@ public sealed class HomePage : KPage
 		if(checksAll&&total>4){var less=Ui.Btn(Lang.ShowLess(),Keys.GhostBtn,()=>{checksAll=false;RenderChecks();});less.HorizontalAlignment=HorizontalAlignment.Left;less.Margin=new Thickness(0,4,0,0);checkBody.Children.Add(less);}
 	}
 
-	void RenderCheck(string badge,string text,string? detail,Action? act,string? w1=null,Action? a1=null)
+	void RenderCheck(string badge,string text,string? label,Action? act,string? label2=null,Action? act2=null)
 	{
 		var row=Ui.Cols(Keys.AutoW,Keys.StarW,Keys.AutoW);
 		row.Margin=new Thickness(0,0,0,10);
 		string dot=badge==Keys.Info?Keys.AccentRes:badge==Keys.Tip?Keys.AmberRes:badge==Keys.Warn?Keys.DangerRes:Keys.OkBrush;
 		row.Children.Add(new Ellipse{Width=9,Height=9,Fill=Ui.B(dot),Margin=new Thickness(2,0,13,0),VerticalAlignment=VerticalAlignment.Center});
 		row.Children.Add(Ui.At(Ui.VC(Ui.Text(text,13,null,false,true)),1,0));
-		if(detail!=null){var acts=Ui.HStack();if(w1!=null)acts.Children.Add(Ui.M(Ui.Btn(w1,Keys.SmallBtn,a1),10,0,0,0));acts.Children.Add(Ui.M(Ui.Btn(detail,Keys.SmallBtn,act),8,0,0,0));row.Children.Add(Ui.At(acts,2,0));}
+		if(label!=null){var acts=Ui.HStack();if(label2!=null)acts.Children.Add(Ui.M(Ui.Btn(label2,Keys.SmallBtn,act2),10,0,0,0));acts.Children.Add(Ui.M(Ui.Btn(label,Keys.SmallBtn,act),8,0,0,0));row.Children.Add(Ui.At(acts,2,0));}
 		checkBody!.Children.Add(row);
 	}
 
