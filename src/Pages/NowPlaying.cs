@@ -133,11 +133,11 @@ public sealed class NowPlayingView {
 
     StackPanel trackInfo = Ui.Stack(art, sourceText, titleText, artistText, seekBar, times, transport);
     trackInfo.Width = 400;
-    Viewbox animatedInfo = new() {
+    Viewbox infoBox = new() {
       Child = trackInfo, Stretch = Stretch.Uniform, StretchDirection = StretchDirection.DownOnly,
       VerticalAlignment = VerticalAlignment.Center, HorizontalAlignment = HorizontalAlignment.Left
     };
-    layout.Children.Add(animatedInfo);
+    layout.Children.Add(infoBox);
 
     lyricsPanel = new StackPanel { RenderTransform = lyricsOffset };
     lyricsMessage = new TextBlock {
@@ -150,11 +150,11 @@ public sealed class NowPlayingView {
     lyricsViewport.Children.Add(holder);
     lyricsViewport.SizeChanged += OnLyricsResized;
     lyricsViewport.MouseWheel += OnLyricsWheel;
-    Grid np = new();
-    np.Children.Add(lyricsViewport);
-    np.Children.Add(lyricsMessage);
-    Grid.SetColumn(np, 2);
-    layout.Children.Add(np);
+    Grid lyricsArea = new();
+    lyricsArea.Children.Add(lyricsViewport);
+    lyricsArea.Children.Add(lyricsMessage);
+    Grid.SetColumn(lyricsArea, 2);
+    layout.Children.Add(lyricsArea);
 
     Button close = MakeButton(aba.ahi.dh(), 14, 40, Close);
     close.Background = Ui.B(aba.ahi.dI());
@@ -315,8 +315,7 @@ public sealed class NowPlayingView {
       image.CacheOption = BitmapCacheOption.OnLoad;
       image.EndInit();
       image.Freeze();
-      ImageBrush brush = new(image) { Stretch = Stretch.UniformToFill };
-      return brush;
+      return new ImageBrush(image) { Stretch = Stretch.UniformToFill };
     } catch {
       return null;
     }
@@ -534,9 +533,9 @@ public sealed class NowPlayingView {
       dragging = false;
       seekBar.ReleaseMouseCapture();
       seekThumb.Opacity = 0;
-      MediaInfo m = App.Med.Latest;
-      double f = Math.Clamp(e.GetPosition(seekBar).X / Math.Max(1, seekBar.ActualWidth), 0, 1);
-      App.Med.Seek(TimeSpan.FromTicks((long)(m.Duration.Ticks * f)));
+      MediaInfo media = App.Med.Latest;
+      double portion = Math.Clamp(e.GetPosition(seekBar).X / Math.Max(1, seekBar.ActualWidth), 0, 1);
+      App.Med.Seek(TimeSpan.FromTicks((long)(media.Duration.Ticks * portion)));
       lineIndex = int.MinValue;
     }
   }
