@@ -301,9 +301,9 @@ public sealed class HomePage : KPage
 		{
 			if(!dragging)return;
 			dragging=false;track!.ReleaseMouseCapture();
-			var i=App.Med.Latest;
+			var media=App.Med.Latest;
 			var frac=Math.Clamp(e.GetPosition(track).X/Math.Max(1,track.ActualWidth),0,1);
-			App.Med.Seek(TimeSpan.FromTicks((long)(i.Duration.Ticks*frac)));
+			App.Med.Seek(TimeSpan.FromTicks((long)(media.Duration.Ticks*frac)));
 		};
 		tPos=Ui.Muted(Keys.ZeroTime,11);tLen=Ui.Muted(Keys.ZeroTime,11);
 		tPos.FontFamily=tLen.FontFamily=Ui.Res<FontFamily>(Keys.MonoFont);
@@ -318,8 +318,8 @@ public sealed class HomePage : KPage
 		var w=Math.Round(track!.ActualWidth*frac);
 		if(Math.Abs(fillBar!.Width-w)<1&&!dragging)return;
 		fillBar.Width=w;scrubThumb!.Margin=new Thickness(Math.Max(0,w-6),0,0,0);
-		var i=App.Med.Latest;
-		if(dragging)tPos!.Text=Clock(TimeSpan.FromTicks((long)(i.Duration.Ticks*frac)));
+		var media=App.Med.Latest;
+		if(dragging)tPos!.Text=Clock(TimeSpan.FromTicks((long)(media.Duration.Ticks*frac)));
 	}
 
 	UIElement BuildLyrics()
@@ -357,34 +357,34 @@ public sealed class HomePage : KPage
 	void MediaTick()
 	{
 		if(songTitle==null)return;
-		var i=App.Med.Latest;
-		if(i==null)return;
-		bool has=!string.IsNullOrEmpty(i.Title);
+		var media=App.Med.Latest;
+		if(media==null)return;
+		bool has=!string.IsNullOrEmpty(media.Title);
 		if(!has){songTitle.Text=Lang.NothingPlaying();songArtist!.Text=Keys.Empty;songApp!.Text=Lang.NoSource();}
-		else{songTitle.Text=i.Title;songArtist!.Text=i.Artist;songApp!.Text=i.App;}
-		playPause!.Content=i.Playing?Lang.PauseGlyph():Lang.PlayGlyph();
-		progBlock!.Visibility=has&&i.Duration>TimeSpan.Zero?Visibility.Visible:Visibility.Collapsed;
+		else{songTitle.Text=media.Title;songArtist!.Text=media.Artist;songApp!.Text=media.App;}
+		playPause!.Content=media.Playing?Lang.PauseGlyph():Lang.PlayGlyph();
+		progBlock!.Visibility=has&&media.Duration>TimeSpan.Zero?Visibility.Visible:Visibility.Collapsed;
 		if(progBlock.Visibility==Visibility.Visible&&!dragging)
 		{
-			var now=i.Now;
+			var now=media.Now;
 			tPos!.Text=Clock(now);
-			tLen!.Text=Clock(i.Duration);
-			Scrub(now.TotalMilliseconds/Math.Max(1,i.Duration.TotalMilliseconds));
+			tLen!.Text=Clock(media.Duration);
+			Scrub(now.TotalMilliseconds/Math.Max(1,media.Duration.TotalMilliseconds));
 		}
-		UpdateArt(i);
-		UpdateLyrics(i,has);
+		UpdateArt(media);
+		UpdateLyrics(media,has);
 	}
 
-	void UpdateArt(MediaInfo i)
+	void UpdateArt(MediaInfo media)
 	{
-		if(i.ArtVersion==artVersion)return;
-		artVersion=i.ArtVersion;
-		if(i.Art!=null&&i.Art.Length!=0)
+		if(media.ArtVersion==artVersion)return;
+		artVersion=media.ArtVersion;
+		if(media.Art!=null&&media.Art.Length!=0)
 		{
 			try
 			{
 				var bmp=new BitmapImage();
-				bmp.BeginInit();bmp.StreamSource=new MemoryStream(i.Art);bmp.CacheOption=BitmapCacheOption.OnLoad;bmp.EndInit();
+				bmp.BeginInit();bmp.StreamSource=new MemoryStream(media.Art);bmp.CacheOption=BitmapCacheOption.OnLoad;bmp.EndInit();
 				bmp.Freeze();
 				songArt!.Background=new ImageBrush(bmp){Stretch=Stretch.UniformToFill};
 				songArt.Child=null;
@@ -397,16 +397,16 @@ public sealed class HomePage : KPage
 		songArt.Child=noArt;
 	}
 
-	void UpdateLyrics(MediaInfo i,bool show)
+	void UpdateLyrics(MediaInfo media,bool show)
 	{
 		if(!show){lyricsBox!.Visibility=Visibility.Collapsed;cachedLyricsKey=Keys.Empty;cachedLyrics=null;SetPollInterval(250);return;}
 		lyricsBox!.Visibility=Visibility.Visible;
-		if(i.Key!=cachedLyricsKey)
+		if(media.Key!=cachedLyricsKey)
 		{
-			cachedLyricsKey=i.Key;cachedLyrics=null;displayLine=int.MinValue;
+			cachedLyricsKey=media.Key;cachedLyrics=null;displayLine=int.MinValue;
 			ShowLyricStatus(Lang.LyricsLoading());
-			var key=i.Key;
-			Lyrics.Get(i.Title,i.Artist,i.Album,i.Duration).ContinueWith(t=>{Application.Current?.Dispatcher.BeginInvoke(new Action(()=>{if(cachedLyricsKey==key){cachedLyrics=t.IsCompletedSuccessfully?t.Result:new LyricsResult();displayLine=int.MinValue;MediaTick();}}));});
+			var key=media.Key;
+			Lyrics.Get(media.Title,media.Artist,media.Album,media.Duration).ContinueWith(t=>{Application.Current?.Dispatcher.BeginInvoke(new Action(()=>{if(cachedLyricsKey==key){cachedLyrics=t.IsCompletedSuccessfully?t.Result:new LyricsResult();displayLine=int.MinValue;MediaTick();}}));});
 			return;
 		}
 		if(cachedLyrics==null)return;
@@ -421,8 +421,8 @@ public sealed class HomePage : KPage
 		lyricsScroll!.Visibility=Visibility.Collapsed;lyrStatus!.Visibility=Visibility.Collapsed;lyricsCanvas!.Height=96;
 
 		// fire slightly before so switched-in lyrics arrive as the word is sung, not after
-		var now=i.Now+TimeSpan.FromMilliseconds(200);int line=cachedLyrics.IndexAt(now);
-		SetPollInterval(i.Playing?60:250);
+		var now=media.Now+TimeSpan.FromMilliseconds(200);int line=cachedLyrics.IndexAt(now);
+		SetPollInterval(media.Playing?60:250);
 		if(line!=displayLine)
 		{
 			displayLine=line;litWord=int.MinValue;
