@@ -114,15 +114,15 @@ public sealed class GamingPage : KPage
 
     void RenderCatalog()
     {
-        var dr = J.P(App.Catalog, Strings.El("DyARBx8dGQ=="));
-        if (dr.ValueKind!=JsonValueKind.Object)
+        var gpu = J.P(App.Catalog, Strings.El("DyARBx8dGQ=="));
+        if (gpu.ValueKind!=JsonValueKind.Object)
         {
             _driverBrand.Text = App.Vendor==Strings.El("BBUdFA4VBw==") ? Strings.El("AwMZAR8UBwo=") : App.Vendor;
             return;
         }
-        _driverBrand.Text = J.S(dr,Strings.El("Dy0ABEA="),Strings.El(""));
-        var date = J.S(dr,Strings.El("DiYCE0se"),Strings.El(""));
-        _driverVer.Text = Strings.El("GQ0AAVAqN1UBEDEAB44=")+J.S(dr,Strings.El("GRcYATALGg=="),Strings.El(""))+(date!=Strings.El("")?Strings.El("GUsMGAMAFQ==")+date:Strings.El(""));
+        _driverBrand.Text = J.S(gpu,Strings.El("Dy0ABEA="),Strings.El(""));
+        var date = J.S(gpu,Strings.El("DiYCE0se"),Strings.El(""));
+        _driverVer.Text = Strings.El("GQ0AAVAqN1UBEDEAB44=")+J.S(gpu,Strings.El("GRcYATALGg=="),Strings.El(""))+(date!=Strings.El("")?Strings.El("GUsMGAMAFQ==")+date:Strings.El(""));
         if (DateTime.TryParse(date,out var d)){
             int months=(int)((DateTime.Now-d).TotalDays/30);
             _driverAge.Text = months>=4
