@@ -93,11 +93,11 @@ public sealed class NvidiaOptimizerPage : KPage
         Cache.LoadHealth();
         try
         {
-            var radv = await App.Eng.Query(aba.ahi.aaC(), null);
-            bool nAv = J.B(radv, aba.ahi.aac());
-            bool nR = J.B(radv, aba.ahi.aaD());
-            string nNote = J.S(radv, aba.ahi.mi(), aba.ahi.a());
-            _count.Text = nAv && nR ? $"{aba.ahi.aaE()}{_items.Length}{aba.ahi.aae()}" : (string.IsNullOrEmpty(nNote) ? aba.ahi.aad() : nNote);
+            var status = await App.Eng.Query(aba.ahi.aaC(), null);
+            bool available = J.B(status, aba.ahi.aac());
+            bool ready = J.B(status, aba.ahi.aaD());
+            string note = J.S(status, aba.ahi.mi(), aba.ahi.a());
+            _count.Text = available && ready ? $"{aba.ahi.aaE()}{_items.Length}{aba.ahi.aae()}" : (string.IsNullOrEmpty(note) ? aba.ahi.aad() : note);
         }
         catch (Exception ex) { _count.Text = ex.Message; }
     }
