@@ -41,7 +41,7 @@ public static class GameSetup
         };
 
         /* tweaks from the full set that aren't on yet */
-        var owning = App.Tweaks.Where(t => t.InFull && !t.Active).ToList();
+        var missing = App.Tweaks.Where(t => t.InFull && !t.Active).ToList();
 
         var stack = new StackPanel { Width = 620 };
 
@@ -56,7 +56,7 @@ public static class GameSetup
         /* targeting */
         stack.Children.Add(Header(Strings.Get("gsetup_target_h")));
 
-        string cpu = owning.Count > 0 ? Strings.Get("gsetup_cpu_l") + owning.Count + Strings.Get("gsetup_cpu_r") : Strings.Get("gsetup_cpu_new");
+        string cpu = missing.Count > 0 ? Strings.Get("gsetup_cpu_l") + missing.Count + Strings.Get("gsetup_cpu_r") : Strings.Get("gsetup_cpu_new");
         stack.Children.Add(Check("✔", "AccentHighBrush", cpu));
         stack.Children.Add(Check("✔", "AccentHighBrush", Strings.Get("gsetup_prio_l") + g.Name + Strings.Get("gsetup_prio_r")));
 
@@ -93,7 +93,7 @@ public static class GameSetup
         {
             btn.IsEnabled = false;
             btn.Content = Strings.Get("gsetup_setting_up");
-            await Setup(g, owning);
+            await Setup(g, missing);
             close();
         };
         var skip = Ui.Btn(Strings.Get("gsetup_skip"), Strings.Get("gsetup_skip_sub"), close);
@@ -119,10 +119,10 @@ public static class GameSetup
             var tile = Letter(g.Name, size, font);
             if (!GameIcons.Done) /* art may still arrive */
             {
-                Action? l = null;
-                l = () =>
+                Action? onLoaded = null;
+                onLoaded = () =>
                 {
-                    GameIcons.Loaded -= l;
+                    GameIcons.Loaded -= onLoaded;
                     if (GameIcons.Get(g.Name) is { } i)
                     {
                         var ib = new ImageBrush(i) { Stretch = Stretch.UniformToFill };
@@ -131,7 +131,7 @@ public static class GameSetup
                         tile.Background = ib;
                     }
                 };
-                GameIcons.Loaded += l;
+                GameIcons.Loaded += onLoaded;
             }
             return tile;
         }
@@ -142,10 +142,10 @@ public static class GameSetup
 
     public static Border Letter(string name, double size, double font)
     {
-        var dot = new TextBlock { Text = name[..1].ToUpperInvariant(), FontFamily = Ui.Res<FontFamily>("HeadlineFont"),
+        var letter = new TextBlock { Text = name[..1].ToUpperInvariant(), FontFamily = Ui.Res<FontFamily>("HeadlineFont"),
             FontSize = font, FontWeight = FontWeights.Bold, Foreground = Brushes.White, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
         return new Border { Width = size, Height = size, CornerRadius = new CornerRadius(size * 0.28),
-            Background = Ui.Res<Brush>("AccentBrush"), Child = dot };
+            Background = Ui.Res<Brush>("AccentBrush"), Child = letter };
     }
 
     static TextBlock Header(string t) { var h = Ui.Text(t.ToUpperInvariant(), 11, "AccentLowBrush", true, true); h.Margin = new Thickness(0, 20, 0, 8); return h; }
@@ -166,18 +166,18 @@ public static class GameSetup
     {
         try
         {
-            var es = await App.Eng.Query("status");
+            var status = await App.Eng.Query("status");
             host.Children.Clear();
             if (g.Kernel)
             {
-                bool iommu = J.B(es, "iommu");
-                bool hvci  = J.B(es, "hvci") && J.B(es, "mem_mgmt");
+                bool iommu = J.B(status, "iommu");
+                bool hvci  = J.B(status, "hvci") && J.B(status, "mem_mgmt");
                 host.Children.Add(Check(iommu ? "✔" : "—", iommu ? "AccentHighBrush" : "AccentLowBrush", iommu ? Strings.Get("gsetup_iommu_on") : Strings.Get("gsetup_iommu_off") + g.Name + Strings.Get("gsetup_iommu_off_end")));
                 host.Children.Add(Check(hvci ? "✔" : "—", hvci ? "AccentHighBrush" : "AccentLowBrush", hvci ? Strings.Get("gsetup_mem_int") : Strings.Get("gsetup_mem_off") + g.Name + Strings.Get("gsetup_mem_off_end")));
             }
             if (g.WantsMemInt)
             {
-                bool mi = J.B(es, "mem_mgmt");
+                bool mi = J.B(status, "mem_mgmt");
                 host.Children.Add(Check(mi ? "✔" : "—", mi ? "AccentHighBrush" : "AccentLowBrush", mi ? Strings.Get("gsetup_mi_on") : Strings.Get("gsetup_mi_off") + g.Name + Strings.Get("gsetup_mi_off_end")));
             }
         }
@@ -190,14 +190,14 @@ public static class GameSetup
 
     /* applies the rest of the full set, saves a profile for the game and
        boosts it right away if it is already running */
-    static async Task Setup(GamePreset g, List<Tweak> owning)
+    static async Task Setup(GamePreset g, List<Tweak> missing)
     {
         try
         {
-            if (owning.Count > 0)
+            if (missing.Count > 0)
             {
                 await App.Eng.Do(Strings.Get("gsetup_apply_label"), "tweaks.apply", null);
-                await App.SetTweaks(owning.Select(t => t.Id).ToList(), true, Strings.Get("gsetup_setup_undo_l") + g.Name);
+                await App.SetTweaks(missing.Select(t => t.Id).ToList(), true, Strings.Get("gsetup_setup_undo_l") + g.Name);
             }
 
             App.Set.Profiles.RemoveAll(p => p.Exe.Equals(g.Exe, StringComparison.OrdinalIgnoreCase));
