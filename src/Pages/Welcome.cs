@@ -81,16 +81,15 @@ public static class Welcome
         footnote.HorizontalAlignment = HorizontalAlignment.Center;
         footnote.Margin = new Thickness(0, 26, 0, 14);
 
-        var installed = App.Tweaks.Count(t => t.InFull && !t.Active);
+        var missing = App.Tweaks.Count(t => t.InFull && !t.Active);
 
-        var tweaksGrid = new StackPanel { HorizontalAlignment = HorizontalAlignment.Center };
+        var gameRows = new StackPanel { HorizontalAlignment = HorizontalAlignment.Center };
 
         // The less-used half of the list hides behind "Every game" until clicked.
         Button? everyToggle = null;
-        Action drawToggle = DrawTiles;
         void DrawTiles()
         {
-            tweaksGrid.Children.Clear();
+            gameRows.Children.Clear();
             if (everyToggle is not null)
             {
                 everyToggle.Visibility = GameIcons.Filtered ? Visibility.Visible : Visibility.Collapsed;
@@ -122,26 +121,26 @@ public static class Welcome
                 };
                 tile.Click += setup;
                 // Five per row.
-                if (tweaksGrid.Children.Count == 0 || ((StackPanel)tweaksGrid.Children[^1]).Children.Count >= 5)
-                    tweaksGrid.Children.Add(new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Center });
-                ((StackPanel)tweaksGrid.Children[^1]).Children.Add(tile);
+                if (gameRows.Children.Count == 0 || ((StackPanel)gameRows.Children[^1]).Children.Count >= 5)
+                    gameRows.Children.Add(new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Center });
+                ((StackPanel)gameRows.Children[^1]).Children.Add(tile);
             }
         }
         Action toggleMore = () =>
         {
             everyGame = !everyGame;
-            drawToggle();
+            DrawTiles();
         };
         everyToggle = Ui.Btn("Every game ↓", "LinkButton", toggleMore);
         everyToggle.HorizontalAlignment = HorizontalAlignment.Center;
         everyToggle.Margin = new Thickness(0, 4, 0, 0);
-        drawToggle();
+        DrawTiles();
         // Redraw once the game list has loaded.
         Action? repaintTiles = null;
         repaintTiles = () =>
         {
             GameIcons.Loaded -= repaintTiles;
-            drawToggle();
+            DrawTiles();
         };
         if (!GameIcons.Done) GameIcons.Loaded += repaintTiles;
 
@@ -152,11 +151,11 @@ public static class Welcome
         pickerFoot.HorizontalAlignment = HorizontalAlignment.Center;
         pickerFoot.Margin = new Thickness(0, 6, 0, 0);
 
-        var picks = Ui.Stack(picker, tweaksGrid, everyToggle, pickerFoot);
+        var picks = Ui.Stack(picker, gameRows, everyToggle, pickerFoot);
         picks.Visibility = Visibility.Collapsed;
         picks.HorizontalAlignment = HorizontalAlignment.Center;
 
-        Border OverlaySection(string art, string heading, string paragraph, string[] rows, int tickFirst, string tickedRowsSummary, Action onClick)
+        Border OverlaySection(string art, string heading, string paragraph, string[] rows, int crossFrom, string buttonText, Action onClick)
         {
             var badge = new Border
             {
@@ -188,17 +187,17 @@ public static class Welcome
             const string cross = "\uE711";
             for (var i = 0; i < rows.Length; i++)
             {
-                var ticked = i >= tickFirst;
-                var mark = Ui.Glyph(ticked ? cross : check, 11, ticked ? C.Stop : C.Ok);
+                var crossed = i >= crossFrom;
+                var mark = Ui.Glyph(crossed ? cross : check, 11, crossed ? C.Stop : C.Ok);
                 mark.Width = 22;
                 mark.VerticalAlignment = VerticalAlignment.Top;
                 mark.Margin = new Thickness(0, 3, 0, 0);
                 var row = Ui.Add(Ui.Cols(["Auto", "*"]), mark, Ui.At(
-                    Ui.Text(rows[i], 12.5, ticked ? C.Down : C.Up), 1));
+                    Ui.Text(rows[i], 12.5, crossed ? C.Down : C.Up), 1));
                 row.Margin = new Thickness(0, 0, 0, 7);
                 lines.Children.Add(row);
             }
-            var button = Ui.Btn(tickedRowsSummary, "AccentButton", onClick);
+            var button = Ui.Btn(buttonText, "AccentButton", onClick);
             button.HorizontalAlignment = HorizontalAlignment.Stretch;
             button.Margin = new Thickness(0, 12, 0, 0);
             var panel = new DockPanel { LastChildFill = true };
@@ -216,8 +215,8 @@ public static class Welcome
             "Optimize everything",
             "Closes and disables what's safe to close for gaming and applies every game tweak — including what's needed above the CPU limit, after one extra confirmation.",
             [
-                installed > 0
-                    ? $"{installed} recommended tweaks are still off"
+                missing > 0
+                    ? $"{missing} recommended tweaks are still off"
                     : "Every recommended tweak is already on",
                 $"{AppConfig.PinnedPower} the game core first, and Hyper-V if enabled for it",
                 "sets the Windows timer resolution",
@@ -231,7 +230,7 @@ public static class Welcome
                 Actions.OptimizeNow();
             });
         StackPanel cards = null!;
-        var picks_section = OverlaySection(
+        var picksSection = OverlaySection(
             Glyphs.Target,
             "Optimize one game",
             "Sets the GPU powerplan, GPU scheduling and high-performance per-game Graphics settings while the game runs.",
@@ -250,8 +249,8 @@ public static class Welcome
                 picks.Visibility = Visibility.Visible;
                 Ui.FadeIn(picks, 10, 200, 0);
             });
-        picks_section.Margin = new Thickness(16, 0, 0, 0);
-        cards = Ui.HStack(optimizeAll, picks_section);
+        picksSection.Margin = new Thickness(16, 0, 0, 0);
+        cards = Ui.HStack(optimizeAll, picksSection);
         cards.HorizontalAlignment = HorizontalAlignment.Center;
 
         var cardsNote = Ui.Muted("Highlights are set per game, not per list — so pick the game to open that one.", 12.5);
