@@ -56,12 +56,12 @@ public sealed class MemoryPage : KPage
         _autoPurge = Ui.Toggle(false, v => SetAutoPurge(v));
         _autoPurge.IsEnabled = false;
         _hwList = new StackPanel();
-        var threshPills = _threshPills = Ui.Pills("Threshold", new[] { "50000", "100000", "150000" }, "100000",
+        _threshPills = Ui.Pills("Threshold", new[] { "50000", "100000", "150000" }, "100000",
             OnThreshold, new[] { "50 MB", "100 MB", "150 MB" });
 
         var autoRow = UiKit.SettingRow(O.MemAutoPurge, O.MemAutoPurgeSub, O.MemAutoPurgeHint, _autoPurge);
         Root.Children.Add(Ui.M(Ui.Card(Ui.Stack(autoRow,
-            Ui.HStack(Ui.M(Ui.VC(Ui.Muted("Trim when ≥", 12.5)), right: 12), threshPills),
+            Ui.HStack(Ui.M(Ui.VC(Ui.Muted("Trim when ≥", 12.5)), right: 12), _threshPills),
             Ui.M(_hwList, top: 12)), O.InfoAuto), top: 14));
 
         // Processes
@@ -152,12 +152,11 @@ public sealed class MemoryPage : KPage
         var holder = new StackPanel();
         foreach (var p in list)
         {
-            var pid = p;
             var row = Ui.HStack(
                 Ui.M(Ui.VC(Ui.Text(Ui.Size(p.WorkingSet), 12.5, _sort == Ux.ByMemory ? T.Teal : null)), right: 18),
                 Ui.M(Ui.VC(Ui.Text($"{p.Handles:N0} {O.MemHandles.ToLowerInvariant()}", 12.5, p.Handles > 50000 ? T.Red : _sort == Ux.ByHandles ? T.Teal : T.TextB)), right: 18),
                 Ui.M(Ui.VC(Ui.Text($"{Cpu(p):F1}%", 12.5, _sort == Ux.ByCpu ? T.Teal : T.TextB)), right: 18),
-                Ui.Btn(O.BtnCloseProc, O.BtnCloseProcT, () => KillProc(pid)));
+                Ui.Btn(O.BtnCloseProc, O.BtnCloseProcT, () => KillProc(p)));
             foreach (var u in row.Children)
                 if (u is TextBlock tb) { tb.MinWidth = 64; tb.TextAlignment = TextAlignment.Right; }
             var row2 = Ui.Row(null, p.Name, O.PidPrefix + p.Pid + O.Bullet + p.Threads + O.ThreadsSuffix, row);
