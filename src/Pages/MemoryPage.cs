@@ -27,8 +27,8 @@ public sealed class MemoryPage : KPage
     private string _sort = Ux.ByMemory;
     private int _threshold = 100000;
 
-    private static TextBlock mono() => new() { Text = "—", FontSize = 20, FontWeight = FontWeights.SemiBold, Foreground = Ui.B(T.TextA) };
-    private static UIElement stat(string label, TextBlock v) => Ui.Stack(Ui.Muted(label.ToUpperInvariant(), 10.5), Ui.M(v, top: 4));
+    private static TextBlock Stat() => new() { Text = "—", FontSize = 20, FontWeight = FontWeights.SemiBold, Foreground = Ui.B(T.TextA) };
+    private static UIElement Stat(string label, TextBlock value) => Ui.Stack(Ui.Muted(label.ToUpperInvariant(), 10.5), Ui.M(value, top: 4));
 
     public override void Build()
     {
@@ -36,12 +36,12 @@ public sealed class MemoryPage : KPage
 
         _ring = new RingGauge { Width = 120, Height = 120, Thickness = 10, TextSize = 26, Caption = O.MemUsed };
 
-        _usedText = mono(); _cachedText = mono(); _freeText = mono(); _handlesText = mono();
+        _usedText = Stat(); _cachedText = Stat(); _freeText = Stat(); _handlesText = Stat();
         var stats = new UniformGrid { Columns = 4, VerticalAlignment = VerticalAlignment.Center };
-        stats.Children.Add(stat(O.MemUsed, _usedText));
-        stats.Children.Add(stat(O.MemCached, _cachedText));
-        stats.Children.Add(stat(O.MemFree, _freeText));
-        stats.Children.Add(stat(O.MemHandles, _handlesText));
+        stats.Children.Add(Stat(O.MemUsed, _usedText));
+        stats.Children.Add(Stat(O.MemCached, _cachedText));
+        stats.Children.Add(Stat(O.MemFree, _freeText));
+        stats.Children.Add(Stat(O.MemHandles, _handlesText));
 
         _leakText = Ui.M(Ui.Muted(O.MemLeakIdle, 12.5), top: 10);
         var actions = Ui.Wrap(
@@ -112,17 +112,17 @@ public sealed class MemoryPage : KPage
                 foreach (var h in hw) _hwList.Children.Add(Ui.Text(h.ValueKind == System.Text.Json.JsonValueKind.String ? h.GetString()! : h.ToString(), 12, T.TextB, false, true));
             }
         }
-        catch (System.Exception x)
+        catch (System.Exception ex)
         {
             _hwList.Children.Clear();
-            _hwList.Children.Add(Ui.Text(x.Message, 12, T.Red, false, true));
+            _hwList.Children.Add(Ui.Text(ex.Message, 12, T.Red, false, true));
         }
     }
     private async void SetAutoPurge(bool v)
     {
         _autoPurge.IsEnabled = false;
         try { await App.Eng.Do(v ? O.MemPurgeStarted : O.MemPurgeStopped, v ? S.Memory.ActEnablePurge : S.Memory.ActDisablePurge, v ? new Dictionary<string, object> { ["ThresholdKB"] = _threshold } : null); }
-        catch (System.Exception x) { App.Toast(x.Message); }
+        catch (System.Exception ex) { App.Toast(ex.Message); }
         LoadAuto();
     }
 
@@ -159,10 +159,10 @@ public sealed class MemoryPage : KPage
                 Ui.Btn(O.BtnCloseProc, O.BtnCloseProcT, () => KillProc(p)));
             foreach (var u in row.Children)
                 if (u is TextBlock tb) { tb.MinWidth = 64; tb.TextAlignment = TextAlignment.Right; }
-            var row2 = Ui.Row(null, p.Name, O.PidPrefix + p.Pid + O.Bullet + p.Threads + O.ThreadsSuffix, row);
-            row2.Padding = new System.Windows.Thickness(18, 9, 18, 9);
+            var procRow = Ui.Row(null, p.Name, O.PidPrefix + p.Pid + O.Bullet + p.Threads + O.ThreadsSuffix, row);
+            procRow.Padding = new System.Windows.Thickness(18, 9, 18, 9);
             Widgets.Cards.AddDivider(holder);
-            holder.Children.Add(row2);
+            holder.Children.Add(procRow);
         }
         _procList.Children.Clear();
         _procList.Children.Add(Widgets.Cards.Card(holder));
@@ -172,7 +172,7 @@ public sealed class MemoryPage : KPage
     {
         if (!App.Win.Ask(O.CfmKillProcess(p.Name, p.Pid), O.CfmKillProcessT)) return;
         try { using var proc = Process.GetProcessById(p.Pid); proc.Kill(); }
-        catch (System.Exception x) { App.Toast(O.ToastErrSimple(x.Message)); return; }
+        catch (System.Exception ex) { App.Toast(O.ToastErrSimple(ex.Message)); return; }
         App.Toast(O.ToastStopped(p.Name));
     }
 }
