@@ -26,7 +26,7 @@ public sealed class OptimizePage : KPage
     RingGauge risk;
     TextBlock riskLabel, riskNote;
     TabSet tabs;
-    TextBlock opt;
+    TextBlock appliedText;
 
     public override void Build()
     {
@@ -72,9 +72,9 @@ public sealed class OptimizePage : KPage
 
         // -------- категории --------
         tabs = new TabSet(Cats);
-        opt = Ui.VC(Ui.Muted(aba.ahi.a(), 12.5));
+        appliedText = Ui.VC(Ui.Muted(aba.ahi.a(), 12.5));
         Root.Children.Add(Ui.M(Ui.Add(Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()), tabs.Bar,
-            Ui.At(opt, 1)), top: 22, bottom: 10));
+            Ui.At(appliedText, 1)), top: 22, bottom: 10));
 
         filter = Ui.Pills(aba.ahi.VE(), [aba.ahi.EO(), aba.ahi.dz(), aba.ahi.EA(), aba.ahi.Ea(), aba.ahi.EB(), aba.ahi.Eb()],
             TweakUi.Filter, s => { TweakUi.Filter = s; TweakUi.Update(); },
@@ -135,11 +135,11 @@ public sealed class OptimizePage : KPage
         var row = Ui.HStack(b);
         if (delete != null)
         {
-            var x = Ui.Btn(aba.ahi.dh(), aba.ahi.dJ(), delete);
-            x.Width = x.Height = 28; x.FontSize = 10;
-            x.ToolTip = aba.ahi.Vk();
-            x.Margin = new Thickness(2, 0, 0, 0);
-            row.Children.Add(x);
+            var deleteBtn = Ui.Btn(aba.ahi.dh(), aba.ahi.dJ(), delete);
+            deleteBtn.Width = deleteBtn.Height = 28; deleteBtn.FontSize = 10;
+            deleteBtn.ToolTip = aba.ahi.Vk();
+            deleteBtn.Margin = new Thickness(2, 0, 0, 0);
+            row.Children.Add(deleteBtn);
         }
         row.Margin = new Thickness(0, 0, 8, 8);
         presets.Children.Add(row);
@@ -226,9 +226,9 @@ public sealed class OptimizePage : KPage
     {
         if (!App.StatesLoaded) return;
 
-        var rev = App.Tweaks.Where(t => t.Show).ToList();
-        var on = rev.Where(t => want.Contains(t.Id) && !t.Active).Select(t => t.Id).ToList();
-        var off = rev.Where(t => !want.Contains(t.Id) && t.Active).Select(t => t.Id).ToList();
+        var shown = App.Tweaks.Where(t => t.Show).ToList();
+        var on = shown.Where(t => want.Contains(t.Id) && !t.Active).Select(t => t.Id).ToList();
+        var off = shown.Where(t => !want.Contains(t.Id) && t.Active).Select(t => t.Id).ToList();
 
         if (on.Count == 0 && off.Count == 0)
         {
@@ -260,7 +260,7 @@ public sealed class OptimizePage : KPage
 
         var views = App.Tweaks.Where(t => t.Cat == tabs.Current).ToList();
         var applied = views.Count(t => t.Active);
-        opt.Text = applied + aba.ahi.dv() + views.Count + aba.ahi.VT();
+        appliedText.Text = applied + aba.ahi.dv() + views.Count + aba.ahi.VT();
     }
 
     public override void OnShow() => RefreshState();
