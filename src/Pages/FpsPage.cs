@@ -19,7 +19,7 @@ public sealed class FpsPage : KPage
     public override string Subtitle => Lc.PgFpsS;
     public override string Icon => Lc.PgFpsI;
 
-    private TextBlock _big = null!, _mut = null!, _avg = null!, _low1 = null!, _low01 = null!, _frame = null!;
+    private TextBlock _fpsText = null!, _gameText = null!, _avg = null!, _low1 = null!, _low01 = null!, _frame = null!;
     private SparkGraph _graph = null!;
     private TextBlock _graphInfo = null!, _benchState = null!, _proofState = null!;
     private StackPanel _results = null!, _proofResults = null!, _historyBody = null!;
@@ -33,14 +33,14 @@ public sealed class FpsPage : KPage
     {
         Header();
 
-        _big = new TextBlock
+        _fpsText = new TextBlock
         {
             Text = Lc.DashDash, FontSize = 64, FontWeight = FontWeights.Bold,
             FontFamily = Ui.Res<FontFamily>(Lc.FontMono), Foreground = Ui.Res<Brush>(Lc.ResAccent),
             LineHeight = 64,
         };
-        _mut = Ui.Muted(Lc.FpsNoGame, 12.5);
-        var headline = Ui.Stack(Ui.Section(Lc.FpsHeadline), Ui.M(_big, top: 2), _mut);
+        _gameText = Ui.Muted(Lc.FpsNoGame, 12.5);
+        var headline = Ui.Stack(Ui.Section(Lc.FpsHeadline), Ui.M(_fpsText, top: 2), _gameText);
 
         _avg = Stat(); _low1 = Stat(); _low01 = Stat();
         _frame = Stat();
@@ -145,8 +145,8 @@ public sealed class FpsPage : KPage
         var d = App.Fps.Latest;
         if (d is { Pid: > 0 })
         {
-            _big.Text = d.Fps.ToString();
-            _mut.Text = d.App + Lc.FpsPid + d.Pid;
+            _fpsText.Text = d.Fps.ToString();
+            _gameText.Text = d.App + Lc.FpsPid + d.Pid;
             _avg.Text = d.Avg.ToString(Lc.Fx1);
             _low1.Text = d.Low1.ToString(Lc.Fx1);
             _low01.Text = d.Low01.ToString(Lc.Fx1);
@@ -158,9 +158,9 @@ public sealed class FpsPage : KPage
         }
         else
         {
-            _big.Text = Lc.DashDash;
+            _fpsText.Text = Lc.DashDash;
             _avg.Text = _low1.Text = _low01.Text = _frame.Text = Lc.DashDash;
-            _mut.Text = d?.Error != null ? Lc.ErrPrefix + d.Error
+            _gameText.Text = d?.Error != null ? Lc.ErrPrefix + d.Error
                 : OverlayManager.SafeMode ? Lc.FpsSafePrefix + OverlayManager.SafeGame + Lc.FpsSafeSuffix
                 : Lc.FpsNoGame;
         }
