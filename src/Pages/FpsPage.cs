@@ -119,17 +119,17 @@ public sealed class FpsPage : KPage
         var alphaRow = Ui.SliderRow(30, 100, s.Opacity, 5, v => v + Lc.Pct, v => { s.Opacity = (int)v; save(); });
 
         var rows = new WrapPanel();
-        void T(string label, bool val, Action<bool> set) { var t = Ui.Check(label, val, v => { set(v); save(); }); t.Margin = new Thickness(0, 0, 20, 10); rows.Children.Add(t); }
-        T(Lc.FpsLabelFps, s.ShowFps, v => s.ShowFps = v);
-        T(Lc.FpsLow1, s.ShowLows, v => s.ShowLows = v);
-        T(Lc.FtTitle, s.ShowFrameTime, v => s.ShowFrameTime = v);
-        T(Lc.OvGraph, s.ShowGraph, v => s.ShowGraph = v);
-        T(Lc.LblCpu, s.ShowCpu, v => s.ShowCpu = v);
-        T(Lc.LblGpu, s.ShowGpu, v => s.ShowGpu = v);
-        T(Lc.LblTemps, s.ShowTemps, v => s.ShowTemps = v);
-        T(Lc.Ram, s.ShowRam, v => s.ShowRam = v);
-        T(Lc.OvVram, s.ShowVram, v => s.ShowVram = v);
-        T(Lc.OvHoriz, s.Horizontal, v => s.Horizontal = v);
+        void AddCheck(string label, bool val, Action<bool> set) { var t = Ui.Check(label, val, v => { set(v); save(); }); t.Margin = new Thickness(0, 0, 20, 10); rows.Children.Add(t); }
+        AddCheck(Lc.FpsLabelFps, s.ShowFps, v => s.ShowFps = v);
+        AddCheck(Lc.FpsLow1, s.ShowLows, v => s.ShowLows = v);
+        AddCheck(Lc.FtTitle, s.ShowFrameTime, v => s.ShowFrameTime = v);
+        AddCheck(Lc.OvGraph, s.ShowGraph, v => s.ShowGraph = v);
+        AddCheck(Lc.LblCpu, s.ShowCpu, v => s.ShowCpu = v);
+        AddCheck(Lc.LblGpu, s.ShowGpu, v => s.ShowGpu = v);
+        AddCheck(Lc.LblTemps, s.ShowTemps, v => s.ShowTemps = v);
+        AddCheck(Lc.Ram, s.ShowRam, v => s.ShowRam = v);
+        AddCheck(Lc.OvVram, s.ShowVram, v => s.ShowVram = v);
+        AddCheck(Lc.OvHoriz, s.Horizontal, v => s.Horizontal = v);
 
         var body = Ui.Columns(24,
             Ui.Stack(Ui.M(Ui.Muted(Lc.OvPosition, 12), bottom: 8), pos, Ui.M(Ui.Muted(Lc.OvWhat, 12), top: 10, bottom: 8), rows),
