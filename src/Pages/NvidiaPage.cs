@@ -41,14 +41,14 @@ public sealed class NvidiaPage : KPage
 
         Root.Children.Add(M(Section(aba.ahi.Om()), 4, 18, 0, 10));
         var sens = new StackPanel();
-        _gpuLoadT = G(aba.ahi.OS()); _gpuTempT = G(aba.ahi.OS()); _gpuCoreT = G(aba.ahi.OS());
-        _gpuVramT = G(aba.ahi.OS()); _gpuFanT = G(aba.ahi.OS()); _gpuPowerT = G(aba.ahi.OS());
-        AddRow(sens, S(aba.ahi.Ee(), aba.ahi.uw(), _gpuLoadT));
-        AddRow(sens, S(aba.ahi.Ee(), aba.ahi.OO(), _gpuTempT));
-        AddRow(sens, S(aba.ahi.Ee(), aba.ahi.qi(), _gpuCoreT));
-        AddRow(sens, S(aba.ahi.Ee(), aba.ahi.uX(), _gpuVramT));
-        AddRow(sens, S(aba.ahi.Ee(), aba.ahi.ux(), _gpuFanT));
-        AddRow(sens, S(aba.ahi.Ee(), aba.ahi.uY(), _gpuPowerT));
+        _gpuLoadT = Reading(aba.ahi.OS()); _gpuTempT = Reading(aba.ahi.OS()); _gpuCoreT = Reading(aba.ahi.OS());
+        _gpuVramT = Reading(aba.ahi.OS()); _gpuFanT = Reading(aba.ahi.OS()); _gpuPowerT = Reading(aba.ahi.OS());
+        AddRow(sens, SensorRow(aba.ahi.Ee(), aba.ahi.uw(), _gpuLoadT));
+        AddRow(sens, SensorRow(aba.ahi.Ee(), aba.ahi.OO(), _gpuTempT));
+        AddRow(sens, SensorRow(aba.ahi.Ee(), aba.ahi.qi(), _gpuCoreT));
+        AddRow(sens, SensorRow(aba.ahi.Ee(), aba.ahi.uX(), _gpuVramT));
+        AddRow(sens, SensorRow(aba.ahi.Ee(), aba.ahi.ux(), _gpuFanT));
+        AddRow(sens, SensorRow(aba.ahi.Ee(), aba.ahi.uY(), _gpuPowerT));
         Root.Children.Add(sens);
 
         Root.Children.Add(M(Section(aba.ahi.uy()), 4, 26, 0, 10));
@@ -60,8 +60,8 @@ public sealed class NvidiaPage : KPage
         if (App.Catalog.ValueKind == System.Text.Json.JsonValueKind.Object) Fill();
     }
 
-    private static FrameworkElement S(string a, string b, TextBlock v) => Row(a, b, aba.ahi.a(), v);
-    private static TextBlock G(string s) => Text(s, 13, null, false, true);
+    private static FrameworkElement SensorRow(string icon, string label, TextBlock value) => Row(icon, label, aba.ahi.a(), value);
+    private static TextBlock Reading(string s) => Text(s, 13, null, false, true);
 
     private void Fill()
     {
@@ -83,8 +83,8 @@ public sealed class NvidiaPage : KPage
     {
         var s = App.TickSnap ?? App.St.Latest;
         if (s is null) return;
-        double gl = s.Gpu;
-        if (gl >= 0) { _ring.Animate(gl, ((int)gl).ToString()); _gpuLoadT.Text = ((int)gl) + aba.ahi.aO(); } else _gpuLoadT.Text = aba.ahi.Ou();
+        double load = s.Gpu;
+        if (load >= 0) { _ring.Animate(load, ((int)load).ToString()); _gpuLoadT.Text = ((int)load) + aba.ahi.aO(); } else _gpuLoadT.Text = aba.ahi.Ou();
         _gpuTempT.Text = s.GpuTemp > 0 ? s.GpuTemp + aba.ahi.OT() : aba.ahi.Ou();
         _gpuCoreT.Text = s.GpuCoreMHz > 0 ? s.GpuCoreMHz + aba.ahi.qv() : aba.ahi.Ou();
         _gpuPowerT.Text = s.GpuPowerW > 0 ? ((int)s.GpuPowerW) + aba.ahi.qw() : aba.ahi.Ou();
