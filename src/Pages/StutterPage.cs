@@ -27,7 +27,7 @@ public sealed class StutterPage : KPage
         _hero = Ui.M(Ui.Muted(Language.N_empty_usage_DPHgMZ, 12.5), 0, 4, 0, 0);
         _toggle = Ui.Toggle(App.Det.Active, v => Toggle(v));
         var heroGrid = Ui.Cols(Sz.Auto, Sz.Star, Sz.Auto);
-        var leftCell = Ui.At(Ui.VC(Ui.HStack(
+        var actionsCell = Ui.At(Ui.VC(Ui.HStack(
             Ui.M(Ui.Btn(Language.N_Name_calibrate, "accent", Reset), 0, 0, 14, 0),
             _toggle)), 2, 0);
         Ui.Add(heroGrid,
@@ -39,7 +39,7 @@ public sealed class StutterPage : KPage
                 Margin = new Thickness(0, 0, 18, 0),
             }, 0, 0),
             Ui.At(Ui.VC(Ui.Stack(Ui.Text(Language.N_Stutter_live, 19, bold: true), _hero)), 1, 0),
-            leftCell);
+            actionsCell);
 
         _sHangs = Stat(); _sWorst = Stat(); _sGame = Stat(); _sElapsed = Stat();
         var stats = new System.Windows.Controls.Primitives.UniformGrid { Columns = 4, Margin = new Thickness(0, 20, 0, 0) };
