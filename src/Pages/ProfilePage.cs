@@ -204,8 +204,8 @@ namespace Rendara.Pages
                     Ui.HStack(_keyBox, Ui.M(_keyAct, left: 8))));
             }
 
-            var (a, m) = License.Devices;
-            if (m > 0) Ui.AddRow(list, Ui.Row(Loc.Devices, Loc.DescSeats, a + $" / {m}" + Loc.DevicesSuffix));
+            var (active, max) = License.Devices;
+            if (max > 0) Ui.AddRow(list, Ui.Row(Loc.Devices, Loc.DescSeats, active + $" / {max}" + Loc.DevicesSuffix));
             _licBody.Children.Add(list);
         }
 
