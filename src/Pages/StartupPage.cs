@@ -68,7 +68,7 @@ public sealed class StartupPage : KPage
     private async void Toggle(JsonElement item, bool on)
     {
         try { await App.Eng.Do((on ? Language.N_startup_enable : Language.N_startup_disable) + item.S("name"), "startup.toggle", new Dictionary<string, object?> { ["item"] = item, ["on"] = on }); }
-        catch (Exception e) { App.Toast(e.Message); }
+        catch (Exception ex) { App.Toast(ex.Message); }
         Scan();
     }
 
