@@ -19,7 +19,7 @@ public sealed class FpsPage : KPage
     public override string Subtitle => Lc.PgFpsS;
     public override string Icon => Lc.PgFpsI;
 
-    private TextBlock _big = null!, _mut = null!, _avg = null!, _low1 = null!, _low01 = null!, _frame = null!;
+    private TextBlock _fpsText = null!, _gameText = null!, _avg = null!, _low1 = null!, _low01 = null!, _frame = null!;
     private SparkGraph _graph = null!;
     private TextBlock _graphInfo = null!, _benchState = null!, _proofState = null!;
     private StackPanel _results = null!, _proofResults = null!, _historyBody = null!;
@@ -33,14 +33,14 @@ public sealed class FpsPage : KPage
     {
         Header();
 
-        _big = new TextBlock
+        _fpsText = new TextBlock
         {
             Text = Lc.DashDash, FontSize = 64, FontWeight = FontWeights.Bold,
             FontFamily = Ui.Res<FontFamily>(Lc.FontMono), Foreground = Ui.Res<Brush>(Lc.ResAccent),
             LineHeight = 64,
         };
-        _mut = Ui.Muted(Lc.FpsNoGame, 12.5);
-        var headline = Ui.Stack(Ui.Section(Lc.FpsHeadline), Ui.M(_big, top: 2), _mut);
+        _gameText = Ui.Muted(Lc.FpsNoGame, 12.5);
+        var headline = Ui.Stack(Ui.Section(Lc.FpsHeadline), Ui.M(_fpsText, top: 2), _gameText);
 
         _avg = Stat(); _low1 = Stat(); _low01 = Stat();
         _frame = Stat();
@@ -119,17 +119,17 @@ public sealed class FpsPage : KPage
         var alphaRow = Ui.SliderRow(30, 100, s.Opacity, 5, v => v + Lc.Pct, v => { s.Opacity = (int)v; save(); });
 
         var rows = new WrapPanel();
-        void T(string label, bool val, Action<bool> set) { var t = Ui.Check(label, val, v => { set(v); save(); }); t.Margin = new Thickness(0, 0, 20, 10); rows.Children.Add(t); }
-        T(Lc.FpsLabelFps, s.ShowFps, v => s.ShowFps = v);
-        T(Lc.FpsLow1, s.ShowLows, v => s.ShowLows = v);
-        T(Lc.FtTitle, s.ShowFrameTime, v => s.ShowFrameTime = v);
-        T(Lc.OvGraph, s.ShowGraph, v => s.ShowGraph = v);
-        T(Lc.LblCpu, s.ShowCpu, v => s.ShowCpu = v);
-        T(Lc.LblGpu, s.ShowGpu, v => s.ShowGpu = v);
-        T(Lc.LblTemps, s.ShowTemps, v => s.ShowTemps = v);
-        T(Lc.Ram, s.ShowRam, v => s.ShowRam = v);
-        T(Lc.OvVram, s.ShowVram, v => s.ShowVram = v);
-        T(Lc.OvHoriz, s.Horizontal, v => s.Horizontal = v);
+        void AddCheck(string label, bool val, Action<bool> set) { var t = Ui.Check(label, val, v => { set(v); save(); }); t.Margin = new Thickness(0, 0, 20, 10); rows.Children.Add(t); }
+        AddCheck(Lc.FpsLabelFps, s.ShowFps, v => s.ShowFps = v);
+        AddCheck(Lc.FpsLow1, s.ShowLows, v => s.ShowLows = v);
+        AddCheck(Lc.FtTitle, s.ShowFrameTime, v => s.ShowFrameTime = v);
+        AddCheck(Lc.OvGraph, s.ShowGraph, v => s.ShowGraph = v);
+        AddCheck(Lc.LblCpu, s.ShowCpu, v => s.ShowCpu = v);
+        AddCheck(Lc.LblGpu, s.ShowGpu, v => s.ShowGpu = v);
+        AddCheck(Lc.LblTemps, s.ShowTemps, v => s.ShowTemps = v);
+        AddCheck(Lc.Ram, s.ShowRam, v => s.ShowRam = v);
+        AddCheck(Lc.OvVram, s.ShowVram, v => s.ShowVram = v);
+        AddCheck(Lc.OvHoriz, s.Horizontal, v => s.Horizontal = v);
 
         var body = Ui.Columns(24,
             Ui.Stack(Ui.M(Ui.Muted(Lc.OvPosition, 12), bottom: 8), pos, Ui.M(Ui.Muted(Lc.OvWhat, 12), top: 10, bottom: 8), rows),
@@ -145,8 +145,8 @@ public sealed class FpsPage : KPage
         var d = App.Fps.Latest;
         if (d is { Pid: > 0 })
         {
-            _big.Text = d.Fps.ToString();
-            _mut.Text = d.App + Lc.FpsPid + d.Pid;
+            _fpsText.Text = d.Fps.ToString();
+            _gameText.Text = d.App + Lc.FpsPid + d.Pid;
             _avg.Text = d.Avg.ToString(Lc.Fx1);
             _low1.Text = d.Low1.ToString(Lc.Fx1);
             _low01.Text = d.Low01.ToString(Lc.Fx1);
@@ -158,9 +158,9 @@ public sealed class FpsPage : KPage
         }
         else
         {
-            _big.Text = Lc.DashDash;
+            _fpsText.Text = Lc.DashDash;
             _avg.Text = _low1.Text = _low01.Text = _frame.Text = Lc.DashDash;
-            _mut.Text = d?.Error != null ? Lc.ErrPrefix + d.Error
+            _gameText.Text = d?.Error != null ? Lc.ErrPrefix + d.Error
                 : OverlayManager.SafeMode ? Lc.FpsSafePrefix + OverlayManager.SafeGame + Lc.FpsSafeSuffix
                 : Lc.FpsNoGame;
         }
