@@ -6,7 +6,7 @@ using System.Windows.Media;
 /// <summary>Rounded capacity bar filled to Fraction (0-1).</summary>
 public sealed class Bar : FrameworkElement
 {
-    public Bar(double f) { Fraction = f; Height = 8; }
+    public Bar(double fraction) { Fraction = fraction; Height = 8; }
 
     public double Fraction;
     public Brush? Brush;
