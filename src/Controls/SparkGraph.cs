@@ -30,9 +30,9 @@ namespace Rendara.Controls
             MouseLeave += delegate { hover = null; InvalidateVisual(); };
         }
 
-        public void Set(IList<double> d)
+        public void Set(IList<double> data)
         {
-            Data = d;
+            Data = data;
             InvalidateVisual();
         }
 
