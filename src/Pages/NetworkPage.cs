@@ -72,16 +72,16 @@ public sealed class NetworkPage : KPage
         {
             JsonElement d = await App.Eng.QuerySlow(aba.ahi.aAc());
             networkPanel.Children.Clear();
-            List<JsonElement> a = J.A(d, aba.ahi.aAD());
-            if (a.Count == 0) { networkPanel.Children.Add(Ui.Card(Ui.Text(aba.ahi.aAd(), 13, aba.ahi.aR(), wrap: true), aba.ahi.Oz())); return; }
+            List<JsonElement> adapters = J.A(d, aba.ahi.aAD());
+            if (adapters.Count == 0) { networkPanel.Children.Add(Ui.Card(Ui.Text(aba.ahi.aAd(), 13, aba.ahi.aR(), wrap: true), aba.ahi.Oz())); return; }
             var items = new List<UIElement>();
-            foreach (JsonElement n in a.Take(2))
+            foreach (JsonElement n in adapters.Take(2))
             {
                 bool wifi = J.B(n, aba.ahi.aAE());
                 var iconBox = new Border { Width = 46, Height = 46, CornerRadius = new CornerRadius(13), Background = Ui.Res<Brush>(aba.ahi.CK()), Child = Ui.Glyph(wifi ? aba.ahi.aAe() : aba.ahi.Fe(), 19, aba.ahi.BG()), Margin = new Thickness(0, 0, 16, 0) };
                 var titleBlock = Ui.Stack(Ui.Text(wifi && J.S(n, aba.ahi.aAF(), aba.ahi.a()) != aba.ahi.a() ? J.S(n, aba.ahi.aAF(), aba.ahi.a()) : J.S(n, aba.ahi.DG(), aba.ahi.a()), 15, bold: true), Ui.M(Ui.Muted(J.S(n, aba.ahi.mG(), aba.ahi.a()), 12), top: 2));
                 var wrap = Ui.Wrap(Fact(aba.ahi.rv(), J.S(n, aba.ahi.rv(), aba.ahi.a())), Fact(aba.ahi.aAf(), J.S(n, aba.ahi.aAG(), aba.ahi.a())), Fact(aba.ahi.aAg(), J.S(n, aba.ahi.aAH(), aba.ahi.a())), Fact(aba.ahi.tq(), J.S(n, aba.ahi.aAh(), aba.ahi.a())));
-                if (wifi) { double bq = J.D(n, aba.ahi.aAI(), -1); if (bq >= 0) wrap.Children.Insert(0, Fact(aba.ahi.aAI(), bq + aba.ahi.aO())); }
+                if (wifi) { double signal = J.D(n, aba.ahi.aAI(), -1); if (signal >= 0) wrap.Children.Insert(0, Fact(aba.ahi.aAI(), signal + aba.ahi.aO())); }
                 var head = Ui.Add(Ui.Cols(aba.ahi.BF(), aba.ahi.Bf()), iconBox, Ui.At(Ui.VC(titleBlock), 1, 0));
                 var col = Ui.Stack(head, Ui.M(wrap, top: 16));
                 if (wifi) col.Children.Add(Ui.M(Ui.Text(aba.ahi.aAi(), 12.5, aba.ahi.aq(), wrap: true), top: 12));
@@ -106,21 +106,20 @@ public sealed class NetworkPage : KPage
         {
             JsonElement d = await App.Eng.Do(aba.ahi.aAm(), aba.ahi.aAN());
             dnsResults.Children.Clear();
-            List<JsonElement> a = J.A(d, aba.ahi.aAn()).OrderBy(x => J.D(x, aba.ahi.aAA(), 9999)).ToList();
-            double max = Math.Max(1, a.Where(x => J.D(x, aba.ahi.aAA(), 0) < 9999).Select(x => J.D(x, aba.ahi.aAA(), 0)).DefaultIfEmpty(1).Max());
-            string active = J.S(d, aba.ahi.aAO(), aba.ahi.a());
-            foreach (JsonElement n in a)
+            List<JsonElement> servers = J.A(d, aba.ahi.aAn()).OrderBy(x => J.D(x, aba.ahi.aAA(), 9999)).ToList();
+            double max = Math.Max(1, servers.Where(x => J.D(x, aba.ahi.aAA(), 0) < 9999).Select(x => J.D(x, aba.ahi.aAA(), 0)).DefaultIfEmpty(1).Max());
+            string fastest = J.S(d, aba.ahi.aAO(), aba.ahi.a());
+            foreach (JsonElement n in servers)
             {
                 double v = J.D(n, aba.ahi.aAA(), 9999);
-                var bar = new Rendara.Controls.Bar(v >= 9999 ? 0 : v / max) { Brush = J.S(n, aba.ahi.DG(), aba.ahi.a()) == active ? Ui.Res<Brush>(aba.ahi.aQ()) : Ui.B(aba.ahi.aAo()), Margin = new Thickness(12, 0, 12, 0) };
+                var bar = new Rendara.Controls.Bar(v >= 9999 ? 0 : v / max) { Brush = J.S(n, aba.ahi.DG(), aba.ahi.a()) == fastest ? Ui.Res<Brush>(aba.ahi.aQ()) : Ui.B(aba.ahi.aAo()), Margin = new Thickness(12, 0, 12, 0) };
                 var g = Ui.Cols(aba.ahi.aAP(), aba.ahi.Bf(), aba.ahi.rR()); g.Margin = new Thickness(0, 0, 0, 8);
-                Ui.Add(g, Ui.VC(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 12.5, J.S(n, aba.ahi.DG(), aba.ahi.a()) == active ? aba.ahi.BG() : null, bold: J.S(n, aba.ahi.DG(), aba.ahi.a()) == active)), Ui.At(Ui.VC(bar), 1, 0), Ui.At(Ui.VC(Ui.Text(v >= 9999 ? aba.ahi.aAp() : v + aba.ahi.pW(), 12.5, bold: true)), 2, 0));
+                Ui.Add(g, Ui.VC(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 12.5, J.S(n, aba.ahi.DG(), aba.ahi.a()) == fastest ? aba.ahi.BG() : null, bold: J.S(n, aba.ahi.DG(), aba.ahi.a()) == fastest)), Ui.At(Ui.VC(bar), 1, 0), Ui.At(Ui.VC(Ui.Text(v >= 9999 ? aba.ahi.aAp() : v + aba.ahi.pW(), 12.5, bold: true)), 2, 0));
                 dnsResults.Children.Add(g);
             }
-            if (active != aba.ahi.a())
+            if (fastest != aba.ahi.a())
             {
-                string rn = active;
-                dnsResults.Children.Add(Ui.M(Ui.HStack(Ui.VC(Ui.Text(aba.ahi.aAQ() + active, 13, aba.ahi.Bm(), bold: true)), Ui.M(Ui.Btn(aba.ahi.aAq() + active, aba.ahi.cd(), () => SetDns(rn)), left: 14)), top: 8));
+                dnsResults.Children.Add(Ui.M(Ui.HStack(Ui.VC(Ui.Text(aba.ahi.aAQ() + fastest, 13, aba.ahi.Bm(), bold: true)), Ui.M(Ui.Btn(aba.ahi.aAq() + fastest, aba.ahi.cd(), () => SetDns(fastest)), left: 14)), top: 8));
             }
         }
         catch (Exception ex) { dnsResults.Children.Clear(); dnsResults.Children.Add(Ui.Text(ex.Message, 12.5, aba.ahi.aR(), wrap: true)); }
@@ -136,19 +135,19 @@ public sealed class NetworkPage : KPage
             latencyResults.Children.Clear();
             foreach (JsonElement n in J.A(d, aba.ahi.aAs()))
             {
-                double v = J.D(n, aba.ahi.QR(), -1), ms = J.D(n, aba.ahi.aAb(), 0), lk = J.D(n, aba.ahi.aAB(), 0);
-                var bri = v < 0 || lk > 5 ? aba.ahi.aR() : v > 60 || ms > 10 ? aba.ahi.aq() : aba.ahi.Bm();
+                double ping = J.D(n, aba.ahi.QR(), -1), jitter = J.D(n, aba.ahi.aAb(), 0), loss = J.D(n, aba.ahi.aAB(), 0);
+                var pingColor = ping < 0 || loss > 5 ? aba.ahi.aR() : ping > 60 || jitter > 10 ? aba.ahi.aq() : aba.ahi.Bm();
                 var r = Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()); r.Margin = new Thickness(0, 0, 0, 12);
-                Ui.Add(r, Ui.Stack(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 13.5, bold: true), Ui.Muted(J.S(n, aba.ahi.aAT(), aba.ahi.a()), 11.5)), Ui.At(Ui.HStack(Metric(v < 0 ? aba.ahi.an() : v + aba.ahi.pW(), aba.ahi.aAt(), bri), Metric(ms + aba.ahi.pW(), aba.ahi.aAU(), ms > 10 ? aba.ahi.aq() : null), Metric(lk + aba.ahi.aO(), aba.ahi.aAu(), lk > 0 ? aba.ahi.aR() : null)), 1, 0));
+                Ui.Add(r, Ui.Stack(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 13.5, bold: true), Ui.Muted(J.S(n, aba.ahi.aAT(), aba.ahi.a()), 11.5)), Ui.At(Ui.HStack(Metric(ping < 0 ? aba.ahi.an() : ping + aba.ahi.pW(), aba.ahi.aAt(), pingColor), Metric(jitter + aba.ahi.pW(), aba.ahi.aAU(), jitter > 10 ? aba.ahi.aq() : null), Metric(loss + aba.ahi.aO(), aba.ahi.aAu(), loss > 0 ? aba.ahi.aR() : null)), 1, 0));
                 latencyResults.Children.Add(r);
             }
-            List<JsonElement> a = J.A(d, aba.ahi.aAs());
-            JsonElement vb = a.FirstOrDefault(x => J.S(x, aba.ahi.DG(), aba.ahi.a()) == aba.ahi.aAa());
-            string y = aba.ahi.aAV();
-            if (vb.ValueKind == JsonValueKind.Object && J.D(vb, aba.ahi.QR(), 0) > 8) y = aba.ahi.aAv();
-            else if (a.Any(x => J.D(x, aba.ahi.aAB(), 0) > 2)) y = aba.ahi.aAW();
-            else if (a.Any(x => J.D(x, aba.ahi.aAb(), 0) > 10)) y = aba.ahi.aAw();
-            latencyResults.Children.Add(Ui.Text(y, 12.5, aba.ahi.BG(), wrap: true));
+            List<JsonElement> targets = J.A(d, aba.ahi.aAs());
+            JsonElement router = targets.FirstOrDefault(x => J.S(x, aba.ahi.DG(), aba.ahi.a()) == aba.ahi.aAa());
+            string verdict = aba.ahi.aAV();
+            if (router.ValueKind == JsonValueKind.Object && J.D(router, aba.ahi.QR(), 0) > 8) verdict = aba.ahi.aAv();
+            else if (targets.Any(x => J.D(x, aba.ahi.aAB(), 0) > 2)) verdict = aba.ahi.aAW();
+            else if (targets.Any(x => J.D(x, aba.ahi.aAb(), 0) > 10)) verdict = aba.ahi.aAw();
+            latencyResults.Children.Add(Ui.Text(verdict, 12.5, aba.ahi.BG(), wrap: true));
         }
         catch (Exception ex) { latencyResults.Children.Clear(); latencyResults.Children.Add(Ui.Text(ex.Message, 12.5, aba.ahi.aR(), wrap: true)); }
     }
