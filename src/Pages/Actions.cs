@@ -60,8 +60,8 @@ namespace Rendara.Pages
                     Action<double, string> onProg = (_, status) =>
                     {
                         if (status == null || !status.StartsWith(aba.ahi.NN(), StringComparison.Ordinal)) return;
-                        var nm = status.Substring(10);
-                        var t = set.FirstOrDefault(x => x.Name == nm);
+                        var name = status.Substring(10);
+                        var t = set.FirstOrDefault(x => x.Name == name);
                         if (t == null) return;
                         Application.Current.Dispatcher.BeginInvoke(() =>
                         {
@@ -205,9 +205,9 @@ namespace Rendara.Pages
               : m.Contains(aba.ahi.cy()) ? aba.ahi.cZ()
               : null;
             model = Regex.Replace(model ?? aba.ahi.a(), aba.ahi.DD(), aba.ahi.a()).Trim();
-            var q = asusLike != null ? model : (maker + aba.ahi.D() + model).Trim();
-            if (string.IsNullOrWhiteSpace(q)) q = aba.ahi.Dd();
-            OpenUrl(aba.ahi.DE() + Uri.EscapeDataString(q.Trim() + aba.ahi.De() + (asusLike != null ? aba.ahi.DF() + asusLike : aba.ahi.a())));
+            var query = asusLike != null ? model : (maker + aba.ahi.D() + model).Trim();
+            if (string.IsNullOrWhiteSpace(query)) query = aba.ahi.Dd();
+            OpenUrl(aba.ahi.DE() + Uri.EscapeDataString(query.Trim() + aba.ahi.De() + (asusLike != null ? aba.ahi.DF() + asusLike : aba.ahi.a())));
         }
 
         public static void GpuDriverPage()
@@ -227,12 +227,12 @@ namespace Rendara.Pages
             try
             {
                 var r = await App.Eng.Do(aba.ahi.nt(), aba.ahi.nU());
-                int ups = (int)J.D(r, aba.ahi.nu(), 0d), n = (int)J.D(r, aba.ahi.nV(), 0d);
+                int reverted = (int)J.D(r, aba.ahi.nu(), 0d), failed = (int)J.D(r, aba.ahi.nV(), 0d);
                 var restart = J.B(r, aba.ahi.mh());
-                if (ups == 0) App.Toast(aba.ahi.nv()+(n > 0 ? n + aba.ahi.nw() : aba.ahi.nW()));
+                if (reverted == 0) App.Toast(aba.ahi.nv()+(failed > 0 ? failed + aba.ahi.nw() : aba.ahi.nW()));
                 else
                 {
-                    App.Toast(aba.ahi.nX() + ups + aba.ahi.nx() + (restart ? aba.ahi.ny() : aba.ahi.nY()) + (n > 0 ? aba.ahi.D() + n + aba.ahi.nZ() : aba.ahi.a()));
+                    App.Toast(aba.ahi.nX() + reverted + aba.ahi.nx() + (restart ? aba.ahi.ny() : aba.ahi.nY()) + (failed > 0 ? aba.ahi.D() + failed + aba.ahi.nZ() : aba.ahi.a()));
                     App.Set.App.PendingRestart.Clear();
                     if (restart) App.Set.App.PendingRestart.Add(aba.ahi.nz());
                     App.Set.Save();
