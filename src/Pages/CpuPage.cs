@@ -33,7 +33,7 @@ public sealed class CpuPage : KPage
     {
         Header(null);
         string model = aba.ahi.a();
-        try { model = (Registry.GetValue(aba.ahi.Fn(), aba.ahi.FO(), (object)aba.ahi.a()) as string ?? aba.ahi.a()).Trim(); _max_mhz = Convert.ToInt32(Registry.GetValue(aba.ahi.Fn(), aba.ahi.OK(), 0) ?? 0); }
+        try { model = (Registry.GetValue(aba.ahi.Fn(), aba.ahi.FO(), aba.ahi.a()) as string ?? aba.ahi.a()).Trim(); _max_mhz = Convert.ToInt32(Registry.GetValue(aba.ahi.Fn(), aba.ahi.OK(), 0) ?? 0); }
         catch { /* registry value with a type we cannot coerce: leave the default */ }
         string brand = model.IndexOf(aba.ahi.Ok(), StringComparison.OrdinalIgnoreCase) >= 0 ? aba.ahi.Ok()
             : (model.IndexOf(aba.ahi.OL(), StringComparison.OrdinalIgnoreCase) >= 0 ? aba.ahi.OL() : aba.ahi.a());
