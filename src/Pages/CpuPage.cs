@@ -41,8 +41,8 @@ public sealed class CpuPage : KPage
         _model_tb = Ui.Text(string.IsNullOrEmpty(model) ? aba.ahi.Ol() : model, 17, null, true, true);
         _model_tb.FontFamily = Ui.Res<FontFamily>(aba.ahi.DO());
         _sub = Ui.Muted(Environment.ProcessorCount + aba.ahi.OM() + (brand != aba.ahi.a() ? aba.ahi.bB() + brand : aba.ahi.a()), 12);
-        var load_block = Ui.M(Ui.Stack(_model_tb, _sub), 20, 0, 0, 0);
-        var hero = Ui.Add(Ui.Cols(aba.ahi.BF(), aba.ahi.Bf()), _ring, Ui.At(Ui.VC(load_block), 1, 0));
+        var model_block = Ui.M(Ui.Stack(_model_tb, _sub), 20, 0, 0, 0);
+        var hero = Ui.Add(Ui.Cols(aba.ahi.BF(), aba.ahi.Bf()), _ring, Ui.At(Ui.VC(model_block), 1, 0));
         Root.Children.Add(Ui.Hero(hero));
 
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.Om()), 4, 18, 0, 10));
@@ -67,12 +67,12 @@ public sealed class CpuPage : KPage
 
     private static TextBlock Tile() { return Ui.Text(aba.ahi.OS(), 13, null, false, true); }
 
-    private void BuildGrid(int n)
+    private void BuildGrid(int count)
     {
-        if (_bars.Count == n) return;
+        if (_bars.Count == count) return;
         _grid.Children.Clear(); _bars.Clear(); _labels.Clear();
-        _grid.Columns = Math.Min(n, n > 16 ? 16 : Math.Max(4, n));
-        for (int i = 0; i < n; i++)
+        _grid.Columns = Math.Min(count, count > 16 ? 16 : Math.Max(4, count));
+        for (int i = 0; i < count; i++)
         {
             var fill = new Border { Height = 2, CornerRadius = new CornerRadius(3),
                 Background = Ui.Res<Brush>(aba.ahi.OF()), VerticalAlignment = VerticalAlignment.Bottom };
