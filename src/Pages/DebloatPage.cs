@@ -39,9 +39,9 @@ public sealed class DebloatPage : KPage
         Root.Children.Add(Ui.Card(Ui.Stack(bar, _list)));
 
         Root.Children.Add(Ui.M(Ui.Section(Strings.Get("dbg.win32compat")), left: 4, top: 28, bottom: 10));
-        var wcl = new StackPanel();
-        TweakUi.Build(wcl, Tweaks.Win32Compat, Key);
-        Root.Children.Add(wcl);
+        var compat = new StackPanel();
+        TweakUi.Build(compat, Tweaks.Win32Compat, Key);
+        Root.Children.Add(compat);
     }
 
     public override void OnShow() { if (!_loaded) Load(); }
@@ -84,19 +84,19 @@ public sealed class DebloatPage : KPage
 
     void Refresh()
     {
-        int rm = _checks.Count(x => x.Item1.IsChecked == true);
-        _summary.Text = _checks.Count + Strings.Get("dbg.itemsin") + rm + Strings.Get("dbg.defaultpiso");
-        _apply.IsEnabled = rm > 0;
+        int selected = _checks.Count(x => x.Item1.IsChecked == true);
+        _summary.Text = _checks.Count + Strings.Get("dbg.itemsin") + selected + Strings.Get("dbg.defaultpiso");
+        _apply.IsEnabled = selected > 0;
     }
 
     private async void Apply()
     {
-        var pk = _checks.Where(x => x.Item1.IsChecked == true).Select(x => x.Item2).ToList();
-        if (!App.Win.Ask(Strings.Get("dbg.confiso") + pk.Count + Strings.Get("dbg.containers"), Strings.Get("dbg.bat"))) return;
+        var pkgs = _checks.Where(x => x.Item1.IsChecked == true).Select(x => x.Item2).ToList();
+        if (!App.Win.Ask(Strings.Get("dbg.confiso") + pkgs.Count + Strings.Get("dbg.containers"), Strings.Get("dbg.bat"))) return;
         try
         {
-            await App.Eng.Do(Strings.Get("dbg.backuparcheiso") + pk.Count + Strings.Get("dbg.from17"), Strings.Get("dbg.thpkgsfrwn"),
-                new Dictionary<string, object> { { Strings.Get("dbg.pkgs"), pk } });
+            await App.Eng.Do(Strings.Get("dbg.backuparcheiso") + pkgs.Count + Strings.Get("dbg.from17"), Strings.Get("dbg.thpkgsfrwn"),
+                new Dictionary<string, object> { { Strings.Get("dbg.pkgs"), pkgs } });
             App.Toast(Strings.Get("dbg.done"));
         }
         catch (Exception e) { App.Toast(e.Message); }
