@@ -17,7 +17,7 @@ public sealed class KeyOverlay : OverlayWindow
 	private readonly System.Windows.Threading.DispatcherTimer Timer = new(System.Windows.Threading.DispatcherPriority.Render) { Interval = TimeSpan.FromMilliseconds(16) };
 	private readonly Border Root = new() { CornerRadius = new CornerRadius(12), Padding = new Thickness(10) };
 	private bool Dragging;
-	private Line Cross; private Ellipse Dot; private double Radius; private int[]? Prev; private double Vx, Vy;
+	private Line Stick; private Ellipse Dot; private double Radius; private int[]? Prev; private double Vx, Vy;
 
 	public KeyOverlay()
 	{
@@ -34,10 +34,10 @@ public sealed class KeyOverlay : OverlayWindow
 	public override void Apply()
 	{
 		var S = App.Set.Keys;
-		Color A;
-		try { A = (Color)ColorConverter.ConvertFromString(S.Color)!; } catch { A = Color.FromRgb(139, 92, 246); }
-		Accent = new SolidColorBrush(A);
-		Ink = Ui.B(A.R * 0.3 + A.G * 0.59 + A.B * 0.11 > 140 ? T.Ink : T.Text);
+		Color accent;
+		try { accent = (Color)ColorConverter.ConvertFromString(S.Color)!; } catch { accent = Color.FromRgb(139, 92, 246); }
+		Accent = new SolidColorBrush(accent);
+		Ink = Ui.B(accent.R * 0.3 + accent.G * 0.59 + accent.B * 0.11 > 140 ? T.Ink : T.Text);
 		Dark = new SolidColorBrush(Color.FromArgb(208, 22, 22, 27));
 		Glyph = Ui.B(T.Text); Mute = Ui.B(T.Outline);
 		Root.Background = new SolidColorBrush(Color.FromArgb(112, 8, 8, 10));
@@ -46,7 +46,7 @@ public sealed class KeyOverlay : OverlayWindow
 		Opacity = S.Opacity / 100.0;
 		SetClickThrough(S.Locked);
 		Cursor = S.Locked ? null : Cursors.SizeAll;
-		Tiles.Clear(); Cross = null;
+		Tiles.Clear(); Stick = null;
 		double unit = S.KeySize, gap = 5.0;
 		StackPanel kb;
 		if (S.Layout == "full" || S.Layout == "full_arrows" || S.Layout == "full_compact" || S.Layout == T.ow)
@@ -57,7 +57,7 @@ public sealed class KeyOverlay : OverlayWindow
 			Root.Child = kbd; Position();
 			return;
 		}
-		var rows = S.Layout == "gamepad" ? GamepadRows : S.Layout == "numpad" ? NumpadRows : SizeRows;
+		var rows = S.Layout == "gamepad" ? GamepadRows : S.Layout == "numpad" ? NumpadRows : CompactRows;
 		var main = new StackPanel();
 		for (int i = 0; i < rows.Length; i++)
 		{
@@ -133,11 +133,11 @@ public sealed class KeyOverlay : OverlayWindow
 			{
 				var d = tok.Split('|');
 				string label = d[0];
-				int macro = int.Parse(d[1]);
+				int button = int.Parse(d[1]);
 				double span = double.Parse(d[2], System.Globalization.CultureInfo.InvariantCulture);
 				double w = unit * span + gap * (span - 1);
 				if (label == "Sp") { line.Children.Add(new Border { Width = w, Height = unit, Margin = new Thickness(0, 0, gap, 0) }); continue; }
-				line.Children.Add(Sq(label, macro, w, unit, gap).Cap);
+				line.Children.Add(Keycap(label, button, w, unit, gap).Cap);
 			}
 
 			col.Children.Add(line);
@@ -146,7 +146,7 @@ public sealed class KeyOverlay : OverlayWindow
 		return col;
 	}
 
-	private Tile Sq(string label, int btn, double w, double h, double gap)
+	private Tile Keycap(string label, int btn, double w, double h, double gap)
 	{
 		var t = new Tile { Label = label, Btn = btn };
 		t.Txt = new TextBlock { Text = label, FontSize = Math.Max(8, h * (label.Length > 2 ? 0.27 : 0.40)), FontWeight = FontWeights.SemiBold, Foreground = Glyph, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
@@ -183,8 +183,8 @@ public sealed class KeyOverlay : OverlayWindow
 		Radius = unit * 0.42;
 		var tray = new Canvas { Width = Radius * 2, Height = Radius * 2, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
 		tray.Children.Add(new Ellipse { Width = Radius * 2, Height = Radius * 2, Stroke = Mute, StrokeThickness = 1 });
-		Cross = new Line { X1 = Radius, Y1 = Radius, X2 = Radius, Y2 = Radius, Stroke = Accent, StrokeThickness = 2, StrokeStartLineCap = PenLineCap.Round, StrokeEndLineCap = PenLineCap.Round };
-		tray.Children.Add(Cross);
+		Stick = new Line { X1 = Radius, Y1 = Radius, X2 = Radius, Y2 = Radius, Stroke = Accent, StrokeThickness = 2, StrokeStartLineCap = PenLineCap.Round, StrokeEndLineCap = PenLineCap.Round };
+		tray.Children.Add(Stick);
 		Dot = new Ellipse { Width = 4, Height = 4, Fill = Accent };
 		Canvas.SetLeft(Dot, Radius - 2); Canvas.SetTop(Dot, Radius - 2);
 		tray.Children.Add(Dot);
@@ -197,7 +197,7 @@ public sealed class KeyOverlay : OverlayWindow
 	/// <summary>move the little stick to follow the cursor, damped so it does not twitch.</summary>
 	private void Move()
 	{
-		if (Cross is null) return;
+		if (Stick is null) return;
 		var p = Rendara.Core.Native.Cursor();
 		if (Prev is not null)
 		{
@@ -213,9 +213,9 @@ public sealed class KeyOverlay : OverlayWindow
 			ex = Radius + Vx / mag * reach;
 			ey = Radius + Vy / mag * reach;
 		}
-		if (Math.Abs(Cross.X2 - ex) > 0.3 || Math.Abs(Cross.Y2 - ey) > 0.3)
+		if (Math.Abs(Stick.X2 - ex) > 0.3 || Math.Abs(Stick.Y2 - ey) > 0.3)
 		{
-			Cross.X2 = ex; Cross.Y2 = ey;
+			Stick.X2 = ex; Stick.Y2 = ey;
 			Canvas.SetLeft(Dot, ex - 2); Canvas.SetTop(Dot, ey - 2);
 		}
 	}
@@ -254,7 +254,7 @@ public sealed class KeyOverlay : OverlayWindow
 		new object[] { "SHIFT", 160, "SPACE", 32 },
 	};
 
-	private static readonly object[][] SizeRows =
+	private static readonly object[][] CompactRows =
 	{
 		new object[] { "ESC", 27, "1", 49, "2", 50, "3", 51, "4", 52, "5", 53 },
 		new object[] { "TAB", 9, "Q", 81, "W", 87, "E", 69, "R", 82, "T", 84 },
