@@ -9,7 +9,7 @@ public static class OverlayManager
 	private static CrosshairOverlay? Cross;
 	private static KeyOverlay? Keys;
 	private static bool Seeded;
-	private static int Tick_;
+	private static int Ticks;
 	private static bool Safe;
 
 	/// <summary>the name of the game the last safe mode hid the overlays for, empty until then.</summary>
@@ -31,9 +31,9 @@ public static class OverlayManager
 			if (App.Set.Keys.On) SetKeys(true);
 		}
 
-		Tick_++;
-		if (Tick_ % 6 == 0) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
-		if (!Safe && Tick_ % 4 == 0)
+		Ticks++;
+		if (Ticks % 6 == 0) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
+		if (!Safe && Ticks % 4 == 0)
 			foreach (var w in new OverlayWindow?[] { Perf, Cross, Keys }) w?.Top();
 	}
 
