@@ -147,14 +147,14 @@ public sealed class HardwarePage : KPage
             Widgets.Cards.AddDivider(cells);
             cells.Children.Add(Ui.Row(_("h_c_rf"), J.S(c, "name", ""), info, null!, tag));
         }
-        foreach (var acc in J.A(hw, "aps"))
+        foreach (var ap in J.A(hw, "aps"))
         {
-            double sec = J.D(acc, "ch", 0), maxP = J.D(acc, "pass", 0);
-            double imp = sec > 0 ? (sec - maxP) / sec : 0;
-            var bar = new Rendara.Controls.Bar(imp) { Brush = imp > 0.9 ? Ui.B(Pal.Green) : Ui.Res<Brush>("KBlue"), Width = 200 };
+            double channels = J.D(ap, "ch", 0), inUse = J.D(ap, "pass", 0);
+            double free = channels > 0 ? (channels - inUse) / channels : 0;
+            var bar = new Rendara.Controls.Bar(free) { Brush = free > 0.9 ? Ui.B(Pal.Green) : Ui.Res<Brush>("KBlue"), Width = 200 };
             Widgets.Cards.AddDivider(cells);
-            cells.Children.Add(Ui.Row(_("h_c_nearby_area"), J.S(acc, "label", "") + _("h_bt_spaces") + J.S(acc, "band", ""),
-                maxP + _("h_pass_after_map") + sec + _("h_channels"), bar));
+            cells.Children.Add(Ui.Row(_("h_c_nearby_area"), J.S(ap, "label", "") + _("h_bt_spaces") + J.S(ap, "band", ""),
+                inUse + _("h_pass_after_map") + channels + _("h_channels"), bar));
         }
         live.Children.Add(Ui.M<TextBlock>(Ui.Section(_("t_cells")), 4, 26, 0, 10));
         live.Children.Add(Widgets.Cards.Card(cells));
