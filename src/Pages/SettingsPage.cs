@@ -104,13 +104,13 @@ public sealed class SettingsPage : KPage
         App.StatesChanged += () => System.Windows.Application.Current.Dispatcher.BeginInvoke(new System.Action(RebuildHistory));
 
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.Wx()), 4, 26, 0, 10));
-        var opi = new StackPanel();
-        Ui.AddRow(opi, Ui.Row(aba.ahi.Fh(), aba.ahi.WY(), aba.ahi.Wy(), Ui.Btn(aba.ahi.aY(), aba.ahi.OZ(), () =>
+        var files = new StackPanel();
+        Ui.AddRow(files, Ui.Row(aba.ahi.Fh(), aba.ahi.WY(), aba.ahi.Wy(), Ui.Btn(aba.ahi.aY(), aba.ahi.OZ(), () =>
         {
             try { Process.Start(new ProcessStartInfo(aba.ahi.aaS(), aba.ahi.az() + Log.Path + aba.ahi.az()) { UseShellExecute = true }); } catch { }
         })));
-        Ui.AddRow(opi, Ui.Row(aba.ahi.WZ(), aba.ahi.Wz(), aba.ahi.wA(), Ui.Btn(aba.ahi.aY(), aba.ahi.OZ(), () => Actions.OpenUrl(Assets.DataDir))));
-        Root.Children.Add(opi);
+        Ui.AddRow(files, Ui.Row(aba.ahi.WZ(), aba.ahi.Wz(), aba.ahi.wA(), Ui.Btn(aba.ahi.aY(), aba.ahi.OZ(), () => Actions.OpenUrl(Assets.DataDir))));
+        Root.Children.Add(files);
 
         var heroImg = new System.Windows.Controls.Image
         {
@@ -146,8 +146,7 @@ public sealed class SettingsPage : KPage
                 act = Ui.VC(Ui.Muted(tw == null ? aba.ahi.a() : aba.ahi.vR(), 11.5));
             else
             {
-                var h2 = h;
-                act = Ui.Btn(aba.ahi.ND(), aba.ahi.OZ(), () => App.SetTweaks(new[] { h2.Id }, !h2.On));
+                act = Ui.Btn(aba.ahi.ND(), aba.ahi.OZ(), () => App.SetTweaks(new[] { h.Id }, !h.On));
             }
             Ui.AddRow(pnl, Ui.Row(h.On ? aba.ahi.BV() : aba.ahi.vr(), h.Name,
                 (h.On ? aba.ahi.vs() : aba.ahi.vS()) + aba.ahi.bB() + when, act));
