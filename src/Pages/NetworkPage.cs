@@ -92,9 +92,9 @@ public sealed class NetworkPage : KPage
         catch (Exception ex) { networkPanel.Children.Clear(); networkPanel.Children.Add(Ui.Card(Ui.Text(aba.ahi.aAJ() + ex.Message, 13, aba.ahi.aR(), wrap: true), aba.ahi.Oz())); }
     }
 
-    async void SetDns(string k)
+    async void SetDns(string choice)
     {
-        try { await App.Eng.Do(aba.ahi.aAj() + k, aba.ahi.aAK(), new Dictionary<string, object?> { [aba.ahi.aAk()] = k }); App.Toast(k == aba.ahi.BF() ? aba.ahi.aAl() : aba.ahi.aAL() + k + aba.ahi.Dv()); RefreshNetworks(); }
+        try { await App.Eng.Do(aba.ahi.aAj() + choice, aba.ahi.aAK(), new Dictionary<string, object?> { [aba.ahi.aAk()] = choice }); App.Toast(choice == aba.ahi.BF() ? aba.ahi.aAl() : aba.ahi.aAL() + choice + aba.ahi.Dv()); RefreshNetworks(); }
         catch (Exception ex) { App.Toast(ex.Message); }
     }
 
@@ -152,14 +152,14 @@ public sealed class NetworkPage : KPage
         catch (Exception ex) { latencyResults.Children.Clear(); latencyResults.Children.Add(Ui.Text(ex.Message, 12.5, aba.ahi.aR(), wrap: true)); }
     }
 
-    static UIElement Fact(string l, string v)
+    static UIElement Fact(string label, string value)
     {
-        return Ui.M(Ui.Stack(Ui.Muted(l.ToUpperInvariant(), 10.5), Ui.M(Ui.Text(string.IsNullOrEmpty(v) ? aba.ahi.an() : v, 13, aba.ahi.Dm(), bold: true), top: 2)), right: 28, bottom: 6);
+        return Ui.M(Ui.Stack(Ui.Muted(label.ToUpperInvariant(), 10.5), Ui.M(Ui.Text(string.IsNullOrEmpty(value) ? aba.ahi.an() : value, 13, aba.ahi.Dm(), bold: true), top: 2)), right: 28, bottom: 6);
     }
 
-    static UIElement Metric(string v, string l, string? c)
+    static UIElement Metric(string value, string label, string? color)
     {
-        var s = Ui.Stack(Ui.Text(v, 15, c, bold: true), Ui.Muted(l, 10.5));
+        var s = Ui.Stack(Ui.Text(value, 15, color, bold: true), Ui.Muted(label, 10.5));
         s.Margin = new Thickness(18, 0, 0, 0); s.MinWidth = 54;
         foreach (var e in s.Children) ((FrameworkElement)e).HorizontalAlignment = HorizontalAlignment.Right;
         return s;
