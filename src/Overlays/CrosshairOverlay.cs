@@ -77,11 +77,11 @@ public sealed class CrosshairOverlay : OverlayWindow
             ring.Stroke = col; ring.StrokeThickness = th;
             Canvas.SetLeft(ring, cx - r); Canvas.SetTop(ring, cy - r);
             cv.Children.Add(ring);
-            if (pk == "Tactical") { double q = s * 0.6;
-                segs.Add(Tuple.Create(cx - r - q, cy, cx - r + q * 0.4, cy));
-                segs.Add(Tuple.Create(cx + r - q * 0.4, cy, cx + r + q, cy));
-                segs.Add(Tuple.Create(cx, cy - r - q, cx, cy - r + q * 0.4));
-                segs.Add(Tuple.Create(cx, cy + r - q * 0.4, cx, cy + r + q)); }
+            if (pk == "Tactical") { double arm = s * 0.6;
+                segs.Add(Tuple.Create(cx - r - arm, cy, cx - r + arm * 0.4, cy));
+                segs.Add(Tuple.Create(cx + r - arm * 0.4, cy, cx + r + arm, cy));
+                segs.Add(Tuple.Create(cx, cy - r - arm, cx, cy - r + arm * 0.4));
+                segs.Add(Tuple.Create(cx, cy + r - arm * 0.4, cx, cy + r + arm)); }
         }
         else if (pk != "Sniper")    // four-arm cross
         {
@@ -105,10 +105,10 @@ public sealed class CrosshairOverlay : OverlayWindow
         }
     }
 
-    private static Line LineOf(Tuple<double, double, double, double> g, Brush b, double th, bool extend)
+    private static Line LineOf(Tuple<double, double, double, double> seg, Brush b, double th, bool extend)
     {
         // 1px overshoot each end so the outline layer stays visible around the body.
-        double x1 = g.Item1, y1 = g.Item2, x2 = g.Item3, y2 = g.Item4;
+        double x1 = seg.Item1, y1 = seg.Item2, x2 = seg.Item3, y2 = seg.Item4;
         if (extend)
         {
             double dx = x2 - x1, dy = y2 - y1, len = Math.Sqrt(dx * dx + dy * dy);
