@@ -74,13 +74,13 @@ public sealed class HardwarePage : KPage
 
         // Health
         JsonElement health = J.P(hw, "health");
-        string hs = J.S(health, "status", "");
-        string hc = hs == _("h_val_ok") ? Pal.Green : hs == _("h_val_warn") ? Pal.Red : Pal.Amber;
-        var hb = new Border {
-            Background = Ui.B(hs == _("h_val_ok") ? Pal.GreenWash : hs == _("h_val_warn") ? Pal.RedWash : Pal.AmberWash),
-            BorderBrush = Ui.B(hc), BorderThickness = new Thickness(1, 0, 0, 0),
+        string status = J.S(health, "status", "");
+        string healthMood = status == _("h_val_ok") ? Pal.Green : status == _("h_val_warn") ? Pal.Red : Pal.Amber;
+        var banner = new Border {
+            Background = Ui.B(status == _("h_val_ok") ? Pal.GreenWash : status == _("h_val_warn") ? Pal.RedWash : Pal.AmberWash),
+            BorderBrush = Ui.B(healthMood), BorderThickness = new Thickness(1, 0, 0, 0),
             Padding = new Thickness(14, 10, 14, 10), CornerRadius = new CornerRadius(8),
-            Child = Ui.Text(J.S(health, "summary", ""), 13, hc, false, true), Margin = new Thickness(0, 0, 0, 14)
+            Child = Ui.Text(J.S(health, "summary", ""), 13, healthMood, false, true), Margin = new Thickness(0, 0, 0, 14)
         };
         var disks = new StackPanel();
         var head = Ui.Cols("2*", "*", "*", "90", "2*", "Auto");
@@ -98,20 +98,20 @@ public sealed class HardwarePage : KPage
                 Ui.At<TextBlock>(Ui.Text(J.S(d, "wear", ""), 12.5, null, false, false), 2, 0),
                 Ui.At<TextBlock>(Ui.Text(J.D(d, "usedGB", 0) + _("hw_unit_gb"), 12.5, null, true, false), 3, 0),
                 Ui.At<TextBlock>(Ui.Text(J.D(d, "freeGB", 0) + _("h_unit_gb_short"), 12.5, null, false, false), 4, 0),
-                Ui.At<TextBlock>(Ui.Text(J.D(d, "hours", 0) + _("h_live_uptime"), 12.5, hc, true, false), 5, 0));
+                Ui.At<TextBlock>(Ui.Text(J.D(d, "hours", 0) + _("h_live_uptime"), 12.5, healthMood, true, false), 5, 0));
             disks.Children.Add(row);
         }
         live.Children.Add(Ui.M(Ui.Card(Ui.Stack(
             Widgets.Cards.Header(_("h_c_storage"), J.D(health, "temp", 0) + _("hw_celsius") + J.S(health, "mem", ""),
                 _("h_used_prefix") + J.D(health, "percentUsed", 0) + _("hw_percent")
                     + (J.D(health, "Free", 0) > 0 ? _("h_free_prefix") + J.D(health, "Free", 0) + _("h_unit_gb_short") : ""), null),
-            hb, disks), Pal.Blue), 0, 14, 0, 0));
+            banner, disks), Pal.Blue), 0, 14, 0, 0));
 
         // Displays
         var monPanel = new StackPanel();
         foreach (var m in Cache.Displays())
         {
-            int[] st = Native.DisplayCurrent(m.Item2);
+            int[] size = Native.DisplayCurrent(m.Item2);
             bool willChange = m.Item5 > m.Item4 + 1;
             UIElement act = willChange
                 ? Ui.Btn(_("h_btn_to_hz") + m.Item5 + _("hw_hz"), Pal.Accent, () =>
@@ -124,7 +124,7 @@ public sealed class HardwarePage : KPage
             Widgets.Cards.AddDivider(monPanel);
             monPanel.Children.Add(Ui.Row(_("h_row_display"),
                 _("h_display_num") + m.Item1 + (m.Item3 ? _("h_primary_marker") : ""),
-                (st is not null ? st[0] + "×" + st[1] : "") + _("h_remote_arrow") + m.Item4 + _("h_to_hz") + m.Item5 + _("hw_hz")
+                (size is not null ? size[0] + "×" + size[1] : "") + _("h_remote_arrow") + m.Item4 + _("h_to_hz") + m.Item5 + _("hw_hz")
                     + (willChange ? _("h_suffix_change_available") : ""),
                 act));
         }
