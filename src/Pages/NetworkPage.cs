@@ -75,13 +75,13 @@ public sealed class NetworkPage : KPage
             List<JsonElement> adapters = J.A(d, aba.ahi.aAD());
             if (adapters.Count == 0) { networkPanel.Children.Add(Ui.Card(Ui.Text(aba.ahi.aAd(), 13, aba.ahi.aR(), wrap: true), aba.ahi.Oz())); return; }
             var items = new List<UIElement>();
-            foreach (JsonElement n in adapters.Take(2))
+            foreach (JsonElement adapter in adapters.Take(2))
             {
-                bool wifi = J.B(n, aba.ahi.aAE());
+                bool wifi = J.B(adapter, aba.ahi.aAE());
                 var iconBox = new Border { Width = 46, Height = 46, CornerRadius = new CornerRadius(13), Background = Ui.Res<Brush>(aba.ahi.CK()), Child = Ui.Glyph(wifi ? aba.ahi.aAe() : aba.ahi.Fe(), 19, aba.ahi.BG()), Margin = new Thickness(0, 0, 16, 0) };
-                var titleBlock = Ui.Stack(Ui.Text(wifi && J.S(n, aba.ahi.aAF(), aba.ahi.a()) != aba.ahi.a() ? J.S(n, aba.ahi.aAF(), aba.ahi.a()) : J.S(n, aba.ahi.DG(), aba.ahi.a()), 15, bold: true), Ui.M(Ui.Muted(J.S(n, aba.ahi.mG(), aba.ahi.a()), 12), top: 2));
-                var wrap = Ui.Wrap(Fact(aba.ahi.rv(), J.S(n, aba.ahi.rv(), aba.ahi.a())), Fact(aba.ahi.aAf(), J.S(n, aba.ahi.aAG(), aba.ahi.a())), Fact(aba.ahi.aAg(), J.S(n, aba.ahi.aAH(), aba.ahi.a())), Fact(aba.ahi.tq(), J.S(n, aba.ahi.aAh(), aba.ahi.a())));
-                if (wifi) { double signal = J.D(n, aba.ahi.aAI(), -1); if (signal >= 0) wrap.Children.Insert(0, Fact(aba.ahi.aAI(), signal + aba.ahi.aO())); }
+                var titleBlock = Ui.Stack(Ui.Text(wifi && J.S(adapter, aba.ahi.aAF(), aba.ahi.a()) != aba.ahi.a() ? J.S(adapter, aba.ahi.aAF(), aba.ahi.a()) : J.S(adapter, aba.ahi.DG(), aba.ahi.a()), 15, bold: true), Ui.M(Ui.Muted(J.S(adapter, aba.ahi.mG(), aba.ahi.a()), 12), top: 2));
+                var wrap = Ui.Wrap(Fact(aba.ahi.rv(), J.S(adapter, aba.ahi.rv(), aba.ahi.a())), Fact(aba.ahi.aAf(), J.S(adapter, aba.ahi.aAG(), aba.ahi.a())), Fact(aba.ahi.aAg(), J.S(adapter, aba.ahi.aAH(), aba.ahi.a())), Fact(aba.ahi.tq(), J.S(adapter, aba.ahi.aAh(), aba.ahi.a())));
+                if (wifi) { double signal = J.D(adapter, aba.ahi.aAI(), -1); if (signal >= 0) wrap.Children.Insert(0, Fact(aba.ahi.aAI(), signal + aba.ahi.aO())); }
                 var head = Ui.Add(Ui.Cols(aba.ahi.BF(), aba.ahi.Bf()), iconBox, Ui.At(Ui.VC(titleBlock), 1, 0));
                 var col = Ui.Stack(head, Ui.M(wrap, top: 16));
                 if (wifi) col.Children.Add(Ui.M(Ui.Text(aba.ahi.aAi(), 12.5, aba.ahi.aq(), wrap: true), top: 12));
@@ -109,12 +109,12 @@ public sealed class NetworkPage : KPage
             List<JsonElement> servers = J.A(d, aba.ahi.aAn()).OrderBy(x => J.D(x, aba.ahi.aAA(), 9999)).ToList();
             double max = Math.Max(1, servers.Where(x => J.D(x, aba.ahi.aAA(), 0) < 9999).Select(x => J.D(x, aba.ahi.aAA(), 0)).DefaultIfEmpty(1).Max());
             string fastest = J.S(d, aba.ahi.aAO(), aba.ahi.a());
-            foreach (JsonElement n in servers)
+            foreach (JsonElement server in servers)
             {
-                double v = J.D(n, aba.ahi.aAA(), 9999);
-                var bar = new Rendara.Controls.Bar(v >= 9999 ? 0 : v / max) { Brush = J.S(n, aba.ahi.DG(), aba.ahi.a()) == fastest ? Ui.Res<Brush>(aba.ahi.aQ()) : Ui.B(aba.ahi.aAo()), Margin = new Thickness(12, 0, 12, 0) };
+                double ms = J.D(server, aba.ahi.aAA(), 9999);
+                var bar = new Rendara.Controls.Bar(ms >= 9999 ? 0 : ms / max) { Brush = J.S(server, aba.ahi.DG(), aba.ahi.a()) == fastest ? Ui.Res<Brush>(aba.ahi.aQ()) : Ui.B(aba.ahi.aAo()), Margin = new Thickness(12, 0, 12, 0) };
                 var g = Ui.Cols(aba.ahi.aAP(), aba.ahi.Bf(), aba.ahi.rR()); g.Margin = new Thickness(0, 0, 0, 8);
-                Ui.Add(g, Ui.VC(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 12.5, J.S(n, aba.ahi.DG(), aba.ahi.a()) == fastest ? aba.ahi.BG() : null, bold: J.S(n, aba.ahi.DG(), aba.ahi.a()) == fastest)), Ui.At(Ui.VC(bar), 1, 0), Ui.At(Ui.VC(Ui.Text(v >= 9999 ? aba.ahi.aAp() : v + aba.ahi.pW(), 12.5, bold: true)), 2, 0));
+                Ui.Add(g, Ui.VC(Ui.Text(J.S(server, aba.ahi.DG(), aba.ahi.a()), 12.5, J.S(server, aba.ahi.DG(), aba.ahi.a()) == fastest ? aba.ahi.BG() : null, bold: J.S(server, aba.ahi.DG(), aba.ahi.a()) == fastest)), Ui.At(Ui.VC(bar), 1, 0), Ui.At(Ui.VC(Ui.Text(ms >= 9999 ? aba.ahi.aAp() : ms + aba.ahi.pW(), 12.5, bold: true)), 2, 0));
                 dnsResults.Children.Add(g);
             }
             if (fastest != aba.ahi.a())
@@ -133,12 +133,12 @@ public sealed class NetworkPage : KPage
         {
             JsonElement d = await App.Eng.Do(aba.ahi.aAr(), aba.ahi.aAS());
             latencyResults.Children.Clear();
-            foreach (JsonElement n in J.A(d, aba.ahi.aAs()))
+            foreach (JsonElement target in J.A(d, aba.ahi.aAs()))
             {
-                double ping = J.D(n, aba.ahi.QR(), -1), jitter = J.D(n, aba.ahi.aAb(), 0), loss = J.D(n, aba.ahi.aAB(), 0);
+                double ping = J.D(target, aba.ahi.QR(), -1), jitter = J.D(target, aba.ahi.aAb(), 0), loss = J.D(target, aba.ahi.aAB(), 0);
                 var pingColor = ping < 0 || loss > 5 ? aba.ahi.aR() : ping > 60 || jitter > 10 ? aba.ahi.aq() : aba.ahi.Bm();
                 var r = Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()); r.Margin = new Thickness(0, 0, 0, 12);
-                Ui.Add(r, Ui.Stack(Ui.Text(J.S(n, aba.ahi.DG(), aba.ahi.a()), 13.5, bold: true), Ui.Muted(J.S(n, aba.ahi.aAT(), aba.ahi.a()), 11.5)), Ui.At(Ui.HStack(Metric(ping < 0 ? aba.ahi.an() : ping + aba.ahi.pW(), aba.ahi.aAt(), pingColor), Metric(jitter + aba.ahi.pW(), aba.ahi.aAU(), jitter > 10 ? aba.ahi.aq() : null), Metric(loss + aba.ahi.aO(), aba.ahi.aAu(), loss > 0 ? aba.ahi.aR() : null)), 1, 0));
+                Ui.Add(r, Ui.Stack(Ui.Text(J.S(target, aba.ahi.DG(), aba.ahi.a()), 13.5, bold: true), Ui.Muted(J.S(target, aba.ahi.aAT(), aba.ahi.a()), 11.5)), Ui.At(Ui.HStack(Metric(ping < 0 ? aba.ahi.an() : ping + aba.ahi.pW(), aba.ahi.aAt(), pingColor), Metric(jitter + aba.ahi.pW(), aba.ahi.aAU(), jitter > 10 ? aba.ahi.aq() : null), Metric(loss + aba.ahi.aO(), aba.ahi.aAu(), loss > 0 ? aba.ahi.aR() : null)), 1, 0));
                 latencyResults.Children.Add(r);
             }
             List<JsonElement> targets = J.A(d, aba.ahi.aAs());
