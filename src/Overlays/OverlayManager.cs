@@ -32,15 +32,15 @@ public static class OverlayManager
 		}
 
 		Ticks++;
-		if (Ticks % 6 == 0) { Cheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
+		if (Ticks % 6 == 0) { CheckAntiCheat(); if (!Safe) BlockList(); } // is the game there, and should the crosshair be off in it?
 		if (!Safe && Ticks % 4 == 0)
 			foreach (var w in new OverlayWindow?[] { Perf, Cross, Keys }) w?.Top();
 	}
 
 	/// <summary>hide or bring back the open overlays as an anti-cheat game appears and goes.</summary>
-	private static void Cheat()
+	private static void CheckAntiCheat()
 	{
-		bool now = Cheating();
+		bool now = AntiCheatRunning();
 		if (now == Safe) return;
 		Safe = now;
 		if (now)
@@ -62,7 +62,7 @@ public static class OverlayManager
 	}
 
 	/// <summary>is a game with anti-cheat running right now. sets SafeGame to its name.</summary>
-	private static bool Cheating()
+	private static bool AntiCheatRunning()
 	{
 		var exes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		foreach (var p in System.Diagnostics.Process.GetProcesses())
