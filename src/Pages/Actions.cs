@@ -134,8 +134,8 @@ namespace Rendara.Pages
                 var closed = await Task.Run(() =>
                 {
                     var killed = new List<string>();
-                    var ac = AntiCheat.GamePids();
-                    var cand = ProcSnap.Take().Where(e => e.Handles > 200_000 && e.Pid > 4 && !ac.Contains(e.Pid));
+                    var guarded = AntiCheat.GamePids();
+                    var cand = ProcSnap.Take().Where(e => e.Handles > 200_000 && e.Pid > 4 && !guarded.Contains(e.Pid));
                     foreach (var e in cand) { try { using var p = Process.GetProcessById(e.Pid); p.Kill(); killed.Add(e.Name); } catch { } }
                     return killed;
                 });
