@@ -88,10 +88,10 @@ public sealed class CleanupPage : KPage
         double total = System.Linq.Enumerable.Sum(
             System.Linq.Enumerable.Where(_rows, delegate(System.Tuple<CheckBox, string, double> r) { return r.Item1.IsChecked == true && r.Item3 > 0; }),
             delegate(System.Tuple<CheckBox, string, double> r) { return r.Item3; });
-        int cnt = System.Linq.Enumerable.Count(_rows, delegate(System.Tuple<CheckBox, string, double> r) { return r.Item1.IsChecked == true; });
+        int selected = System.Linq.Enumerable.Count(_rows, delegate(System.Tuple<CheckBox, string, double> r) { return r.Item1.IsChecked == true; });
         _total.Text = Ui.Size(total);
-        _sub.Text = cnt + aba.ahi.dv() + _rows.Count + aba.ahi.OI();
-        _clean.IsEnabled = cnt > 0;
+        _sub.Text = selected + aba.ahi.dv() + _rows.Count + aba.ahi.OI();
+        _clean.IsEnabled = selected > 0;
         // Point out the biggest unselected items so the user can see what more could be freed.
         var big = System.Linq.Enumerable.ToList(
             System.Linq.Enumerable.OrderByDescending(
