@@ -133,14 +133,14 @@ public static class Lyrics
 
         try
         {
-            var t = CleanTitle(title);
-            var ar = artist.Split(new[] { " feat. ", " ft. ", " & " }, StringSplitOptions.RemoveEmptyEntries)
+            var trackName = CleanTitle(title);
+            var artistName = artist.Split(new[] { " feat. ", " ft. ", " & " }, StringSplitOptions.RemoveEmptyEntries)
                               .FirstOrDefault()?.Trim() ?? artist;
-            if (string.IsNullOrWhiteSpace(t) || string.IsNullOrWhiteSpace(ar)) return new LyricsResult();
+            if (string.IsNullOrWhiteSpace(trackName) || string.IsNullOrWhiteSpace(artistName)) return new LyricsResult();
 
             var secs = (int)Math.Round(duration.TotalSeconds);
             JsonElement? hit = null;
-            var url = "api/get?track_name=" + Uri.EscapeDataString(t) + "&artist_name=" + Uri.EscapeDataString(ar)
+            var url = "api/get?track_name=" + Uri.EscapeDataString(trackName) + "&artist_name=" + Uri.EscapeDataString(artistName)
                 + (string.IsNullOrEmpty(album) ? "" : "&album_name=" + Uri.EscapeDataString(album))
                 + (secs >= 1 && secs <= 3600 ? "&duration=" + secs : "");
             using (var res = await Http.GetAsync(url))
@@ -153,8 +153,8 @@ public static class Lyrics
 
             if (!hit.HasValue)
             {
-                using var found = await Http.GetAsync("api/search?track_name=" + Uri.EscapeDataString(t)
-                    + "&artist_name=" + Uri.EscapeDataString(ar));
+                using var found = await Http.GetAsync("api/search?track_name=" + Uri.EscapeDataString(trackName)
+                    + "&artist_name=" + Uri.EscapeDataString(artistName));
                 if (found.IsSuccessStatusCode)
                 {
                     var arr = JsonDocument.Parse(await found.Content.ReadAsStringAsync()).RootElement.Clone();
@@ -192,8 +192,8 @@ public static class Lyrics
         }
     }
 
-    private static bool HasText(JsonElement o, string name) =>
-        o.TryGetProperty(name, out var v) && v.ValueKind == JsonValueKind.String &&
+    private static bool HasText(JsonElement track, string name) =>
+        track.TryGetProperty(name, out var v) && v.ValueKind == JsonValueKind.String &&
         !string.IsNullOrWhiteSpace(v.GetString());
 
     private static readonly Regex Lrc = new(@"\[(\d+):(\d{1,2}(?:[.:]\d{1,3})?)\]", RegexOptions.Compiled);
@@ -207,26 +207,26 @@ public static class Lyrics
         return t.Trim();
     }
 
-    public static LyricsResult Parse(JsonElement o)
+    public static LyricsResult Parse(JsonElement track)
     {
         var r = new LyricsResult();
-        if (o.ValueKind != JsonValueKind.Object) return r;
-        r.Instrumental = o.TryGetProperty("instrumental", out var inst) && inst.ValueKind == JsonValueKind.True;
-        if (HasText(o, "plainLyrics")) r.Plain = o.GetProperty("plainLyrics").GetString()!.Trim();
-        if (HasText(o, "syncedLyrics"))
+        if (track.ValueKind != JsonValueKind.Object) return r;
+        r.Instrumental = track.TryGetProperty("instrumental", out var inst) && inst.ValueKind == JsonValueKind.True;
+        if (HasText(track, "plainLyrics")) r.Plain = track.GetProperty("plainLyrics").GetString()!.Trim();
+        if (HasText(track, "syncedLyrics"))
         {
-            foreach (var raw in o.GetProperty("syncedLyrics").GetString()!.Split('\n'))
+            foreach (var raw in track.GetProperty("syncedLyrics").GetString()!.Split('\n'))
             {
                 var times = Lrc.Matches(raw);
                 if (times.Count == 0) continue;
                 var body = Lrc.Replace(raw, "").Trim();
                 // Pilihan: baris kata-demi-kata (<mm:ss.xx> pada setiap perkataan).
                 var wMatches = WordTag.Matches(body);
-                var cln = WordTag.Replace(body, " ");
-                cln = Regex.Replace(cln, @"\s{2,}", " ").Trim();
+                var text = WordTag.Replace(body, " ");
+                text = Regex.Replace(text, @"\s{2,}", " ").Trim();
                 foreach (Match m in times)
                 {
-                    var line = new LyricLine { At = ParseTime(m), Text = cln };
+                    var line = new LyricLine { At = ParseTime(m), Text = text };
                     if (wMatches.Count > 0 && times.Count == 1) ApplyWordTags(line, body, wMatches);
                     r.Lines.Add(line);
                 }
@@ -267,7 +267,7 @@ public static class Lyrics
     private static bool IsCjk(char c) =>
         (c >= 0x3040 && c <= 0x30FF) || (c >= 0x4E00 && c <= 0x9FFF) || (c >= 0xAC00 && c <= 0xD7AF);
 
-    private static void SpreadWords(LyricLine line, double syllSec = 0)
+    private static void SpreadWords(LyricLine line, double gap = 0)
     {
         if (string.IsNullOrWhiteSpace(line.Text)) return;
         var units = new List<double>();
@@ -284,8 +284,8 @@ public static class Lyrics
         if (line.Words.Count == 0 || total <= 0) return;
         // Kira-kira 0.30 s bagi setiap suku kata; jika jarak ke baris seterusnya diketahui,
         // hadkan kepada 92% jarak itu (paling lama 1.8× anggaran).
-        var win = total * 0.30;
-        var span = syllSec > 0 ? Math.Min(syllSec * 0.92, win * 1.80) : win;
+        var estimate = total * 0.30;
+        var span = gap > 0 ? Math.Min(gap * 0.92, estimate * 1.80) : estimate;
         var acc = 0.0;
         for (var i = 0; i < line.Words.Count; i++)
         {
@@ -296,18 +296,18 @@ public static class Lyrics
 
     private static double Syllables(string tok)
     {
-        int vow = 0, reg = 0;
+        int vowels = 0, letters = 0;
         bool prev = false;
         foreach (var c in tok) if (char.IsLetterOrDigit(c))
             {
-                reg++;
+                letters++;
                 var v = "aeiouy".IndexOf(char.ToLowerInvariant(c)) >= 0;
-                if (v && !prev) vow++;
+                if (v && !prev) vowels++;
                 prev = v;
             }
-        if (reg == 0) return 0.3;
-        if (vow == 0) vow = Math.Max(1, (reg + 1) / 2);
-        return vow + (",.;:!?".IndexOf(tok[tok.Length - 1]) >= 0 ? 0.6 : 0);
+        if (letters == 0) return 0.3;
+        if (vowels == 0) vowels = Math.Max(1, (letters + 1) / 2);
+        return vowels + (",.;:!?".IndexOf(tok[tok.Length - 1]) >= 0 ? 0.6 : 0);
     }
 
     /// Beza tempoh calon carian dengan tempoh lagu; 0 bila tidak diketahui.
