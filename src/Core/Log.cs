@@ -46,19 +46,19 @@ public static class Log
             ? "(tiada mesej)"
             : ex.Message.Trim().Replace("\r\n", " ").Replace("\n", " "));
         sb.Append(" [0x").Append(ex.HResult.ToString("X8")).Append(']');
-        var at = Ext(ex.StackTrace);
+        var at = FirstFrame(ex.StackTrace);
         if (at != null) sb.Append(" @ ").Append(at);
         return sb.ToString();
     }
 
-    private static string? Ext(string? g)
+    private static string? FirstFrame(string? stackTrace)
     {
-        if (string.IsNullOrEmpty(g)) return null;
-        foreach (var baris in g.Split('\n'))
+        if (string.IsNullOrEmpty(stackTrace)) return null;
+        foreach (var line in stackTrace.Split('\n'))
         {
-            var b = baris.Trim();
-            if (b.StartsWith("at ")) b = b[3..];
-            if (b.Length > 0 && !b.StartsWith("---") && !b.StartsWith("***")) return b;
+            var frame = line.Trim();
+            if (frame.StartsWith("at ")) frame = frame[3..];
+            if (frame.Length > 0 && !frame.StartsWith("---") && !frame.StartsWith("***")) return frame;
         }
         return null;
     }
