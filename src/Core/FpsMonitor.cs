@@ -97,7 +97,7 @@ namespace Rendara.Core
         private void ReadLoop()
         {
             string line;
-            int iPid = -1, iApp = -1, iMsg = -1, iMsgG = -1;
+            int iPid = -1, iApp = -1, iMs = -1, iTime = -1;
             bool header = false;
             var inv = CultureInfo.InvariantCulture;
             var lastTrim = DateTime.Now;
@@ -114,21 +114,21 @@ namespace Rendara.Core
                             for (int i = 0; i < cols.Length; i++)
                                 if (cols[i] == "Application") iApp = i;
                                 else if (cols[i] == "ProcessID") iPid = i;
-                                else if (cols[i] == "msBetweenPresents") iMsg = i;
-                                else if (cols[i] == "TimeInSeconds") iMsgG = i;
-                            header = iPid >= 0 && iMsg >= 0 && iMsgG >= 0;
+                                else if (cols[i] == "msBetweenPresents") iMs = i;
+                                else if (cols[i] == "TimeInSeconds") iTime = i;
+                            header = iPid >= 0 && iMs >= 0 && iTime >= 0;
                         }
                         continue;
                     }
                     var f = line.Split(',');
-                    if (f.Length <= Math.Max(iMsg, iMsgG)) continue;
+                    if (f.Length <= Math.Max(iMs, iTime)) continue;
                     if (!int.TryParse(f[iPid], out int pid) || pid == selfPid) continue;
-                    if (!double.TryParse(f[iMsg], NumberStyles.Float, inv, out double msg)) continue;
-                    double.TryParse(f[iMsgG], NumberStyles.Float, inv, out double msgG);
+                    if (!double.TryParse(f[iMs], NumberStyles.Float, inv, out double ms)) continue;
+                    double.TryParse(f[iTime], NumberStyles.Float, inv, out double time);
                     bool spike = false;
                     lock (gate)
                     {
-                        if (msgG > peak) peak = msgG;
+                        if (time > peak) peak = time;
                         if (!Agg.TryGetValue(pid, out var a))
                         {
                             a = new Samples();
@@ -141,11 +141,11 @@ namespace Rendara.Core
                             }
                             Names[pid] = nm;
                         }
-                        a.Times.Add(msgG);  a.Frames.Add(msg);
-                        if (benchOn && pid == benchPid) benchSamples.Add(msg);
+                        a.Times.Add(time);  a.Frames.Add(ms);
+                        if (benchOn && pid == benchPid) benchSamples.Add(ms);
                         if (pid == TargetPid)                // stuttering detection for the target process
                         {
-                            a.Recent.Add(msg);               // recent frame times
+                            a.Recent.Add(ms);                // recent frame times
                             if (a.Recent.Count > 240) a.Recent.RemoveAt(0);
                             // Median: refreshed every 30 samples once there are at least 60.
                             if (++a.SinceMedian >= 30 && a.Recent.Count >= 60)
@@ -153,10 +153,10 @@ namespace Rendara.Core
                                 var buf = a.Recent.ToArray(); Array.Sort(buf); a.Median = buf[buf.Length / 2]; a.SinceMedian = 0;
                             }
                             // Stutter = spike well above the median AND over the noise floor.
-                            if (a.Median > 0 && msg > 18 && msg > a.Median * 2.5 && msg > a.Median + 8) spike = true;
+                            if (a.Median > 0 && ms > 18 && ms > a.Median * 2.5 && ms > a.Median + 8) spike = true;
                         }
                     }
-                    if (spike) Stutter?.Invoke(pid, msg, DateTime.Now);
+                    if (spike) Stutter?.Invoke(pid, ms, DateTime.Now);
                     if ((DateTime.Now - lastTrim).TotalMilliseconds > 500) { Trim(); lastTrim = DateTime.Now; }
                 }
                 if (!stopping && p == presentMon) { stopping = true; Latest = new FpsData { Error = "PresentMon stopped or was not found" }; }
@@ -206,21 +206,21 @@ namespace Rendara.Core
         // from the Windows folder, with a main window that covers most of the screen.
         // Results of the process check are cached per pid.
         private readonly Dictionary<int, bool> verified = new Dictionary<int, bool>();
-        private bool IsRealApp(int c)
+        private bool IsRealApp(int pid)
         {
-            if (c <= 4 || c == selfPid) return false;
-            if (!verified.TryGetValue(c, out var ok))
+            if (pid <= 4 || pid == selfPid) return false;
+            if (!verified.TryGetValue(pid, out var ok))
             {
                 ok = false;
                 try
                 {
-                    using var p = Process.GetProcessById(c);
+                    using var p = Process.GetProcessById(pid);
                     var fn = p.MainModule?.FileName ?? "";
                     var sys = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
                     ok = fn.Length > 0 && !fn.StartsWith(sys, StringComparison.OrdinalIgnoreCase) && p.MainWindowHandle != IntPtr.Zero;
                 }
                 catch { ok = false; }
-                verified[c] = ok;
+                verified[pid] = ok;
             }
             return ok && Native.ForegroundCoverage() >= 0.6;
         }
@@ -235,14 +235,14 @@ namespace Rendara.Core
                 // 2. Otherwise the process with the most frames in the last second.
                 else
                 {
-                    int bv = 0;
+                    int bestCount = 0;
                     foreach (var kv in Agg)
                     {
                         if (Ignore.Contains(Names[kv.Key])) continue;
                         int cnt = 0;
                         var l = kv.Value.Times;
                         for (int i = l.Count - 1; i >= 0 && l[i] >= peak - 1; i--) cnt++;
-                        if (cnt > bv) { bv = cnt; best = kv.Key; }
+                        if (cnt > bestCount) { bestCount = cnt; best = kv.Key; }
                     }
                 }
                 // 3. Benchmark: the first verified foreground candidate locks the test while it lasts.
@@ -258,8 +258,8 @@ namespace Rendara.Core
                 TargetPid = best;
                 if (best < 0) return new FpsData { Running = true };
                 var ag = Agg[best];
-                int cnt2 = 0;
-                for (int i = ag.Times.Count - 1; i >= 0 && ag.Times[i] >= peak - 1; i--) cnt2++;
+                int fps = 0;
+                for (int i = ag.Times.Count - 1; i >= 0 && ag.Times[i] >= peak - 1; i--) fps++;
                 var frames = ag.Frames.ToArray();
                 double fsum = 0; foreach (var f in frames) fsum += f;
                 double avgFt = fsum / Math.Max(1, frames.Length);
@@ -271,7 +271,7 @@ namespace Rendara.Core
                 {
                     App = Names[best],
                     Pid = best,
-                    Fps = cnt2,
+                    Fps = fps,
                     Avg = Math.Round(1000.0 / Math.Max(0.01, avgFt)),
                     Low1 = Math.Round(Low(frames, 0.01)),
                     Low01 = Math.Round(Low(frames, 0.001)),
