@@ -308,7 +308,7 @@ namespace Rendara.Core
             var s = benchSamples.ToArray();
             double sum = 0; foreach (var m in s) sum += m;
             Array.Sort(s); Array.Reverse(s);
-            BenchResult = new[] { Math.Round(1000.0 / (sum / s.Length)), Math.Round(Low(s, 0.01)), Math.Round(Low(s, 0.001)), Math.Round(1000.0 / s[0]), Math.Round(1000.0 / Math.Max(0.01, s[s.Length - 1])), (double)s.Length };
+            BenchResult = new[] { Math.Round(1000.0 / (sum / s.Length)), Math.Round(Low(s, 0.01)), Math.Round(Low(s, 0.001)), Math.Round(1000.0 / s[0]), Math.Round(1000.0 / Math.Max(0.01, s[s.Length - 1])), s.Length };
             BenchDone = true;
         }
 
