@@ -21,7 +21,7 @@ public sealed class Stats
     private ulong _prevIdle, _prevKernel, _prevUser;
 
     // PDH collectors
-    private Pdh? _p;
+    private Pdh? _pdh;
     private bool _hasGpu3d, _hasTemp, _hasCoreLoads, _hasParking;
 
     public void Start()
@@ -37,16 +37,16 @@ public sealed class Stats
         // PDH setup
         try
         {
-            _p = new Pdh();
-            _p.Add(@"\Processor(_Total)\% DPC Time", @"dpc_t");
-            _p.Add(@"\PhysicalDisk(_Total)\% Idle Time", @"disk_idle");
-            _p.Add(@"\Processor Information(_Total)\% Processor Utility", @"util");
-            _hasGpu3d = !Nvml.Available && _p.Add(@"\GPU Engine(*engtype_3D)\Utilization Percentage", @"gpu3d");
-            _hasTemp = _p.Add(@"\Thermal Zone Information(*)\Temperature", @"perf");
-            _hasCoreLoads = _p.Add(@"\Processor Information(*)\% Processor Utility", @"freq");
-            _hasParking = _p.Add(@"\Processor Information(*)\Parking Status", @"park");
-            _p.Add(@"\Processor Information(_Total)\% Processor Performance", @"speed2");
-            _p.Collect();
+            _pdh = new Pdh();
+            _pdh.Add(@"\Processor(_Total)\% DPC Time", @"dpc_t");
+            _pdh.Add(@"\PhysicalDisk(_Total)\% Idle Time", @"disk_idle");
+            _pdh.Add(@"\Processor Information(_Total)\% Processor Utility", @"util");
+            _hasGpu3d = !Nvml.Available && _pdh.Add(@"\GPU Engine(*engtype_3D)\Utilization Percentage", @"gpu3d");
+            _hasTemp = _pdh.Add(@"\Thermal Zone Information(*)\Temperature", @"perf");
+            _hasCoreLoads = _pdh.Add(@"\Processor Information(*)\% Processor Utility", @"freq");
+            _hasParking = _pdh.Add(@"\Processor Information(*)\Parking Status", @"park");
+            _pdh.Add(@"\Processor Information(_Total)\% Processor Performance", @"speed2");
+            _pdh.Collect();
         }
         catch (Exception ex) { Log.Write("pdh init: " + ex.Message); }
 
@@ -69,7 +69,7 @@ public sealed class Stats
     private StatsSnapshot Sample(int tick)
     {
         var s = new StatsSnapshot { Stamp = DateTime.Now.Ticks };
-        try { _p?.Collect(); } catch { }
+        try { _pdh?.Collect(); } catch { }
 
         // ---- CPU ----
         Native.GetSystemTimes(out var idle, out var kernel, out var user);
@@ -78,7 +78,7 @@ public sealed class Stats
         double total = dKer + dUsr; // kernel includes idle
         s.Cpu = total > 0 ? Math.Max(0, Math.Min(100, (total - dIdle) * 100.0 / total)) : 0;
         // prefer the PDH reading when available
-        double util = _p != null ? _p.Get(@"\Processor Information(_Total)\% Processor Utility") : double.NaN;
+        double util = _pdh != null ? _pdh.Get(@"\Processor Information(_Total)\% Processor Utility") : double.NaN;
         if (!double.IsNaN(util)) s.Cpu = Math.Min(100, util);
 
         // ---- RAM ----
@@ -106,14 +106,14 @@ public sealed class Stats
         {
             // sum across engine-3D instances
             double sum = 0;
-            foreach (var kv in _p!.GetArray(@"\GPU Engine(*engtype_3D)\Utilization Percentage")) sum += kv.Value;
+            foreach (var kv in _pdh!.GetArray(@"\GPU Engine(*engtype_3D)\Utilization Percentage")) sum += kv.Value;
             s.Gpu = Math.Min(100, sum);
         }
 
         // ---- CPU temp: max of the temperature counters, converted from K ----
         if (_hasTemp)
         {
-            var arr = _p!.GetArray(@"\Thermal Zone Information(*)\Temperature");
+            var arr = _pdh!.GetArray(@"\Thermal Zone Information(*)\Temperature");
             if (arr.Count > 0)
             {
                 double maxK = arr.Max(a => a.Value);
@@ -128,7 +128,7 @@ public sealed class Stats
             if (_hasCoreLoads)
             {
                 var list = new List<double>();
-                foreach (var a in _p!.GetArray(@"\Processor Information(*)\% Processor Utility"))
+                foreach (var a in _pdh!.GetArray(@"\Processor Information(*)\% Processor Utility"))
                     if (a.Key != null && !a.Key.Contains("_Total"))
                         list.Add(Math.Max(0, Math.Min(100, a.Value)));
                 if (list.Count > 0) s.CoreLoads = list.ToArray();
@@ -136,7 +136,7 @@ public sealed class Stats
             if (_hasParking)
             {
                 int parked = 0, n = 0;
-                foreach (var a in _p!.GetArray(@"\Processor Information(*)\Parking Status"))
+                foreach (var a in _pdh!.GetArray(@"\Processor Information(*)\Parking Status"))
                     if (a.Key != null && !a.Key.Contains("_Total"))
                     {
                         n++;
@@ -144,13 +144,13 @@ public sealed class Stats
                     }
                 if (n > 0) s.ParkedCores = parked;
             }
-            if (_p != null) s.CpuPerfPct = _p.Get(@"\Processor Information(_Total)\% Processor Performance"); // % of base clock
+            if (_pdh != null) s.CpuPerfPct = _pdh.Get(@"\Processor Information(_Total)\% Processor Performance"); // % of base clock
         }
         catch { }
 
-        s.DpcPct = _p != null ? _p.Get(@"\Processor(_Total)\% DPC Time") : 0;
+        s.DpcPct = _pdh != null ? _pdh.Get(@"\Processor(_Total)\% DPC Time") : 0;
 
-        double disk = _p != null ? _p.Get(@"\PhysicalDisk(_Total)\% Idle Time") : 100;
+        double disk = _pdh != null ? _pdh.Get(@"\PhysicalDisk(_Total)\% Idle Time") : 100;
         s.DiskBusyPct = double.IsNaN(disk) ? 0 : Math.Max(0, 100 - disk);
 
         // Live process snapshot
