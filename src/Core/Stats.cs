@@ -42,10 +42,10 @@ public sealed class Stats
             _pdh.Add(@"\PhysicalDisk(_Total)\% Idle Time", @"disk_idle");
             _pdh.Add(@"\Processor Information(_Total)\% Processor Utility", @"util");
             _hasGpu3d = !Nvml.Available && _pdh.Add(@"\GPU Engine(*engtype_3D)\Utilization Percentage", @"gpu3d");
-            _hasTemp = _pdh.Add(@"\Thermal Zone Information(*)\Temperature", @"perf");
-            _hasCoreLoads = _pdh.Add(@"\Processor Information(*)\% Processor Utility", @"freq");
+            _hasTemp = _pdh.Add(@"\Thermal Zone Information(*)\Temperature", @"temp");
+            _hasCoreLoads = _pdh.Add(@"\Processor Information(*)\% Processor Utility", @"cores");
             _hasParking = _pdh.Add(@"\Processor Information(*)\Parking Status", @"park");
-            _pdh.Add(@"\Processor Information(_Total)\% Processor Performance", @"speed2");
+            _pdh.Add(@"\Processor Information(_Total)\% Processor Performance", @"perf");
             _pdh.Collect();
         }
         catch (Exception ex) { Log.Write("pdh init: " + ex.Message); }
