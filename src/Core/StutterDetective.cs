@@ -125,7 +125,7 @@ public sealed class StutterDetective
                     while (_hist.Count > 0 && (now - _hist[0].At).TotalSeconds > 15) _hist.RemoveAt(0);
                 }
                 // a spike is analysed once the history also covers the moment after it
-                while (_queue.TryPeek(out var q) && (now - q.Stamp).TotalMilliseconds > 400)
+                while (_queue.TryPeek(out var oldest) && (now - oldest.Stamp).TotalMilliseconds > 400)
                 {
                     _queue.TryDequeue(out var stutter);
                     Analyze(stutter.Pid, stutter.Ms, stutter.Stamp);
@@ -173,16 +173,16 @@ public sealed class StutterDetective
                 if (jump < 4 && (kv.Value < 2 * Math.Max(baseline, 0.5) || jump < 2)) continue;
                 e.Causes.Add(kv.Key);
 
-                if (!Suspects.TryGetValue(kv.Key, out var sus)) Suspects[kv.Key] = sus = new StutterSuspect { Name = kv.Key };
-                sus.Count++;
-                sus.JumpSum += jump;
+                if (!Suspects.TryGetValue(kv.Key, out var suspect)) Suspects[kv.Key] = suspect = new StutterSuspect { Name = kv.Key };
+                suspect.Count++;
+                suspect.JumpSum += jump;
             }
 
             // The game's own load jumping against its baseline
-            if (game.Length > 0 && peak.TryGetValue(game, out double gp))
+            if (game.Length > 0 && peak.TryGetValue(game, out double gameLoad))
             {
-                double gpBefore = before.Count > 0 ? before.Average(s => s.Load.TryGetValue(game, out var v) ? v : 0) : 0;
-                if (gp - gpBefore >= 8)
+                double gameBaseline = before.Count > 0 ? before.Average(s => s.Load.TryGetValue(game, out var v) ? v : 0) : 0;
+                if (gameLoad - gameBaseline >= 8)
                     Factor(Strings.S.FactorGameLoad, e); // the game itself peaked
             }
 
