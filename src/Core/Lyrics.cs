@@ -233,13 +233,13 @@ public static class Lyrics
             }
             r.Lines.Sort((a, b) => a.At.CompareTo(b.At));
             // Baris tanpa tag kata: tebar masa perkataan hingga baris seterusnya.
-            for (var s = 0; s < r.Lines.Count; s++)
+            for (var i = 0; i < r.Lines.Count; i++)
             {
-                if (r.Lines[s].Words.Count != 0) continue;
+                if (r.Lines[i].Words.Count != 0) continue;
                 var gap = 0.0;
-                for (var u = s + 1; u < r.Lines.Count && gap <= 0; u++)
-                    gap = (r.Lines[u].At - r.Lines[s].At).TotalSeconds;
-                SpreadWords(r.Lines[s], gap);
+                for (var j = i + 1; j < r.Lines.Count && gap <= 0; j++)
+                    gap = (r.Lines[j].At - r.Lines[i].At).TotalSeconds;
+                SpreadWords(r.Lines[i], gap);
             }
         }
         return r;
