@@ -240,8 +240,8 @@ namespace Rendara.Core
                     {
                         if (Ignore.Contains(Names[kv.Key])) continue;
                         int cnt = 0;
-                        var l = kv.Value.Times;
-                        for (int i = l.Count - 1; i >= 0 && l[i] >= peak - 1; i--) cnt++;
+                        var times = kv.Value.Times;
+                        for (int i = times.Count - 1; i >= 0 && times[i] >= peak - 1; i--) cnt++;
                         if (cnt > bestCount) { bestCount = cnt; best = kv.Key; }
                     }
                 }
