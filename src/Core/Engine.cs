@@ -34,7 +34,7 @@ public sealed class Engine
         Read.Start(enginePath, Log.Path);
         // Idle reaper: the slow engine is closed after SlowIdleSeconds without a
         // filter request and respawns lazily on the next one.
-        reaper = new System.Threading.Timer(ag => {
+        reaper = new System.Threading.Timer(_ => {
             EngineLane stale;
             lock (slowLock)
             {
@@ -104,10 +104,10 @@ public sealed class Engine
                 // Filters report the bytes they cleaned; add them to the cumulative total.
                 // Only counts on success — a failed/throwing filter must not bump it.
                 if (script.StartsWith("silent_filter_", StringComparison.Ordinal) && r.ValueKind == JsonValueKind.Object
-                    && r.TryGetProperty("cleaned", out var bc) && bc.ValueKind == JsonValueKind.Number
+                    && r.TryGetProperty("cleaned", out var cleaned) && cleaned.ValueKind == JsonValueKind.Number
                     && App.Set != null)
                 {
-                    App.Set.TotalCleanedBytes += (long)bc.GetDouble();
+                    App.Set.TotalCleanedBytes += (long)cleaned.GetDouble();
                     App.Set.Save();
                 }
                 return r;
