@@ -19,12 +19,12 @@ public static class DisplayColor
     public static bool ApplyRamp(DisplaySettings s)
     {
         var ramp = new ushort[3 * 256];
-        double b = s.Brightness / 100.0, c = s.Contrast / 100.0, inv = Math.Max(0.1, s.Gamma / 100.0);
+        double b = s.Brightness / 100.0, c = s.Contrast / 100.0, gamma = Math.Max(0.1, s.Gamma / 100.0);
         for (int i = 0; i < 256; i++)
         {
             double x = (i / 255.0 - 0.5) * c + 0.5 + b;          // contrast, brightness offset
             x = Math.Clamp(x, 0, 1);
-            ushort v = (ushort)Math.Round(Math.Clamp(Math.Pow(x, 1.0 / inv), 0, 1) * 65535);
+            ushort v = (ushort)Math.Round(Math.Clamp(Math.Pow(x, 1.0 / gamma), 0, 1) * 65535);
             ramp[i] = ramp[256 + i] = ramp[512 + i] = v;
         }
         bool ok = true;
@@ -53,7 +53,7 @@ public static class DisplayColor
     [StructLayout(LayoutKind.Sequential)]
     private struct NvDvcInfo { public uint Version; public int Cur, Min, Max; }
 
-    private static NvEnum nE;
+    private static NvEnum nEnum;
     private static NvGet nGet;
     private static NvSet nSet;
     private static bool nTried;
@@ -68,8 +68,8 @@ public static class DisplayColor
     {
         get
         {
-            if (!nTried) { nTried = true; try { var init = Resolve<NvQueryIface>(0x0150E828); if (init != null && init() == 0) { nE = Resolve<NvEnum>(0x9ABDD40D); nGet = Resolve<NvGet>(0x4085DE45); nSet = Resolve<NvSet>(0x172409B4); } } catch (Exception ex) { Log.Write("[rendara] " + Log.Describe(ex)); } }
-            return nE != null && nGet != null && nSet != null;
+            if (!nTried) { nTried = true; try { var init = Resolve<NvQueryIface>(0x0150E828); if (init != null && init() == 0) { nEnum = Resolve<NvEnum>(0x9ABDD40D); nGet = Resolve<NvGet>(0x4085DE45); nSet = Resolve<NvSet>(0x172409B4); } } catch (Exception ex) { Log.Write("[rendara] " + Log.Describe(ex)); } }
+            return nEnum != null && nGet != null && nSet != null;
         }
     }
 
@@ -80,7 +80,7 @@ public static class DisplayColor
         bool any = false;
         for (int d = 0; d < 8; d++)
         {
-            if (nE(d, out IntPtr h) != 0) break;
+            if (nEnum(d, out IntPtr h) != 0) break;
             var info = new NvDvcInfo { Version = (uint)(Marshal.SizeOf<NvDvcInfo>() | (1 << 16)) };
             if (nGet(h, 0, ref info) != 0) continue;
             // 50% or less -> Min, 100% -> Max
