@@ -26,7 +26,7 @@ namespace Rendara.Core
 
         /// <summary>True for a shortcut whose icon file is not on disk and whose target is a
         /// missing path of the marked kind; such a shortcut is not used as a game's install.</summary>
-        static bool junk(string path)
+        static bool IsJunk(string path)
         {
             if (!path.EndsWith(aba.ahi.iz(), StringComparison.OrdinalIgnoreCase)) return false;
             try
@@ -92,11 +92,11 @@ namespace Rendara.Core
         struct Size { public int W, H; }
 
         [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("bcc18b79-ba16-442f-80c4-8a59c30c463b")]
-        interface IFactory { [PreserveSig] int GetImage(Size size, int flags, out nint image); }
+        interface IShellItemImageFactory { [PreserveSig] int GetImage(Size size, int flags, out nint image); }
 
         [DllImport("shell32.dll", CharSet = CharSet.Unicode, PreserveSig = true)]
         static extern int SHCreateItemFromParsingName(string path, nint bind,
-            ref Guid iid, [MarshalAs(UnmanagedType.Interface)] out IFactory factory);
+            ref Guid iid, [MarshalAs(UnmanagedType.Interface)] out IShellItemImageFactory factory);
 
         [DllImport("gdi32.dll")] static extern bool DeleteObject(nint obj);
 
@@ -108,9 +108,9 @@ namespace Rendara.Core
 
         public static void Start(Dispatcher ui) => Task.Run(async () =>
         {
-            var cache = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var installs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             List<string> known = [];
-            var custom = new List<string>();
+            var shortcuts = new List<string>();
             try
             {
                 // One recursive pass over the start-menu and desktop trees collects every
@@ -122,12 +122,12 @@ namespace Rendara.Core
                     Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory)
                 ];
-                var menuLinks = new EnumerationOptions { IgnoreInaccessible = true, RecurseSubdirectories = true };
+                var recursive = new EnumerationOptions { IgnoreInaccessible = true, RecurseSubdirectories = true };
                 foreach (var root in trees)
                     if (!string.IsNullOrEmpty(root) && Directory.Exists(root))
                     {
-                        custom.AddRange(Directory.EnumerateFiles(root, aba.ahi.aBf(), menuLinks));
-                        custom.AddRange(Directory.EnumerateFiles(root, aba.ahi.aBG(), menuLinks));
+                        shortcuts.AddRange(Directory.EnumerateFiles(root, aba.ahi.aBf(), recursive));
+                        shortcuts.AddRange(Directory.EnumerateFiles(root, aba.ahi.aBG(), recursive));
                     }
                 try
                 {
@@ -139,25 +139,25 @@ namespace Rendara.Core
                 catch { }
                 foreach (var p in GamePreset.All)
                 {
-                    var legit = custom.Where(path =>
+                    var match = shortcuts.Where(path =>
                     {
                         var file = Path.GetFileNameWithoutExtension(path);
                         return p.Find.Any(n => n.Length > 4
                             ? file.IndexOf(n, StringComparison.OrdinalIgnoreCase) >= 0
                             : file.Equals(n, StringComparison.OrdinalIgnoreCase)) && !junkHints.Any(h => file.IndexOf(h, StringComparison.OrdinalIgnoreCase) >= 0);
                     })
-                    .OrderBy(path => Path.GetFileNameWithoutExtension(path).Length).FirstOrDefault(path => !junk(path));
+                    .OrderBy(path => Path.GetFileNameWithoutExtension(path).Length).FirstOrDefault(path => !IsJunk(path));
 
                     // No shortcut: a known path with the game's exe name, then the preset's own paths.
-                    if (legit == null && !p.Exe.Equals(aba.ahi.ju(), StringComparison.OrdinalIgnoreCase))
-                        legit = known.FirstOrDefault(path =>
+                    if (match == null && !p.Exe.Equals(aba.ahi.ju(), StringComparison.OrdinalIgnoreCase))
+                        match = known.FirstOrDefault(path =>
                             Path.GetFileNameWithoutExtension(path).Equals(p.Exe, StringComparison.OrdinalIgnoreCase)
                             && File.Exists(path));
-                    string target = legit ?? p.Paths.Select(Environment.ExpandEnvironmentVariables)
+                    string target = match ?? p.Paths.Select(Environment.ExpandEnvironmentVariables)
                         .FirstOrDefault(File.Exists);
-                    if (target != null) cache[p.Name] = target;
+                    if (target != null) installs[p.Name] = target;
                 }
-                custom = null;
+                shortcuts = null;
                 known = null;
             }
             catch (Exception ex) { Log.Write(aba.ahi.aBg() + Log.Describe(ex)); }
@@ -175,7 +175,7 @@ namespace Rendara.Core
                     }
                     catch { }
                 }
-                foreach (var (name, target) in cache)
+                foreach (var (name, target) in installs)
                 {
                     owned.Add(name);
                     if (GameIcons.cache.ContainsKey(name)) continue;
