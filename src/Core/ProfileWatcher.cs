@@ -23,7 +23,7 @@ public sealed class ProfileWatcher
     readonly Dictionary<string, GameProfile> _activeProf = new(StringComparer.OrdinalIgnoreCase);
     volatile bool _stop;
 
-    public ProfileWatcher(Func<Settings> s, Engine e) { _getSettings = s; _engine = e; }
+    public ProfileWatcher(Func<Settings> getSettings, Engine engine) { _getSettings = getSettings; _engine = engine; }
 
     public void Start()
     {
@@ -45,15 +45,15 @@ public sealed class ProfileWatcher
                 {
                     if (!p.Enabled || string.IsNullOrEmpty(p.Exe)) continue;
                     bool isRunning = running.Contains(p.Exe);
-                    if (isRunning && !Active.Contains(p.Exe)) { Active.Add(p.Exe); _activeProf[p.Exe] = p; Applied(p); }
-                    else if (!isRunning && Active.Contains(p.Exe)) { Active.Remove(p.Exe); _activeProf.Remove(p.Exe); Reverted(p); }
+                    if (isRunning && !Active.Contains(p.Exe)) { Active.Add(p.Exe); _activeProf[p.Exe] = p; Apply(p); }
+                    else if (!isRunning && Active.Contains(p.Exe)) { Active.Remove(p.Exe); _activeProf.Remove(p.Exe); Revert(p); }
                 }
                 // Safety net: revert games whose profile was disabled, removed or renamed while active.
                 foreach (var exe in Active.ToList())
                     if (!current.Any(p => p.Enabled && p.Exe.Equals(exe, StringComparison.OrdinalIgnoreCase)))
                     {
                         Active.Remove(exe);
-                        if (_activeProf.TryGetValue(exe, out var prof)) { _activeProf.Remove(exe); Reverted(prof); }
+                        if (_activeProf.TryGetValue(exe, out var prof)) { _activeProf.Remove(exe); Revert(prof); }
                         else Changed?.Invoke();
                     }
             }
@@ -62,21 +62,21 @@ public sealed class ProfileWatcher
         }
     }
 
-    void Applied(GameProfile p)
+    void Apply(GameProfile p)
     {
         Log.Write("profile applied: " + p.Name);
         Notify?.Invoke($"{p.Name} detected — applying Game Profile");
 
         var snapshot = new List<string>();
-        foreach (var an in p.CloseApps)
-            foreach (var proc in Process.GetProcessesByName(an))
+        foreach (var app in p.CloseApps)
+            foreach (var proc in Process.GetProcessesByName(app))
             { try { string? exe = null; try { exe = proc.MainModule?.FileName; } catch { } proc.Kill(); if (exe != null && !snapshot.Contains(exe)) snapshot.Add(exe); } catch { } finally { proc.Dispose(); } }
         _snapshotByGame[p.Exe] = snapshot;
 
         if (p.CloseLeaks)
         {
-            var authIds = AntiCheat.GamePids();
-            foreach (var proc in ProcSnap.Take().Where(x => x.Handles > 200_000 && !authIds.Contains(x.Pid)))
+            var guarded = AntiCheat.GamePids();
+            foreach (var proc in ProcSnap.Take().Where(x => x.Handles > 200_000 && !guarded.Contains(x.Pid)))
             { try { using var pr = Process.GetProcessById(proc.Pid); pr.Kill(); } catch { } }
         }
         if (p.FreeRam) { try { Native.FreeRam(); } catch { } }
@@ -99,7 +99,7 @@ public sealed class ProfileWatcher
         Changed?.Invoke();
     }
 
-    void Reverted(GameProfile p)
+    void Revert(GameProfile p)
     {
         Log.Write("profile reverted: " + p.Name);
         Notify?.Invoke($"{p.Name} closed — reverting changes");
