@@ -9,7 +9,7 @@ namespace Rendara.Core;
 public sealed class Settings
 {
     public static string FilePath = "";
-    static readonly JsonSerializerOptions J = new() { WriteIndented = true };
+    static readonly JsonSerializerOptions Options = new() { WriteIndented = true };
 
     public CrosshairSettings Crosshair { get; set; } = new();
     public KeysSettings Keys { get; set; } = new();
@@ -30,12 +30,12 @@ public sealed class Settings
 
     public static Settings Load()
     {
-        try { if (File.Exists(FilePath)) return JsonSerializer.Deserialize<Settings>(File.ReadAllText(FilePath), J) ?? new Settings(); } catch (Exception ex) { Log.Write("settings load: " + ex.Message); }
+        try { if (File.Exists(FilePath)) return JsonSerializer.Deserialize<Settings>(File.ReadAllText(FilePath), Options) ?? new Settings(); } catch (Exception ex) { Log.Write("settings load: " + ex.Message); }
         return new Settings();
     }
 
     public void Save()
     {
-        try { File.WriteAllText(FilePath, JsonSerializer.Serialize(this, J)); } catch (Exception ex) { Log.Write("settings save: " + ex.Message); }
+        try { File.WriteAllText(FilePath, JsonSerializer.Serialize(this, Options)); } catch (Exception ex) { Log.Write("settings save: " + ex.Message); }
     }
 }
