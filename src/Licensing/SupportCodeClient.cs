@@ -25,20 +25,20 @@ internal static class SupportCodeClient
         {
             throw new ArgumentException(aba.ahi.xm());
         }
-        using HttpRequestMessage hrq = new(HttpMethod.Post, new Uri(uri, path));
-        hrq.Headers.Accept.ParseAdd(aba.ahi.xN());
+        using HttpRequestMessage request = new(HttpMethod.Post, new Uri(uri, path));
+        request.Headers.Accept.ParseAdd(aba.ahi.xN());
         if (token != null)
         {
-            hrq.Headers.Authorization = new AuthenticationHeaderValue(aba.ahi.xn(), token);
+            request.Headers.Authorization = new AuthenticationHeaderValue(aba.ahi.xn(), token);
         }
-        hrq.Content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, aba.ahi.xN());
+        request.Content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, aba.ahi.xN());
         using CancellationTokenSource cts = CancellationTokenSource.CreateLinkedTokenSource(ct);
         cts.CancelAfter(RequestTimeout);
         string text;
         HttpResponseMessage httpResponseMessage;
         try
         {
-            httpResponseMessage = await Http.SendAsync(hrq, cts.Token).ConfigureAwait(continueOnCapturedContext: false);
+            httpResponseMessage = await Http.SendAsync(request, cts.Token).ConfigureAwait(continueOnCapturedContext: false);
             text = await httpResponseMessage.Content.ReadAsStringAsync().ConfigureAwait(continueOnCapturedContext: false);
         }
         catch (OperationCanceledException) when (!ct.IsCancellationRequested)
