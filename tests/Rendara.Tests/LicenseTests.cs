@@ -47,7 +47,7 @@ public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposa
         SaveLicence();
         Assert.True(License.HasValidOfflineLease());
 
-        Assert.Equal((License.Startup.Invalid, (string?)Refused), await License.CheckAsync());
+        Assert.Equal((License.Startup.Invalid, Refused), await License.CheckAsync());
         Assert.False(License.HasValidOfflineLease());
         Assert.False(License.HasKey);
     }
@@ -59,7 +59,7 @@ public sealed class LicenseTests : IClassFixture<LicenceServerStandIn>, IDisposa
         Environment.SetEnvironmentVariable("RENDARA_LICENSE_URL", "http://127.0.0.1:" + ClosedPort() + "/");
 
         // Active with the reason it could not check: the saved lease decides, at start and in the watch
-        Assert.Equal((License.Startup.Active, (string?)"Could not reach the license server. Check your internet connection."), await License.CheckAsync());
+        Assert.Equal((License.Startup.Active, "Could not reach the license server. Check your internet connection."), await License.CheckAsync());
         Assert.True(License.HasValidOfflineLease());
     }
 
