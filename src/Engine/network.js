@@ -24,7 +24,7 @@ function providers() {
     .filter((p) => p.length === 2 && p[0] && p[1]).map(([name, addr]) => [name, [addr]]));
 }
 const hostOf = (addr) => (/^[^:]+:\d+$/.test(addr) ? addr.replace(/:\d+$/, '') : addr);   // "a.b.c.d:port" -> "a.b.c.d"
-const q = (s) => `'${String(s).replace(/'/g, "''")}'`;
+const quote = (s) => `'${String(s).replace(/'/g, "''")}'`;
 
 // the adapters that are up, with their IPv4 settings; the ones with a gateway (the way out) first
 const ADAPTERS = '$ErrorActionPreference = "Stop"; ConvertTo-Json -Compress -Depth 3 -InputObject @(Get-NetIPConfiguration'
@@ -93,7 +93,7 @@ module.exports = {
     const list = providers();
     const name = provider === AUTO ? AUTO : Object.keys(list).find((n) => n.toLowerCase() === String(provider ?? '').toLowerCase());
     if (!name) throw new Error(`Rendara has no DNS provider "${provider}".`);
-    const servers = name === AUTO ? '-ResetServerAddresses' : `-ServerAddresses @(${list[name].map((a) => q(hostOf(a))).join(',')})`;
+    const servers = name === AUTO ? '-ResetServerAddresses' : `-ServerAddresses @(${list[name].map((a) => quote(hostOf(a))).join(',')})`;
     const out = await ps('$ErrorActionPreference = "Stop"; $ifs = @(Get-NetIPConfiguration | Where-Object { $_.NetAdapter.Status -eq "Up" -and $_.IPv4DefaultGateway });'
       + ` foreach ($i in $ifs) { Set-DnsClientServerAddress -InterfaceIndex $i.InterfaceIndex ${servers} }; Clear-DnsClientCache;`
       + ' $ifs | ForEach-Object { $_.InterfaceAlias }');
