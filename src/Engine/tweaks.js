@@ -157,9 +157,9 @@ module.exports = {
   async catalog({ win11 }) {
     const m = await machine(win11);
     const tweaks = data.tweaks.map((t) => {
-      const o = { id: t.id, cat: t.cat, name: t.name, desc: t.desc, level: t.level, rec: !!t.rec, reboot: !!t.reboot, show: true, why: '', noFull: !!t.noFull };
-      for (const [flag, over] of Object.entries(t.when || {})) if (m.flags.has(flag)) Object.assign(o, over);
-      return o;
+      const entry = { id: t.id, cat: t.cat, name: t.name, desc: t.desc, level: t.level, rec: !!t.rec, reboot: !!t.reboot, show: true, why: '', noFull: !!t.noFull };
+      for (const [flag, over] of Object.entries(t.when || {})) if (m.flags.has(flag)) Object.assign(entry, over);
+      return entry;
     });
     return {
       vendor: m.vendor, laptop: m.laptop, win11: m.win11,
