@@ -11,7 +11,7 @@ namespace Rendara.Core;
 public static class Log
 {
     public const string Stamp = "yyyy-MM-dd HH:mm:ss";
-    /// <summary>Laluan penuh fail log; null = log dilumpuhkan.</summary>
+    /// <summary>Full path of the log file; null = logging is off.</summary>
     public static string? Path;
     private static readonly object Sync = new();
 
@@ -31,7 +31,7 @@ public static class Log
         catch { }
     }
 
-    /// <summary>Ringkasan exception yang boleh dibaca — jenis, mesej, HResult dan bingkai pertama StackTrace.</summary>
+    /// <summary>A readable summary of an exception: type, message, HResult and the first StackTrace frame.</summary>
     public static string Describe(Exception ex)
     {
         if (ex == null) return "(null)";

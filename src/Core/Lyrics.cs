@@ -15,16 +15,16 @@ using System.Threading.Tasks;
 
 namespace Rendara.Core;
 
-/// Perkataan dalam baris bermasa. At = saat muzik sebenar perkataan ini dinyanyikan.
+/// A word in a timed line. At = the moment in the music when this word is actually sung.
 public sealed class LyricWord
 {
     public string Text = "";
     public TimeSpan At;
 }
 
-/// Satu baris. Bentuk biasa: Text = keseluruhan baris, Words dianggar dengan menebar masa ikut suku kata.
-/// Bentuk kata-demi-kata (tag enhanced LRC): Text = baris tanpa tag supaya carian
-/// dan fallback tanpa rendering kata tetap berfungsi.
+/// One line. Plain form: Text = the whole line, Words estimated by spreading the time by syllables.
+/// Word-by-word form (enhanced LRC tags): Text = the line without tags, so that search
+/// and the fallback without word rendering still work.
 
 public sealed class LyricLine
 {
@@ -33,7 +33,7 @@ public sealed class LyricLine
     public List<LyricWord> Words = new();
     public bool WordTimed;
 
-    /// Indeks perkataan yang sepatutnya menyala ketika t; -1 = belum ada yang menyala.
+    /// Index of the word that should be lit at t; -1 = none lit yet.
     public int WordAt(TimeSpan t)
     {
         var idx = -1;
@@ -50,7 +50,7 @@ public sealed class LyricsResult
     public bool Found => Instrumental || Lines.Count > 0 || Plain.Length > 0;
     public bool Synced => Lines.Count > 0;
 
-    /// Indeks baris yang sepatutnya aktif pada saat t (-1 = belum mula menyanyi).
+    /// Index of the line that should be active at time t (-1 = singing has not started).
     public int IndexAt(TimeSpan t)
     {
         var lo = 0;
@@ -66,7 +66,7 @@ public sealed class LyricsResult
     }
 }
 
-/// Lirik dari LRCLIB, dengan tembolok RAM dan cakera.
+/// Lyrics from LRCLIB, with a RAM and disk cache.
 public static class Lyrics
 {
     private static readonly HttpClient Http = CreateHttp();
@@ -87,7 +87,7 @@ public static class Lyrics
         return cache.GetOrAdd(key, _ => FetchAsync(title, artist, album, duration));
     }
 
-    /// Fail tembolok cakera: nama ialah SHA1 kunci yang sama dengan kunci cache RAM.
+    /// Disk cache file: its name is the SHA1 of the same key as the RAM cache's.
     private static string CachePath(string title, string artist)
     {
         var hash = SHA1.HashData(Encoding.UTF8.GetBytes((artist + "|" + title).ToLowerInvariant()));
@@ -95,7 +95,7 @@ public static class Lyrics
             Convert.ToHexString(hash).Substring(0, 20) + ".json");
     }
 
-    /// Sapuan ringan di latar belakang, sekali sahaja bagi setiap sesi.
+    /// A light sweep in the background, only once per session.
     private static int pruning;
     private static void Prune(string dir)
     {
@@ -108,7 +108,7 @@ public static class Lyrics
                 var files = new DirectoryInfo(dir).GetFiles("*.json")
                     .OrderByDescending(f => f.LastWriteTimeUtc).ToList();
                 for (var i = 0; i < files.Count; i++)
-                    // Kekalkan 500 paling baru + buang yang lebih 90 hari.
+                    // Keep the newest 500 + delete those older than 90 days.
                     if (i >= 500 || (DateTime.UtcNow - files[i].LastWriteTimeUtc).TotalDays > 90)
                         files[i].Delete();
             }
@@ -124,12 +124,12 @@ public static class Lyrics
         {
             if (File.Exists(path))
             {
-                // Tandakan sebagai masih digunakan agar pemangkasan membuang yang tidak pernah dibuka lagi.
+                // Mark it as still in use, so that pruning removes those never opened again.
                 try { File.SetLastWriteTimeUtc(path, DateTime.UtcNow); } catch { }
                 return Parse(JsonDocument.Parse(await File.ReadAllTextAsync(path)).RootElement);
             }
         }
-        catch { } // Fail tembolok rosak → anggap tiada dan muat turun semula.
+        catch { } // Broken cache file → treat it as absent and download again.
 
         try
         {
@@ -161,7 +161,7 @@ public static class Lyrics
                     if (arr.ValueKind == JsonValueKind.Array)
                     {
                         var target = duration.TotalSeconds;
-                        // Utamakan calon yang ada lirik bermasa, kemudian tempoh paling hampir.
+                        // Prefer candidates with timed lyrics, then the closest duration.
                         hit = arr.EnumerateArray()
                             .OrderBy(e => HasText(e, "syncedLyrics") ? 0 : 1)
                             .ThenBy(e => DurationDelta(e, target))
@@ -185,7 +185,7 @@ public static class Lyrics
         }
         catch (Exception ex)
         {
-            // Gagal (rangkaian dsb.): buang daripada cache RAM supaya panggilan seterusnya mencuba semula.
+            // Failed (network etc.): drop it from the RAM cache so that the next call tries again.
             cache.TryRemove((artist + "|" + title).ToLowerInvariant(), out _);
             Log.Write("Lyrics.Get " + Log.Describe(ex));
             return new LyricsResult();
@@ -220,7 +220,7 @@ public static class Lyrics
                 var times = Lrc.Matches(raw);
                 if (times.Count == 0) continue;
                 var body = Lrc.Replace(raw, "").Trim();
-                // Pilihan: baris kata-demi-kata (<mm:ss.xx> pada setiap perkataan).
+                // Preferred: word-by-word lines (<mm:ss.xx> on every word).
                 var wMatches = WordTag.Matches(body);
                 var text = WordTag.Replace(body, " ");
                 text = Regex.Replace(text, @"\s{2,}", " ").Trim();
@@ -232,7 +232,7 @@ public static class Lyrics
                 }
             }
             r.Lines.Sort((a, b) => a.At.CompareTo(b.At));
-            // Baris tanpa tag kata: tebar masa perkataan hingga baris seterusnya.
+            // A line without word tags: spread the words' times up to the next line.
             for (var i = 0; i < r.Lines.Count; i++)
             {
                 if (r.Lines[i].Words.Count != 0) continue;
@@ -252,7 +252,7 @@ public static class Lyrics
     private static void ApplyWordTags(LyricLine line, string text, MatchCollection wMatches)
     {
         var lead = text.Substring(0, wMatches[0].Index).Trim();
-        // Teks sebelum tag pertama mengambil masa baris itu sendiri.
+        // Text before the first tag takes the line's own time.
         if (lead.Length > 0) line.Words.Add(new LyricWord { Text = lead + " ", At = line.At });
         for (var k = 0; k < wMatches.Count; k++)
         {
@@ -271,7 +271,7 @@ public static class Lyrics
     {
         if (string.IsNullOrWhiteSpace(line.Text)) return;
         var units = new List<double>();
-        // Setiap aksara CJK/Hangul jadi "perkataan" sendiri dengan berat satu suku kata.
+        // Every CJK/Hangul character becomes its own "word" weighing one syllable.
         foreach (var tok in line.Text.Split((char[])null!, StringSplitOptions.RemoveEmptyEntries))
             if (tok.Any(IsCjk))
                 for (var i = 0; i < tok.Length; i++)
@@ -282,8 +282,8 @@ public static class Lyrics
             else { line.Words.Add(new LyricWord { Text = tok + " " }); units.Add(Syllables(tok)); }
         var total = units.Sum();
         if (line.Words.Count == 0 || total <= 0) return;
-        // Kira-kira 0.30 s bagi setiap suku kata; jika jarak ke baris seterusnya diketahui,
-        // hadkan kepada 92% jarak itu (paling lama 1.8× anggaran).
+        // About 0.30 s per syllable; if the gap to the next line is known,
+        // limit it to 92% of that gap (at most 1.8× the estimate).
         var estimate = total * 0.30;
         var span = gap > 0 ? Math.Min(gap * 0.92, estimate * 1.80) : estimate;
         var acc = 0.0;
@@ -310,7 +310,7 @@ public static class Lyrics
         return vowels + (",.;:!?".IndexOf(tok[tok.Length - 1]) >= 0 ? 0.6 : 0);
     }
 
-    /// Beza tempoh calon carian dengan tempoh lagu; 0 bila tidak diketahui.
+    /// Difference between a search candidate's duration and the song's; 0 when unknown.
     private static double DurationDelta(JsonElement e, double target)
     {
         if (!(target > 0) || !e.TryGetProperty("duration", out var d) || d.ValueKind != JsonValueKind.Number) return 0;

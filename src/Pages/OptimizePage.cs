@@ -20,9 +20,9 @@ public sealed class OptimizePage : KPage
 
     WrapPanel presets;
     TextBox profileName;
-    WrapPanel filter;   // восстановление фильтра при выходе
+    WrapPanel filter;   // the filter is reset on leaving
 
-    // сводка
+    // summary
     RingGauge risk;
     TextBlock riskLabel, riskNote;
     TabSet tabs;
@@ -32,7 +32,7 @@ public sealed class OptimizePage : KPage
     {
         Header();
 
-        // -------- риск + быстрые действия --------
+        // -------- risk + quick actions --------
         risk = new RingGauge
         {
             Width = 96, Height = 96, Thickness = 8, TextSize = 24,
@@ -42,7 +42,7 @@ public sealed class OptimizePage : KPage
         riskLabel.FontFamily = Ui.Res<FontFamily>(aba.ahi.DO());
         riskNote = Ui.M(Ui.Muted(aba.ahi.a(), 13), top: 4, bottom: 14);
 
-        // оптимизация + включить/откатить текущую вкладку
+        // optimize + turn on/revert the current tab
         var act = Ui.Wrap(
             Ui.M(Ui.Btn(aba.ahi.VB(), aba.ahi.DZ(), () => Actions.OptimizeNow()), 0, 0, 8),
             Ui.M(Ui.Btn(aba.ahi.Vb(), aba.ahi.dA(), ActivateUnsaved), 0, 0, 8),
@@ -66,11 +66,11 @@ public sealed class OptimizePage : KPage
         Root.Children.Add(Ui.M(Ui.Card(Ui.Stack(psave, presets), aba.ahi.St()), top: 14));
 
         RebuildProfiles();
-        // как только каталог готов, пересобираем плитки
-        // (иначе сохранённый профиль до перезапуска не виден)
+        // once the catalog is ready, rebuild the tiles
+        // (otherwise a saved profile is not seen until a restart)
         App.CatalogLoaded += () => System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(RebuildProfiles));
 
-        // -------- категории --------
+        // -------- categories --------
         tabs = new TabSet(Cats);
         appliedText = Ui.VC(Ui.Muted(aba.ahi.a(), 12.5));
         Root.Children.Add(Ui.M(Ui.Add(Ui.Cols(aba.ahi.Bf(), aba.ahi.BF()), tabs.Bar,
@@ -102,7 +102,7 @@ public sealed class OptimizePage : KPage
         if (presets == null) return;
         presets.Children.Clear();
 
-        // встроенные пресеты
+        // built-in presets
         AddPreset(aba.ahi.Ve(), aba.ahi.VF(), Presets.Safe);
         AddPreset(aba.ahi.Vf(), aba.ahi.VG(), Presets.Balanced);
         AddPreset(aba.ahi.Vg(), aba.ahi.VH(), Presets.Competitive);
@@ -112,7 +112,7 @@ public sealed class OptimizePage : KPage
             () => App.Tweaks.Where(t => t.Show && !t.Excluded).Select(t => t.Id).ToList());
         AddProfile(aba.ahi.VJ(), aba.ahi.Vj(),
             () => new List<string>());
-        // сохранённые пользователем
+        // saved by the user
         foreach (var p in App.Set.TweakProfiles.ToList())
         {
             AddProfile(p.Name, p.On.Count + aba.ahi.VK(),
@@ -153,7 +153,7 @@ public sealed class OptimizePage : KPage
         presets.Children.Add(b);
     }
 
-    // быстрые действия над ВСЕЙ вкладкой — с подтверждением
+    // quick actions on the WHOLE tab, after a confirmation
     void ActivateUnsaved()
     {
         var ids = App.Tweaks.Where(t => t.Cat == tabs.Current && t.Show && !t.Active
@@ -180,7 +180,7 @@ public sealed class OptimizePage : KPage
             App.SetTweaks(ids, false, aba.ahi.ms() + tabs.Current + aba.ahi.mt());
     }
 
-    /// <summary>Сохраняет текущий набор включённых твиков как пользовательский профиль.</summary>
+    /// <summary>Saves the current set of turned-on tweaks as a user profile.</summary>
     void SaveProfile()
     {
         var name = (profileName.Text ?? aba.ahi.a()).Trim();
@@ -220,8 +220,8 @@ public sealed class OptimizePage : KPage
         await App.SetTweaks(ids, true, name + aba.ahi.aaI() + ids.Count + aba.ahi.aai());
     }
 
-    /// <summary>Приводит видимые твики к профилю: включает недостающие
-    /// и выключает лишние.</summary>
+    /// <summary>Brings the visible tweaks to the profile: turns on the missing ones
+    /// and turns off the extra ones.</summary>
     async void ApplyState(string name, List<string> want)
     {
         if (!App.StatesLoaded) return;
@@ -246,7 +246,7 @@ public sealed class OptimizePage : KPage
             await App.SetTweaks(on, true, aba.ahi.aam() + name + aba.ahi.aan() + on.Count + aba.ahi.aai());
     }
 
-    // --- состояние и подсказка ---
+    // --- state and hint ---
 
     void RefreshState()
     {
@@ -267,7 +267,7 @@ public sealed class OptimizePage : KPage
 
     public override void OnHide()
     {
-        // при уходе со страницы фильтр сбрасывается
+        // leaving the page resets the filter
         if (TweakUi.Filter != aba.ahi.EO())
         {
             TweakUi.Filter = aba.ahi.EO();
@@ -279,7 +279,7 @@ public sealed class OptimizePage : KPage
         }
     }
 
-    /// <summary>Выбирает вкладку категории, к которой относится твик.</summary>
+    /// <summary>Picks the category tab the tweak belongs to.</summary>
     public override void Reveal(string id)
     {
         var t = App.Tweaks.FirstOrDefault(f => f.Id == id);

@@ -8,7 +8,7 @@ using Rendara.Licensing;
 
 namespace Rendara.Pages;
 
-/// Opcje + obsługa klucza licencyjnego.
+/// Options + handling of the license key.
 public sealed class SettingsPage : KPage
 {
     public override string Key => aba.ahi.q();
@@ -26,13 +26,13 @@ public sealed class SettingsPage : KPage
     {
         Header();
 
-        // klucz licencyjny
+        // license key
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.VV()), 4, 0, 0, 10));
         _keyPanel = new StackPanel();
         Root.Children.Add(_keyPanel);
         RenderKey();
 
-        // --- opcje ---
+        // --- options ---
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.WA()), 4, 26, 0, 10));
         var opts = new StackPanel();
         _uninstToggle = Ui.Toggle(false, v => SetUninstall(v));
@@ -46,7 +46,7 @@ public sealed class SettingsPage : KPage
             Ui.Pills(aba.ahi.WF(), new[] { aba.ahi.Sp(), aba.ahi.SQ() }, App.Win11Now() ? aba.ahi.SQ() : aba.ahi.Sp(), v => App.SetWinVersion(v == aba.ahi.SQ()), null)));
         Root.Children.Add(opts);
 
-        // --- Zaawansowane (auto-optymalizacja) ---
+        // --- Advanced (auto-optimization) ---
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.Wf()), 4, 26, 0, 10));
         var adv = new StackPanel();
         var s = App.Set.App;
@@ -64,7 +64,7 @@ public sealed class SettingsPage : KPage
             Ui.Toggle(App.Set.App.BoostAggressive, v => { App.Set.App.BoostAggressive = v; App.Set.Save(); })));
         Root.Children.Add(adv);
 
-        // --- Alerty (temperatury, RAM) ---
+        // --- Alerts (temperatures, RAM) ---
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.Wo()), 4, 26, 0, 10));
         var al = new StackPanel();
         var a = App.Set.App;
@@ -95,7 +95,7 @@ public sealed class SettingsPage : KPage
         Root.Children.Add(drv);
         Root.Children.Add(Ui.M(_driverInfo, 6, 4, 0, 0));
 
-        // --- historia ---
+        // --- history ---
         Root.Children.Add(Ui.M(Ui.Section(aba.ahi.WX()), 4, 26, 0, 10));
         _histPanel = new StackPanel();
         Root.Children.Add(_histPanel);
@@ -191,7 +191,7 @@ public sealed class SettingsPage : KPage
         Refresh();
     }
 
-    // ---------- klucz licencyjny ----------
+    // ---------- license key ----------
 
     private void RenderKey()
     {
@@ -234,7 +234,7 @@ public sealed class SettingsPage : KPage
         return (aba.ahi.vU(), aba.ahi.Cn());
     }
 
-    // ---------- akcje ----------
+    // ---------- actions ----------
 
     private async void CopySupportCode()
     {
