@@ -18,7 +18,7 @@ namespace Rendara;
 public static class Ui
 {
     // colour and tone names GamingPage uses
-    public const string Ok = "good", C2 = "#F87171", C3 = "#FBBF24", Cy = "#22D3EE", T0 = "Text", B2 = "Muted";
+    public const string Ok = "good", Red = "#F87171", Amber = "#FBBF24", Cyan = "#22D3EE", TextKey = "Text", MutedKey = "Muted";
 
     private static readonly FontFamily IconFont = new("Segoe Fluent Icons, Segoe MDL2 Assets");
     private static readonly GridLengthConverter Lengths = new();

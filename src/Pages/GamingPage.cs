@@ -44,11 +44,11 @@ public sealed class GamingPage : KPage
         _driverBrand = Ui.Text(Strings.El("AwMZAR8UBwo="), 19, null, true);
         _driverBrand.FontFamily = Ui.Res<System.Windows.Media.FontFamily>(Strings.El("bAoFCgQTAlINAR0BEhAHBxsDFAQfAA0VAwNHBBsTF1cDBxYEVA=="));
         _driverVer = Ui.M(Ui.Muted(Strings.El(""), 12.5), top: 3);
-        _driverAge = Ui.M(Ui.Text(Strings.El(""), 12.5, Ui.B2, wrap: true), top: 10);
+        _driverAge = Ui.M(Ui.Text(Strings.El(""), 12.5, Ui.MutedKey, wrap: true), top: 10);
         var tuneGrid = new UniformGrid { Columns = 4, Margin = new Thickness(0, 18, 0, 0) };
         foreach (var k in new[]{Strings.El("Og=="),Strings.El("PAo="),Strings.El("ARk="),Strings.El("BBI="),Strings.El("FA0="),Strings.El("EAA="),Strings.El("GhQ="),Strings.El("GhU=")})
         {
-            var v = Ui.Text(Strings.El("AwMZAR8UBwo="), 17, Ui.T0, bold: true);
+            var v = Ui.Text(Strings.El("AwMZAR8UBwo="), 17, Ui.TextKey, bold: true);
             _gpu[k] = v;
             tuneGrid.Children.Add(Ui.M(Ui.Stack(Ui.Muted(k.ToUpperInvariant(),10.5), Ui.M(v,top:3)), bottom:12));
         }
@@ -57,7 +57,7 @@ public sealed class GamingPage : KPage
             Ui.Add(Ui.Cols(Strings.El("CBU="),Strings.El("FBUyAxsSAgoLAx4="),Strings.El("CBU=")),
                 new Border{Width=54,Height=54,CornerRadius=new CornerRadius(15),
                    Background=Ui.Res<Brush>(Strings.El("TgkyPx8UBwoa08nVrtHU")),
-                   Child= Ui.Glyph(Strings.El("AA8WHl9Be2Utfg=="),22,Ui.Cy), Margin=new Thickness(0,0,18,0)},
+                   Child= Ui.Glyph(Strings.El("AA8WHl9Be2Utfg=="),22,Ui.Cyan), Margin=new Thickness(0,0,18,0)},
                 Ui.At(Ui.VC(Ui.Stack(_driverBrand,_driverVer)),1,0),
                 Ui.At(Ui.VC(Ui.Btn(Strings.El("XgwQGwJfFlUCBxM="),"AccentButton",()=>Actions.GpuDriverPage())),2,0)),
             _driverAge,
@@ -128,7 +128,7 @@ public sealed class GamingPage : KPage
             _driverAge.Text = months>=4
                 ? Strings.El("DRoRHBgRRxUXGEJF")+months+Strings.El("Gh1R")
                 : Strings.El("DRoRHBgRRxUXGEJHWBEEGxwBF1I=");
-            _driverAge.Foreground=Ui.B(months>=4?Ui.C3:Ui.Cy);
+            _driverAge.Foreground=Ui.B(months>=4?Ui.Amber:Ui.Cyan);
         }
     }
     public override void Tick()
@@ -138,7 +138,7 @@ public sealed class GamingPage : KPage
         _lastStamp = s.Stamp;
         _gpu[Strings.El("Og==")].Text=s.Gpu>=0?Math.Round(s.Gpu)+Strings.El("Cw=="):Strings.El("AwMZAR8UBwo=");
         _gpu[Strings.El("PAo=")].Text=s.GpuTemp>0?s.GpuTemp+Strings.El("BUNP"):Strings.El("AwMZAR8UBwo=");
-        _gpu[Strings.El("PAo=")].Foreground=Ui.B(s.GpuTemp>83?Ui.C2:s.GpuTemp>75?Ui.C3:Ui.T0);
+        _gpu[Strings.El("PAo=")].Foreground=Ui.B(s.GpuTemp>83?Ui.Red:s.GpuTemp>75?Ui.Amber:Ui.TextKey);
         _gpu[Strings.El("ARk=")].Text=s.GpuCoreMHz>0?s.GpuCoreMHz+Strings.El("DQQZEVRo"):Strings.El("AwMZAR8UBwo=");
         _gpu[Strings.El("BBI=")].Text=s.GpuMemMHz>0?s.GpuMemMHz+Strings.El("DQQZEVRo"):Strings.El("AwMZAR8UBwo=");
         _gpu[Strings.El("FA0=")].Text=s.VramTotalGB>0?s.VramUsedGB.ToString(Strings.El("Y1ZY"))+Strings.El("CxtS")+s.VramTotalGB.ToString(Strings.El("WDAY"))+Strings.El("CkM="):Strings.El("AwMZAR8UBwo=");
@@ -149,7 +149,7 @@ public sealed class GamingPage : KPage
             var cur=Native.DisplayCurrent(scr.DeviceName);
             int max=Native.DisplayMaxHz(scr.DeviceName);
             _gpu[Strings.El("GhU=")].Text=cur!=null?cur[2]+Strings.El("BE0bTlc="):Strings.El("AwMZAR8UBwo=");
-            _gpu[Strings.El("GhU=")].Foreground=Ui.B(cur!=null && max>cur[2]+1?Ui.C2:Ui.T0);
+            _gpu[Strings.El("GhU=")].Foreground=Ui.B(cur!=null && max>cur[2]+1?Ui.Red:Ui.TextKey);
         }catch{}
     }
 
@@ -442,7 +442,7 @@ public sealed class GamingPage : KPage
         catch (Exception ex)
         {
             _library.Children.Clear();
-            _library.Children.Add(Ui.Text(ex.Message, 12.5, Ui.C2, wrap: true));
+            _library.Children.Add(Ui.Text(ex.Message, 12.5, Ui.Red, wrap: true));
         }
     }
 
@@ -486,8 +486,8 @@ public sealed class GamingPage : KPage
             }
             Metric(Strings.El("PQs2ADY="), Math.Round(s.AvgFps).ToString(), Strings.El("T0Nb"));
             Metric(Strings.El("HAI5FRE="), s.Low1>0?Math.Round(s.Low1).ToString():Strings.El("AwMZAR8UBwo="), null);
-            Metric(Strings.El("PQkYESoKDBUXHg=="), s.MaxGpuTemp>0?Math.Round(s.MaxGpuTemp)+Strings.El("BUNP"):Strings.El("AwMZAR8UBwo="), s.MaxGpuTemp>=85?Ui.C2:null);
-            Metric(Strings.El("PQkYESoKDBUXHh4K"), s.MaxCpuTemp>0?Math.Round(s.MaxCpuTemp)+Strings.El("BUNP"):Strings.El("AwMZAR8UBwo="), s.MaxCpuTemp>=90?Ui.C2:null);
+            Metric(Strings.El("PQkYESoKDBUXHg=="), s.MaxGpuTemp>0?Math.Round(s.MaxGpuTemp)+Strings.El("BUNP"):Strings.El("AwMZAR8UBwo="), s.MaxGpuTemp>=85?Ui.Red:null);
+            Metric(Strings.El("PQkYESoKDBUXHh4K"), s.MaxCpuTemp>0?Math.Round(s.MaxCpuTemp)+Strings.El("BUNP"):Strings.El("AwMZAR8UBwo="), s.MaxCpuTemp>=90?Ui.Red:null);
             Metric(Strings.El("PQkYESoA"), Math.Round(s.AvgGpu)+Strings.El("Cw=="),null);
             if (list.Children.Count>0) list.Children.Add(new Border{Height=1,Background=Ui.B(Strings.El("TwkTGwBWEF0cGxEA")),Margin=new Thickness(18,0,18,0)});
             list.Children.Add(Ui.Row(Strings.El("FZRZ6"),s.Game, When(s.Start)+Strings.El("fA==")+Len(s.Minutes), meta));
