@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -38,7 +39,7 @@ public sealed class HomePage : KPage
 	private FrameworkElement? gamesCard;
 	private Button? gameFilter;
 	private bool gamesOnly;
-	private UniformGrid2? statsGrid;
+	private UniformGrid? statsGrid;
 	private Border? tipLine;
 	private Grid? track;
 	private Border? fillBar;
@@ -87,8 +88,8 @@ public sealed class HomePage : KPage
 		var hero=Ui.Hero(Ui.Add(Ui.Cols(Keys.AutoW,Keys.StarW),scoreRing,Ui.At(right,1,0)));
 		Root.Children.Add(Ui.Weighted(14,new[]{1,1,1,2.1},new UIElement[]{cpuCard,gpuCard,ramCard,hero}));
 
-		statsGrid=new UniformGrid2(4);
-		Root.Children.Add(Ui.M(statsGrid.Panel,-5,9,-5,-5));
+		statsGrid=new UniformGrid{Columns=4};
+		Root.Children.Add(Ui.M(statsGrid,-5,9,-5,-5));
 		FillStats();
 		App.StatesChanged+=QueueStats;
 
@@ -138,14 +139,14 @@ public sealed class HomePage : KPage
 		checkBody=new StackPanel();
 		var tasks=Ui.Card(Ui.Stack(Ui.H2(Lang.CommonTasks()),checkSummary,checkBody),Lang.PerformanceCheckSub());
 		// quick boosts
-		var quickGrid=new UniformGrid2(3);
-		quickGrid.Add(QuickCard(Keys.TargetG,Lang.GameBoostBtn(),Lang.ActionGameBoost(),()=>Actions.GameBoost()));
-		quickGrid.Add(QuickCard(Keys.MagicW,Lang.FreeMemory(),Lang.ActionFreeMemory(),()=>Actions.FreeRam()));
-		quickGrid.Add(QuickCard(Keys.BroomG,Lang.CleanUp(),Lang.ActionCleanUp(),()=>App.Win.Navigate(Keys.SystemPage)));
-		quickGrid.Add(QuickCard(Keys.HistoryG,Lang.RestorePoints(),Lang.ActionRestorePoints(),()=>Actions.RestorePoint()));
-		quickGrid.Add(QuickCard(Keys.UndoG,Lang.RevertAllChanges(),Lang.ActionRevertAll(),()=>Actions.RevertAll()));
-		quickGrid.Panel.Margin=new Thickness(-5);
-		var quickCard=Ui.Card(Ui.Stack(Ui.M(Ui.H2(Lang.QuickBoosts()),0,0,0,14),quickGrid.Panel),Lang.PerformanceCheckSub());
+		var quickGrid=new UniformGrid{Columns=3};
+		quickGrid.Children.Add(QuickCard(Keys.TargetG,Lang.GameBoostBtn(),Lang.ActionGameBoost(),()=>Actions.GameBoost()));
+		quickGrid.Children.Add(QuickCard(Keys.MagicW,Lang.FreeMemory(),Lang.ActionFreeMemory(),()=>Actions.FreeRam()));
+		quickGrid.Children.Add(QuickCard(Keys.BroomG,Lang.CleanUp(),Lang.ActionCleanUp(),()=>App.Win.Navigate(Keys.SystemPage)));
+		quickGrid.Children.Add(QuickCard(Keys.HistoryG,Lang.RestorePoints(),Lang.ActionRestorePoints(),()=>Actions.RestorePoint()));
+		quickGrid.Children.Add(QuickCard(Keys.UndoG,Lang.RevertAllChanges(),Lang.ActionRevertAll(),()=>Actions.RevertAll()));
+		quickGrid.Margin=new Thickness(-5);
+		var quickCard=Ui.Card(Ui.Stack(Ui.M(Ui.H2(Lang.QuickBoosts()),0,0,0,14),quickGrid),Lang.PerformanceCheckSub());
 		Root.Children.Add(Ui.M(Ui.Weighted(14,new[]{2.0,1},new UIElement[]{tasks,mediaCard}),0,14,0,0));
 		Root.Children.Add(Ui.M(Ui.Weighted(14,new[]{1.0,1},new UIElement[]{chartCard,quickCard}),0,14,0,0));
 		App.StatesChanged+=()=>{FillScore();RenderChecks();};Cache.Updated+=RenderChecks;if(!Cache.HardwareLoaded)Cache.LoadHardware();FillScore();
@@ -184,7 +185,7 @@ public sealed class HomePage : KPage
 	void FillStats()
 	{
 		if(statsGrid==null)return;
-		statsGrid.Panel.Children.Clear();
+		statsGrid.Children.Clear();
 		int shown=App.Tweaks.Count(t=>t.Show);
 		int active=App.Tweaks.Count(t=>t.Show&&t.Active);
 		StatCard(Keys.TweaksG,App.StatesLoaded?active+Keys.Slash+shown:Keys.Dash,Lang.TweaksActive(),Keys.TweaksPage);
@@ -203,7 +204,7 @@ public sealed class HomePage : KPage
 		var card=Ui.Card(Ui.Add(Ui.Cols(Keys.AutoW,Keys.StarW),glyphBox,Ui.At(text,1,0)),Keys.StatCard);
 		card.Margin=new Thickness(5);card.Cursor=System.Windows.Input.Cursors.Hand;
 		card.MouseLeftButtonUp+=(_,_)=>App.Win.Navigate(page);
-		statsGrid!.Add(card);
+		statsGrid!.Children.Add(card);
 	}
 
 	void RenderTip()

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using static Rendara.Ui;
 
 namespace Rendara.Pages;
@@ -190,11 +189,4 @@ public static class TweakUi
         foreach (var r in Rows) if (r.Row?.Parent is StackPanel { Parent: Border b }) groups.Add(b);
         foreach (var b in groups) Ui.FixGroup(b);
     }
-}
-
-public sealed class UniformGrid2
-{
-    public readonly UniformGrid Panel;
-    public UniformGrid2(int cols) { Panel = new UniformGrid { Columns = cols }; }
-    public void Add(UIElement e) { Panel.Children.Add(e); }
 }
