@@ -95,7 +95,6 @@ namespace Rendara.Licensing
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
                 Margin = new Thickness(0, 18, 0, 0),
             };
-            var title = _title;
             _subtext = new TextBlock
             {
                 Text = discordStep
@@ -104,7 +103,6 @@ namespace Rendara.Licensing
                 FontSize = 13, TextWrapping = TextWrapping.Wrap, TextAlignment = TextAlignment.Center,
                 Foreground = Ui.B("#908BA4"), Margin = new Thickness(0, 8, 0, 0),
             };
-            var subtext = _subtext;
 
             // _________________________ key field ________________________
             _box = new TextBox
@@ -251,8 +249,8 @@ namespace Rendara.Licensing
             // _________________________ assemble ________________________
             var content = new StackPanel { Margin = new Thickness(36, 36, 36, 22) };
             if (logo != null) content.Children.Add(logo);
-            content.Children.Add(title);
-            content.Children.Add(subtext);
+            content.Children.Add(_title);
+            content.Children.Add(_subtext);
             content.Children.Add(_unlinkedPanel);
             content.Children.Add(keyWell);
             content.Children.Add(_errorBox);

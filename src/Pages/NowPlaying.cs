@@ -435,7 +435,7 @@ public sealed class NowPlayingView {
     if (line != lineIndex) {
       lineIndex = line;
       wordIndex = int.MinValue;
-      recenter |= true;
+      recenter = true;
       HighlightLine(line);
     }
 
